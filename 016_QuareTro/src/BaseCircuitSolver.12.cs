@@ -1,0 +1,6 @@
+namespace QuareTro
+{
+    public partial class BaseCircuitSolver
+    {
+    }
+}
