@@ -286,7 +286,7 @@ namespace LCC_Calculations
                
             // The exhaust humidity ratio is taken as the supply value plus 1 g/kg.
             xea = xsa + 0.001f;
-            float phi = ((float)Math.Log(humsa / 100d) + (17.27f * t) / (237.3f * t)) / 17.27f;
+            float phi = ((float)Math.Log(humsa / 100d) + (17.27f * t) / (237.3f + t)) / 17.27f;
             tdsa = 273.3f * phi / (1 - phi);
 
             // Air density from the ideal gas law at standard pressure. At 20 C this is 101325 /
@@ -411,7 +411,7 @@ namespace LCC_Calculations
             {
                 subtr = tdsa + 0.5f;
                 calculatePhre(t, hum);
-                phreD = phre * (((float)topN) / 4380.0f);
+                phreN = phre * (((float)topN) / 4380.0f);
             }
             else
                 subtr = tsa - 1.0f;

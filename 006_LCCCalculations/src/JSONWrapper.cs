@@ -59,7 +59,7 @@ namespace LCC_Calculations
                     }
 
                     
-                    String filename = path + "\\Locations\\" + itemL.Location;
+                    String filename = Path.Combine(path, "Locations", itemL.Location);
                     
                     //Check if the file exists
                     if (File.Exists(filename))
@@ -83,9 +83,9 @@ namespace LCC_Calculations
                                 tempWN.humidity = new float[12][][];
                                 for (int i = 0; i < 12; i++)
                                 {
-                                    tempWN.temp[i] = new float[31][];
-                                    tempWN.humidity[i] = new float[31][];
-                                    for (int j = 0; j < 31; j++)
+                                    tempWN.temp[i] = new float[DateTime.DaysInMonth(2001, i + 1)][];
+                                    tempWN.humidity[i] = new float[tempWN.temp[i].Length][];
+                                    for (int j = 0; j < tempWN.temp[i].Length; j++)
                                     {
                                         tempWN.temp[i][j] = new float[24];
                                         tempWN.humidity[i][j] = new float[24];
