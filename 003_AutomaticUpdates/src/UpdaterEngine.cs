@@ -27,13 +27,13 @@ namespace AutomaticUpdates {
 
     private string SelfExeName {
       get {
-        return Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location);
+        return Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().Location);
       }
     }
 
     private string SelfDir {
       get {
-        return Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+        return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
       }
     }
 
@@ -172,7 +172,7 @@ namespace AutomaticUpdates {
 
         string zipper = Path.Combine(vmFolder, "7za.exe");
         string vmExe = Path.Combine(vmFolder, settings.ExecutableName + ".exe");
-        string postSetupBat = settings.PostSetupBat.ToString();
+        string postSetupBat = settings.PostSetupBat;
         string sourceVmExe = Path.Combine(tmpFolder, settings.ExecutableName + ".exe");
 
         Process proc = Process.Start(

@@ -9,7 +9,7 @@ namespace AutomaticUpdates {
         return Environment.GetEnvironmentVariable(
           "ZalnevexV5LocalXml",
           EnvironmentVariableTarget.Machine
-        );
+        ) ?? Environment.GetEnvironmentVariable("ZalnevexV5LocalXml");
       }
     }
 
@@ -18,7 +18,7 @@ namespace AutomaticUpdates {
         return Environment.GetEnvironmentVariable(
           "ZalnevexV5RemoteXml",
           EnvironmentVariableTarget.Machine
-        );
+        ) ?? Environment.GetEnvironmentVariable("ZalnevexV5RemoteXml");
       }
     }
 
@@ -27,7 +27,7 @@ namespace AutomaticUpdates {
         return Environment.GetEnvironmentVariable(
           "ZalnevexV5PostSetupBat",
           EnvironmentVariableTarget.Machine
-        );
+        ) ?? Environment.GetEnvironmentVariable("ZalnevexV5PostSetupBat");
       }
     }
 
