@@ -23,7 +23,7 @@ namespace AlvaNix
             double finnedLength,
             double maxCircuitLength,
             bool isSameSideHeaders,
-            bool isBalancedCircuitsOnly)
+            bool isBalancedCircuitsOnly = false)
         {
             // The lengths arrive in millimeters and are compared in meters. Only their ratio
             // matters, so mixed units would distort the limit test.

@@ -1138,7 +1138,7 @@ namespace AlvaNix
         }
 
         public static int GetTubesNumber(double overallHeight, double finnedLength,
-                                         double tubePitch, double weight, DripTrayType dripTrayType, bool isInclinedPack, double returingPipeOD)
+                                         double tubePitch, double weight, DripTrayType dripTrayType, bool isInclinedPack = false, double returingPipeOD = 0)
         {
             var (leftCoverBoxIntraxis, rightCoverBoxIntraxis) = GetShouldersFoldersLength(finnedLength, weight, dripTrayType, isInclinedPack, returingPipeOD);
             // The 0.0001 nudge keeps an exact division from flooring one tube short through

@@ -1,7 +1,6 @@
 namespace AlvaNix
 {
     using System;
-    using ZALRIROResources.Documents;
     using System.Collections.Generic;
     using System.Linq;
 

@@ -1,4 +1,3 @@
-using AlvaNix.Pickling.Data;
 
 namespace AlvaNix
 {

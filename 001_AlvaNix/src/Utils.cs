@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Diagnostics;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
@@ -7,11 +8,17 @@ namespace AlvaNix
 {
     public static class Utils
     {
+        public const double HOUR_TO_SECOND = 3600.0;
+        public const double KW_TO_W = 1000.0;
+        public const double BAR_TO_PA = 100000.0;
+        public const double OneBar = BAR_TO_PA;
+        public const double FlowRatePrecision = 1e-6;
+
         /// <summary>
         /// Two nulls are similar; a null and a value never are. The threshold bound is inclusive.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static bool AreSimilar(decimal? d1, decimal? d2, decimal threshold = 0.01M)
+        public static bool AreSimilar(this decimal? d1, decimal? d2, decimal threshold = 0.01M)
         {
             // if both nullable hold values, return the evaluation of their values
             if (d1 is not null && d2 is not null)
@@ -26,7 +33,7 @@ namespace AlvaNix
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static bool AreSimilar(double d1, double d2, double threshold = 0.01, bool isInfinitySimilar = true, bool isNaNSimilar = true)
+        public static bool AreSimilar(this double d1, double d2, double threshold = 0.01, bool isInfinitySimilar = true, bool isNaNSimilar = true)
         {
             // Infinity minus infinity is NaN, and NaN fails every comparison, so the first test
             // never matches these cases. IsInfinity ignores sign, so +∞ and −∞ count as similar.
@@ -35,8 +42,22 @@ namespace AlvaNix
                 || (isNaNSimilar && double.IsNaN(d1) && double.IsNaN(d2));
         }
 
+        /// <summary>
+        /// Same test as above; when the values are not similar, the relative and/or absolute
+        /// percentage difference is written to the trace.
+        /// </summary>
+        public static bool AreSimilar(this double d1, double d2, double threshold, bool reportRelPercDiff, bool reportAbsPercDiff, bool isInfinitySimilar = true, bool isNaNSimilar = true)
+        {
+            bool similar = AreSimilar(d1, d2, threshold, isInfinitySimilar, isNaNSimilar);
+            if (!similar && reportRelPercDiff)
+                Trace.WriteLine($"AreSimilar({d1}, {d2}): relative difference {100.0 * Math.Abs(d1 - d2) / Math.Max(Math.Abs(d1), Math.Abs(d2))}%");
+            if (!similar && reportAbsPercDiff)
+                Trace.WriteLine($"AreSimilar({d1}, {d2}): absolute difference {100.0 * Math.Abs(d1 - d2)}%");
+            return similar;
+        }
+
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static bool IsBetween(double value, double min, double max, double threshold = 0.01)
+        public static bool IsBetween(this double value, double min, double max, double threshold = 0.01)
         {
             // Both bounds are widened by threshold. With min 0, max 10 and the default 0.01,
             // 10.005 passes and 10.02 does not.
@@ -426,7 +447,7 @@ namespace AlvaNix
         /// <returns>
         /// True if reader includes column, false otherwise.
         /// </returns>
-        public static bool HasColumn(IDataReader dr, string columnName)
+        public static bool HasColumn(this IDataReader dr, string columnName)
         {
             // Linear scan using invariant culture, ignoring case; the first match returns. A null
             // dr throws NullReferenceException.
@@ -446,7 +467,7 @@ namespace AlvaNix
         /// <typeparam name="T">The target type to convert value to.</typeparam>
         /// <param name="value">The value to convert.</param>
         /// <returns>Converts the type into the target type, if null values are found they are converted to the target type's default.</returns>
-        public static T ConvertTo<T>(object value)
+        public static T ConvertTo<T>(this object value)
         {
             // Without a default, null or DBNull into a non-nullable value type throws. An empty
             // string into a non-string type throws InvalidCastException.
@@ -460,7 +481,7 @@ namespace AlvaNix
         /// <param name="value">The value to convert.</param>
         /// <param name="defaultValue">The default to set if value cannot be converted.</param>
         /// <returns>Converts the type into the target type, if null values are found they are converted to the target type's default.</returns>
-        public static T ConvertTo<T>(object value, T defaultValue)
+        public static T ConvertTo<T>(this object value, T defaultValue)
         {
             // defaultValue covers only null, DBNull and the empty string. A value that fails
             // conversion still throws from Convert.

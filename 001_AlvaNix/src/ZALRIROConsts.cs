@@ -1,11 +1,31 @@
+using System.Collections.Generic;
+
 namespace AlvaNix
 {
     /// <summary>
     /// These are const, so their values are compiled into callers, and callers must be rebuilt
     /// after a change.
     /// </summary>
-    public static class ZALRIROConsts
+    public static class Consts
     {
+        /// <summary>
+        /// Whether the data manager keeps a local cache of the reference database.
+        /// </summary>
+        public const bool USE_DB_CACHE = false;
+
+        /// <summary>
+        /// The PED categories a unit can take under each governing law.
+        /// </summary>
+        public static readonly IReadOnlyDictionary<GoverningLaws, IEnumerable<PedCategory>> PED_CATEGORIES_BY_GOVERNING_LAW =
+            new Dictionary<GoverningLaws, IEnumerable<PedCategory>>
+            {
+                { GoverningLaws.None, new[] { PedCategory.NotApplicable } },
+                { GoverningLaws.Asme, new[] { PedCategory.NotApplicable } },
+                { GoverningLaws.Ped, new[] { PedCategory.Art4_3, PedCategory.ClassI, PedCategory.ClassII, PedCategory.ClassIII, PedCategory.ClassIV } },
+                { GoverningLaws.Ped | GoverningLaws.Asme, new[] { PedCategory.Art4_3, PedCategory.ClassI, PedCategory.ClassII, PedCategory.ClassIII, PedCategory.ClassIV } },
+                { GoverningLaws.ItModuleD, new[] { PedCategory.Art4_3, PedCategory.ClassI, PedCategory.ClassII, PedCategory.ClassIII, PedCategory.ClassIV } },
+            };
+
         public const GeometryType DEFAULT_GEOMETRY = GeometryType.P40;
 
         public const GeometryType DEFAULT_BIPHASE_GEOMETRY = GeometryType.P25;

@@ -59,8 +59,7 @@ namespace DalviLio
                 calcType = args[4].ToUpper();
             }
 
-            // An unknown mode falls through with no output; the three steam modes currently do
-            // nothing.
+            // An unknown mode falls through with no output.
             switch (calcType)
             {
                 case "CALCULATEHEF2E":
@@ -184,23 +183,73 @@ namespace DalviLio
 
         private static void RunCalculateDiphusairBoiler(string pwd, string dataFilePath, string xmlDataInPath, string xmlDataOutPath)
         {
+            RunCalculateDiphusair<DiphusairDataInBoiler, DiphusairDataOutBoiler>(pwd, dataFilePath, xmlDataInPath, xmlDataOutPath, CreateSteamCalcDataInObjectForBoiler, SaveBoilerDiphusairDataOut);
         }
 
         private static void RunCalculateDiphusairElectric(string pwd, string dataFilePath, string xmlDataInPath, string xmlDataOutPath)
         {
+            RunCalculateDiphusair<DiphusairDataInElectric, DiphusairDataOutElectric>(pwd, dataFilePath, xmlDataInPath, xmlDataOutPath, CreateSteamCalcDataInObjectForElectric, SaveElectricDiphusairDataOut);
         }
 
         private static void RunCalculateDiphusairHeatExchanger(string pwd, string dataFilePath, string xmlDataInPath, string xmlDataOutPath)
         {
+            RunCalculateDiphusair<DiphusairDataInHeatExchanger, DiphusairDataOutHeatExchanger>(pwd, dataFilePath, xmlDataInPath, xmlDataOutPath, CreateSteamCalcDataInObjectForHeatExchanger, SaveHeatExchangerDiphusairDataOut);
         }
 
+        private static void RunCalculateDiphusair<TIn, TOut>(string pwd, string dataFilePath, string xmlDataInPath, string xmlDataOutPath,
+            Func<TIn, SteamCalculator, TOut, SteamCalcDataIn> createSteamCalcDataIn, Action<TOut, SteamCalcDataOut> saveDataOut)
+            where TIn : DiphusairDataInBase where TOut : DiphusairDataOutBase, new()
+        {
+            ShowLog("Intentando leer archivo de entrada.");
+            try
+            {
+                var myDataIn = XmlDeserializeObjectFromFile(typeof(TIn), xmlDataInPath) as TIn;
+                if (myDataIn == null) return;
+
+                // The output starts as the input's same-named fields (conditions, kind and options).
+                var dOut = myDataIn.HmsMapProperties<TOut>();
+                var c = new SteamCalculator(pwd, dataFilePath);
+                var steamCalcDataIn = createSteamCalcDataIn(myDataIn, c, dOut);
+                if (steamCalcDataIn != null)
+                {
+                    var candidates = FilterSteamCalcDataInListByModelAndTubeSpacing(c.GetSteamCalcDataInList(steamCalcDataIn), myDataIn.HumidifierModel, myDataIn.TubeSpacing);
+                    var r = c.Calculate(candidates);
+                    if (r.ErrorCode != 0)
+                    {
+                        dOut.SetError(r.ErrorCode, r.ErrorDescription);
+                    }
+                    else
+                    {
+                        SetOptionals(myDataIn, r);
+                        SaveCommonDiphusairDataOut(dOut, r, r.Price + r.OptionsPrice);
+                        saveDataOut(dOut, r);
+                    }
+                }
+                XmlSerializeObjectToFile(dOut, xmlDataOutPath);
+            }
+            catch (Exception e)
+            {
+                var errData = new TOut();
+                errData.SetError(-1, e.Message);
+                XmlSerializeObjectToFile(errData, xmlDataOutPath);
+            }
+        }
+
+        /// <summary>
+        /// An empty model or a tube spacing of -1 leaves the list unfiltered on that count.
+        /// </summary>
         private static System.Collections.Generic.IEnumerable<SteamCalcDataIn> FilterSteamCalcDataInListByModelAndTubeSpacing(System.Collections.Generic.IEnumerable<SteamCalcDataIn> fullList, string desiredModel, int desiredTubeSpacing)
         {
-            return null;
+            return fullList.Where(s => (string.IsNullOrEmpty(desiredModel) || s.Model == desiredModel) && (desiredTubeSpacing == -1 || s.TubeSpacing == desiredTubeSpacing)).ToList();
         }
 
         private static SteamCalcDataIn CreateSteamCalcDataInObjectCommon(DiphusairDataInBase myDataIn, SteamCalculator c, DiphusairDataOutBase dOut)
         {
+            var steamCalcDataIn = myDataIn.HmsMapProperties<SteamCalcDataIn>();
+            steamCalcDataIn.Kind = myDataIn.GetType().Name.Substring("DiphusairDataIn".Length);
+            var errorCode = c.SetLoad(steamCalcDataIn, out var errorDescription);
+            if (errorCode == 0) return steamCalcDataIn;
+            dOut.SetError(errorCode, errorDescription);
             return null;
         }
         private static SteamCalcDataIn CreateSteamCalcDataInObjectForBoiler(DiphusairDataInBoiler myDataIn, SteamCalculator c, DiphusairDataOutBoiler dOut)
@@ -209,7 +258,7 @@ namespace DalviLio
             // A null common object stops the boiler setup at once.
             if (steamCalcDataIn == null) return null;
 
-            return null;
+            return steamCalcDataIn;
         }
         private static SteamCalcDataIn CreateSteamCalcDataInObjectForElectric(DiphusairDataInElectric myDataIn, SteamCalculator c, DiphusairDataOutElectric dOut)
         {
@@ -227,17 +276,45 @@ namespace DalviLio
 
         private static void SetOptionals(DiphusairDataInBase myDataIn, SteamCalcDataOut r)
         {
+            // Each option asked for (code other than 0) adds its catalogue price.
+            r.OptionsPrice = r.OptionPrices.Where(o => (int)typeof(DiphusairDataInBase).GetProperty("Option" + o.Key).GetValue(myDataIn) != 0).Sum(o => o.Value);
         }
 
         private static void SaveCommonDiphusairDataOut(DiphusairDataOutBase dOut, SteamCalcDataOut r, double totalPrice)
         {
+            dOut.ProductCode = r.ProductCode;
+            dOut.DiphusairType = r.DiphusairType;
+            dOut.AbsorptionDistance = r.AbsorptionDistance;
+            dOut.Airflow = r.Airflow;
+            dOut.AirPressureDrop = r.AirPressureDrop;
+            dOut.AirVelocity = r.AirVelocity;
+            dOut.LoadValueKgph = r.LoadValueKgph;
+            dOut.LoadValueWithCondensatesKgph = r.LoadValueWithCondensatesKgph;
+            dOut.TemperatureIncrease = r.TemperatureIncrease;
+            dOut.InletWetBulbTemp = r.InletWetBulbTemp;
+            dOut.InletRelativeHumidity = r.InletRelativeHumidity;
+            dOut.InletAbsoluteHumidity = r.InletAbsoluteHumidity;
+            dOut.OutletRelativeHumidity = r.OutletRelativeHumidity;
+            dOut.OutletAbsoluteHumidity = r.OutletAbsoluteHumidity;
+            dOut.OutletDryBulbTemp = r.OutletDryBulbTemp;
+            dOut.OutletWetBulbTemp = r.OutletWetBulbTemp;
+            dOut.FilterCode = r.FilterCode;
+            dOut.DimA1 = r.DimA1;
+            dOut.DimA2 = r.DimA2;
+            dOut.DimB1 = r.DimB1;
+            dOut.DimB2 = r.DimB2;
+            dOut.DimB3 = r.DimB3;
+            dOut.DimB4 = r.DimB4;
+            dOut.TotalPrice = totalPrice;
         }
         private static void SaveBoilerDiphusairDataOut(DiphusairDataOutBoiler dOut, SteamCalcDataOut r)
         {
+            dOut.ValveKitCode = r.ValveKitCode;
         }
         private static void SaveElectricDiphusairDataOut(DiphusairDataOutElectric dOut, SteamCalcDataOut r)
         {
-            // Placeholders keep each text field present and non-empty in the serialized result.
+            // Placeholders keep each text field present and non-empty in the serialized result;
+            // the selected generator's values replace them below, the wall-mounted fan unit stays "-".
             dOut.SteamGeneratorModel = "-";
             dOut.SteamGeneratorFuse = "-";
             dOut.SteamGeneratorVoltage = "-";
@@ -247,10 +324,38 @@ namespace DalviLio
             dOut.SteamGeneratorCondensateHoseConnection = "-";
             dOut.SteamGeneratorWaterSupply = "-";
             dOut.SteamGeneratorFanUnitWallMounted = "-";
+            dOut.SteamGeneratorModel = r.SteamGeneratorModel;
+            dOut.SteamGeneratorFuse = r.SteamGeneratorFuse;
+            dOut.SteamGeneratorVoltage = r.SteamGeneratorVoltage;
+            dOut.SteamGeneratorFamily = r.SteamGeneratorFamily;
+            dOut.SteamGeneratorControlVoltage = r.SteamGeneratorControlVoltage;
+            dOut.SteamGeneratorSteamHoseConnection = r.SteamGeneratorSteamHoseConnection;
+            dOut.SteamGeneratorCondensateHoseConnection = r.SteamGeneratorCondensateHoseConnection;
+            dOut.SteamGeneratorWaterSupply = r.SteamGeneratorWaterSupply;
+            dOut.SteamGeneratorQuantity = r.SteamGeneratorQuantity;
+            dOut.SteamGeneratorSteamOutput = r.SteamGeneratorSteamOutput;
+            dOut.SteamGeneratorElectricalPower = r.SteamGeneratorElectricalPower;
+            dOut.SteamGeneratorCurrentConsumption = r.SteamGeneratorCurrentConsumption;
+            dOut.SteamGeneratorNumberOfSteamCylinders = r.SteamGeneratorNumberOfSteamCylinders;
+            dOut.SteamGeneratorNumberOfHeaters = r.SteamGeneratorNumberOfHeaters;
+            dOut.SteamGeneratorEmptyWeight = r.SteamGeneratorEmptyWeight;
+            dOut.SteamGeneratorOperationalWeight = r.SteamGeneratorOperationalWeight;
+            dOut.SteamGeneratorHeight = r.SteamGeneratorHeight;
+            dOut.SteamGeneratorWidth = r.SteamGeneratorWidth;
+            dOut.SteamGeneratorDepth = r.SteamGeneratorDepth;
+            dOut.SteamInletsNumber = r.SteamInletsNumber;
+            dOut.SteamInletsDiameter = r.SteamInletsDiameter;
+            dOut.SteamHoseCondensateKgph = r.SteamHoseCondensateKgph;
         }
         private static void SaveHeatExchangerDiphusairDataOut(DiphusairDataOutHeatExchanger dOut, SteamCalcDataOut r)
         {
-            
+            dOut.HeatExchangerProductCode = r.HeatExchangerProductCode;
+            dOut.AscQintLperMin = r.AscQintLperMin;
+            dOut.AscMextKgPerH = r.AscMextKgPerH;
+            dOut.AscDpKpa = r.AscDpKpa;
+            dOut.AscDt = r.AscDt;
+            dOut.VxVworkingPressureKpaG = r.VxVworkingPressureKpaG;
+            dOut.VxVsteamKgPerH = r.VxVsteamKgPerH;
         }
         #endregion
         #region Generic Functions

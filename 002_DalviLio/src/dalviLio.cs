@@ -572,10 +572,10 @@ IsVDI = sourceDataOut.IsVdi();
 }
 }
 /// <summary>
-/// Input holder for steam humidifier sizing. It carries only the project Guid, and no other input
-/// is defined in this type.
+/// Input holder for steam humidifier sizing. The project Guid is here; the other inputs are in
+/// SteamCalculator.cs.
 /// </summary>
-class SteamCalcDataIn
+partial class SteamCalcDataIn
 {
 /// <summary>
 /// Identificador do projeto. Permite obter os valores de saída do dimensionamento.
@@ -583,10 +583,9 @@ class SteamCalcDataIn
 public string Guid { get; set; }
 }
 /// <summary>
-/// Carries only a project Guid. It has no calculation members, so any steam sizing logic has to
-/// live elsewhere.
+/// Carries the project Guid; the steam sizing members are in SteamCalculator.cs.
 /// </summary>
-class SteamCalculator
+partial class SteamCalculator
 {
 /// <summary>
 /// Identificador do projeto. Permite obter os valores de saída do dimensionamento.
@@ -594,10 +593,10 @@ class SteamCalculator
 public string Guid { get; set; }
 }
 /// <summary>
-/// Output holder for steam sizing. Like the input type, it carries only the project Guid that is
-/// used to retrieve the sizing outputs.
+/// Output holder for steam sizing. The project Guid used to retrieve the sizing outputs is here;
+/// the outputs are in SteamCalculator.cs.
 /// </summary>
-class SteamCalcDataOut
+partial class SteamCalcDataOut
 {
 /// <summary>
 /// Identificador do projeto. Permite obter os valores de saída do dimensionamento.

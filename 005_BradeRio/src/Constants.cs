@@ -167,7 +167,7 @@ namespace BradeRio
         INCORRECT_MODEL_COLLECTOR_CONNECTION = 407,
         INCORRECT_MODEL_AIR_REMOVAL_CONNECTION = 408,
         INCORRECT_MODEL_DN_CONNECTION = 409,
-        INCORRECT_MODEL_TYPE = 410,
+        INCORRECT_MODEL_COIL_TYPE = 410,
         INCORRECT_MODEL_COLLECTOR_CONNECTION_FOR_1CYCLE = 411,
 
         // 1000 and onwards are warnings
@@ -229,5 +229,69 @@ namespace BradeRio
         WATER_COOLER_DEFAULT = 1,
         WATER_HEATER_AVS = 1000,
         WATER_HEATER_MANUAL = 2000
+    }
+
+    /// <summary>
+    /// Warning codes of the heater validator; the values are the ERRORS warning codes the cooler
+    /// validator adds as numbers.
+    /// </summary>
+    public enum WARNINGS
+    {
+        MAX_AIR_PRESSURE_DROP_REACHED = 1000,
+        MAX_INLET_AIR_VELOCITY_REACHED = 1001,
+        MAX_WATER_PRESSURE_DROP_REACHED = 1002,
+        LESS_OUTLET_AIR_TEMPERATURE_THAN_REQUESTED = 1005,
+        MORE_CAPACITY_THAN_DESIRED = 1007,
+        LESS_CAPACITY_THAN_DESIRED = 1008
+    }
+
+    /// <summary>
+    /// Geometry and input limits (mm, m³/h) and the settings (cfg) of the services.
+    /// </summary>
+    public static class Constants
+    {
+        /// <summary>
+        /// Loaded from tenant_config.json beside the assembly; without that file the defaults stay
+        /// and cfg_loaded is false.
+        /// </summary>
+        public static TenantConfig cfg = LoadConfig();
+
+        public const string CONFIG_FILE = "tenant_config.json";
+
+        private static TenantConfig LoadConfig()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Constants).Assembly.Location), CONFIG_FILE);
+            if (!System.IO.File.Exists(path))
+            {
+                return new TenantConfig();
+            }
+            TenantConfig config = Newtonsoft.Json.JsonConvert.DeserializeObject<TenantConfig>(System.IO.File.ReadAllText(path));
+            config.cfg_loaded = true;
+            return config;
+        }
+
+        public const int EXTRA_LENGTH = 35;
+
+        public const int MIN_ROWS = 1;
+        public const int MAX_ROWS = 12;
+        public const int MIN_FLOWCYCLES = 1;
+        public const int MAX_FLOWCYCLES = 140;
+
+        public const int MIN_INNER_HEIGHT = 200;
+        public const int MAX_INNER_HEIGHT = 1500;
+        public const int MIN_OUTTER_HEIGHT = 203;
+        public const int MAX_OUTTER_HEIGHT = 1503;
+        public const int MIN_INNER_LENGTH = 200;
+        public const int MAX_OUTTER_LENGTH = 3000;
+
+        public const double MIN_AIR_FLOW_RATE = 100;
+
+        public const string EMPTY_MODEL_STRING = "";
+
+        public static readonly double[] ALLOWED_PLATE_THICKNESS = new double[] { 0.1, 0.12, 0.15, 0.2 };
+
+        public static readonly double[] ALLOWED_FIN_PITCH_WH = new double[] { 1.8, 1.9, 2, 2.1, 2.2, 2.3, 2.4, 2.5, 2.6, 2.7, 2.8, 2.9, 3, 3.1, 3.2, 3.3, 3.4, 3.5, 3.6, 3.7, 3.8, 3.9, 4, 4.1, 4.2, 4.3, 4.4, 4.5, 4.6, 4.7, 4.8, 4.9, 5, 5.1, 5.2, 5.3, 5.4, 5.5, 5.6, 5.7, 5.8, 5.9, 6 };
+
+        public static readonly double[] ALLOWED_FIN_PITCH_WC = new double[] { 2, 2.1, 2.2, 2.3, 2.4, 2.5, 2.6, 2.7, 2.8, 2.9, 3, 3.1, 3.2, 3.3, 3.4, 3.5, 3.6, 3.7, 3.8, 3.9, 4, 4.1, 4.2, 4.3, 4.4, 4.5, 4.6, 4.7, 4.8, 4.9, 5, 5.1, 5.2, 5.3, 5.4, 5.5, 5.6, 5.7, 5.8, 5.9, 6 };
     }
 }

@@ -66,7 +66,7 @@ namespace BradeRio
             // The default file sits beside the SQLite library assembly, while the password
             // variants resolve beside the executing assembly.
             String location = typeof(SQLiteConnection).Assembly.Location;
-            String debugFile = location.Split('\\').Last();
+            String debugFile = location.Split('\\', '/').Last();
 
             String debugLocation = location.Replace(debugFile, "");
 
@@ -81,7 +81,7 @@ namespace BradeRio
             }
             UriBuilder uri = new UriBuilder(Assembly.GetExecutingAssembly().CodeBase);
             string path = Uri.UnescapeDataString(uri.Path);
-            return "Data Source = " + System.IO.Path.GetDirectoryName(path) + "\\coils.sqlite; Version = 3; Pooling=true; Max Pool Size=100; Read Only=False; Password = " + ABC + BBB + ";";
+            return "Data Source = " + System.IO.Path.GetDirectoryName(path) + System.IO.Path.DirectorySeparatorChar + "coils.sqlite; Version = 3; Pooling=true; Max Pool Size=100; Read Only=False; Password = " + ABC + BBB + ";";
         }
 
         public String getDataBaseLocationNoPassword()
@@ -92,7 +92,7 @@ namespace BradeRio
             }
             UriBuilder uri = new UriBuilder(Assembly.GetExecutingAssembly().CodeBase);
             string path = Uri.UnescapeDataString(uri.Path);
-            return "Data Source = " + System.IO.Path.GetDirectoryName(path) + "\\coils_UNENCRYPTED.sqlite; Version = 3; Pooling=true; Max Pool Size=100; Read Only=False;";
+            return "Data Source = " + System.IO.Path.GetDirectoryName(path) + System.IO.Path.DirectorySeparatorChar + "coils_UNENCRYPTED.sqlite; Version = 3; Pooling=true; Max Pool Size=100; Read Only=False;";
         }
 
         public String getDataBaseLocationPasswordWrite()
@@ -104,7 +104,7 @@ namespace BradeRio
 
 
             String location = typeof(SQLiteConnection).Assembly.Location;
-            String debugFile = location.Split('\\').Last();
+            String debugFile = location.Split('\\', '/').Last();
 
             String debugLocation = location.Replace(debugFile, "");
 

@@ -17,7 +17,7 @@ namespace BradeRio
         public Updates()
         {
             string databasePath = typeof(System.Data.SQLite.SQLiteConnection).Assembly.Location;
-            var splitter = databasePath.Split('\\');
+            var splitter = databasePath.Split('\\', '/');
             string database = splitter.Last();
             this.DataBaseLocation = databasePath.Replace(database, "");
         }
@@ -152,7 +152,7 @@ namespace BradeRio
             try
             {
                 string databasePath = typeof(System.Data.SQLite.SQLiteConnection).Assembly.Location;
-                var splitter = databasePath.Split('\\');
+                var splitter = databasePath.Split('\\', '/');
                 string database = splitter.Last();
                 string DataBaseLocation = databasePath.Replace(database, "");
 

@@ -50,12 +50,12 @@ namespace SolleVioWrapper
             MethodInfo DBSetter = inType.GetMethod("SetDatabasePath");
             if(DBSetter == null)
             {
-                return 11;
+                return 10;
             }
             DBSetter.Invoke(HRObject, new Object[] { dllPath });
             if (Meth == null)
             {
-                return 10;
+                return 11;
             }
             parameter = new object[2];
             parameter[0] = inStr;

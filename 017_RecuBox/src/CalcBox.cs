@@ -61,7 +61,7 @@ namespace RecuBox
             if (Result != null)
                 To_PLT = Conversions.ToInteger(Result[0][0]);
 
-            ModInterfaccia.IPLTCalc = (PLT_CALCLib.Piastre)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("27532b39-0f0a-4037-8c64-fd52d4c6c9a8")));
+            ModInterfaccia.IPLTCalc = (PLT_CALCLib.Piastre)Activator.CreateInstance(typeof(PLT_CALCLib.Piastre));
 
 
             if (Qinit == 0.0)
@@ -363,7 +363,7 @@ namespace RecuBox
                 ModInterfaccia.dataInp.PLT_ROTA = Conversions.ToInteger(Math.Round(dInp[0]));
 
                 if (Operators.ConditionalCompareObjectEqual(ModInterfaccia.dataInp.PLT_ROTA, ModConst.CALC_PIASTRE, false))
-                    ModInterfaccia.IPLTCalc = (PLT_CALCLib.Piastre)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("27532b39-0f0a-4037-8c64-fd52d4c6c9a8")));
+                    ModInterfaccia.IPLTCalc = (PLT_CALCLib.Piastre)Activator.CreateInstance(typeof(PLT_CALCLib.Piastre));
 
 
 

@@ -3,7 +3,6 @@ using System.Data.SqlClient;
 using System.Runtime.Caching;
 using Microsoft.VisualBasic;
 using PLT_CALCLib;
-using RotaRecup;
 using Microsoft.VisualBasic.CompilerServices;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -67,7 +66,7 @@ namespace RecuBox
             ref double dPrice, ref string sOut)
         {
             //Prima Pulisco l'oggetto calcolatore
-            ModInterfaccia.IPLTCalc = (Piastre)(Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("27532B39-0F0A-4037-8C64-FD52D4C6C9A8"))));
+            ModInterfaccia.IPLTCalc = (Piastre)(Activator.CreateInstance(typeof(Piastre)));
 
             int iRet;
             int kMat = 0, kMod = 0, kSerie = 0, kSerieForPrice = 0;

@@ -131,7 +131,7 @@ namespace RecuBox
 			MyMtx[global::Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(ModConst.GR_AUSTRIA)] = "0;      135;    1;  5;  106;        1.05;       1.3125";
 			MyMtx[global::Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(ModConst.GR_SVIZZERA)] = "6;      1200;   1;  6;  900;        1.05;       1.3125";
 			MyMtx[global::Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(ModConst.GR_FRANCIA_PD)] = "0;      290;    2;  7;  220;        2.3625;     1.26";
-			MyMtx[global::Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(ModConst.GR_FRANCIA_AERTH)] = "0;      290;    2;  7;  220;        1.05;       1.4175";
+			MyMtx[global::Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(ModConst.GR_FRANCIA_SOLVIRIA)] = "0;      290;    2;  7;  220;        1.05;       1.4175";
 			MyMtx[global::Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(ModConst.GR_DANIMARCA)] = "8;      250;    2;  8;  220;        1.05;       1.4175";
 			MyMtx[global::Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(ModConst.GR_NORVEGIA_AGENTE)] = "0;      290;    1;  7;  220;        2.3625;     1.26";
 			MyMtx[global::Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(ModConst.GR_NORVEGIA_CLIENTI)] = "9;     230;    2;  9;  185;        1.155;      1.4175";

@@ -537,7 +537,7 @@ namespace RecuBox
             else if (Uguale(k_gruppo, ModConst.GR_GERMANIA)) sGruppo = "G";
             else if (Uguale(k_gruppo, ModConst.GR_AUSTRIA)) sGruppo = "A";
             else if (Uguale(k_gruppo, ModConst.GR_SVIZZERA)) sGruppo = "H";
-            else if (Uguale(k_gruppo, ModConst.GR_FRANCIA_PD) || Uguale(k_gruppo, ModConst.GR_FRANCIA_AERTH)) sGruppo = "F";
+            else if (Uguale(k_gruppo, ModConst.GR_FRANCIA_PD) || Uguale(k_gruppo, ModConst.GR_FRANCIA_SOLVIRIA)) sGruppo = "F";
             else if (Uguale(k_gruppo, ModConst.GR_DANIMARCA) || Uguale(k_gruppo, ModConst.GR_DANIMARCA_EURO)) sGruppo = "K";
             else if (Uguale(k_gruppo, ModConst.GR_NORVEGIA_AGENTE) || Uguale(k_gruppo, ModConst.GR_NORVEGIA_CLIENTI) || Uguale(k_gruppo, ModConst.GR_NORVEGIA_EURO)) sGruppo = "N";
             else if (Uguale(k_gruppo, ModConst.GR_SVEZIA_AGENTE) || Uguale(k_gruppo, ModConst.GR_SVEZIA_CLIENTI) || Uguale(k_gruppo, ModConst.GR_SVEZIA_EURO)) sGruppo = "S";

@@ -303,9 +303,8 @@ namespace RecuBox
         //*********************************************************************
         public cDB()
         {
-            // The connection is created without a connection string and stays closed until
-            // ConnectDB succeeds. Every query method depends on it being open.
-            conn = new OleDbConnection();
+            // The connection is created by ConnectDB once the database file is there, and stays
+            // closed until ConnectDB succeeds. Every query method depends on it being open.
         }
         //*********************************************************************
         public string ConnectDB(string Path_DB, string Password = "")
@@ -320,6 +319,10 @@ namespace RecuBox
                 // database is opened with no password key.
                 if (Password != "") strConn += "Jet OLEDB:Database Password=" + Password + ";";
 
+                // A missing file fails here as Jet's Open would (no OleDb object is made without
+                // it: Mono's OleDb classes throw even from their finalizers).
+                if (!System.IO.File.Exists(Path_DB)) throw new System.IO.FileNotFoundException(Path_DB);
+                if (conn == null) conn = new OleDbConnection();
                 // ADO.NET refuses to change ConnectionString on an open connection. Calling this
                 // method a second time while connected lands in the catch block and returns KO.
                 conn.ConnectionString = strConn;
@@ -368,6 +371,7 @@ namespace RecuBox
                 string[][] Matrice = null;
                 int i = 0;
 
+                if (conn == null) return null;   // never connected: the database can't be read
                 OleDbCommand cmd = new OleDbCommand(SQL, conn);
                 OleDbDataReader dr;
 

@@ -409,9 +409,9 @@ namespace ELTERIA.Zenvono
             double _GG, _NN;
             if (Common.XFLD.q < 0.01)
             {
-                double ReL = Common.XFLD.G * Common.HXDATA.di / Common.XFLD.muL;
-                double PrL = Common.XFLD.muL * Common.XFLD.CpL / Common.XFLD.lamL;
-                return 0.023 * Math.Pow(ReL, 0.8) * Math.Pow(PrL, 0.4) * Common.XFLD.lamL / Common.HXDATA.di;
+                double ReL0 = Common.XFLD.G * Common.HXDATA.di / Common.XFLD.muL;
+                double PrL0 = Common.XFLD.muL * Common.XFLD.CpL / Common.XFLD.lamL;
+                return 0.023 * Math.Pow(ReL0, 0.8) * Math.Pow(PrL0, 0.4) * Common.XFLD.lamL / Common.HXDATA.di;
             }
             else if (Common.XFLD.q > 0.99)
             {

@@ -1,5 +1,4 @@
 using System;
-using ELTERIA.Rules;
 
 namespace ELTERIA.Zenvono
 {

@@ -1,6 +1,6 @@
 using System;
 
-using static ELTERIA.Common;
+using static ELTERIA.Zenvono.Common;
 
 namespace ELTERIA.Zenvono
 {
@@ -327,27 +327,27 @@ namespace ELTERIA.Zenvono
                     inlets_per_string[i, j].len = HXDATA.I_Pipe_Len[j];
                     // Uses roughly pi/4 times the bore squared as the flow area.
                     inlets_per_string[i, j].A = 0.78540425 * Math.Pow(inlets_per_string[i, j].di, 2.0);
-                    inlets_per_string[i, j].rho = pFLD.rhoL(HXDATA.T_fld_i, HXDATA.P_fld_i);
+                    inlets_per_string[i, j].rho = pFLD.rhoL(HXDATA.T_fld_i, HXDATA.P_fld_i, HXDATA.X_fld_i);
                 }
                 for (int j = 1; j <= NTW.n_of_outlets_per_string; j++)
                 {
                     outlets_per_string[i, j].di = HXDATA.dPipeo;
                     outlets_per_string[i, j].len = HXDATA.O_Pipe_Len[j];
                     outlets_per_string[i, j].A = 0.78540425 * Math.Pow(outlets_per_string[i, j].di, 2.0);
-                    outlets_per_string[i, j].rho = pFLD.rhoL(HXDATA.T_fld_o, HXDATA.P_fld_o);
+                    outlets_per_string[i, j].rho = pFLD.rhoL(HXDATA.T_fld_o, HXDATA.P_fld_o, HXDATA.X_fld_o);
                 }
 
                 for (int j = 1; j <= n_of_segs_in_per_string[i]; j++)
                 {
                     segs_in_per_string[i, j].di = HXDATA.dMi;
                     segs_in_per_string[i, j].A = 0.78540425 * Math.Pow(segs_in_per_string[i, j].di, 2.0);
-                    segs_in_per_string[i, j].rho = pFLD.rhoL(HXDATA.T_fld_i, HXDATA.P_fld_i);
+                    segs_in_per_string[i, j].rho = pFLD.rhoL(HXDATA.T_fld_i, HXDATA.P_fld_i, HXDATA.X_fld_i);
                 }
                 for (int j = 1; j <= n_of_segs_out_per_string[i]; j++)
                 {
                     segs_out_per_string[i, j].di = HXDATA.dMo;
                     segs_out_per_string[i, j].A = 0.78540425 * Math.Pow(segs_out_per_string[i, j].di, 2.0);
-                    segs_out_per_string[i, j].rho = pFLD.rhoL(HXDATA.T_fld_o, HXDATA.P_fld_o);
+                    segs_out_per_string[i, j].rho = pFLD.rhoL(HXDATA.T_fld_o, HXDATA.P_fld_o, HXDATA.X_fld_o);
                 }
             }
         }
@@ -446,35 +446,35 @@ namespace ELTERIA.Zenvono
                         inlets_per_string[i, j].mdot = DOT_PRODUCT(mdots, inlets_per_string[i, j].stream_vers, NTW.n_of_streams);
                         // Feed and drain pipes use the signed flow here, with no floor, unlike the
                         // manifold segments below.
-                        XFLD.Re = inlets_per_string[i, j].mdot / inlets_per_string[i, j].A * inlets_per_string[i, j].di / pFLD.muL(HXDATA.T_fld_i, HXDATA.P_fld_i);
-                        XFLD.Pr = pFLD.PrL(HXDATA.T_fld_i, HXDATA.P_fld_i);
+                        XFLD.Re = inlets_per_string[i, j].mdot / inlets_per_string[i, j].A * inlets_per_string[i, j].di / pFLD.muL(HXDATA.T_fld_i, HXDATA.P_fld_i, HXDATA.X_fld_i);
+                        XFLD.Pr = pFLD.PrL(HXDATA.T_fld_i, HXDATA.P_fld_i, HXDATA.X_fld_i);
                         inlets_per_string[i, j].f = fFLDFun();
                     }
                     for (int j = 1; j <= NTW.n_of_outlets_per_string; j++)
                     {
                         outlets_per_string[i, j].mdot = DOT_PRODUCT(mdots, outlets_per_string[i, j].stream_vers, NTW.n_of_streams);
-                        XFLD.Re = outlets_per_string[i, j].mdot / outlets_per_string[i, j].A * outlets_per_string[i, j].di / pFLD.muL(HXDATA.T_fld_o, HXDATA.P_fld_o);
-                        XFLD.Pr = pFLD.PrL(HXDATA.T_fld_o, HXDATA.P_fld_o);
+                        XFLD.Re = outlets_per_string[i, j].mdot / outlets_per_string[i, j].A * outlets_per_string[i, j].di / pFLD.muL(HXDATA.T_fld_o, HXDATA.P_fld_o, HXDATA.X_fld_o);
+                        XFLD.Pr = pFLD.PrL(HXDATA.T_fld_o, HXDATA.P_fld_o, HXDATA.X_fld_o);
                         outlets_per_string[i, j].f = fFLDFun();
                     }
                     // incoming manyfold elements
                     for (int j = 1; j <= n_of_segs_in_per_string[i]; j++)
                     {
                         segs_in_per_string[i, j].mdot = DOT_PRODUCT(mdots, segs_in_per_string[i, j].stream_vers, NTW.n_of_streams);
-                        XFLD.Re = Math.Abs(segs_in_per_string[i, j].mdot) / segs_in_per_string[i, j].A * segs_in_per_string[i, j].di / pFLD.muL(HXDATA.T_fld_i, HXDATA.P_fld_i);
+                        XFLD.Re = Math.Abs(segs_in_per_string[i, j].mdot) / segs_in_per_string[i, j].A * segs_in_per_string[i, j].di / pFLD.muL(HXDATA.T_fld_i, HXDATA.P_fld_i, HXDATA.X_fld_i);
                         // A floor of 10 on the Reynolds number keeps the friction factor finite
                         // when a segment's flow sums to zero.
                         XFLD.Re = Math.Max(XFLD.Re, 10.0);
-                        XFLD.Pr = pFLD.PrL(HXDATA.T_fld_i, HXDATA.P_fld_i);
+                        XFLD.Pr = pFLD.PrL(HXDATA.T_fld_i, HXDATA.P_fld_i, HXDATA.X_fld_i);
                         segs_in_per_string[i, j].f = fFLDFun();
                     }
                     // outgoing manyfold elements
                     for (int j = 1; j <= n_of_segs_out_per_string[i]; j++)
                     {
                         segs_out_per_string[i, j].mdot = DOT_PRODUCT(mdots, segs_out_per_string[i, j].stream_vers, NTW.n_of_streams);
-                        XFLD.Re = Math.Abs(segs_out_per_string[i, j].mdot) / segs_out_per_string[i, j].A * segs_out_per_string[i, j].di / pFLD.muL(HXDATA.T_fld_o, HXDATA.P_fld_o);
+                        XFLD.Re = Math.Abs(segs_out_per_string[i, j].mdot) / segs_out_per_string[i, j].A * segs_out_per_string[i, j].di / pFLD.muL(HXDATA.T_fld_o, HXDATA.P_fld_o, HXDATA.X_fld_o);
                         XFLD.Re = Math.Max(XFLD.Re, 10.0);
-                        XFLD.Pr = pFLD.PrL(HXDATA.T_fld_o, HXDATA.P_fld_o);
+                        XFLD.Pr = pFLD.PrL(HXDATA.T_fld_o, HXDATA.P_fld_o, HXDATA.X_fld_o);
                         segs_out_per_string[i, j].f = fFLDFun();
                     }
                     // This runs once for each string though it does not depend on the string

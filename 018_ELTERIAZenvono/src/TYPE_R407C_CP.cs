@@ -541,6 +541,7 @@ namespace ELTERIA.Zenvono
         }
     }
 
+#if false // R410A's constants: the R407C data is DATA_R407C_CP.cs
     /// <summary>
     /// R407Cのデータ定義
     /// </summary>
@@ -589,5 +590,6 @@ namespace ELTERIA.Zenvono
         internal double Rm = 114.5474430;
         internal double Cp0 = 903.7575340;
     }
+#endif
 
 }

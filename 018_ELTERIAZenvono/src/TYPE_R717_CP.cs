@@ -3,6 +3,7 @@ using System.Diagnostics;
 
 namespace ELTERIA.Zenvono
 {
+#if false // this copy of the ammonia class gives negative density and conductivity: TYPE_R717_CP.2.cs is built
     /// <summary>
     /// R717の熱物性定義
     ///     飽和状態以外での定義値：スパンロ線図(-35.5～100C)より作成
@@ -528,6 +529,7 @@ namespace ELTERIA.Zenvono
             outVal = (Td(xP, 0.0) - D_R717_CP.holder[1]);
         }
     }
+#endif
 
     /// <summary>
     /// R717のデータ定義

@@ -43,13 +43,13 @@ namespace ELTERIA.Zenvono
 			{
 				double f = 1.3888334139688724e+08; a = -2.295108046925629e+06; b = 15166.584850637955;
 				c = -50.09596142784335; d = 0.08270613871353619; e = -0.00005459763622056577;
-				return f + a * T + b * (T * T) + c * (T * T * T) + d * (T * T * T * T) + e * (T * T * T * T * T);
+				return 0.001 * (f + a * T + b * (T * T) + c * (T * T * T) + d * (T * T * T * T) + e * (T * T * T * T * T));
 			}
 			else {
 				double f = 12277.671347484298; a = -150.01324707732562; b = 0.7594629882709596;
 				c = -0.0020379197773521514; d = 0.0000030560108018217407; e = -0.0000000024278533686467743;
 				double g = 7.983006623352761e-13;
-				return f + a * T + b * (T * T) + c * (T * T * T) + d * (T * T * T * T) + e * (T * T * T * T * T) + g * (T * T * T * T * T * T);
+				return 0.001 * (f + a * T + b * (T * T) + c * (T * T * T) + d * (T * T * T * T) + e * (T * T * T * T * T) + g * (T * T * T * T * T * T));
 			}
 		}
 		internal override double Pb(double T, double X) { return 100000.0; }

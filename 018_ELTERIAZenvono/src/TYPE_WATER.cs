@@ -1,5 +1,4 @@
 using System;
-using ELTERIA.Units;
 
 namespace ELTERIA.Zenvono
 {

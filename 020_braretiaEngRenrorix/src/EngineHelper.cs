@@ -491,7 +491,7 @@ namespace braretia.Eng.Renrorix
             oLic.DBUser = "";
             oLic.ExchangerType = "";
             oLic.Expert = 0;
-            oLic.SelectorExcel.Clear();
+            oLic.SelectorExcel?.Clear();
             oLic.SelectorExcel = null;
             oLic.StepManager = null;
             oLic.FrameManager = null;

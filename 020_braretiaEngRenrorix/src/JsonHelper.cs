@@ -326,7 +326,7 @@ namespace braretia.Eng.Renrorix
         /// Builds a complete standalone reply object. An empty sRInfo is replaced by the stored
         /// text looked up for sRState.
         /// </summary>
-        public static string SetRSTate(string sRState, int iRType, string sRInfo, params object[] oRArgs)
+        public static string SetRSTate(string sRState, int iRType, string sRInfo = "", params object[] oRArgs)
         {
             JsonHelper jsonHelper = new JsonHelper(true);
             if (Microsoft.VisualBasic.CompilerServices.Operators.CompareString(sRInfo, "", false) == 0)

@@ -797,15 +797,15 @@ namespace braretia.Eng.Renrorix
 
             // Dimensions
             partKEY.Append(" ");
-            partKEY.Append(Strings.Format("0000", Conversions.ToString(_with6.ODimWext)));
+            partKEY.Append(Strings.Format(_with6.ODimWext, "0000"));
             partKEY.Append("x");
-            partKEY.Append(Strings.Format("0000", Conversions.ToString(_with6.ODimHext)));
+            partKEY.Append(Strings.Format(_with6.ODimHext, "0000"));
             partKEY.Append("x");
-            partKEY.Append(Strings.Format("0000", Conversions.ToString(_with6.ODimDext)));
+            partKEY.Append(Strings.Format(_with6.ODimDext, "0000"));
 
             // Power & stages
             partKEY.Append(" ");
-            partKEY.Append(Strings.Format("00", Conversions.ToString(_with6.OCap)) + "kW");
+            partKEY.Append(Strings.Format(_with6.OCap, "00") + "kW");
             partKEY.Append("(S" + Conversions.ToString(_with6.OSteps) + ")");
 
             // The P count equals the step count when ISupTp is 0. Otherwise it is always 1.
@@ -881,23 +881,23 @@ namespace braretia.Eng.Renrorix
 
             // Size of the top, Bottom, sides
             partKEY.Append("-");
-            partKEY.Append(Strings.Format("00", Conversions.ToString(_with6.OFrameT)));
+            partKEY.Append(Strings.Format(_with6.OFrameT, "00"));
             partKEY.Append("-");
-            partKEY.Append(Strings.Format("00", Conversions.ToString(_with6.OFrameB)));
+            partKEY.Append(Strings.Format(_with6.OFrameB, "00"));
             partKEY.Append("-");
-            partKEY.Append(Strings.Format("00", Conversions.ToString(_with6.OFrameS)));
+            partKEY.Append(Strings.Format(_with6.OFrameS, "00"));
 
             // Size of the CB
             partKEY.Append("-");
-            partKEY.Append(Strings.Format("000", Conversions.ToString(_with6.ODimCB)));
+            partKEY.Append(Strings.Format(_with6.ODimCB, "000"));
 
             // The MFrame is different for EJS: iW, iH
             if (_with6.OMFrameW != 0)
             {
                 partKEY.Append("-");
-                partKEY.Append(Strings.Format("00", Conversions.ToString(_with6.OMFrameW)));
+                partKEY.Append(Strings.Format(_with6.OMFrameW, "00"));
                 partKEY.Append("-");
-                partKEY.Append(Strings.Format("00", Conversions.ToString(_with6.OMFrameH)));
+                partKEY.Append(Strings.Format(_with6.OMFrameH, "00"));
             }
 
             // Heat sink and rows
@@ -937,10 +937,10 @@ namespace braretia.Eng.Renrorix
             if (_with6.ONoElmH != 0)
                 sbCutLen.AppendLine(Conversions.ToString(_with6.ONoElmH) + "H" + Conversions.ToString(_with6.OCuElmH));
 
-            // Each line ends in "\r\n", so replacing it with "+" leaves one trailing "+", which
-            // the next step cuts off. At least one element count must be non-zero, otherwise the
+            // Each line ends in the platform newline, so replacing it with "+" leaves one trailing "+",
+            // which the next step cuts off. At least one element count must be non-zero, otherwise the
             // length passed to Left is negative.
-            string strCuts = sbCutLen.ToString().Replace("\r\n", "+");
+            string strCuts = sbCutLen.ToString().Replace(Environment.NewLine, "+");
 
             partKEY.Append(" ");
             partKEY.Append(Strings.Left(strCuts, strCuts.Length - 1));
@@ -1113,14 +1113,13 @@ namespace braretia.Eng.Renrorix
                     {
                         
                         // When price debugging is on, the filled sheet is saved under a fixed
-                        // per-family file name. Each run overwrites the previous file.
-                        if (!System.IO.Directory.Exists("C:\\temp"))
-                            System.IO.Directory.CreateDirectory("C:\\temp");
+                        // per-family file name in the temp folder. Each run overwrites the previous file.
+                        string sDebugFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "RENRORIXTest" + ProductFamily + ".xlsx");
 
-                        if (System.IO.File.Exists("C:\\temp\\RENRORIXTest" + ProductFamily + ".xlsx"))
-                            System.IO.File.Delete("C:\\temp\\RENRORIXTest" + ProductFamily + ".xlsx");
+                        if (System.IO.File.Exists(sDebugFile))
+                            System.IO.File.Delete(sDebugFile);
 
-                        oWks.SaveAs("C:\\temp\\RENRORIXTest" + ProductFamily + ".xlsx", SpreadsheetGear.FileFormat.OpenXMLWorkbook);
+                        oWks.SaveAs(sDebugFile, SpreadsheetGear.FileFormat.OpenXMLWorkbook);
                     }
 
                     // Return value

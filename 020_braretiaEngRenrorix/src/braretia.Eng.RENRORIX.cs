@@ -497,7 +497,7 @@ namespace braretia.Eng.Renrorix
             this.AddField("I_CtrlType", "%");
             this.AddField("I_OptAC", "%");
             this.AddField("I_OptPS", "%");
-            this.AddField("I_OpPTC", "%");
+            this.AddField("I_OptPTC", "%");
             this.AddField("I_OptTS", "%");
             this.AddField("I_OptB", "%");
             this.AddField("I_OptTFA", "%");
@@ -800,24 +800,26 @@ namespace braretia.Eng.Renrorix
             return result;
         }
 
+        public enum EType { ELH = 0 }
+
         /// <summary>
         /// Returns 1 when sType is not a supported type and 0 when it is. The comparison is
         /// case-sensitive, so "elh" returns 1.
         /// </summary>
-        public static int ExchangerType(string sType)
+        public static EType ExchangerType(string sType)
         {
-            int result;
+            EType result;
             object types = new string[]
             {
                 "ELH"
             };
             if (TestInput.Arr(sType, ref types) == 0)
             {
-                result = 1;
+                result = (EType)1;
             }
             else
             {
-                result = 0;
+                result = EType.ELH;
             }
             return result;
         }

@@ -160,7 +160,7 @@ namespace BradeRio.Services
                     continue;
                 using (var client = new WebClient())
                 {
-                    string path = file_directory + "\\" + file_name;
+                    string path = Path.Combine(file_directory, file_name);
                     // The download is asynchronous and the client is disposed right after it
                     // starts, so the success message does not confirm the files arrived.
                     client.DownloadFileAsync(new Uri(Constants.cfg.download_by_id_url + line_obj["id"]), path);

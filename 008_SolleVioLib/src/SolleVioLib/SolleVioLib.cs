@@ -227,15 +227,14 @@ namespace SolleVioLib
 
         /// <summary>
         /// Runs read, database setup, validation, calculation and output in that order; any
-        /// exception becomes an error JSON with code NULL rather than escaping.
+        /// exception becomes an error JSON with code UNKNOWN_ERROR rather than escaping.
         /// </summary>
         private int ExecuteRequestDLL(string inputRequestJSONString, ref string outputResultJSONString)
         {
             try
             {
                 ReadJson(inputRequestJSONString);
-                // ReadJson clears the error manager at its end, so this check only sees errors
-                // added after that clear.
+                // Only an unknown action is left here; it is reported before any calculation.
                 if (handler.ErrorManager.HasErrors())
                 {
                     return new OutputError(message_manager.getMessage(handler.ErrorManager.GetError()), handler.ErrorManager.GetError()).GetCodeAndMessage(ref outputResultJSONString);
@@ -286,13 +285,13 @@ namespace SolleVioLib
                         return AllAction(ref outputResultJSONString);
 
                     default:
-                        return new OutputError("Unknown error has occured. Coil not found. ", BradeRio.ERRORS.NULL).GetCodeAndMessage(ref outputResultJSONString);
+                        return new OutputError("Unknown error has occured. Coil not found. ", BradeRio.ERRORS.UNKNOWN_ERROR).GetCodeAndMessage(ref outputResultJSONString);
                 }
 
             }
             catch (Exception e)
             {
-                return new OutputError("Unrecognised error has occured, please check your input fields. " + e.Message, BradeRio.ERRORS.NULL).GetCodeAndMessage(ref outputResultJSONString);
+                return new OutputError("Unrecognised error has occured, please check your input fields. " + e.Message, BradeRio.ERRORS.UNKNOWN_ERROR).GetCodeAndMessage(ref outputResultJSONString);
             }
         }
 
@@ -338,13 +337,13 @@ namespace SolleVioLib
             {
                 input.model = "";
             }
+            // Reader errors are dropped here (the validators check the calculating actions again);
+            // an unknown action is kept and reported.
+            handler.ErrorManager.Clear();
             if (Array.IndexOf(ACTIONS.ACTION_LIST, action) == -1)
             {
-                handler.ErrorManager.Add(BradeRio.ERRORS.UNKNOWN_ACTION);
+                handler.ErrorManager.Add(BradeRio.ERRORS.ACTION_NOT_FOUND);
             }
-            // This clear discards the UNKNOWN_ACTION error added just above as well as any reader
-            // errors, so an unknown action is not reported from here.
-            handler.ErrorManager.Clear();
         }
 
         private void Validate()
@@ -352,7 +351,7 @@ namespace SolleVioLib
             ValidationManager validator = new ValidationManager(handler.ErrorManager);
             if (input == null)
             {
-                handler.ErrorManager.Add(BradeRio.ERRORS.IMPROPER_JSTRUCTURE);
+                handler.ErrorManager.Add(BradeRio.ERRORS.BAD_JSON_INPUT);
                 return;
             }
             // For plain select, model checks are skipped in validation; select_compact does not
@@ -374,7 +373,7 @@ namespace SolleVioLib
 
         private int FlowCyclesAction(string inputRequestJSONString, ref string outputResultJSONString)
         {
-            FlowcycleManager fcm = new FlowcycleManager(handler, BradeRio.CALCULATION_MODES.Normal);
+            FlowcycleManager fcm = new FlowcycleManager(handler, BradeRio.CALCULATION_MODES.NORMAL);
             FlowcyclesInputReader reader = new FlowcyclesInputReader(inputRequestJSONString, handler.ErrorManager);
             // Casting -1 to COIL_TYPES passes a value outside the enum; this reader ignores the
             // type argument.
@@ -409,9 +408,9 @@ namespace SolleVioLib
 
             // A non-zero checkModel result is returned as the code without setting any output
             // JSON, so the output string stays as the caller passed it.
-            if (handler.ModelHandler.checkModel(reader.GetModel(), BradeRio.CALCULATION_MODES.Normal, null) != 0)
+            if (handler.ModelHandler.checkModel(reader.GetModel(), BradeRio.CALCULATION_MODES.NORMAL, null) != 0)
             {
-                return handler.ModelHandler.checkModel(reader.GetModel(), BradeRio.CALCULATION_MODES.Normal, null);
+                return handler.ModelHandler.checkModel(reader.GetModel(), BradeRio.CALCULATION_MODES.NORMAL, null);
             }
 
             var lists = calc.Calculate(reader.GetModel());
@@ -471,7 +470,7 @@ namespace SolleVioLib
         {
             if (message_manager == null)
             {
-                return new OutputError("Message manager not found.", BradeRio.ERRORS.NULL).GetCodeAndMessage(ref outputResultJSONString);
+                return new OutputError("Message manager not found.", BradeRio.ERRORS.UNKNOWN_ERROR).GetCodeAndMessage(ref outputResultJSONString);
             }
             return new OutputError(message_manager, handler.ErrorManager.GetError()).GetCodeAndMessage(ref outputResultJSONString);
         }
@@ -484,7 +483,7 @@ namespace SolleVioLib
             }
             else
             {
-                return new OutputError("Coil not found, please check your input parameters.", BradeRio.ERRORS.NULL).GetCodeAndMessage(ref outputResultJSONString);
+                return new OutputError("Coil not found, please check your input parameters.", BradeRio.ERRORS.UNKNOWN_ERROR).GetCodeAndMessage(ref outputResultJSONString);
             }
         }
 

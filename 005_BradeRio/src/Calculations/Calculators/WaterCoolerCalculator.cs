@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BradeRio;
 using BradeRio.Calculations.DataObjects;
-using BradeRio.GeneticAlgorithm;
-using COIL_TYPES = BradeRio.Globals.COIL_TYPES;
+using COIL_TYPES = BradeRio.COIL_TYPES;
 using Air = BradeRio.Calculations.DataObjects.WaterCooler.Air;
 using Water = BradeRio.Calculations.DataObjects.WaterCooler.Water;
 using Geometry = BradeRio.Calculations.DataObjects.WaterCooler.Geometry;
@@ -838,9 +837,7 @@ namespace BradeRio.Calculations.Calculators
 			}
 			h1 = Nu1 * k1 / ak;
 			deltaP1 = Kol * 4d * f1 * G1 * G1 * ((L1 + ao) * Nt) / 2d / ro1 / ak / SelFlowCycle;
-			// SelFlowCycle / SelFlowCycle is an integer division that equals 1 for any nonzero
-			// count, so the term uses Nt - 1.
-			deltaP1 += K2 * (Nt - SelFlowCycle / SelFlowCycle) * G1 * G1 / 2d / ro1;
+			deltaP1 += K2 * (Nt - SelFlowCycle) / SelFlowCycle * G1 * G1 / 2d / ro1;
 			deltaP1 += K3 * SelFlowCycle * G1 * G1 / 2d / ro1;
 			U_heat = 1d / (1d / h1 / A1 + Rw + 1d / (etao * h2_dry * A2));
 			NTU_heat = U_heat / Cmin;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using BradeRio.Calculations.CoilManagement.DataObjects;
 using BradeRio.Calculations.DataObjects;
 using BradeRio.Calculations.DataObjects.WaterHeater;
-using BradeRio.Calculations.Errors;
 using System.Linq;
-using BradeRio.Calculations.Coils.DataObjects;
 
 namespace BradeRio.Calculations.Calculators
 {
@@ -529,6 +526,12 @@ namespace BradeRio.Calculations.Calculators
         }
 
         private FlowcycleManager flowcycle_manager;
+
+        // The heater keeps the inlet air temperature in °C in its own T2i.
+        protected override double RO21()
+        {
+            return MoistAirDensity(T2i, RHi);
+        }
 
         #region Skaičiavimas
 

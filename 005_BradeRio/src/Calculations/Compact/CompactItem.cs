@@ -47,7 +47,7 @@ namespace BradeRio.Calculations.Compact
                 return;
             }
 
-            if (model_handler.checkModel(this.model, CALCULATION_MODES.COMPACT, null) == ERRORS.NO_ERRORS)
+            if ((ERRORS)model_handler.checkModel(this.model, CALCULATION_MODES.COMPACT, null) == ERRORS.NO_ERRORS)
             {
                 this.model_parts = model_handler.GetCurrentModelParts();
                 this.outter_length = model_parts.length;

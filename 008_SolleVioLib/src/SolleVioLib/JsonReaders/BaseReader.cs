@@ -26,7 +26,7 @@ namespace SolleVioLib.JsonReaders
         /// Empty or unparsable fields give -1; a required empty field also records err_code, while
         /// an unparsable one records nothing. Decimals are truncated, so "2,7" gives 2.
         /// </summary>
-        protected virtual int ReadIntField(string fieldname, bool required = false, ERRORS err_code = ERRORS.NULL)
+        protected virtual int ReadIntField(string fieldname, bool required = false, ERRORS err_code = ERRORS.UNKNOWN_ERROR)
         {
             string rows = Utils.GetField(input, fieldname);
             if (required)
@@ -52,7 +52,7 @@ namespace SolleVioLib.JsonReaders
             }
             return (int)d;
         }
-        protected virtual double ReadDoubleField(string fieldname, bool required = false, ERRORS err_code = ERRORS.NULL)
+        protected virtual double ReadDoubleField(string fieldname, bool required = false, ERRORS err_code = ERRORS.UNKNOWN_ERROR)
         {
             string rows = Utils.GetField(input, fieldname);
             if (required)
@@ -231,7 +231,7 @@ namespace SolleVioLib.JsonReaders
 
         public override CalculationObject Read(COIL_TYPES type)
         {
-            rows = ReadIntField("rows", true, ERRORS.NO_COIL_ROWS);
+            rows = ReadIntField("rows", true, ERRORS.INCORRECT_ROWS);
             flowcycles = ReadIntField("flow_cycles");
 
             inner_length = ReadIntField("finned_length");
@@ -239,9 +239,9 @@ namespace SolleVioLib.JsonReaders
             if (inner_length <= 0) { inner_length = int.MaxValue; }
             inner_height = ReadIntField("finned_height");
             // Without a finned height, outer height minus 3 is used: outer 600 gives 597. If both
-            // are missing, 0 minus 3 is negative and NO_SELECTED_COIL is added.
+            // are missing, 0 minus 3 is negative and MISSING_INNER_HEIGHT is added.
             if (inner_height <= 0) { inner_height = ReadIntField("outer_height") - 3; }
-            if (inner_height <= 0) { error_manager.Add(ERRORS.NO_SELECTED_COIL); }
+            if (inner_height <= 0) { error_manager.Add(ERRORS.MISSING_INNER_HEIGHT); }
 
             string connection = (Utils.GetField(input, "collector_connection"));
 
@@ -265,7 +265,7 @@ namespace SolleVioLib.JsonReaders
         /// Here missing or unparsable numbers become 0 instead of -1, so later checks test for
         /// values of zero or below.
         /// </summary>
-        protected override int ReadIntField(string fieldname, bool required = false, ERRORS err_code = ERRORS.NULL)
+        protected override int ReadIntField(string fieldname, bool required = false, ERRORS err_code = ERRORS.UNKNOWN_ERROR)
         {
             int result = base.ReadIntField(fieldname, required, err_code);
 

@@ -24,21 +24,21 @@ namespace SolleVioLib.JsonReaders
         }
         private ErrorManager error_manager = null;
         /// <summary>
-        /// Returns null and records FLAG_TYPE_NOT_FOUND for any coil kind other than water heater
+        /// Returns null and records INCORRECT_COIL_TYPE for any coil kind other than water heater
         /// or water cooler.
         /// </summary>
         public CalculationObject Read()
         {
             switch (this.coil_type)
             {
-                case COIL_TYPES.WATER_COIL_HEATER:
+                case COIL_TYPES.WATER_HEATER:
                     WaterHeaterReader water_heater_reader = new WaterHeaterReader(input, error_manager);
                     return water_heater_reader.Read(this.coil_type);
-                case COIL_TYPES.WATER_COIL_COOLER:
+                case COIL_TYPES.WATER_COOLER:
                     WaterCoolerReader water_cooler_reader = new WaterCoolerReader(input, error_manager);
                     return water_cooler_reader.Read(this.coil_type);
                 default:
-                    this.error_manager.Add(ERRORS.FLAG_TYPE_NOT_FOUND);
+                    this.error_manager.Add(ERRORS.INCORRECT_COIL_TYPE);
                     break;
             }
             return null;
@@ -91,24 +91,24 @@ namespace SolleVioLib.JsonReaders
                 // "WH" is checked first, so a model holding both markers counts as a heater.
                 if (model.Contains("WH"))
                 {
-                    return COIL_TYPES.WATER_COIL_HEATER;
+                    return COIL_TYPES.WATER_HEATER;
                 }
                 if (model.Contains("WQ"))
                 {
-                    return COIL_TYPES.WATER_COIL_COOLER;
+                    return COIL_TYPES.WATER_COOLER;
                 }
             }
-            return COIL_TYPES.ERROR_TYPE;
+            return COIL_TYPES.UNKNOWN;
         }
         private COIL_TYPES GetCoilTypeByString(string type)
         {
             if (type == "Water heater")
             {
-                return COIL_TYPES.WATER_COIL_HEATER;
+                return COIL_TYPES.WATER_HEATER;
             }
             if (type == "Water cooler")
             {
-                return COIL_TYPES.WATER_COIL_COOLER;
+                return COIL_TYPES.WATER_COOLER;
             }
             int val = 99;
             bool result = int.TryParse(type, out val);
@@ -120,7 +120,7 @@ namespace SolleVioLib.JsonReaders
             }
             // Text that is neither a known name nor a number falls back to a water heater instead
             // of an error.
-            return COIL_TYPES.WATER_COIL_HEATER;
+            return COIL_TYPES.WATER_HEATER;
         }
     }
 }

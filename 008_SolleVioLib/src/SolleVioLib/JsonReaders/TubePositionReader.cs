@@ -33,7 +33,7 @@ namespace SolleVioLib.JsonReaders
             else
             {
                 // A missing model is recorded as an error but does not stop the caller.
-                error_manager.Add(ERRORS.VARIABLE_TUBE_POSITION_ERROR);
+                error_manager.Add(ERRORS.INCORRECT_MODEL_FORMAT);
             }
             return null;
         }

@@ -19,13 +19,13 @@ namespace SolleVioLib.JsonReaders
             // Fields that are read as -1 count as not given; every branch below relies on that.
             CalculationObject data = new CalculationObject(type);
             // Reading data as double to check if users are typing valid values
-            double desired_air_temperature = this.ReadDoubleField("desired_air_temperature", false, ERRORS.CANT_TEST_CANT_READ);
-            double desired_water_temperature = this.ReadDoubleField("desired_water_temperature", false, ERRORS.CANT_TEST_CANT_READ);
-            double desired_capacity = this.ReadDoubleField("desired_capacity", false, ERRORS.CANT_TEST_CANT_READ);
-            double desired_water_flow_rate = this.ReadDoubleField("desired_water_flow_rate", false, ERRORS.CANT_TEST_CANT_READ);
+            double desired_air_temperature = this.ReadDoubleField("desired_air_temperature", false, ERRORS.BAD_JSON_INPUT);
+            double desired_water_temperature = this.ReadDoubleField("desired_water_temperature", false, ERRORS.BAD_JSON_INPUT);
+            double desired_capacity = this.ReadDoubleField("desired_capacity", false, ERRORS.BAD_JSON_INPUT);
+            double desired_water_flow_rate = this.ReadDoubleField("desired_water_flow_rate", false, ERRORS.BAD_JSON_INPUT);
             try
             {
-                data.water_kpa_ignore = this.ReadIntField("water_kpa_ignore", false, ERRORS.CANT_TEST_CANT_READ);
+                data.water_kpa_ignore = this.ReadIntField("water_kpa_ignore", false, ERRORS.BAD_JSON_INPUT);
             }
             catch (Exception e)
             {
@@ -34,18 +34,18 @@ namespace SolleVioLib.JsonReaders
                 data.water_kpa_ignore = 0;
             }
 
-            data.SetCoilType(COIL_TYPES.WATER_COIL_COOLER);
+            data.SetCoilType(COIL_TYPES.WATER_COOLER);
 
-            data.SetAirFlowRate(this.ReadDoubleField("air_flow_rate", true, ERRORS.AIR_FLOW_INPUT_NULL));
-            data.SetSupplyAirTemperature(this.ReadDoubleField("inlet_air_temperature", true, ERRORS.AIR_TEMPERATURE_INPUT_NULL));
-            data.SetHumdity(this.ReadDoubleField("inlet_air_humidity", true, ERRORS.AIR_HUMIDITY_INPUT_NULL));
-            data.SetSupplyWaterTemperature(this.ReadDoubleField("inlet_water_temperature", true, ERRORS.WATER_TEMPERATURE_INPUT_NULL));
+            data.SetAirFlowRate(this.ReadDoubleField("air_flow_rate", true, ERRORS.MISSING_AIR_FLOW_RATE_TAG));
+            data.SetSupplyAirTemperature(this.ReadDoubleField("inlet_air_temperature", true, ERRORS.MISSING_AIR_SUPPLY_TEMPERATURE_TAG));
+            data.SetHumdity(this.ReadDoubleField("inlet_air_humidity", true, ERRORS.MISSING_SUPPLY_HUMIDITY_TAG));
+            data.SetSupplyWaterTemperature(this.ReadDoubleField("inlet_water_temperature", true, ERRORS.MISSING_SUPPLY_WATER_TEMPERATURE_FLAG));
 
             string fm = Utils.GetField(input, "frame_material");
             // Any frame material other than "ALUZYNC", including an empty one, is stored as 0.
             data.SetFrameMaterial(fm == "ALUZYNC" ? 1 : 0);
 
-            data.SetCalculationMode(this.ReadIntField("calculation_mode", false, ERRORS.CANT_TEST_CANT_READ));
+            data.SetCalculationMode(this.ReadIntField("calculation_mode", false, ERRORS.BAD_JSON_INPUT));
             data.SetDesiredCapacity(desired_capacity);
             data.SetRequestedAirTemperature(desired_air_temperature);
             data.SetRequestedWaterTemperature(desired_water_temperature);
@@ -66,25 +66,25 @@ namespace SolleVioLib.JsonReaders
             {
                 if (desired_water_flow_rate != -1)
                 {
-                    data.calculation_mode_by = CALCULATION_MODES_BY.FROM_REQUESTED_WATER_VOLUME;
+                    data.calculation_mode_by = CALCULATION_MODES_BY.WATER_FLOW;
                 }
 
                 // A water flow rate takes priority over a water temperature, since this rule needs
                 // the flow rate to be missing.
                 if (desired_water_flow_rate == -1 && desired_water_temperature != -1)
                 {
-                    data.calculation_mode_by = CALCULATION_MODES_BY.FROM_OBJECTIVE_WATER_TEMPERATURE;
+                    data.calculation_mode_by = CALCULATION_MODES_BY.WATER_TEMP;
                 }
                 if (desired_water_flow_rate == -1 && desired_water_temperature == -1 && desired_air_temperature != -1)
                 {
-                    data.calculation_mode_by = CALCULATION_MODES_BY.FROM_OBJECTIVE_AIR_TEMPERATURE;
+                    data.calculation_mode_by = CALCULATION_MODES_BY.AIR_TEMP;
                 }
                 switch (data.calculation_mode_by)
                 {
-                    case CALCULATION_MODES_BY.FROM_OBJECTIVE_WATER_TEMPERATURE:
+                    case CALCULATION_MODES_BY.WATER_TEMP:
                         if (desired_water_temperature == -1)
                         {
-                            this.error_manager.Add(ERRORS.FLOW_RATE_INPUT_VOLUME_EMPTY);
+                            this.error_manager.Add(ERRORS.MISSING_DESIRED_WATER_TEMPERATURE_AND_FLOW_RATE);
                         }
                         if (desired_capacity == -1 && desired_air_temperature != -1)
                         {
@@ -93,10 +93,10 @@ namespace SolleVioLib.JsonReaders
                             data.requested_air_temperature = desired_air_temperature != -1 ? desired_air_temperature : (data.supply_air_temperature - 10);
                         }
                         break;
-                    case CALCULATION_MODES_BY.FROM_REQUESTED_WATER_VOLUME:
+                    case CALCULATION_MODES_BY.WATER_FLOW:
                         if (desired_water_flow_rate == -1)
                         {
-                            this.error_manager.Add(ERRORS.FLOW_RATE_INPUT_VOLUME_EMPTY);
+                            this.error_manager.Add(ERRORS.MISSING_DESIRED_WATER_TEMPERATURE_AND_FLOW_RATE);
                         }
                         if (desired_capacity == -1 && desired_air_temperature != -1)
                         {
@@ -111,20 +111,20 @@ namespace SolleVioLib.JsonReaders
                             data.requested_water_temperature = (data.supply_water_temperature + 5);// we add 5 degrees hardcoded for inlet water temperature
                         }
                         break;
-                    case CALCULATION_MODES_BY.FROM_OBJECTIVE_AIR_TEMPERATURE:
+                    case CALCULATION_MODES_BY.AIR_TEMP:
                         if (desired_air_temperature == -1 && desired_capacity == -1)
                         {
-                            this.error_manager.Add(ERRORS.WATER_INPUT_TEMP_EMPTY);
+                            this.error_manager.Add(ERRORS.MISSING_DESIRED_AIR_TEMPERATURE_AND_CAPACITY);
                         }
                         break;
                     default:
                         if (desired_air_temperature == -1 && desired_capacity == -1)
                         {
-                            this.error_manager.Add(ERRORS.WATER_INPUT_TEMP_EMPTY);
+                            this.error_manager.Add(ERRORS.MISSING_DESIRED_AIR_TEMPERATURE_AND_CAPACITY);
                         }
                         if (desired_water_temperature == -1 && desired_water_flow_rate == -1)
                         {
-                            this.error_manager.Add(ERRORS.FLOW_RATE_INPUT_VOLUME_EMPTY);
+                            this.error_manager.Add(ERRORS.MISSING_DESIRED_WATER_TEMPERATURE_AND_FLOW_RATE);
                         }
                         break;
                 }
@@ -139,39 +139,39 @@ namespace SolleVioLib.JsonReaders
                 // without a model.
                 if (desired_air_temperature == -1 && desired_capacity == -1)
                 {
-                    this.error_manager.Add(ERRORS.WATER_INPUT_TEMP_EMPTY);
+                    this.error_manager.Add(ERRORS.MISSING_DESIRED_AIR_TEMPERATURE_AND_CAPACITY);
                 }
                 if (desired_water_temperature == -1 && desired_water_flow_rate == -1)
                 {
-                    this.error_manager.Add(ERRORS.FLOW_RATE_INPUT_VOLUME_EMPTY);
+                    this.error_manager.Add(ERRORS.MISSING_DESIRED_WATER_TEMPERATURE_AND_FLOW_RATE);
                 }
             }
-            data.SetRows(this.ReadIntField("rows", false, ERRORS.CANT_TEST_CANT_READ));
-            int fcycles = this.ReadIntField("flow_cycles", false, ERRORS.CANT_TEST_CANT_READ);
+            data.SetRows(this.ReadIntField("rows", false, ERRORS.BAD_JSON_INPUT));
+            int fcycles = this.ReadIntField("flow_cycles", false, ERRORS.BAD_JSON_INPUT);
             data.SetFlowCycles(fcycles);
-            data.SetFinPitch(this.ReadDoubleField("fin_pitch", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMinFinPitch(this.ReadDoubleField("min_fin_pitch", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetGlycolConcentration(this.ReadIntField("glycol_concentration", false, ERRORS.CANT_TEST_CANT_READ));
+            data.SetFinPitch(this.ReadDoubleField("fin_pitch", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMinFinPitch(this.ReadDoubleField("min_fin_pitch", false, ERRORS.BAD_JSON_INPUT));
+            data.SetGlycolConcentration(this.ReadIntField("glycol_concentration", false, ERRORS.BAD_JSON_INPUT));
 
-            data.SetInnerHeight(this.ReadIntField("finned_height", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetOutterHeight(this.ReadIntField("outer_height", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetInnerLength(this.ReadIntField("finned_length", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetOutterLength(this.ReadIntField("outer_length", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMaxAirTempDeviationPlus(this.ReadDoubleField("max_air_temperature_deviation_plus", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMaxAirTempDeviationMinus(this.ReadDoubleField("max_air_temperature_deviation_minus", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMaxWaterDeviationCelcius(this.ReadDoubleField("max_water_deviation_celcius", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMaxWaterFlowVelocity(this.ReadDoubleField("max_water_flow_velocity", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMaxAirflowVelocity(this.ReadDoubleField("max_air_flow_velocity", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMinWaterCapacityIn(this.ReadIntField("water_capacity_min", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMaxWaterCapacityIn(this.ReadIntField("water_capacity_max", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMinAirTempIn(this.ReadIntField("min_air_temp_in", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMaxWaterTempIn(this.ReadIntField("max_water_temp_in", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetWaterStep(this.ReadDoubleField("water_step", false, ERRORS.CANT_TEST_CANT_READ));
+            data.SetInnerHeight(this.ReadIntField("finned_height", false, ERRORS.BAD_JSON_INPUT));
+            data.SetOutterHeight(this.ReadIntField("outer_height", false, ERRORS.BAD_JSON_INPUT));
+            data.SetInnerLength(this.ReadIntField("finned_length", false, ERRORS.BAD_JSON_INPUT));
+            data.SetOutterLength(this.ReadIntField("outer_length", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMaxAirTempDeviationPlus(this.ReadDoubleField("max_air_temperature_deviation_plus", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMaxAirTempDeviationMinus(this.ReadDoubleField("max_air_temperature_deviation_minus", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMaxWaterDeviationCelcius(this.ReadDoubleField("max_water_deviation_celcius", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMaxWaterFlowVelocity(this.ReadDoubleField("max_water_flow_velocity", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMaxAirflowVelocity(this.ReadDoubleField("max_air_flow_velocity", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMinWaterCapacityIn(this.ReadIntField("water_capacity_min", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMaxWaterCapacityIn(this.ReadIntField("water_capacity_max", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMinAirTempIn(this.ReadIntField("min_air_temp_in", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMaxWaterTempIn(this.ReadIntField("max_water_temp_in", false, ERRORS.BAD_JSON_INPUT));
+            data.SetWaterStep(this.ReadDoubleField("water_step", false, ERRORS.BAD_JSON_INPUT));
 
-            data.SetMaxPressureDropPA(this.ReadIntField("max_air_pressure_drop", false, ERRORS.CANT_TEST_CANT_READ));
-            data.SetMaxPressureDropWaterKPA(this.ReadIntField("max_water_pressure_drop", false, ERRORS.CANT_TEST_CANT_READ));
+            data.SetMaxPressureDropPA(this.ReadIntField("max_air_pressure_drop", false, ERRORS.BAD_JSON_INPUT));
+            data.SetMaxPressureDropWaterKPA(this.ReadIntField("max_water_pressure_drop", false, ERRORS.BAD_JSON_INPUT));
 
-            data.SetPlateThickness(this.ReadDoubleField("plate_thickness", false, ERRORS.CANT_TEST_CANT_READ));
+            data.SetPlateThickness(this.ReadDoubleField("plate_thickness", false, ERRORS.BAD_JSON_INPUT));
             data.SetDensityType(Utils.GetField(input, "density_type"));
             data.SetGlycolType(Utils.GetField(input, "glycol_type"));
             data.SetUsername(Utils.GetField(input, "username"));
@@ -200,7 +200,7 @@ namespace SolleVioLib.JsonReaders
 
             data.SetModel(Utils.GetField(input, "model"));
             // Calculation mode is read a second time; the value is the same as before.
-            data.SetCalculationMode(this.ReadIntField("calculation_mode", false, ERRORS.CANT_TEST_CANT_READ));
+            data.SetCalculationMode(this.ReadIntField("calculation_mode", false, ERRORS.BAD_JSON_INPUT));
 
             // ...But some coil in the website don't have finned and outer heigtht. This conver heights
             ConvertInnerOutterHeights(data);
