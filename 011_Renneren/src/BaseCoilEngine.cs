@@ -4,7 +4,8 @@ using System.Dynamic;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using AlvaNix;
-using Utils = CSUtils.MathUtils;
+using Renneren.Utilities;
+using Utils = Renneren.MathUtils;
 
 namespace Renneren
 {
@@ -39,7 +40,7 @@ namespace Renneren
 				this is BiCoilEngine);
 
 			ExternalFluid = ExternalFluids.Get(inputs.ExternalFluid);
-			InternalFluid = InternalFluids.Get(inputs.InternalFluid, inputs.InternalFluidFraction, inputs.InternalUserDefFluidProp);
+			InternalFluid = InternalFluids.Get(inputs.InternalFluid, inputs.InternalGlycolRatio, inputs.InternalUserDefFluidProp);
 
 			InternalMassFlowRate = inputs.InternalMassFlowrate;
 			FiniteVolumes = new FiniteVolume[volumesCount];

@@ -14,6 +14,13 @@ namespace Renneren
       private static BaseExternalFluid wetAir;
 
       /// <summary>
+      /// Gets the external fluid of a vector code, mapped by name to the fluid type (Air, DryAir and
+      /// HumidAir are the moist-air model); a code with no fluid type is Undefined.
+      /// </summary>
+      public static BaseExternalFluid Get(AlvaNix.ExternalVectorCode code)
+         => Get(Enum.TryParse(code.ToString(), true, out ExternalFluidType type) && Enum.IsDefined(typeof(ExternalFluidType), type) ? type : ExternalFluidType.Undefined);
+
+      /// <summary>
       /// Gets the specified external fluid from the <see cref="ExternalFluidType"/> enumeration/>.
       /// </summary>
       /// <param name="externalFluidType">The external fluid type.</param>

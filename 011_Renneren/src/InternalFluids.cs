@@ -1,5 +1,6 @@
 using Renneren.Fluids.Internal;
 using System;
+using AlvaNix;
 
 namespace Renneren
 {
@@ -46,6 +47,18 @@ namespace Renneren
       private static BaseInternalFluid seaWater;
       private static BaseInternalFluid r454c;
       private static BaseInternalFluid r515B;
+
+      /// <summary>
+      /// Gets the internal fluid of a vector code (mixtureFraction in percent by mass).
+      /// </summary>
+      public static BaseInternalFluid Get(InternalVectorCode code, double mixtureFraction = 0, UserDefinedFluidProperties userDefProp = null)
+         => Get(ToInternalFluidType(code), mixtureFraction, userDefProp);
+
+      /// <summary>
+      /// Maps a vector code to the fluid type of the same name; a code with no fluid gives Undefined.
+      /// </summary>
+      public static InternalFluidType ToInternalFluidType(InternalVectorCode code)
+         => Enum.TryParse(code.ToString(), out InternalFluidType type) && Enum.IsDefined(typeof(InternalFluidType), type) ? type : InternalFluidType.Undefined;
 
       /// <summary>
       /// Get internal fluid.

@@ -12,7 +12,7 @@ namespace Renneren {
     /// Raises a double to the power of 2 (x^2).
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static double Pow2(double x) {
+    internal static double Pow2(this double x) {
       return x * x;
     }
 
@@ -89,7 +89,7 @@ namespace Renneren {
     /// of performing a call to Math.Pow. Should also be
     /// faster at calculating integer exponents.
     /// </remarks>
-    internal static double FastPow(double x, double y) {
+    internal static double FastPow(this double x, double y) {
       // Matching is exact, so an exponent such as 2.0000001 goes to PowImpl.
       return y switch {
         10 => Pow10(x),
@@ -180,7 +180,7 @@ namespace Renneren {
     /// to have the same value in order to be deemed similar.
     /// </remarks>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static bool IsSimilar(
+    internal static bool AreSimilar(
         this double d1,
         double d2,
         double threshold = 0.01,
@@ -236,14 +236,14 @@ namespace Renneren {
     /// for more information.
     /// </summary>
     internal static double FindRoot(
-        Func<double, double> func,
-        double start, double end,
+        Func<double, double> objFunct,
+        double leftBound, double rightBound,
         double epsilon = 1e-10,
         double k1 = 0.2,
         double k2 = 2.0,
         int n0 = 1) {
       // Discards the iteration count and the precision estimate.
-      return FindRoot(func, start, end, out _, out _, epsilon, k1, k2, n0);
+      return FindRoot(objFunct, leftBound, rightBound, out _, out _, epsilon, k1, k2, n0);
     }
 
     /// <summary>

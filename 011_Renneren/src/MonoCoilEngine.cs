@@ -179,7 +179,7 @@ namespace Renneren
         /// <param name="maxPressDrop">Maximum allowed internal pressure drop.</param>
         /// <param name="solution">Best circuit configuration in terms of pressure drops. Null if not found.</param>
         /// <returns>Whether a solution can be found with the maximum pressure drop limitation. False if the approximated algorithm did not find any compliant solution.</returns>
-        public bool TryOptimizeCircuitNumber(double maxPressDrop, out CircuitCombination solution)
+        public bool TryOptimizeCircuitNumber(double maxPressDrop, ref CircuitCombination solution)
         {
             // Solve must run first; until then PressureDropSolver is null and this call throws.
             return PressureDropSolver.TryOptimizeCircuitNumber(maxPressDrop, out solution);

@@ -49,7 +49,7 @@ namespace Renneren
             density, specHeat, thermCond, dynVisc, prNumber, enthalpy,
             double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN,
             double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN,
-            double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN);
+            double.NaN, double.NaN, double.NaN, double.NaN, double.NaN);
 
          return fluid;
       }

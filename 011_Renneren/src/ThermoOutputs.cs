@@ -1,4 +1,5 @@
 using System;
+using Renneren.Utilities;
 using System.Collections.Generic;
 
 namespace Renneren

@@ -196,8 +196,10 @@ namespace Renneren
         /// <param name="specificHeat">Specific heat at constant pressure [J/(kg * K)]</param>
         public static double ComputeCapacitySensible(double dryAirFlowRate, double inletTemp, double outletTemp, double specificHeat) 
             => (outletTemp - inletTemp) * specificHeat * dryAirFlowRate;
+        public static bool TryOptimizeCapillars(InternalVectorCode refrCode, double evapPress, double condPress, double pressDropHe, double minCapillarsLength, double maxCapillarsLength, double massFlowRate, int circuitsCount, double vaporQuality, (double CapillarsOD, double CapillarsThk)[] capillarsInfo, out double capillarsLength, out double capillarsOD, out double capillarsThickness, out double capillarsPressureDrop)
+            => TryOptimizeCapillars(InternalFluids.ToInternalFluidType(refrCode), evapPress, condPress, pressDropHe, minCapillarsLength, maxCapillarsLength, massFlowRate, circuitsCount, vaporQuality, capillarsInfo, out capillarsLength, out capillarsOD, out capillarsThickness, out capillarsPressureDrop);
         public static bool TryOptimizeCapillars(
-            InternalVectorCode refrCode,
+            InternalFluidType refrCode,
             double evapPress,
             double condPress,
             double pressDropHe,
@@ -214,7 +216,7 @@ namespace Renneren
         {
             // Pressures are in bar and are converted to Pa here; dimensions are in mm and are
             // converted to m in the correlation call.
-            var state = ((BiphaseInternalFluid)InternalFluids.Get(refrCode))
+            var state = ((BiphaseInternalFluid)InternalFluids.Get(refrCode, 0))
                 .GetStateFromPressQuality(evapPress * 100000.0, vaporQuality);
             var liqDynVisc = state.LiquidDynamicViscosity;
             var vapDynVisc = state.VaporDynamicViscosity;
