@@ -214,6 +214,8 @@ namespace AlvaNix
         EU,
         MC,
         RM,
+        AirAirTypeD,
+        LiquidAccumulator,
         CONDENSER = Condenser,
         AC = Ac,
         RE = Re,

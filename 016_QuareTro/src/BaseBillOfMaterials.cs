@@ -37,7 +37,7 @@ namespace QuareTro
             TotalCost                            = totalCost;
         }
 
-        internal BaseBillOfMaterials(IDataReader reader, IDictionary<string, StockItem> stockItems)
+        internal BaseBillOfMaterials(IDataReader reader, IReadOnlyDictionary<string, StockItem> stockItems)
         {
             StockItem                            = stockItems[reader["StockCode"].ConvertTo<string>()];
             ItemSubType                          = reader["ItemSubType"].ConvertTo<StockItemSubType>();
@@ -54,7 +54,7 @@ namespace QuareTro
         {
             // Costs compare within 0.01, while StockItem, subtype and quantity must match exactly.
             return obj is BaseBillOfMaterials items && (ReferenceEquals(this, items) || (StockItem, ItemSubType, Quantity).Equals((items.StockItem, items.ItemSubType, items.Quantity)) &&
-                                                                                         TotalCost.AreSimilar(items.TotalCost, epsilon: 0.01m));
+                                                                                         Utils.AreSimilar(TotalCost, items.TotalCost, threshold: 0.01m));
         }
         /// <summary>
         /// The hash truncates Quantity and TotalCost to int. Equal objects usually hash alike, but

@@ -794,7 +794,7 @@ namespace QuareTro
                 CurrentTypeCircuit = CircuitsType2;
             }
 
-            SetCurrentTypeOfCircuitsZeller(currentNumberTubesCircuit, CurrentTypeCircuit, 0, ref rowPosPrec, ref tubePosPrec, ref rowInitial, ref tubeInitial, rowInc, tubeInc, circs);
+            SetCurrentTypeOfCircuitsAlverio(currentNumberTubesCircuit, CurrentTypeCircuit, 0, ref rowPosPrec, ref tubePosPrec, ref rowInitial, ref tubeInitial, rowInc, tubeInc, circs);
             return circs;
         }
         #endregion

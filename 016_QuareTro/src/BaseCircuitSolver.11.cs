@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CyreLixDataTypes;
-using static CyreLixDataTypes.DakarPrimarySettings;
-using Renneren.Code;
+using static QuareTro.DakarPrimarySettings;
 using System.Runtime.CompilerServices;
 
 namespace QuareTro

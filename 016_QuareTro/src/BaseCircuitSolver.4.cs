@@ -205,7 +205,7 @@ namespace QuareTro
                         {
                             this.LastCircuitsDeleted = 0;
                             rifaActivated = true;
-                            if (this.CurrentCircuit.AlgorithmEnum != default(CircuitAlgorithmEnum))
+                            if (this.CurrentCircuit.AlgorithmEnum != default(CircuitGenType))
                             {
                                 mirrorProblem = true;
                             }

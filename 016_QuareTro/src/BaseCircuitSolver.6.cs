@@ -438,7 +438,7 @@ namespace QuareTro
           
           // Runs once per call, because the list is non-null after the first pass. With no
           // previous column, the search ends and returns empty.
-          SingleTubeDAKAR tdPreviousDiag = this.HePrimarySettings.TubesList.Find(td => td.Column == sc.TubeSingleCircuit[0].Column - 1 && td.TubePosition == this.HePrimarySettings.Tubes.GetLength(0) - 1);
+          SingleTubeDAKAR tdPreviousDiag = this.HePrimarySettings.TubesList.Find(td => td.RowPosition == sc.TubeSingleCircuit[0].RowPosition - 1 && td.TubePosition == this.HePrimarySettings.Tubes.GetLength(0) - 1);
           if (tdPreviousDiag != null)
           {
             while (tdPreviousDiag != null)
@@ -448,7 +448,7 @@ namespace QuareTro
               if (tdPreviousDiag.Diagonal.Find(td => !td.IsAllocated) != null)
               {
                 progressiveDiagRetro.Add(tdPreviousDiag.Diagonal);
-                tdPreviousDiag = this.HePrimarySettings.TubesList.Find(td => td.Column == tdPreviousDiag.Column - 1 && td.TubePosition == 1);
+                tdPreviousDiag = this.HePrimarySettings.TubesList.Find(td => td.RowPosition == tdPreviousDiag.RowPosition - 1 && td.TubePosition == 1);
               }
               else
               {

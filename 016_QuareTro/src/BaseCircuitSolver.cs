@@ -5,10 +5,7 @@ using System.Threading;
 using System.Text.Json;
 
 using AlvaNix;
-using DBMCommon.Structures;
-using DBMCommon;
 using CyreLix;
-using CyreLix.Global;
 using System.Text.Json.Serialization;
 
 namespace QuareTro

@@ -1,6 +1,4 @@
 using AlvaNix;
-using Renneren.Topology.Plugins;
-using KGySoft.CoreLibraries;
 using Microsoft.Msagl.Drawing;
 using Newtonsoft.Json;
 using SkiaSharp;

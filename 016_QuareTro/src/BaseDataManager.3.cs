@@ -132,7 +132,7 @@ namespace QuareTro
             if (CanSaveOnDb)
                 {
                 var keyValues = project.ToKeyValuePairs(true);
-                var affected = Insert("BIZ_PROJECTS", keyValues);
+                var affected = Insert("BIZ_PROJECTS", keyValues, null);
 
                 // Exactly one inserted row is expected; any other count is treated as a failed
                 // insert.
@@ -174,8 +174,8 @@ namespace QuareTro
                     }
 
                 Update(table: "BIZ_PROJECTS",
-                                keyColumns: "IdProject = @IdProject",
-                                values: project.ToKeyValuePairs(skipPrimaryKey: true),
+                                where: "IdProject = @IdProject",
+                                namedParams: project.ToKeyValuePairs(includeCreatorData: true),
                                 transaction: transaction);
 
                 // The timestamp is read back after the update, so the next save compares against
@@ -261,7 +261,7 @@ namespace QuareTro
             while (reader.Read())
                 {
                 // Customers loaded from the file never create a signature.
-                var customer = new CustomerData(reader, packings, HeImporterPlugins, forceNotCreateSignature: !this.UseExternalDb);
+                var customer = new CustomerData(reader, packings, (IDictionary<String, BaseHeImporterPlugin>)HeImporterPlugins, enableSignCheck: !this.UseExternalDb);
 
                 if (!customer.IsSignCheckEnabled || customer.IsSignValid)
                     {

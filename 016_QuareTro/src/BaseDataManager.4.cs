@@ -527,11 +527,10 @@ return ExecNonQuery(transaction, q.ToString(), namedParams.ToArray());
             // Otherwise it reports which entry failed.
             int index = -1;
             try {
+                // Printable ASCII only: line ends, control and foreign-language characters go,
+                // the Calc98 text stays.
                 heParamsString = Utilities.SanitizeString(
-                           heParamsString, removeEol: true,
-                                           removeNonPrintableChars: true,
-                                           removeForeignLanguageChars: true,
-                                           removeRtfFormat: true, keepCalc98Format: true);
+                           heParamsString, allowedChars: Enumerable.Range(' ', '~' - ' ' + 1).Select(v => (char)v).ToArray());
                 // The internal parser reads the Calc98 format, which sanitizing preserves through
                 // keepCalc98Format. Otherwise the customer's importer plugin parses the text and
                 // applies its defaults.

@@ -341,6 +341,12 @@ namespace QuareTro
             }
         }
 
+        /// <summary>
+        /// Where the daily currency rates are downloaded from; a run without that service points
+        /// it elsewhere (tests use a loopback address).
+        /// </summary>
+        public static string CurrencyRatesUrl { get; set; } = "https://api.apilayer.com/exchangerates_data/latest?apikey=YOUR_API_KEY";
+
         protected void LoadCurrencyExchangeRatesAsync(IDataProvider dataProvider)
         {
             // The task is not awaited. The method returns before any rate is loaded.
@@ -359,7 +365,7 @@ namespace QuareTro
                         try
                         {
                             using var wc = new WebClient();
-                            rawData = await wc.DownloadStringTaskAsync("https://api.apilayer.com/exchangerates_data/latest?apikey=YOUR_API_KEY");
+                            rawData = await wc.DownloadStringTaskAsync(CurrencyRatesUrl);
                         }
                         catch (WebException)
                         {

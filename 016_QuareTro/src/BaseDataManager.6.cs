@@ -1,48 +1,5 @@
-using DBMCommon;
-using DBMDataManagement;
-using DBMDataManagement.ResultSet;
-using AlvaNix.AirStreamPressureDrop;
-using AlvaNix.ClimateConditionManagements;
-using AlvaNix.CoolantCalculations;
-using AlvaNix.DensityOfMoistAirCalculations;
-using AlvaNix.FilteredPlateHeatExchanger;
-using AlvaNix.FilterManagements;
-using AlvaNix.FinHeatExchanger;
-using AlvaNix.FlatPlateHeatExchanger;
-using AlvaNix.HeatPumpManagements;
-using AlvaNix.PlateHeatExchanger;
-using AlvaNix.RefrigerantCalculations;
-using AlvaNix.ResultSetHeatExchanger;
-using AlvaNix.ResultSetRecoverySystem;
-using AlvaNix.RoomConditionManagements;
-using AlvaNix.RotaryHeatExchanger;
-using AlvaNix.RoundedApproxBypassFactor;
-using AlvaNix.SaturatedAirCalculations;
-using AlvaNix.SaturationTemperatureAtPressure;
-using DBMServicesForCS;
 using CyreLix;
-using CyreLix.Mixtures;
-using CyreLix.Mixtures.Organic;
-using CyreLix.Refrigerants;
-using CyreLix.Refrigerants.Organic;
-using CyreLix.Refrigerants.Organic.Flammable;
-using CyreLix.Water;
-using GraphicalObject.Model;
-using GraphicalObject.Model.Modifying;
-using GraphicalObject.ViewModel;
-using Renneren.Exceptions;
-using Renneren.MethodFlow.Steps;
-using Renneren.ObjectMapping;
-using Renneren.Reflections;
-using Renneren.Serialization;
-using KGySoft.CoreLibraries;
 using KGySoft.Serialization.Binary;
-using Models.BatchCalculations;
-using Models.FormPlot.InputForm;
-using Models.FormPlot.OutputForm;
-using Models.Parameters;
-using Models.RecoverySystemModifying;
-using Models.RecoverySystemsManagements;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Spire.Doc;
@@ -53,8 +10,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime;
 using System.Runtime.CompilerServices;
-using System.Windows;
-using UnitCalculator.Scripts;
 
 namespace QuareTro
 {
@@ -65,7 +20,7 @@ namespace QuareTro
 		/// <summary>
 		/// Every saved exchanger gets frame assembly type 1, whatever value was stored before.
 		/// </summary>
-		[ProjectPatcher(sourceVersion: "0.1.72.0", targetVersion: "0.1.79.0")]
+		[ProjectPatcher(startVersion: "0.1.72.0", endVersion: "0.1.79.0")]
 		protected void PatchFrom0_1_72_0To0_1_79_0(JObject projectJson)
 		{
 			// Both top-level heat exchangers and those nested under each recovery system are
@@ -76,7 +31,7 @@ namespace QuareTro
 				heatExchangerJson["HeatExchanger"]["FrameAssemblyType"] = 1;
 		}
 
-		[ProjectPatcher(sourceVersion: "0.1.79.0", targetVersion: "0.1.80.0")]
+		[ProjectPatcher(startVersion: "0.1.79.0", endVersion: "0.1.80.0")]
 		protected void PatchFrom0_1_79_0To0_1_80_0(JObject projectJson)
 		{
 			var heatExchangerJsons = projectJson["HeatExchangers"].Concat(projectJson["RecoverySystems"].SelectMany(rs => rs["HeatExchangers"]));

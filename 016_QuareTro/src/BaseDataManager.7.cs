@@ -5,10 +5,6 @@ using Newtonsoft.Json.Linq;
 using System.Linq;
 using System.Drawing;
 using PointF = System.Drawing.PointF;
-using DBMCommon.Models;
-using DBMCommon;
-using QuareTro.Checking;
-using DBMCommon.Views;
 using SkiaSharp;
 
 namespace QuareTro

@@ -11,7 +11,6 @@ namespace QuareTro {
     using System.Text;
     using System.Text.RegularExpressions;
     using System.Threading;
-    using DBMCommon;
     using AlvaNix;
     using QuareTro.Properties;
     using Newtonsoft.Json;
@@ -29,9 +28,6 @@ namespace QuareTro {
 
         protected abstract int BulkInsert(IDbTransaction transaction, string table, IEnumerable<(Type type, string param, dynamic val)[]> namedParams);
         protected abstract IDbTransaction BeginTransaction(string transactionName = null, IsolationLevel isolationLevel = IsolationLevel.ReadCommitted);
-        protected abstract IDataReader ExecQuery(IDbTransaction transaction, string query, params (Type type, string param, dynamic val)[] namedParams);
-        protected abstract int ExecNonQuery(IDbTransaction transaction, string query, params (Type type, string param, dynamic val)[] namedParams);
-        protected abstract dynamic ExecScalar(IDbTransaction transaction, string query, params (Type type, string param, dynamic val)[] namedParams);
 
         public static bool DefaultEnableDebugMode {
             get => defaultEnableDebugMode;

@@ -202,11 +202,12 @@ namespace QuareTro
       var fluidOutletState = ((BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties))
                                      .GetStateFromPressQuality(TubesTherm.EvaporatingPressure * 100000, (InletQuality + OutletQualityGoal) / 2);
 
-      var solver = new EvapPressureDropSolver(GetAllowableCircuitsCombinations(HeatExchanger.RowsCount).ToList(), HeatExchanger.ToThermodynamicInputs(),
+      var thermoInputs = HeatExchanger.ToThermodynamicInputs();
+      var solver = new EvapPressureDropSolver(GetAllowableCircuitsCombinations(HeatExchanger.RowsCount).ToList(), thermoInputs,
                                               TubesTherm.EvaporatingPressure, TubesTherm.CondensingPressure);
 
-      var success = solver.TryOptimizeCircuitNumber(HeatExchanger.CapillarsInfo, MaxPressureDrop,
-                                                    HeatExchanger.MinCapillarsLength, InletQuality, fluidOutletState, out var combination);
+      var success = solver.TryOptimizeCircuitNumber(thermoInputs.CapillarsInfo, MaxPressureDrop,
+                                                    thermoInputs.MinCapillarsLength, InletQuality, fluidOutletState, out var combination);
 
       // The combination is applied even when optimisation fails, and headers and gas circuits are
       // rebuilt from it.
@@ -342,7 +343,7 @@ namespace QuareTro
         // The manual count is used with no length limit, and the result is returned whether or not
         // the computation succeeded.
         _ = CircuitRules.TryComputeCircuitData(rowsCount, HeatExchanger.TubesPerRowCount, HeatExchanger.CircuitsCount,
-                                             maxFedLines, HeatExchanger.FinnedLength, Double.PositiveInfinity, tubeRevSideType: !HeatExchanger.WorkingPosition.HasOppositeHeaders, true, out CircuitCombination circuitConbination);
+                                             maxFedLines, HeatExchanger.FinnedLength, Double.PositiveInfinity, isSameSideHeaders: !HeatExchanger.WorkingPosition.HasOppositeHeaders, true, out CircuitCombination circuitConbination);
         return new[] { circuitConbination };
       }
       else

@@ -1,36 +1,12 @@
-using Renneren.Models.Core.Traits;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using SkiaSharp;
-using Renneren.Core;
 using System.Dynamic;
 using QuareTro;
-using Renneren.Models.Development;
 using Newtonsoft.Json;
-using Renneren.Utils;
-using Renneren.Services;
-using Renneren.Models;
-using Renneren.Models.Core;
-using Renneren.Reports;
-using Renneren.Services.Documents;
-using Microsoft.Data.SqlClient;
 using System.Data.Common;
-using Renneren.Data.Connectivity;
-using Renneren.Core.Serializables;
-using Renneren.Data.Matching;
-using CyreLix.Structs.Cooling.Heater;
-using CyreLix.Helpers;
-using Microsoft.Data.SqlClient.DataClassification;
-using Renneren.Core.Serializables.DataTyping;
-using Renneren.Data.Connectivity.Dapper;
-using Renneren.Models.Core.Text;
-using Filter = Renneren.Models.AdvancedCrud.Filter;
-using Filters = Renneren.Models.AdvancedCrud.Filters;
-using Renneren.Models.AdvancedCrud;
-using Renneren.Controls.Forms;
-using CyreLix.Models.Cooling.Heater.Products.Transformations;
 using AlvaNix;
 
 namespace QuareTro

@@ -5,7 +5,6 @@ using System.Linq;
 using Renneren;
 using AlvaNix;
 using ELTERIA.Interop;
-using static AlvaNix.HeComponentsFilters;
 
 namespace QuareTro
 {
@@ -119,7 +118,7 @@ namespace QuareTro
         {
           candidates[i] = new HeatExchanger(Project, DataProvider, inputs[i], ProjectType.ThermCalc);
           candidates[i].FinsData.IsAutoFinsPitch = oi.IsAutoFinsPitch;
-          candidates[i].Validate(result: new List<ValidationOutcome>());
+          candidates[i].Validate(outcomes: new List<ValidationOutcome>());
         }
         catch (System.Exception) { }
       });

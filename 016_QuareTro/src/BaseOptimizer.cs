@@ -131,7 +131,7 @@ namespace QuareTro
                 ThermoSolverFactory.Create(he).Solve();
 
                 // Calcolo delle variabili constructive
-                he.ComputeConstructiveVariables(he.OverallLength, he.OverallHeight, he.OverallDepth, ignoreInterpaxis: false, ignorePackingVariables: false, ignoreFixedVariables: false, forceSetAdvancedVariables: true);
+                he.ComputeConstructiveVariables(he.OverallLength, he.OverallHeight, he.OverallDepth, skipInteraxis: false);
 
                 // Ottimizzazione di espansione intero / ricoperto di grafite
                 bool isChanged = false;

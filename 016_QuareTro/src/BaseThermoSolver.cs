@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DBMCommon;
 using AlvaNix;
 using Renneren;
 
@@ -71,8 +70,11 @@ namespace QuareTro
 		protected abstract void InitializeInputs();
 		protected abstract void CompleteInputs();
 		protected abstract Renneren.ThermoOutputs AdjustFluidMassFlowAction(Renneren.ThermoOutputs outputs);
-		protected abstract Renneren.ThermoOutputs AdjustFluidInletTempAction(Renneren.ThermoOutputs outputs);
-		protected abstract Renneren.ThermoOutputs AdjustDesingInputAction(Renneren.ThermoOutputs outputs);
+		// Only the solvers whose AcceptSolution asks for these two steps take them: the biphase
+		// solvers never adjust the fluid inlet temperature, and the rating solvers never adjust
+		// the design input.
+		protected virtual Renneren.ThermoOutputs AdjustFluidInletTempAction(Renneren.ThermoOutputs outputs) => throw new NotSupportedException($"{GetType().Name} does not adjust the fluid inlet temperature.");
+		protected virtual Renneren.ThermoOutputs AdjustDesingInputAction(Renneren.ThermoOutputs outputs) => throw new NotSupportedException($"{GetType().Name} does not adjust the design input.");
 		protected abstract void SetRowsNumber();
 		protected abstract void SetInternalMassFlowRate();
 		protected abstract bool TrySetCircuitData();
@@ -316,8 +318,8 @@ namespace QuareTro
 					?? HeatExchanger.Geometry.DefaultBends[HeatExchanger.TubesData.Tube];
 				var extraLength = Math.Round(FrameRules.GetExtraSpaceLength(maxHeaderDiam, 0.0, false, false,
 					HeatExchanger.CircuitData.IsHighEfficiencyCircuitation, HeatExchanger.HeadersHeight,
-					HeatExchanger.WorkingPosition.HasOppositeHeaders, stdBend.StdHeight, withWallThicknessAdjustment: false,
-					hasAdjustedConnectionsCount: HeatExchanger.CircuitsCount <= 1)); // In case of single circuit, no adjust for multiple connections needed.
+					HeatExchanger.WorkingPosition.HasOppositeHeaders, stdBend.StdHeight, hasTray: false,
+					isSingleCircuit: HeatExchanger.CircuitsCount <= 1)); // In case of single circuit, no adjust for multiple connections needed.
 				extraLength += ExtraCoversTraySize;
 
 				// Update the FinnedLength.

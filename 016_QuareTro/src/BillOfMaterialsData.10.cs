@@ -502,7 +502,7 @@ namespace QuareTro
                     {
                         // The wall-section difference is taken over a bead 1.5 mm wider than twice
                         // the wall.
-                        massByJoint = ((HeaderRules.GetSalamiJointCircumference(pipeOD).angle - HeaderRules.GetSalamiJointCircumference(pipeOD - (2.0 * pipeThk)).angle) *
+                        massByJoint = ((HeaderRules.GetSalamiJointCircumference(pipeOD).ellypsCircum - HeaderRules.GetSalamiJointCircumference(pipeOD - (2.0 * pipeThk)).ellypsCircum) *
                                        ((2.0 * pipeThk) + 0.0015))
                                           * joint.FillerMetal.Material.Density;
                     }
@@ -525,7 +525,7 @@ namespace QuareTro
                     if (joint.Configuration == JointConfiguration.Butt ||
                         joint.Configuration == JointConfiguration.Combined)
                     {
-                        massByJoint = ((HeaderRules.GetSalamiJointCircumference(pipeOD).angle - HeaderRules.GetSalamiJointCircumference(pipeOD - (2.0 * pipeThk)).angle) *
+                        massByJoint = ((HeaderRules.GetSalamiJointCircumference(pipeOD).ellypsCircum - HeaderRules.GetSalamiJointCircumference(pipeOD - (2.0 * pipeThk)).ellypsCircum) *
                                        ((2.0 * pipeThk * 1.5) + flangeThk))
                                           * joint.FillerMetal.Material.Density;
                     }
@@ -547,7 +547,7 @@ namespace QuareTro
                 if (joint.Type == JointType.HolePlug)
                 {
                     // Hole plugs never take less than 0.003 of filler per joint.
-                    massByJoint = Math.Max(HeaderRules.GetSalamiJointCircumference(pipeOD).squareUnits * Math.Pow(pipeThk, 2.0) / 2.0, 3E-3);
+                    massByJoint = Math.Max(HeaderRules.GetSalamiJointCircumference(pipeOD).ellypsCircum * Math.Pow(pipeThk, 2.0) / 2.0, 3E-3);
                 }
             }
 

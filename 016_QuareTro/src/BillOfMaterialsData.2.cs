@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using DBM.Lib.Runtime;
-using DBM.Thermal.Lib;
 using AlvaNix;
 
 namespace QuareTro

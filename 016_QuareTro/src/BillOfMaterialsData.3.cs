@@ -1,5 +1,4 @@
 using AlvaNix;
-using Renneren.Modeling;
 using System;
 using System.Linq;
 

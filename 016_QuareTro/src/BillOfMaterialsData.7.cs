@@ -2,7 +2,6 @@ using AlvaNix;
 using Renneren;
 using Microsoft.Msagl.Core.Geometry.Curves;
 using Microsoft.Msagl.Drawing;
-using Show;
 using System;
 using System.Drawing.Printing;
 using System.Linq;
@@ -244,7 +243,7 @@ namespace QuareTro
                             manufacturing.Add(new ManufacturingBillOfMaterials(he.FrameData.DripTray, humanWorker, StockItemSubType.MetalSheet_BottomTray, he.BatchCount, 0, 1, 0, 1, 1, supportsTime, 0));
                             // The bent sheet is joined to itself along both of its short edges,
                             // hence twice its height.
-                            joints.Add(new JointBillOfMaterials(itemDvtrayBent.StockItem, StockItemSubType.MetalSheet_BottomTray, jointType, itemDvtrayBent.StockItem, StockItemSubType.MetalSheet_BottomTray, 2 * dimBent.Height, 0));
+                            joints.Add(new JointBillOfMaterials(itemDvtrayBent.StockItem, StockItemSubType.MetalSheet_BottomTray, jointType, itemDvtrayBent.StockItem, StockItemSubType.MetalSheet_BottomTray, 2 * dimBent.Height, 0, 0));
                             break;
                         }
                     case DripTrayType.QuarterDrip_Level1:
@@ -279,7 +278,7 @@ namespace QuareTro
                             ComputeMetalSheetsBendingManufBOM(itemDvtraySlat, itemDvtraySlat.StockItem, StockItemSubType.MetalSheet_BottomTray, he.BatchCount, 2, 2);
                             //
                             manufacturing.Add(new ManufacturingBillOfMaterials(he.FrameData.DripTray, humanWorker, StockItemSubType.MetalSheet_BottomTray, he.BatchCount, 0, 1, 0, 1, 1, supportsTime, 0));
-                            joints.Add(new JointBillOfMaterials(itemDvtrayBent.StockItem, StockItemSubType.MetalSheet_BottomTray, jointType, itemDvtrayBent.StockItem, StockItemSubType.MetalSheet_BottomTray, 2 * dimBent.Height, 0));
+                            joints.Add(new JointBillOfMaterials(itemDvtrayBent.StockItem, StockItemSubType.MetalSheet_BottomTray, jointType, itemDvtrayBent.StockItem, StockItemSubType.MetalSheet_BottomTray, 2 * dimBent.Height, 0, 0));
                             break;
                         }
                     case DripTrayType.QuarterDrip_Level2:

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Collections.Immutable;
 using Newtonsoft.Json;
 
-using DBMCommon;
-using CyreLixal;
 using AlvaNix;
 using Renneren;
 

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using KGySoft.CoreLibraries;
 using AlvaNix;
 using CyreLix;
 
@@ -27,11 +26,11 @@ namespace QuareTro
                     //     riempitore per cap1
                     ComputeFillerBOM(gc.Capillar.OD, gc.Capillar.Thickness, gc.Distributor1.Joint, gc.Distributor1.Item.CapillarHolesCount);
                     //     giunto per cap 1
-                    joints.Add(new JointBillOfMaterials(gc.Distributor1.Item, StockItemSubType.Undefined, gc.Distributor1.Joint, gc.Capillar, gc.Distributor1.Item.CapillarHolesCount, 270));
+                    joints.Add(new JointBillOfMaterials(gc.Distributor1.Item, StockItemSubType.Undefined, gc.Distributor1.Joint, gc.Capillar, StockItemSubType.Undefined, gc.Distributor1.Item.CapillarHolesCount, 270, 0));
                     //     riempitore per cap2
                     ComputeFillerBOM(gc.Capillar.OD, gc.Capillar.Thickness, he.TubesData.CapillarSocketCapillarJoint, gc.Distributor1.Item.CapillarHolesCount);
                     //     giunto per cap 2
-                    joints.Add(new JointBillOfMaterials(gc.Capillar, StockItemSubType.Undefined, he.TubesData.CapillarSocketCapillarJoint, he.TubesData.CapillarSocket, gc.Distributor1.Item.CapillarHolesCount));
+                    joints.Add(new JointBillOfMaterials(gc.Capillar, StockItemSubType.Undefined, he.TubesData.CapillarSocketCapillarJoint, he.TubesData.CapillarSocket, StockItemSubType.Undefined, gc.Distributor1.Item.CapillarHolesCount, 0, 0));
                 }
                 if (gc.Distributor2.HasItem)
                 {
@@ -40,11 +39,11 @@ namespace QuareTro
                     //     riempitore per cap1
                     ComputeFillerBOM(gc.Capillar.OD, gc.Capillar.Thickness, gc.Distributor2.Joint, gc.Distributor2.Item.CapillarHolesCount);
                     //     giunto per cap 1
-                    joints.Add(new JointBillOfMaterials(gc.Distributor2.Item, StockItemSubType.Undefined, gc.Distributor2.Joint, gc.Capillar, gc.Distributor2.Item.CapillarHolesCount, 270));
+                    joints.Add(new JointBillOfMaterials(gc.Distributor2.Item, StockItemSubType.Undefined, gc.Distributor2.Joint, gc.Capillar, StockItemSubType.Undefined, gc.Distributor2.Item.CapillarHolesCount, 270, 0));
                     //     riempitore per cap2
                     ComputeFillerBOM(gc.Capillar.OD, gc.Capillar.Thickness, he.TubesData.CapillarSocketCapillarJoint, gc.Distributor2.Item.CapillarHolesCount);
                     //     giunto per cap 2
-                    joints.Add(new JointBillOfMaterials(gc.Capillar, StockItemSubType.Undefined, he.TubesData.CapillarSocketCapillarJoint, he.TubesData.CapillarSocket, gc.Distributor2.Item.CapillarHolesCount));
+                    joints.Add(new JointBillOfMaterials(gc.Capillar, StockItemSubType.Undefined, he.TubesData.CapillarSocketCapillarJoint, he.TubesData.CapillarSocket, StockItemSubType.Undefined, gc.Distributor2.Item.CapillarHolesCount, 0, 0));
                 }
                 // Capillars are listed once per circuit even when both distributors are present.
                 // The hole count comes from the downstream distributor when it has one, and from

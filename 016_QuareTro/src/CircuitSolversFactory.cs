@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using ELTERIA.Data;
 using QuareTro;
-using QuareTro.QuareTro;
 
 namespace QuareTro
 {

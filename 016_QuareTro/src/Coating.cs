@@ -46,21 +46,21 @@ namespace QuareTro {
         }
 
         public Coating(IDataReader reader) {
-            this.Code = ConvertTo<CoatingType>(reader["idItem"]);
-            this.Usage = ConvertTo<ApplicationTypes>(reader["Usage"]);
-            this.Applicability = ConvertTo<CoatingApplicability>(reader["Applicability"]);
-            this.Sign = ConvertTo<string>(reader["Sign"]);
-            this.IsMetallic = ConvertTo<bool>(reader["IsMetallic"]);
-            this.MaxTemp = ConvertTo<double>(reader["MaxTemp"]);
-            this.MinTemp = ConvertTo<double>(reader["MinTemp"]);
-            this.MaxFTA = ConvertTo<double>(reader["MaxFTA"]);
-            this.MaxFTB = ConvertTo<double>(reader["MaxFTB"]);
-            this.MaxS = ConvertTo<double>(reader["MaxS"]);
-            this.MaxWeight = ConvertTo<double>(reader["MaxWeight"]);
-            this.MaxFinDepth = ConvertTo<double>(reader["MaxFinDepth"]);
-            this.MinFinSpacing = ConvertTo<double>(reader["MinFinSpacing"]);
-            this.Cost = ConvertTo<decimal>(reader["Cost"]);
-            this.HTReductFactor = ConvertTo<double>(reader["HTReductionFactor"]);
+            this.Code = Utils.ConvertTo<CoatingType>(reader["idItem"]);
+            this.Usage = Utils.ConvertTo<ApplicationTypes>(reader["Usage"]);
+            this.Applicability = Utils.ConvertTo<CoatingApplicability>(reader["Applicability"]);
+            this.Sign = Utils.ConvertTo<string>(reader["Sign"]);
+            this.IsMetallic = Utils.ConvertTo<bool>(reader["IsMetallic"]);
+            this.MaxTemp = Utils.ConvertTo<double>(reader["MaxTemp"]);
+            this.MinTemp = Utils.ConvertTo<double>(reader["MinTemp"]);
+            this.MaxFTA = Utils.ConvertTo<double>(reader["MaxFTA"]);
+            this.MaxFTB = Utils.ConvertTo<double>(reader["MaxFTB"]);
+            this.MaxS = Utils.ConvertTo<double>(reader["MaxS"]);
+            this.MaxWeight = Utils.ConvertTo<double>(reader["MaxWeight"]);
+            this.MaxFinDepth = Utils.ConvertTo<double>(reader["MaxFinDepth"]);
+            this.MinFinSpacing = Utils.ConvertTo<double>(reader["MinFinSpacing"]);
+            this.Cost = Utils.ConvertTo<decimal>(reader["Cost"]);
+            this.HTReductFactor = Utils.ConvertTo<double>(reader["HTReductionFactor"]);
         }
 
         public override string ToString() => Sign;

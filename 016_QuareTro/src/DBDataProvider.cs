@@ -1,5 +1,4 @@
 using AlvaNix;
-using DBMCommon;
 using Renneren;
 
 namespace QuareTro
@@ -86,7 +85,7 @@ namespace QuareTro
 
     public IReadOnlyDictionary<TransportCode, TransportType> TransportTypes { get; }
 
-    public IReadOnlyDictionary<string, decimal> CurrencyRates { get; }
+    public IReadOnlyDictionary<string, decimal> CurrencyRates { get; set; }
   }
 
   /// <summary>
@@ -383,7 +382,7 @@ namespace QuareTro
 
       // Throws InvalidCastException if a machine reports the FinPress phase but is not a FinPress.
       // The query is deferred, so it runs again for each of the two loops below.
-      var finpress = machineries.Values.Where(t => t.PhaseType == ManufacturingPhaseType.FinPress).Cast<FinPress>();
+      var finpress = machineries.Values.Where(t => t.PhaseType == ManufacturingPhaseType.ET_DX_FIN_PRESS).Cast<FinPress>();
 
       foreach (var geo in this.Geometries.Values)
         geo.SetGeometryCapabilities(finpress);

@@ -1,4 +1,5 @@
 using AlvaNix;
+using static AlvaNix.Utils;
 using Renneren;
 using System;
 using System.Linq;
@@ -26,7 +27,7 @@ namespace QuareTro
 
       protected override void SetInternalMassFlowRate()
       {
-         InternalFluidState iState = InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass)
+         InternalFluidState iState = ((BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass))
                                                    .GetStateFromPressQuality(TubesTherm.EvaporatingPressure * BAR_TO_PA,
                                                                              InletQuality);
 

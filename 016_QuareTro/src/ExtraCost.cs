@@ -2,6 +2,7 @@ namespace QuareTro
 {
   using System;
   using System.Data;
+  using AlvaNix;
 
   /// <summary>
   /// One extra cost line. Equality compares all four fields by value.

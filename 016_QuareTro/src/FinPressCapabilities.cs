@@ -21,16 +21,16 @@ namespace QuareTro {
         public double MaxFinPitch { get; }
 
         public FinPressCapabilities(IDataReader reader, IDictionary<GeometryType, Geometry> geometryTypes, IDictionary<string, StockFin> stockFins) {
-            var geoType = ConvertTo<GeometryType>(reader["IdGeometry"]);
-            var stockFinCode = ConvertTo<string>(reader["FinStockCode"]);
+            var geoType = Utils.ConvertTo<GeometryType>(reader["IdGeometry"]);
+            var stockFinCode = Utils.ConvertTo<string>(reader["FinStockCode"]);
             
-            this.SupportedFinShapes = ConvertTo<FinsShapes>(reader["SupportedFinShapes"]);   
-            this.RowsForHit = ConvertTo<int>(reader["RowsForHit"]);
-            this.IsDoubleProgression = ConvertTo<bool>(reader["IsDoubleProgression"]);
-            this.MinFinPitch = ConvertTo<double>(reader["MinFinPitch"]);
-            this.MaxFinPitchWithCollar = ConvertTo<double>(reader["MaxFinPitchWithCollar"]);
-            this.MaxFinPitchWithStellar = ConvertTo<double>(reader["MaxFinPitchWithStellar"]);
-            this.IsElectricDefrostSupported =ConvertTo<bool>(reader["IsElectricDefrostSupported"]);
+            this.SupportedFinShapes = Utils.ConvertTo<FinsShapes>(reader["SupportedFinShapes"]);   
+            this.RowsForHit = Utils.ConvertTo<int>(reader["RowsForHit"]);
+            this.IsDoubleProgression = Utils.ConvertTo<bool>(reader["IsDoubleProgression"]);
+            this.MinFinPitch = Utils.ConvertTo<double>(reader["MinFinPitch"]);
+            this.MaxFinPitchWithCollar = Utils.ConvertTo<double>(reader["MaxFinPitchWithCollar"]);
+            this.MaxFinPitchWithStellar = Utils.ConvertTo<double>(reader["MaxFinPitchWithStellar"]);
+            this.IsElectricDefrostSupported =Utils.ConvertTo<bool>(reader["IsElectricDefrostSupported"]);
             // The overall maximum is the larger of the collar and stellar limits; for example 3.0
             // and 4.5 give 4.5.
             this.MaxFinPitch = Math.Max(MaxFinPitchWithCollar, MaxFinPitchWithStellar);

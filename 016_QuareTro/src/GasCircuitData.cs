@@ -5,7 +5,6 @@ namespace QuareTro
     using System.Data;
     using System.Linq;
     using AlvaNix;
-    using ELTERIA.Extensions;
 
     /// <summary>
     /// Represent a gas excursion circuit.

@@ -1,6 +1,5 @@
 using System.Threading;
 using AlvaNix;
-using DBMCommon;
 
 namespace QuareTro
 {

@@ -2,7 +2,6 @@ using AlvaNix;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ELTERIA.Helpers;
 
 namespace QuareTro
 {

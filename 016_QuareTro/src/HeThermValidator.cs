@@ -463,7 +463,7 @@ namespace QuareTro
 			#region fluido
 			if (tubesThermodynamic.Fluid.MixingType != MixingType.Pure)
 			{
-				bool isGlycol = tubesThermodynamic.Fluid.IdGlycolForCalculations != InternalVectorCode.NONE;
+				bool isGlycol = tubesThermodynamic.Fluid.IdGlycolForCalculations != (int)InternalVectorCode.NONE;
 				// Zero concentration on a mixture is only a Warning. Every other out-of-range
 				// value is an Error.
 				if (tubesThermodynamic.MixtureConcentration == 0)
@@ -622,15 +622,15 @@ namespace QuareTro
 				// have been derived from fluid data.
 				if (he.ThermodynamicData.TubesSide.Fluid.Id == InternalVectorCode.UserDefFluid)
 				{
-					if (he.NormsData.PedClassification.Category != PedCategory.Literal.Unknown)
+					if (he.NormsData.PedClassification.Category != PedCategory.Undefined)
 					{
 						outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Warning, "PedIsCalculatedManually", heIdentifierGetter?.Invoke()));
 					}
 				}
 				// Above CategoryII, a mismatch between the chosen and the classified category is
 				// an Error. At CategoryII or below it is only a Warning.
-				if (he.NormsData.PedClassification.Category > PedCategory.Literal.CategoryII ||
-					he.NormsData.PedCategory > PedCategory.Literal.CategoryII)
+				if (he.NormsData.PedClassification.Category > PedCategory.Category2 ||
+					he.NormsData.PedCategory > PedCategory.Category2)
 				{
 					if (he.NormsData.PedCategory != he.NormsData.PedClassification.Category)
 					{

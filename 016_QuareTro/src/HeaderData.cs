@@ -69,14 +69,14 @@ namespace QuareTro {
                     normsData,
                     operatingConditions,
                     tubesData.Tube.Material,
-                    connectionsCount: circuitsCount).FirstOrDefault();
+                    circuitsCount: circuitsCount).FirstOrDefault();
 
             headerInfo = headerInfo.Item == null ?
                 tubesData.FilterHeaders(
                     heType,
                     normsData,
                     operatingConditions,
-                    connectionsCount: circuitsCount).FirstOrDefault() : headerInfo;
+                    circuitsCount: circuitsCount).FirstOrDefault() : headerInfo;
 
             IsInlet = isInlet;
             Header = headerInfo.Item;
@@ -157,7 +157,7 @@ namespace QuareTro {
 
                 return (IsInlet, Header, Norm, TopCap, BottomCap, ConnectionData, projectDate)
                     .Equals((hd.IsInlet, hd.Header, hd.Norm, hd.TopCap, hd.BottomCap, hd.ConnectionData, hd.projectDate))
-                        && AreSimilar(Length, hd.Length);
+                        && Utils.AreSimilar(Length, hd.Length);
             }
             else return false;
         }

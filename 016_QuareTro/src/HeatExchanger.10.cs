@@ -1,5 +1,4 @@
 #pragma warning disable CS0618 // allow deprecated code to be compiled
-using DBMCommon;
 using AlvaNix;
 using Renneren;
 using SkiaSharp;
@@ -8,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using ELTERIA.Extensions;
 using ELTERIA.Interop;
 
 namespace QuareTro
@@ -404,7 +402,7 @@ namespace QuareTro
             var isAirWetted = tubesInletTemp > airInletTemp;
             var isHighTemperaturePreheater = isAirWetted && tubesInletTemp > 110;
             var isMonophase = internalFluid?.IsMonoPhase ?? false;
-            var isCO2 = internalFluid is ExchangeVector ev && ev.Id == InternalVectorCode.CO2;
+            var isCO2 = internalFluid is InternalVector ev && ev.Id == InternalVectorCode.CO2;
 
             // Min and Max throw on an empty geometries dictionary, so at least one geometry is
             // required.
@@ -426,7 +424,7 @@ namespace QuareTro
             // The dictionary lookup throws if the inferred type has no defaults for this fluid; a
             // null fluid is also not a valid key.
             var defaults = inferredHeType.DefaultsForInternalFluid[internalFluid];
-            if (!isMonophase && internalFluid is ExchangeVector ev1)
+            if (!isMonophase && internalFluid is InternalVector ev1)
             {
                 // The saturation pressure at the tubes inlet temperature is divided by 1e5,
                 // converting Pa to bar; for example 250000 Pa gives 2.5.
@@ -439,7 +437,7 @@ namespace QuareTro
                                                              isMonophase, tubesOutletTemp, !isMonophase, tubesInletTemp, tubesInletTemp, isCO2, evaporationMinTemp,
                                                              out bool isMinTempMaxOperatingTemp, out bool isMaxTempMaxOperatingTemp, out bool isMaxPresMaxOperatingPressure);
 
-            double operatingMinTemperature = ocTuple.min, operatingMaxTemperature = ocTuple.max, operatingMaxPressure = ocTuple.maxPress;
+            double operatingMinTemperature = ocTuple.minTemp, operatingMaxTemperature = ocTuple.maxTemp, operatingMaxPressure = ocTuple.maxPress;
 
             inferredOpConds = new OperatingConditions(operatingMinTemperature, operatingMaxTemperature, operatingMaxPressure,
                                                       OperatingConditionsRules.GetMinimumTestingPressure(operatingMaxPressure), true, default);
@@ -464,9 +462,9 @@ namespace QuareTro
             {
                 // The orientation comes from the first header set, so HeadersData must not be
                 // empty.
-                var item = new ItemToPack(id: 100 * orderLineId + i, length: OverallLength, height: OverallHeight, heigth: OverallDepth, weight: Weight, singlePackaging: IsSinglePacking,
-                                          linkedToOrder: 0, packingType: PackingType.Type, heCode: Type.Code, orientation: HeadersData.First().ConnectionData.Orientation,
-                                          zPallet: false, pressureForming: false, isPolymericCoating: PolymericCoating != Coating.NONE, PackingStackingMode.None);
+                var item = new ItemToPack(id: 100 * orderLineId + i, length: OverallLength, height: OverallHeight, depth: OverallDepth, weight: Weight, isSinglePacking: IsSinglePacking,
+                                          packingGroup: 0, packingCode: PackingType.Type, type: Type.Code, connectionsOrientation: HeadersData.First().ConnectionData.Orientation,
+                                          useEuroPallet: false, useLoweredSkid: false, hasExternalTreatment: PolymericCoating != Coating.NONE, PackingStackingMode.None);
                 yield return item;
             }
         }

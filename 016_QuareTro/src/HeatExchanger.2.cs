@@ -1,5 +1,4 @@
 using AlvaNix;
-using KGySoft.CoreLibraries;
 using System;
 using System.Linq;
 

@@ -2,12 +2,10 @@ using AlvaNix;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Renneren.Exceptions;
 using System.Linq.Expressions;
 using System.Data;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CyreLix.Exceptions;
 
 namespace QuareTro
 {

@@ -1,4 +1,3 @@
-using DBMCommon;
 using AlvaNix;
 using Renneren;
 using System;
@@ -8,8 +7,6 @@ using System.Numerics;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using ELTERIA.Interop;
-using QuareTro.HeValidators;
-using WMIoC;
 using Material = QuareTro.Material;
 
 namespace QuareTro
@@ -138,7 +135,7 @@ namespace QuareTro
             ThermodynamicData.IsAdvancedMode = heParams.IsAdvancedMode;
 
             // Both flags take the same input value.
-            CircuitData.Alverio = heParams.NeedsHighEffCircuitation;
+            CircuitData.Zeller = heParams.NeedsHighEffCircuitation;
             CircuitData.IsHighEfficiencyCircuitation = heParams.NeedsHighEffCircuitation;
             IsManualHeadersSelection = heParams.IsManualHeadersSelection;
 
@@ -251,7 +248,7 @@ namespace QuareTro
             var designOperatingConditions = GetDesignOperatingConditions(out _, out _, out _, true);
             double defaultMinOperatingTemperature = designOperatingConditions.minTemp;
             double defaultMaxOperatingTemperature = designOperatingConditions.maxTemp;
-            double defaultMaxOperatingPressure = designOperatingConditions.maxPressure;
+            double defaultMaxOperatingPressure = designOperatingConditions.maxPress;
 
             OperatingConditions.MinTemp = double.IsNaN(heParams.MinOperatingTemperature) ? defaultMinOperatingTemperature : heParams.MinOperatingTemperature;
             OperatingConditions.MaxTemp = double.IsNaN(heParams.MaxOperatingTemperature) ? defaultMaxOperatingTemperature : heParams.MaxOperatingTemperature;
@@ -382,7 +379,7 @@ namespace QuareTro
 
                 // Filters the header once for the first inlet; the other inlets copy it below.
                 // This must run after CircuitsCount and OperatingConditions are set.
-                headerData.Header = TubesData.FilterHeaders(Type, NormsData, OperatingConditions, headersMaterial, heavierThan: null, integralCircuitsCount: CircuitsCount, desiredOD: inletsOD, ignoreDesiredThickness: inletsThickness).FirstOrDefault().Item ?? throw new HeatExchangerException("NoHeaderFound");
+                headerData.Header = TubesData.FilterHeaders(Type, NormsData, OperatingConditions, headersMaterial, circuitsCount: CircuitsCount, od: inletsOD, thickness: inletsThickness).FirstOrDefault().Item ?? throw new HeatExchangerException("NoHeaderFound");
                 headerData.ConnectionData.Count = heParams.InletsConnectionsCount;
 
                 // Both caps are the cheapest supported cap by joint cost; null if the header
@@ -402,12 +399,12 @@ namespace QuareTro
                 if (!headerData.ConnectionData.Connection.HasItem)
                     throw new HeatExchangerException("NoConnectionsFound");
 
-                JointedItem<StockConnectionEnd> connectionEnd = headerData.ConnectionData.FilterFinalConnectionEnds(NormsData, OperatingConditions, Type, connectionEndType, connectionEndMaterial, flangePN: heParams.FlangesPN > 1 ? heParams.FlangesPN : null).FirstOrDefault();
+                JointedItem<StockConnectionEnd> connectionEnd = headerData.ConnectionData.FilterFinalConnectionEnds(NormsData, OperatingConditions, Type, connectionEndType, connectionEndMaterial, pn: heParams.FlangesPN > 1 ? heParams.FlangesPN : null).FirstOrDefault();
                 // If the requested end type finds nothing, it tries again once with the
                 // alternative-joint variant of that type. If that also fails, the end stays
                 // default and the norm and coupling stay empty.
                 if (connectionEnd == default)
-                    connectionEnd = headerData.ConnectionData.FilterFinalConnectionEnds(NormsData, OperatingConditions, Type, AlvaNix.EnumsHelper.GetConnectionEndTypeWithAlternativeJoint(connectionEndType), connectionEndMaterial, flangePN: heParams.FlangesPN > 1 ? heParams.FlangesPN : null).FirstOrDefault();
+                    connectionEnd = headerData.ConnectionData.FilterFinalConnectionEnds(NormsData, OperatingConditions, Type, AlvaNix.EnumsHelper.GetConnectionEndTypeWithAlternativeJoint(connectionEndType), connectionEndMaterial, pn: heParams.FlangesPN > 1 ? heParams.FlangesPN : null).FirstOrDefault();
 
                 headerData.ConnectionData.ConnectionEnd = connectionEnd;
                 headerData.ConnectionData.CouplingConnectionEnd = connectionEnd.Item == null ? default : connectionEnd.Item.GetCouplingConnectionEnds(headerData.Header).FirstOrDefault();
@@ -455,7 +452,7 @@ namespace QuareTro
                 // inlets.
                 ConnectionEndType connectionEndType = heParams.UseDefaultConnectionEnd ? defaults.ConnectionEndType : heParams.ConnectionEndType;
 
-                headerData.Header = TubesData.FilterHeaders(Type, NormsData, OperatingConditions, headersMaterial, heavierThan: null, integralCircuitsCount: CircuitsCount, desiredOD: outletsOD, ignoreDesiredThickness: outletsThickness).FirstOrDefault().Item ?? throw new HeatExchangerException("NoHeaderFound");
+                headerData.Header = TubesData.FilterHeaders(Type, NormsData, OperatingConditions, headersMaterial, circuitsCount: CircuitsCount, od: outletsOD, thickness: outletsThickness).FirstOrDefault().Item ?? throw new HeatExchangerException("NoHeaderFound");
                 headerData.ConnectionData.Count = heParams.OutletsConnectionsCount;
 
                 headerData.TopCap = headerData.Header.SupportedCaps.OrderBy(v => v.Joint.Cost).FirstOrDefault();
@@ -471,9 +468,9 @@ namespace QuareTro
                 if (!headerData.ConnectionData.Connection.HasItem)
                     throw new HeatExchangerException("NoConnectionsFound");
 
-                JointedItem<StockConnectionEnd> connectionEnd = headerData.ConnectionData.FilterFinalConnectionEnds(NormsData, OperatingConditions, Type, connectionEndType, connectionEndMaterial, flangePN: heParams.FlangesPN > 1 ? heParams.FlangesPN : null).FirstOrDefault();
+                JointedItem<StockConnectionEnd> connectionEnd = headerData.ConnectionData.FilterFinalConnectionEnds(NormsData, OperatingConditions, Type, connectionEndType, connectionEndMaterial, pn: heParams.FlangesPN > 1 ? heParams.FlangesPN : null).FirstOrDefault();
                 if (connectionEnd == default)
-                    connectionEnd = headerData.ConnectionData.FilterFinalConnectionEnds(NormsData, OperatingConditions, Type, AlvaNix.EnumsHelper.GetConnectionEndTypeWithAlternativeJoint(connectionEndType), connectionEndMaterial, flangePN: heParams.FlangesPN > 1 ? heParams.FlangesPN : null).FirstOrDefault();
+                    connectionEnd = headerData.ConnectionData.FilterFinalConnectionEnds(NormsData, OperatingConditions, Type, AlvaNix.EnumsHelper.GetConnectionEndTypeWithAlternativeJoint(connectionEndType), connectionEndMaterial, pn: heParams.FlangesPN > 1 ? heParams.FlangesPN : null).FirstOrDefault();
 
                 headerData.ConnectionData.ConnectionEnd = connectionEnd;
                 headerData.ConnectionData.CouplingConnectionEnd = connectionEnd.Item == null ? default : connectionEnd.Item.GetCouplingConnectionEnds(headerData.Header).FirstOrDefault();

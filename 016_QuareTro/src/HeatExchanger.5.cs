@@ -1,5 +1,4 @@
 using AlvaNix;
-using KGySoft.CoreLibraries;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using AlvaNix;
-using DBMCommon;
-using DBMCommon.Extensions;
 
 namespace QuareTro
 {

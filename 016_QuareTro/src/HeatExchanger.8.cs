@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using AlvaNix;
 using Renneren;
-using QuareTro.Interfaces;
 
 namespace QuareTro
 {

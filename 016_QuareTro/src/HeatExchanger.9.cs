@@ -2,38 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using ELTERIA.Collections.ObjectModel;
 using ELTERIA.Interop;
 using AlvaNix;
-using KGySoft.Collections;
-using ELTERIA.Extensions;
 using Renneren;
-using QuareTro.Thermodynamics;
-using QuareTro.Thermodynamics.InterphasePropertiesModel;
-using ZALRIROCommon.Resources;
 
-using static AlvaNix.TubesRules;
-using static AlvaNix.FinsRules;
+using static AlvaNix.TubeRules;
 using static AlvaNix.FrameRules;
 using static AlvaNix.HeatExchangerCode;
 using static AlvaNix.GasCircuitRules;
 using static AlvaNix.HeaderRules;
 using static AlvaNix.CircuitRules;
-using static AlvaNix.ConnectionEndRules;
-using static Renneren.FinsOrientation;
-using static Renneren.Connection;
-using static AlvaNix.FrameRules.ConnectionEndTypes;
-using static ELTERIA.Extensions.PropertiesMapper;
-using static AlvaNix.GasCircuitLinkType;
-using static AlvaNix.TypeOfFrame;
+using static AlvaNix.ConnectionEndsRules;
 using static System.Math;
-using Renneren.ObjectModel;
-using Renneren.Formulas;
-using Renneren.Exceptions;
-using AlvaNix.ObjectModel;
-using TypeOfFrame = AlvaNix.FrameRules.TypeOfFrame;
-using AlvaNix.Serialization;
-using ELTERIA.Resources;
 
 namespace QuareTro
 {
@@ -272,13 +252,14 @@ namespace QuareTro
         public ThermoInputs ToThermodynamicInputs()
         {
             //Fluid types availables
-            var finsFluidTypes = new Dictionary<FinsShape, FinsShape>
+            var finsFluidTypes = new Dictionary<FinsShapes, FinsShape>
             {
-                { FinsShape.Corrugated,     FinsShape.Corrugated},
-                { FinsShape.Crimped,        FinsShape.Crimped},
-                { FinsShape.Flat,           FinsShape.Corrugated}, //fictitious, don't exist
-                { FinsShape.Grilled,        FinsShape.Grilled},
-                { FinsShape.Louvered,       FinsShape.Louvered},
+                { FinsShapes.WAVE,          FinsShape.Corrugated},
+                { FinsShapes.Sinusoidal,    FinsShape.Corrugated},
+                { FinsShapes.CURVED,        FinsShape.Crimped},
+                { FinsShapes.Parallel,      FinsShape.Corrugated}, //flat: fictitious, don't exist
+                { FinsShapes.InterlockedWavy, FinsShape.Grilled},
+                { FinsShapes.LOUVERED,      FinsShape.Louvered},
             };
 
             // These lookup tables are indexed directly at the end of the method. A fluid code
@@ -362,7 +343,7 @@ namespace QuareTro
 
             thermoInputs.InletsCount = this.InletsCount;
             thermoInputs.OutletsCount = this.OutletsCount;
-            thermoInputs.HasCollar = this.FinsData.HasCollar;
+            thermoInputs.HasCollar = !this.FinsData.HasBareTubes && this.Geometry.GetSupportedCollarTypes(this.FinsData.Fin, this.FinsData.FinPitch) != FinCollarTypes.None;
             thermoInputs.IsBareTubes = this.FinsData.HasBareTubes;
 
             //fins
@@ -384,7 +365,7 @@ namespace QuareTro
                 thermoInputs.FinThickness = this.FinsData.Fin.Thickness / 1000;
                 thermoInputs.FinPitch = this.FinsData.FinPitch / 1000;
                 thermoInputs.FinConductivity = this.FinsData.Fin.Material.Conductivity;
-                thermoInputs.FinsShape = this.FinsData.Fin.Shape;
+                thermoInputs.FinsShape = finsFluidTypes[this.FinsData.Fin.Shape];
                 thermoInputs.JFactorMethod = JFactorMethod.Model;
             }
 

@@ -1,4 +1,3 @@
-using DBMCommon;
 using AlvaNix;
 using System;
 using System.Collections.Generic;
@@ -21,7 +20,7 @@ namespace QuareTro
         public IReadOnlyDictionary<string, StockMetalSheet> MetalSheets { get => dataProvider.MetalSheets; }
         public IReadOnlyDictionary<string, StockDropEliminator> DropEliminators { get => dataProvider.DropEliminators; }
         public IReadOnlyDictionary<string, StockDefrostResistor> DefrostResistors { get => dataProvider.DefrostResistors; }
-        public object Metadata { get; private set; }
+        public dynamic Metadata { get; private set; }
         public string Creator { get; private set; }
         public string SoftwareName { get; private set; }
         public Version SoftwareVersion { get; private set; }

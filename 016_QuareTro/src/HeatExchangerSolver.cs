@@ -1,4 +1,4 @@
-using DBMDAO.Structures;
+using DBMCommon.Algorithms;
 using AlvaNix;
 using Renneren;
 using System;
@@ -233,14 +233,14 @@ namespace QuareTro
             {
                 // NaN in a caller-supplied coefficient means keep the table value for that
                 // coefficient only. Any other value overrides it.
-                fc = fc.CreateWith(adry: double.IsNaN(FinsCoeff.Adry) ? fc.Adry : FinsCoeff.Adry,
-                                   bdry: double.IsNaN(FinsCoeff.Bdry) ? fc.Bdry : FinsCoeff.Bdry,
-                                   cdry: double.IsNaN(FinsCoeff.Cdry) ? fc.Cdry : FinsCoeff.Cdry,
-                                   ddry: double.IsNaN(FinsCoeff.Ddry) ? fc.Ddry : FinsCoeff.Ddry,
-                                   awet: double.IsNaN(FinsCoeff.Awet) ? fc.Awet : FinsCoeff.Awet,
-                                   bwet: double.IsNaN(FinsCoeff.Bwet) ? fc.Bwet : FinsCoeff.Bwet,
-                                   cwet: double.IsNaN(FinsCoeff.Cwet) ? fc.Cwet : FinsCoeff.Cwet,
-                                   dwet: double.IsNaN(FinsCoeff.Dwet) ? fc.Dwet : FinsCoeff.Dwet); //we verified that from xml file only nan is NOT possible. Perhaps a different extraction method must used
+                fc = fc.CreateWith(Adry: double.IsNaN(FinsCoeff.Adry) ? fc.Adry : FinsCoeff.Adry,
+                                   Bdry: double.IsNaN(FinsCoeff.Bdry) ? fc.Bdry : FinsCoeff.Bdry,
+                                   Cdry: double.IsNaN(FinsCoeff.Cdry) ? fc.Cdry : FinsCoeff.Cdry,
+                                   Ddry: double.IsNaN(FinsCoeff.Ddry) ? fc.Ddry : FinsCoeff.Ddry,
+                                   Awet: double.IsNaN(FinsCoeff.Awet) ? fc.Awet : FinsCoeff.Awet,
+                                   Bwet: double.IsNaN(FinsCoeff.Bwet) ? fc.Bwet : FinsCoeff.Bwet,
+                                   Cwet: double.IsNaN(FinsCoeff.Cwet) ? fc.Cwet : FinsCoeff.Cwet,
+                                   Dwet: double.IsNaN(FinsCoeff.Dwet) ? fc.Dwet : FinsCoeff.Dwet); //we verified that from xml file only nan is NOT possible. Perhaps a different extraction method must used
             }
             #endregion
 
@@ -337,7 +337,7 @@ namespace QuareTro
 
                 // Time is in seconds from the stopwatch milliseconds. Slots 19 and 20 are
                 // truncated to int.
-                DllInfo = new DllOutputInfo(time: secs, passesLoops: (int)results[19], areValuesValid: (int)results[20]);
+                DllInfo = new DllOutputInfo(executionTime: secs, iterationsCount: (int)results[19], exitCode: (int)results[20]);
 
                 // On the heated-fin path the enthalpy uses the inlet humidity ratio. On the other
                 // path it uses the condensate-corrected outlet ratio.

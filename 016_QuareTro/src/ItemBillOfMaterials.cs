@@ -28,7 +28,7 @@ namespace QuareTro
       this.Height = height;
     }
 
-    internal ItemBillOfMaterials(IDataReader reader, IDictionary<string, StockItem> stockItems) : base(reader, stockItems)
+    internal ItemBillOfMaterials(IDataReader reader, IReadOnlyDictionary<string, StockItem> stockItems) : base(reader, stockItems)
     {
       this.TotalGrossWeight = reader["TotalGrossWeight"].ConvertTo<double>();
       this.Length = reader["Length"].ConvertTo<double?>();

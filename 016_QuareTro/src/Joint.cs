@@ -117,12 +117,12 @@ namespace QuareTro
             }
         }
 
-        public IEnumerable<JointNorm> GetCompatibleNorms(NormsData normsData, bool ignorePed)
+        public IEnumerable<JointNorm> GetCompatibleNorms(NormsData normsData, bool ignorePed = false)
         {
             return Norms.FilterBy(ignorePed, normsData.GoverningLaws, normsData.DesignCode, normsData.PedCategory);
         }
 
-        public bool HasMatchingNorm(NormsData normsData, bool ignorePed)
+        public bool HasMatchingNorm(NormsData normsData, bool ignorePed = false)
         {
             return GetCompatibleNorms(normsData, ignorePed).Any();
         }

@@ -39,7 +39,7 @@ namespace QuareTro
       }
     }
 
-    internal JointBillOfMaterials(IDataReader reader, IDictionary<string, StockItem> stockItems, IDictionary<string, Joint> joints) : base(reader, stockItems)
+    internal JointBillOfMaterials(IDataReader reader, IReadOnlyDictionary<string, StockItem> stockItems, IReadOnlyDictionary<string, Joint> joints) : base(reader, stockItems)
     {
       // Both lookups use the indexer, so an unknown WpsBps or SecondStockCode throws
       // KeyNotFoundException.

@@ -80,7 +80,7 @@ namespace QuareTro
         /// <param name="reader">The reader.</param>
         /// <param name="machineries">The machineries.</param>
         /// <param name="stockItems"></param>
-        internal ManufacturingBillOfMaterials(IDataReader reader, IDictionary<string, BaseMachinery> machineries, IDictionary<string, StockItem> stockItems) : base(reader, stockItems)
+        internal ManufacturingBillOfMaterials(IDataReader reader, IReadOnlyDictionary<string, BaseMachinery> machineries, IReadOnlyDictionary<string, StockItem> stockItems) : base(reader, stockItems)
         {
             Machinery = machineries[Utils.ConvertTo<string>(reader["MachinerySign"])];
             Phase = Utils.ConvertTo<ManufacturingPhaseType>(reader["Phase"]);

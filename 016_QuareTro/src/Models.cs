@@ -269,7 +269,7 @@ namespace QuareTro
 
     #region Personalizzazione RS
     [Serializable]
-    public sealed class CircuitData : HeatExchanger
+    public sealed class CircuitData : DBMDAO.Structures.HeatExchanger
     {
         public bool IsHighEfficiencyCircuitation { get; set; }
 

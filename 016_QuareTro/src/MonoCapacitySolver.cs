@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AlvaNix;
+using static AlvaNix.Utils;
 
 namespace QuareTro
 {
@@ -30,7 +31,7 @@ namespace QuareTro
          }
 
          double fluidCp = InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties)
-                                       .GetSpecificHeat(TubesTherm.PressureAtFluidInletInPa, (TubesTherm.OutletTempDesign + TubesTherm.InletTemp) / 2.0);
+                                       .GetSpecificHeat(TubesTherm.PressureAtFluidInletInPa, (TubesTherm.OutletTempDesign + TubesTherm.InletTemp) / 2.0, 0.0);
 
          // The capacity sign is flipped so the fluid side carries the opposite of the air-side
          // power.
@@ -49,7 +50,7 @@ namespace QuareTro
          }
 
          double fluidCp = InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties)
-                                       .GetSpecificHeat(TubesTherm.PressureAtFluidInletInPa, TubesTherm.OutletTempDesign);
+                                       .GetSpecificHeat(TubesTherm.PressureAtFluidInletInPa, TubesTherm.OutletTempDesign, 0.0);
 
          TubesTherm.InletTemp = ThermoUtilities.GetTubesInletTempFromCapacityMono(-CapacityDesign,
                                                                                   TubesTherm.MassFlowRate / HOUR_TO_SECOND,
@@ -197,7 +198,7 @@ namespace QuareTro
                initialTemp = outTemp;
 
                fluidCp = InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties)
-                                       .GetSpecificHeat(outputs.ExternalOutletPressure, (inTemp + outTemp) / 2.0);
+                                       .GetSpecificHeat(outputs.ExternalOutletPressure, (inTemp + outTemp) / 2.0, 0.0);
 
                outTemp = ThermoUtilities.GetTubesOutletTempFromCapacityMono((isItune ? -1 : 1) * CapacityDesign,
                                                                             outputs.InternalMassFlowRate / HOUR_TO_SECOND,
@@ -206,7 +207,7 @@ namespace QuareTro
             } while (!Utils.AreSimilar(initialTemp, outTemp));
 
             double outCp = InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties)
-                                         .GetSpecificHeat(outputs.ExternalOutletPressure, outTemp);
+                                         .GetSpecificHeat(outputs.ExternalOutletPressure, outTemp, 0.0);
 
             if(isItune)
             {
@@ -222,7 +223,7 @@ namespace QuareTro
          else
          {
             double fluidCp = InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties)
-                                           .GetSpecificHeat(outputs.ExternalOutletPressure, TubesTherm.OutletTempDesign);
+                                           .GetSpecificHeat(outputs.ExternalOutletPressure, TubesTherm.OutletTempDesign, 0.0);
 
             outputs.SetMonoInternalState(false, TubesTherm.OutletTempDesign, TubesTherm.OutletTempDesign * fluidCp);
          }

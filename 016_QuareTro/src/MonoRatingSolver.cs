@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AlvaNix;
+using static AlvaNix.Utils;
 using Renneren;
 
 namespace QuareTro
@@ -47,7 +48,7 @@ namespace QuareTro
                                              TubesTherm.MixtureConcentrationByMass,
                                              TubesTherm.UserDefinedFluidProperties)
                                        .GetSpecificHeat(TubesTherm.PressureAtFluidInletInPa,
-                                                        (TubesTherm.OutletTempDesign + TubesTherm.InletTemp) / 2.0);
+                                                        (TubesTherm.OutletTempDesign + TubesTherm.InletTemp) / 2.0, 0.0);
 
          double air = ExternalFluids.Get(FinsTherm.Fluid.Id).GetSpecificHeat(FinsTherm.InletTemp, FinsTherm.InletHumidity, FinsTherm.WorkPressure);
 
@@ -66,7 +67,7 @@ namespace QuareTro
          }
 
          double fluidCp = InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties)
-                                       .GetSpecificHeat(TubesTherm.PressureAtFluidInletInPa, TubesTherm.OutletTempDesign);
+                                       .GetSpecificHeat(TubesTherm.PressureAtFluidInletInPa, TubesTherm.OutletTempDesign, 0.0);
 
          double air = ExternalFluids.Get(FinsTherm.Fluid.Id).GetSpecificHeat(FinsTherm.InletTemp, FinsTherm.InletHumidity, FinsTherm.WorkPressure);
 

@@ -5,7 +5,6 @@ using System.Linq;
 using AlvaNix;
 using CyreLix;
 using System.Threading;
-using DBMCommon;
 
 namespace QuareTro
 {
@@ -432,7 +431,7 @@ namespace QuareTro
         protected virtual IEnumerable<CircuitCombination> GetAllowableCircuitsCombinations(int rowsCount)
         {
             // Mono coils allow circuit combinations within a tolerance of 4.
-            return base.GetAllowableCircuitsCombinations(rowsCount, tolerance: 4);
+            return base.GetAllowableCircuitsCombinations(rowsCount, maxFedLinesCount: 4, double.PositiveInfinity, false);
         }
 
         #endregion Protected Methods

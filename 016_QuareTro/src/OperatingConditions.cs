@@ -109,7 +109,7 @@ namespace QuareTro
         /// 80 and MaxPressure 10, a call with (-20, 100, 16) passes but (0, 100, 16) fails on the
         /// lower limit.
         /// </summary>
-        public bool AllowsParameters(double minTemp, double maxTemp, double pressure)
+        public bool AllowsParameters(double minTemp, double maxTemp, double pressure = double.PositiveInfinity)
         {
             return minTemp <= MinTemp
                 && maxTemp >= MaxTemp

@@ -53,25 +53,25 @@ public sealed class PackingType
     {
         // The column names must match the database query, and every column is required and
         // converted by ConvertTo.
-        this.Type = ConvertTo<PackingCode>(reader["IdPackingType"]);
-        this.Sign = ConvertTo<string>(reader["Sign"]);
-        this.Usage = ConvertTo<ApplicationTypes>(reader["Usage"]);
-        this.MaxWeight = ConvertTo<double>(reader["MaxWeight"]);
-        this.MaxHeight = ConvertTo<double>(reader["MaxHeight"]);
-        this.MaxDepth = ConvertTo<double>(reader["MaxDepth"]);
-        this.MinDepth = ConvertTo<double>(reader["MinDepth"]);
-        this.BaseAxisPitch = ConvertTo<double>(reader["BaseAxisPitch"]);
-        this.VerticalAxisPitch = ConvertTo<double>(reader["VerticalAxisPitch"]);
-        this.FirstBaseBarDistance = ConvertTo<double>(reader["FirstBaseBarDistance"]);
-        this.BaseBarsPitch = ConvertTo<double>(reader["BaseBarsPitch"]);
-        this.SidesAxisPitch = ConvertTo<double>(reader["SidesAxisPitch"]);
-        this.IsLowered = ConvertTo<bool>(reader["IsLowered"]);
-        this.BaseBarSectionH = ConvertTo<double>(reader["BaseBarSectionH"]);
-        this.BaseBarSectionB = ConvertTo<double>(reader["BaseBarSectionB"]);
-        this.LatBarSectionH = ConvertTo<double>(reader["LatBarSectionH"]);
-        this.LatBarSectionB = ConvertTo<double>(reader["LatBarSectionB"]);
-        this.MaterialDensity = ConvertTo<double>(reader["MaterialDensity"]);
-        this.Cost = ConvertTo<decimal>(reader["Cost"]);
+        this.Type = Utils.ConvertTo<PackingCode>(reader["IdPackingType"]);
+        this.Sign = Utils.ConvertTo<string>(reader["Sign"]);
+        this.Usage = Utils.ConvertTo<ApplicationTypes>(reader["Usage"]);
+        this.MaxWeight = Utils.ConvertTo<double>(reader["MaxWeight"]);
+        this.MaxHeight = Utils.ConvertTo<double>(reader["MaxHeight"]);
+        this.MaxDepth = Utils.ConvertTo<double>(reader["MaxDepth"]);
+        this.MinDepth = Utils.ConvertTo<double>(reader["MinDepth"]);
+        this.BaseAxisPitch = Utils.ConvertTo<double>(reader["BaseAxisPitch"]);
+        this.VerticalAxisPitch = Utils.ConvertTo<double>(reader["VerticalAxisPitch"]);
+        this.FirstBaseBarDistance = Utils.ConvertTo<double>(reader["FirstBaseBarDistance"]);
+        this.BaseBarsPitch = Utils.ConvertTo<double>(reader["BaseBarsPitch"]);
+        this.SidesAxisPitch = Utils.ConvertTo<double>(reader["SidesAxisPitch"]);
+        this.IsLowered = Utils.ConvertTo<bool>(reader["IsLowered"]);
+        this.BaseBarSectionH = Utils.ConvertTo<double>(reader["BaseBarSectionH"]);
+        this.BaseBarSectionB = Utils.ConvertTo<double>(reader["BaseBarSectionB"]);
+        this.LatBarSectionH = Utils.ConvertTo<double>(reader["LatBarSectionH"]);
+        this.LatBarSectionB = Utils.ConvertTo<double>(reader["LatBarSectionB"]);
+        this.MaterialDensity = Utils.ConvertTo<double>(reader["MaterialDensity"]);
+        this.Cost = Utils.ConvertTo<decimal>(reader["Cost"]);
     }
 
     /// <summary>

@@ -9,6 +9,7 @@ using System.Text.Json.Serialization;
 using AlvaNix;
 using Renneren;
 using Utils = AlvaNix.Utils;
+using Resources = QuareTro.Languages;
 
 namespace QuareTro
 {
@@ -135,7 +136,7 @@ namespace QuareTro
             (from v in RecoverySystems.Values where !v.IsDeprecated && !v.IsInvalid && v.IsValidated select v.TotalCost * v.BatchCount).Sum()
             ) * (1 - CostReduction / 100) + 
             ExtraCost + ExtraTransportCost + ExtraPackingCost +
-            (from v in LooseItems.Values where !v.IsDeprecated && !v.IsInvalid && v.IsValidated select v.UnitPrice * v.Quantity).Sum()
+            (from v in LooseItems.Values where !v.IsDeprecated && !v.IsInvalid && v.IsValidated select v.UnitPrice * (decimal)v.Quantity).Sum()
             ;
 
         public ProjectData(string projectId, UserData currentUser, IDataProvider dataProvider, 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using ELTERIA.Graphics;
 using CyreLix;
 using AlvaNix;
 
@@ -711,7 +710,7 @@ namespace QuareTro
                 tubesCount = heForEff.TubesPerRowCount;
             else
             {
-                double headerHeight = FrameRules.GetHeaderHeightSizeWithoutOD(heForEff.HeadersHeight, heForEff.FrameData.HasCoverPlates, heForEff.FrameData.CoverBoxType != FrameManualCoverBoxType.None, heForEff.FrameData.DripTrayType != FrameManualDripTrayType.None);
+                double headerHeight = FrameRules.GetHeaderHeightSizeWithoutOD(heForEff.HeadersHeight, heForEff.FrameData.HasCoverPlates, heForEff.FrameData.CoverBoxType != CoverBoxType.None, heForEff.FrameData.DripTrayType != DripTrayType.None);
                 tubesCount = FrameRules.GetTubesNumber(heForEff.OverallDimensions.Height, heForEff.OverallDimensions.Length - headerHeight, heForEff.Geometry.TubePitch, heForEff.Weight, heForEff.FrameData.DripTrayType);
             }
             #endregion

@@ -6,15 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using DBMCommon;
 using AlvaNix;
 using Renneren;
-using QuareTro.Constants;
-using QuareTro.DataModels;
-using QuareTro.Enums;
-using QuareTro.Exceptions;
-using QuareTro.SolverDesignDataStructures;
-using QuareTro.SolverValidation;
 using Utils = AlvaNix.Utils;
 
 namespace QuareTro

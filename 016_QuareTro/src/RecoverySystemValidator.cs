@@ -48,7 +48,7 @@ namespace QuareTro
             #region Basic checks for valid Rs
             // Row and section counts and the temperature-goal inlet limits are checked only on
             // root heat exchangers.
-            roots = rs.FindRoots();
+            roots = rs.FindRoots().ToArray();
 
             foreach (HeatExchanger he in roots)
             {

@@ -1,7 +1,5 @@
-using DBMCommon;
 using AlvaNix;
 using CyreLix;
-using KGySoft.CoreLibraries;
 using Newtonsoft.Json.Linq;
 using Spire.Doc;
 using System;
@@ -934,7 +932,7 @@ namespace QuareTro
             var distString = he.Type.HasDistributors && he.GasCircuitsCount > 0 ? "- " + texts["DiameterSign"] + he.GasCircuitsData.First().Capillar.OD + "x" + he.GasCircuitsData.First().Capillar.Thickness + texts["MillimetersSign"] : "";
             var finsRef = GetTempCondSign(ftf.VolumTempCondition);
             var finsHumiRef = GetHumiditySign(ftf.InletHumidityType);
-            var internalFluidConcentration = ttd.Fluid.MixingType == ConcentrationType.None ? "" : $" {ttd.MixtureConcentration:0}% {texts[ttd.GlycolPercType.ToString()]}";
+            var internalFluidConcentration = ttd.Fluid.MixingType == MixingType.Pure ? "" : $" {ttd.MixtureConcentration:0}% {texts[ttd.GlycolPercType.ToString()]}";
             // The decimal count follows the user's original unit, not the displayed unit: whole
             // numbers for per-hour units and two decimals otherwise. When a mass unit was replaced
             // by m³/h, it is the mass unit's per-hour flag that applies.
@@ -1171,7 +1169,7 @@ namespace QuareTro
 
             // The total is the sum of unit price times quantity. Example: 2 × 15.50 plus 1 × 40.00
             // gives 71.00.
-            var totalCost = li.Where(v => !v.IsDeprecated && !v.IsInvalid && v.IsValidated).Sum(v => v.UnitPrice * v.Quantity);
+            var totalCost = li.Where(v => !v.IsDeprecated && !v.IsInvalid && v.IsValidated).Sum(v => v.UnitPrice * (decimal)v.Quantity);
 
             foreach (var item in li)
             {
@@ -1269,7 +1267,7 @@ namespace QuareTro
             // The fluid, glycol share and freezing point are all taken from the first supply's
             // tubes side. All exchangers in the system are treated as sharing one fluid.
             rdi.ReplacePlaceHolderText("FluidValue", texts[rs.Supplies.First().Key.ThermodynamicData.TubesSide.Fluid.ToString()]);
-            string glycolString = (rs.Supplies.First().Key.ThermodynamicData.TubesSide.Fluid.MixingType != ConcentrationType.None) ? $"{rs.Supplies.First().Key.ThermodynamicData.TubesSide.MixtureConcentration:0}% {texts[rs.Supplies.First().Key.ThermodynamicData.TubesSide.GlycolPercType.ToString()]}" : "";
+            string glycolString = (rs.Supplies.First().Key.ThermodynamicData.TubesSide.Fluid.MixingType != MixingType.Pure) ? $"{rs.Supplies.First().Key.ThermodynamicData.TubesSide.MixtureConcentration:0}% {texts[rs.Supplies.First().Key.ThermodynamicData.TubesSide.GlycolPercType.ToString()]}" : "";
             rdi.ReplacePlaceHolderText("GlycolPercentage", glycolString);
             rdi.ReplacePlaceHolderText("TubesFlowRate", rs.TotalFluidMassFlowRate.ToString("0"));
             rdi.ReplacePlaceHolderText("FlowRateUnit", texts["KgPerHour"]);

@@ -198,5 +198,15 @@ namespace QuareTro
         protected override void CompleteInputs()
         {
         }
+
+        // The reversible coil is solved by its evaporator and condenser solvers (Solve above), so
+        // the single-coil steps below are never taken on it.
+        protected override ThermoOutputs ComputeHeatExchanger() => throw new NotSupportedException();
+        protected override ThermoOutputs AdjustFluidMassFlowAction(ThermoOutputs outputs) => throw new NotSupportedException();
+        protected override void SetRowsNumber() => throw new NotSupportedException();
+        protected override void SetInternalMassFlowRate() => throw new NotSupportedException();
+        protected override bool TrySetCircuitData() => throw new NotSupportedException();
+        protected override SolverActions AcceptSolution(ThermoOutputs outputs) => throw new NotSupportedException();
+        protected override PipeHETypeUsage GetExcludedHETypeUsageForHeader() => throw new NotSupportedException();
     }
 }

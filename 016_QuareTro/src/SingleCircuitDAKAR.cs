@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ELTERIA.Geometries;
-using ELTERIA.Pipings;
-using View;
 
 namespace QuareTro
 {

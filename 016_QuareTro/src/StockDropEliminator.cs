@@ -27,17 +27,17 @@ namespace QuareTro
         public StockDropEliminator(IDataReader reader, IDictionary<MaterialType, Material> materials, IDictionary<string, MaterialOrderInformation> mois, IDictionary<int, ProductNorm> normAssociations, IEnumerable<(string, int)> stockCodeNormAss, IDictionary<(StockItemType, MaterialType), IDictionary<StockItemType, ISet<MaterialType>>> materialsCompatibilities)
             : base(reader, materials, mois, stockCodeNormAss, normAssociations, materialsCompatibilities)
         {
-            this.combStockCode = ConvertTo<string>(reader["CombStockCode"]);
-            this.IsRemovable = ConvertTo<Boolean>(reader["IsRemovable"]);
-            this.Folders = ConvertTo<int>(reader["Folders"]);
-            this.Pitch = ConvertTo<double>(reader["Pitch"]);
-            this.ExtraDepth = ConvertTo<double>(reader["ExtraDepth"]);
-            this.AirSidePressureDropCurveType = ConvertTo<AirSidePressureDropCurveType>(reader["AirSidePressureDropCurveId"]);
-            this.MaxAirSpeed = ConvertTo<double>(reader["MaxAirSpeed"]);
-            this.BladeThickness = ConvertTo<double>(reader["BladeThickness"]);
-            this.BladeWeight = ConvertTo<double>(reader["BladeWeight"]);
-            this.MaxHeight = ConvertTo<double>(reader["MaxHeight"]);
-            this.MaxLength = ConvertTo<double>(reader["MaxLength"]);
+            this.combStockCode = Utils.ConvertTo<string>(reader["CombStockCode"]);
+            this.IsRemovable = Utils.ConvertTo<Boolean>(reader["IsRemovable"]);
+            this.Folders = Utils.ConvertTo<int>(reader["Folders"]);
+            this.Pitch = Utils.ConvertTo<double>(reader["Pitch"]);
+            this.ExtraDepth = Utils.ConvertTo<double>(reader["ExtraDepth"]);
+            this.AirSidePressureDropCurveType = Utils.ConvertTo<AirSidePressureDropCurveType>(reader["AirSidePressureDropCurveId"]);
+            this.MaxAirSpeed = Utils.ConvertTo<double>(reader["MaxAirSpeed"]);
+            this.BladeThickness = Utils.ConvertTo<double>(reader["BladeThickness"]);
+            this.BladeWeight = Utils.ConvertTo<double>(reader["BladeWeight"]);
+            this.MaxHeight = Utils.ConvertTo<double>(reader["MaxHeight"]);
+            this.MaxLength = Utils.ConvertTo<double>(reader["MaxLength"]);
         }
 
         /// <summary>

@@ -25,11 +25,11 @@ namespace QuareTro
         public StockFin(IDataReader reader, IDictionary<MaterialType, Material> materials, IDictionary<string, MaterialOrderInformation> mois, IDictionary<int, ProductNorm> normAssociations, IEnumerable<(string, int)> stockCodeNormAss, IDictionary<string, StockMetalSheet> metalSheets, IDictionary<(StockItemType, MaterialType), IDictionary<StockItemType, ISet<MaterialType>>> materialsCompatibilities)
             : base(reader, materials, mois, stockCodeNormAss, normAssociations, materialsCompatibilities)
         {
-            var bringBackFinStockCode = ConvertTo<string>(reader["BringBackFinStockCode"]);
-            this.Thickness = ConvertTo<double>(reader["Thickness"]);
-            this.Width = ConvertTo<double>(reader["Width"]);
-            this.MinPitch = ConvertTo<double>(reader["MinPitch"]);
-            this.MaxPitch = ConvertTo<double>(reader["MaxPitch"]);
+            var bringBackFinStockCode = Utils.ConvertTo<string>(reader["BringBackFinStockCode"]);
+            this.Thickness = Utils.ConvertTo<double>(reader["Thickness"]);
+            this.Width = Utils.ConvertTo<double>(reader["Width"]);
+            this.MinPitch = Utils.ConvertTo<double>(reader["MinPitch"]);
+            this.MaxPitch = Utils.ConvertTo<double>(reader["MaxPitch"]);
             // A null code means no bring-back fin. A code that is not in the sheet map throws
             // KeyNotFoundException.
             this.BringBackFin = bringBackFinStockCode is not null ? metalSheets[bringBackFinStockCode] : null;

@@ -1,5 +1,4 @@
 using AlvaNix;
-using Renneren.Concurrency;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -47,25 +46,25 @@ namespace QuareTro
         internal StockItem(IDataReader reader, IDictionary<MaterialType, Material> materials, IDictionary<string, MaterialOrderInformation> mois, IEnumerable<(string, int)> stockCodeNormAss, IDictionary<int, ProductNorm> productNorms, IDictionary<(StockItemType, MaterialType), IDictionary<StockItemType, ISet<MaterialType>>> materialsCompatibilities)
         {
             var listNorms = new HashSet<ProductNorm>();
-            MaterialType materialType = ConvertTo<MaterialType>(reader["MaterialType"]);
-            string moiCode = ConvertTo<string>(reader["MOI"]);
-            var stockCode = ConvertTo<string>(reader["StockCode"]);
+            MaterialType materialType = Utils.ConvertTo<MaterialType>(reader["MaterialType"]);
+            string moiCode = Utils.ConvertTo<string>(reader["MOI"]);
+            var stockCode = Utils.ConvertTo<string>(reader["StockCode"]);
             this.StockCode = stockCode;
             // The item type comes from characters 1 and 2 of the stock code, so codes shorter than
             // three characters throw.
-            this.StockItemType = ConvertTo<StockItemType>(stockCode.Substring(1, 2));
-            this.Availability = ConvertTo<ProductionCompanies>(reader["CompanyAvailability"]);
-            this.Description = ConvertTo<string>(reader["Description"]);
-            this.MinTemp = ConvertTo<double>(reader["MinTemp"]);
-            this.MaxTemp = ConvertTo<double>(reader["MaxTemp"]);
-            this.Waste = ConvertTo<double>(reader["Waste"]);
-            this.Cost = ConvertTo<decimal?>(reader["Cost"]);
-            this.Usage = ConvertTo<ApplicationTypes>(reader["Usage"]);
-            this.IsCustom = ConvertTo<Boolean>(reader["IsCustom"]);
-            this.IsOnStock = ConvertTo<Boolean>(reader["IsOnStock"]);
-            this.HasCertificateOfOrigin = ConvertTo<Boolean>(reader["HasCertificateOfOrigin"]);
-            this.DeprecationDate = ConvertTo<DateTime?>(reader["DeprecationDate"]);
-            this.supersededBy = ConvertTo<string>(reader["SupersededBy"]);
+            this.StockItemType = Utils.ConvertTo<StockItemType>(stockCode.Substring(1, 2));
+            this.Availability = Utils.ConvertTo<ProductionCompanies>(reader["CompanyAvailability"]);
+            this.Description = Utils.ConvertTo<string>(reader["Description"]);
+            this.MinTemp = Utils.ConvertTo<double>(reader["MinTemp"]);
+            this.MaxTemp = Utils.ConvertTo<double>(reader["MaxTemp"]);
+            this.Waste = Utils.ConvertTo<double>(reader["Waste"]);
+            this.Cost = Utils.ConvertTo<decimal?>(reader["Cost"]);
+            this.Usage = Utils.ConvertTo<ApplicationTypes>(reader["Usage"]);
+            this.IsCustom = Utils.ConvertTo<Boolean>(reader["IsCustom"]);
+            this.IsOnStock = Utils.ConvertTo<Boolean>(reader["IsOnStock"]);
+            this.HasCertificateOfOrigin = Utils.ConvertTo<Boolean>(reader["HasCertificateOfOrigin"]);
+            this.DeprecationDate = Utils.ConvertTo<DateTime?>(reader["DeprecationDate"]);
+            this.supersededBy = Utils.ConvertTo<string>(reader["SupersededBy"]);
             // The material and the MOI must be present in the maps passed in, otherwise the
             // indexer throws KeyNotFoundException.
             this.Material = materials[materialType];
@@ -111,10 +110,10 @@ namespace QuareTro
 
         public Boolean HasCompatibleMaterials(StockItemType stockItemType, MaterialType materialType) => this.GetCompatibleMaterials(stockItemType).Contains(materialType);
 
-        public IEnumerable<ProductNorm> GetCompatibleNorms(NormsData normsData, Boolean ignorePed)
+        public IEnumerable<ProductNorm> GetCompatibleNorms(NormsData normsData, Boolean ignorePed = false)
             => this.Norms.FilterBy(ignorePed, normsData.GoverningLaws, normsData.DesignCode, normsData.PedCategory, normsData.IsUStamp);
 
-        public Boolean HasMatchingNorm(NormsData normsData, Boolean ignorePed) => this.GetCompatibleNorms(normsData, ignorePed).Any();
+        public Boolean HasMatchingNorm(NormsData normsData, Boolean ignorePed = false) => this.GetCompatibleNorms(normsData, ignorePed).Any();
 
         /// <summary>
         /// Follows the supersededBy chain to its final item, so Replacement skips any intermediate

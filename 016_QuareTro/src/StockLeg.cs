@@ -1,5 +1,4 @@
 using AlvaNix;
-using Renneren.Concurrency;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -31,11 +30,11 @@ namespace QuareTro
         public StockLeg(IDataReader reader, IDictionary<MaterialType, Material> materials, IDictionary<string, MaterialOrderInformation> mois, IDictionary<int, ProductNorm> normAssociations, IEnumerable<(string, int)> stockCodeNormAss, IDictionary<string, StockTube> tubes, IDictionary<(StockItemType, MaterialType), IDictionary<StockItemType, ISet<MaterialType>>> materialsCompatibilities)
             : base(reader, materials, mois, stockCodeNormAss, normAssociations, materialsCompatibilities)
         {
-            this.OriginatingTube = tubes[ConvertTo<string>(reader["OriginatingTubeStockCode"])];
-            this.Weight = ConvertTo<double>(reader["Weight"]);
-            this.Volume = ConvertTo<double>(reader["Volume"]);
-            this.StraightSectionHeight = ConvertTo<double>(reader["StraightSectionHeight"]);
-            this.OverallHeight = ConvertTo<double>(reader["OverallHeight"]);
+            this.OriginatingTube = tubes[Utils.ConvertTo<string>(reader["OriginatingTubeStockCode"])];
+            this.Weight = Utils.ConvertTo<double>(reader["Weight"]);
+            this.Volume = Utils.ConvertTo<double>(reader["Volume"]);
+            this.StraightSectionHeight = Utils.ConvertTo<double>(reader["StraightSectionHeight"]);
+            this.OverallHeight = Utils.ConvertTo<double>(reader["OverallHeight"]);
             // Empty collections by default, so the joint lookups work even when no association
             // data is ever set.
             this.SupportedTubes = Array.Empty<JointedItem<StockTube>>();

@@ -29,22 +29,22 @@ namespace QuareTro
         public StockMetalSheet(IDataReader reader, IDictionary<MaterialType, Material> materials, IDictionary<string, MaterialOrderInformation> mois, IDictionary<int, ProductNorm> normAssociations, IEnumerable<(string, int)> stockCodeNormAss, IDictionary<(StockItemType, MaterialType), IDictionary<StockItemType, ISet<MaterialType>>> materialsCompatibilities)
             : base(reader, materials, mois, stockCodeNormAss, normAssociations, materialsCompatibilities)
         {
-            this.Usability = ConvertTo<MetalSheetUsabilities>(reader["Usability"]);
+            this.Usability = Utils.ConvertTo<MetalSheetUsabilities>(reader["Usability"]);
             // The column name is plural while the property name is singular.
-            this.HasCollar = ConvertTo<Boolean>(reader["HasCollars"]);
-            this.Thickness = ConvertTo<double>(reader["Thickness"]);
-            this.MaxLength = ConvertTo<double>(reader["MaxLength"]);
-            this.MaxWidth = ConvertTo<double>(reader["MaxWidth"]);
-            this.MinCounterFolder = ConvertTo<double>(reader["MinCounterFolder"]);
-            this.DefaultHeadersPlateCounterFolderLength = ConvertTo<double>(reader["DefaultHeadersPlateCounterFolderLength"]);
-            this.DefaultBendsPlateCounterFolderLength = ConvertTo<double>(reader["DefaultBendsPlateCounterFolderLength"]);
-            this.DefaultTopFolderLength = ConvertTo<double>(reader["DefaultTopFolderLength"]);
-            this.DefaultTopCounterFolderLength = ConvertTo<double>(reader["DefaultTopCounterFolderLength"]);
-            this.DefaultBottomFolderLength = ConvertTo<double>(reader["DefaultBottomFolderLength"]);
-            this.DefaultBottomCounterFolderLength = ConvertTo<double>(reader["DefaultBottomCounterFolderLength"]);
+            this.HasCollar = Utils.ConvertTo<Boolean>(reader["HasCollars"]);
+            this.Thickness = Utils.ConvertTo<double>(reader["Thickness"]);
+            this.MaxLength = Utils.ConvertTo<double>(reader["MaxLength"]);
+            this.MaxWidth = Utils.ConvertTo<double>(reader["MaxWidth"]);
+            this.MinCounterFolder = Utils.ConvertTo<double>(reader["MinCounterFolder"]);
+            this.DefaultHeadersPlateCounterFolderLength = Utils.ConvertTo<double>(reader["DefaultHeadersPlateCounterFolderLength"]);
+            this.DefaultBendsPlateCounterFolderLength = Utils.ConvertTo<double>(reader["DefaultBendsPlateCounterFolderLength"]);
+            this.DefaultTopFolderLength = Utils.ConvertTo<double>(reader["DefaultTopFolderLength"]);
+            this.DefaultTopCounterFolderLength = Utils.ConvertTo<double>(reader["DefaultTopCounterFolderLength"]);
+            this.DefaultBottomFolderLength = Utils.ConvertTo<double>(reader["DefaultBottomFolderLength"]);
+            this.DefaultBottomCounterFolderLength = Utils.ConvertTo<double>(reader["DefaultBottomCounterFolderLength"]);
             // Reads the DefaultBottomFolderLength column, so it carries the same value as
             // DefaultBottomFolderLength.
-            this.DefaultHeadersPlateFolderLength = ConvertTo<double>(reader["DefaultBottomFolderLength"]);
+            this.DefaultHeadersPlateFolderLength = Utils.ConvertTo<double>(reader["DefaultBottomFolderLength"]);
         }
 
         /// <summary>

@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
-using QuareTro.Extensions;
 using AlvaNix;
 using CyreLix;
-using CyreLix.Exceptions;
 
 namespace QuareTro
 {

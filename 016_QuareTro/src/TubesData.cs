@@ -297,9 +297,9 @@ namespace QuareTro
 
         public double GetCapillarSocketsInnerVolume(int capillarsCount)
         {
-            // Needs at least one capillar, while GetLegsInnerVolume accepts zero; GetInnerVolume
-            // passes the same count to both.
-            Contract.Assert(capillarsCount > 0);
+            // Accepts zero like GetLegsInnerVolume, since GetInnerVolume passes the same count to
+            // both and a coil without gas circuits has no capillars.
+            Contract.Assert(capillarsCount >= 0);
 
             return CapillarSocket == null
                     ? 0
@@ -389,7 +389,7 @@ namespace QuareTro
 
         public double GetCapillarSocketsWeight(int capillarsCount)
         {
-            Contract.Assert(capillarsCount > 0);
+            Contract.Assert(capillarsCount >= 0);
 
             return CapillarSocket == null
                     ? 0

@@ -81,7 +81,7 @@ namespace QuareTro
                 // SetField runs first, so GetMassFlowRate reads the new value. MassFlowRate is
                 // only kept in step while the fluid has a calculation id; otherwise it keeps its
                 // last value. A null Fluid throws here.
-                if(Fluid.IdFluidForCalculations != InternalVectorCode.None)
+                if(Fluid.IdFluidForCalculations != (int)InternalVectorCode.None)
                     MassFlowRate = GetMassFlowRate();
             }
         }
@@ -136,7 +136,7 @@ namespace QuareTro
                 // The same recompute as in InputUnitFlowRate. Changing the unit keeps the number
                 // and reinterprets it, so MassFlowRate changes.
                 SetField(ref flowRateInputUoM, value);
-                if(Fluid.IdFluidForCalculations != InternalVectorCode.None)
+                if(Fluid.IdFluidForCalculations != (int)InternalVectorCode.None)
                     MassFlowRate = GetMassFlowRate();
             }
         }
@@ -181,7 +181,7 @@ namespace QuareTro
         /// The density temperature feeds the volume-to-mass conversion, so a change here also
         /// recomputes MassFlowRate when the fluid has a calculation id.
         /// </summary>
-        public double TemperatureForDensity { get => temperatureForDensity; set { SetField(ref temperatureForDensity, value); if(Fluid.IdFluidForCalculations != InternalVectorCode.None) MassFlowRate = GetMassFlowRate(); } }
+        public double TemperatureForDensity { get => temperatureForDensity; set { SetField(ref temperatureForDensity, value); if(Fluid.IdFluidForCalculations != (int)InternalVectorCode.None) MassFlowRate = GetMassFlowRate(); } }
         public double HIn { get => InternalFluids.Get(Fluid.Id, MixtureConcentrationByMass, UserDefinedFluidProperties).GetEnthalpy(double.NaN, InletTemp, 1); }
         /// <summary>
         /// Enthalpy here is liquid specific heat times the Celsius temperature, so 0 °C gives 0.
@@ -337,52 +337,52 @@ namespace QuareTro
         /// </summary>
         public TubesThermodynamicData(IDataProvider dataProvider, IDataReader reader)
         {
-            var isRecoverySystem = ConvertTo<ProjectType>(reader["ProjectType"]) == ProjectType.Recovery;
-            fluid = dataProvider.InternalFluids[ConvertTo<InternalVectorCode>(reader["IdInternalFluid"])];
-            var tubesSubcooling = ConvertTo<double>(reader["TubesSubcooling"]);
-            var tubesSuperheating = ConvertTo<double>(reader["TubesSuperheating"]);
+            var isRecoverySystem = Utils.ConvertTo<ProjectType>(reader["ProjectType"]) == ProjectType.Recovery;
+            fluid = dataProvider.InternalFluids[Utils.ConvertTo<InternalVectorCode>(reader["IdInternalFluid"])];
+            var tubesSubcooling = Utils.ConvertTo<double>(reader["TubesSubcooling"]);
+            var tubesSuperheating = Utils.ConvertTo<double>(reader["TubesSuperheating"]);
 
             // A null column becomes "{}", and each missing key falls back to an empty sign or 0.
-            var userDef = JObject.Parse(ConvertTo(reader["UserDefinedFluidProperties"], "{}"));
-            string sign = ConvertTo(userDef["Sign"], "");
-            double refTemp = ConvertTo(userDef["ReferenceTemperature"], 0.0);
-            double density = ConvertTo(userDef["Density"], 0.0);
-            double dynamicViscosity = ConvertTo(userDef["DynamicViscosity"], 0.0);
-            double specificHeat = ConvertTo(userDef["SpecificHeat"], 0.0);
-            double thermalConductivity = ConvertTo(userDef["ThermalConductivity"], 0.0);
+            var userDef = JObject.Parse(Utils.ConvertTo(reader["UserDefinedFluidProperties"], "{}"));
+            string sign = Utils.ConvertTo(userDef["Sign"], "");
+            double refTemp = Utils.ConvertTo(userDef["ReferenceTemperature"], 0.0);
+            double density = Utils.ConvertTo(userDef["Density"], 0.0);
+            double dynamicViscosity = Utils.ConvertTo(userDef["DynamicViscosity"], 0.0);
+            double specificHeat = Utils.ConvertTo(userDef["SpecificHeat"], 0.0);
+            double thermalConductivity = Utils.ConvertTo(userDef["ThermalConductivity"], 0.0);
 
-            flowRateInputUoM = ConvertTo<TubesFlowRateUnit>(reader["TubesFlowRateUnit"]);
-            firstInputType = ConvertTo<InputType>(reader["TubesFirstInputType"]);
-            secondInputType = ConvertTo<InputType>(reader["TubesSecondInputType"]);
-            glycolPercType = ConvertTo<GlycolPercType>(reader["TubesGlycolPercType"]);
-            flowRateBasedOnVelocity = ConvertTo<bool>(reader["TubesFlowRateBasedOnVelocity"]);
-            maxPressureDrop = ConvertTo<double>(reader["TubesMaxPressureDrop"]);
-            inletTemp = ConvertTo<double>(reader["TubesInletTemp"]);
-            outletTempDesign = ConvertTo<double>(reader["TubesOutletTemp"]);
-            pressureAtFluidInlet = ConvertTo<double>(reader["TubesPressureAtFluidInlet"]);
-            inputUnitFlowRate = ConvertTo<double>(reader["TubesInputUnitFlowRate"]);
-            massFlowRate = ConvertTo<double>(reader["TubesMassFlowRate"]);
-            firstInput = ConvertTo<double>(reader["TubesFirstInput"]);
-            secondInput = ConvertTo<double>(reader["TubesSecondInput"]);
-            fouling = ConvertTo<double>(reader["TubesFouling"]);
-            capillarsPressureDrop = ConvertTo<double>(reader["TubesCapillarsPressureDrop"]);
-            distributorsPressureDrop = ConvertTo<double>(reader["TubesDistributorssPressureDrop"]);
-            temperatureForDensity = ConvertTo<double>(reader["TubesTemperatureForDensity"]);
-            mixtureConcentration = ConvertTo<double>(reader["TubesMixtureConcentration"]);
-            condensingTemperature = ConvertTo<double>(reader["TubesCondensingTemperature"]);
-            evaporatingTemperature = ConvertTo<double>(reader["TubesEvaporatingTemperature"]);
-            condensingPressure = ConvertTo<double>(reader["TubesCondensingPressure"]);
-            evaporatingPressure = ConvertTo<double>(reader["TubesEvaporatingPressure"]);
-            circulationsCount = ConvertTo<int>(reader["TubesCirculationsCount"]);
+            flowRateInputUoM = Utils.ConvertTo<TubesFlowRateUnit>(reader["TubesFlowRateUnit"]);
+            firstInputType = Utils.ConvertTo<InputType>(reader["TubesFirstInputType"]);
+            secondInputType = Utils.ConvertTo<InputType>(reader["TubesSecondInputType"]);
+            glycolPercType = Utils.ConvertTo<GlycolPercType>(reader["TubesGlycolPercType"]);
+            flowRateBasedOnVelocity = Utils.ConvertTo<bool>(reader["TubesFlowRateBasedOnVelocity"]);
+            maxPressureDrop = Utils.ConvertTo<double>(reader["TubesMaxPressureDrop"]);
+            inletTemp = Utils.ConvertTo<double>(reader["TubesInletTemp"]);
+            outletTempDesign = Utils.ConvertTo<double>(reader["TubesOutletTemp"]);
+            pressureAtFluidInlet = Utils.ConvertTo<double>(reader["TubesPressureAtFluidInlet"]);
+            inputUnitFlowRate = Utils.ConvertTo<double>(reader["TubesInputUnitFlowRate"]);
+            massFlowRate = Utils.ConvertTo<double>(reader["TubesMassFlowRate"]);
+            firstInput = Utils.ConvertTo<double>(reader["TubesFirstInput"]);
+            secondInput = Utils.ConvertTo<double>(reader["TubesSecondInput"]);
+            fouling = Utils.ConvertTo<double>(reader["TubesFouling"]);
+            capillarsPressureDrop = Utils.ConvertTo<double>(reader["TubesCapillarsPressureDrop"]);
+            distributorsPressureDrop = Utils.ConvertTo<double>(reader["TubesDistributorssPressureDrop"]);
+            temperatureForDensity = Utils.ConvertTo<double>(reader["TubesTemperatureForDensity"]);
+            mixtureConcentration = Utils.ConvertTo<double>(reader["TubesMixtureConcentration"]);
+            condensingTemperature = Utils.ConvertTo<double>(reader["TubesCondensingTemperature"]);
+            evaporatingTemperature = Utils.ConvertTo<double>(reader["TubesEvaporatingTemperature"]);
+            condensingPressure = Utils.ConvertTo<double>(reader["TubesCondensingPressure"]);
+            evaporatingPressure = Utils.ConvertTo<double>(reader["TubesEvaporatingPressure"]);
+            circulationsCount = Utils.ConvertTo<int>(reader["TubesCirculationsCount"]);
             // A NaN in the row is stored as 0.
             subcooling = Double.IsNaN(tubesSubcooling) ? 0 : tubesSubcooling;
             superheating = Double.IsNaN(tubesSuperheating) ? 0 : tubesSuperheating;
 
-            pressureDrop = ConvertTo<double>(reader["OutputTubesPressureDrop"]);
-            tubesVaporVelocity = ConvertTo<double>(reader["OutputTubesVaporVelocity"]);
-            tubesLiquidVelocity = ConvertTo<double>(reader["OutputTubesLiquidVelocity"]);
-            temperatureDrop = ConvertTo<double>(reader["OutputFreonPressureDropInC"]);
-            headerVaporVelocity = ConvertTo<double>(reader["OutputHeaderVaporVelocity"]);
+            pressureDrop = Utils.ConvertTo<double>(reader["OutputTubesPressureDrop"]);
+            tubesVaporVelocity = Utils.ConvertTo<double>(reader["OutputTubesVaporVelocity"]);
+            tubesLiquidVelocity = Utils.ConvertTo<double>(reader["OutputTubesLiquidVelocity"]);
+            temperatureDrop = Utils.ConvertTo<double>(reader["OutputFreonPressureDropInC"]);
+            headerVaporVelocity = Utils.ConvertTo<double>(reader["OutputHeaderVaporVelocity"]);
             userDefinedFluidProperties = new UserDefinedFluidProperties(sign, refTemp, density, dynamicViscosity, specificHeat, thermalConductivity);
             // Only non-recovery projects copy the design outlet temperature into the current one.
             // This mirrors ToKeyValuePairs, which writes OutletTempCurrent for those projects.
@@ -471,15 +471,15 @@ namespace QuareTro
             {
                 if (!ReferenceEquals(this, other))
                     return (fluid, flowRateBasedOnVelocity, firstInputType, secondInputType, glycolPercType, flowRateInputUoM, averageInternalFlowType, inletInternalFlowType, outletInternalFlowType, CirculationsCount).Equals((other.fluid, other.flowRateBasedOnVelocity, other.firstInputType, other.secondInputType, other.glycolPercType, other.flowRateInputUoM, other.averageInternalFlowType, other.inletInternalFlowType, other.outletInternalFlowType, other.CirculationsCount))
-                        && AreSimilar(inletTemp, other.inletTemp) && AreSimilar(outletTempDesign, other.outletTempDesign) && AreSimilar(outletTempCurrent, other.outletTempCurrent)
-                        && AreSimilar(pressureAtFluidInlet, other.pressureAtFluidInlet) && AreSimilar(maxPressureDrop, other.maxPressureDrop) && AreSimilar(pressureDrop, other.pressureDrop)
-                        && AreSimilar(inputUnitFlowRate, other.inputUnitFlowRate)
-                        && AreSimilar(massFlowRate, other.massFlowRate) && AreSimilar(firstInput, other.firstInput)
-                        && AreSimilar(secondInput, other.secondInput) && AreSimilar(fouling, other.fouling)
-                        && AreSimilar(temperatureForDensity, other.temperatureForDensity)
-                        && AreSimilar(intVectMassFlowRateIncr, other.intVectMassFlowRateIncr)
-                        && AreSimilar(mixtureConcentration, other.mixtureConcentration) && AreSimilar(inletVaporQuality, other.inletVaporQuality) && AreSimilar(outletVaporQuality, other.outletVaporQuality) && AreSimilar(dllOutputVelocity, other.dllOutputVelocity) && AreSimilar(capillarsPressureDrop, other.capillarsPressureDrop) && AreSimilar(distributorsPressureDrop, other.distributorsPressureDrop) && AreSimilar(totalPipingPressureDrop, other.totalPipingPressureDrop) && AreSimilar(condensingPressure, other.condensingPressure) && AreSimilar(evaporatingPressure, other.evaporatingPressure) && AreSimilar(condensingTemperature, other.condensingTemperature) && AreSimilar(evaporatingTemperature, other.evaporatingTemperature) && AreSimilar(subcooling, other.subcooling) && AreSimilar(superheating, other.superheating)
-                        && AreSimilar(tubesVaporVelocity, other.tubesVaporVelocity) && AreSimilar(tubesLiquidVelocity, other.tubesLiquidVelocity) && AreSimilar(temperatureDrop, other.temperatureDrop) && AreSimilar(headerVaporVelocity, other.headerVaporVelocity) && AreSimilar(averageReynoldsNumber, other.averageReynoldsNumber) && AreSimilar(inletReynoldsNumber, other.inletReynoldsNumber) && AreSimilar(outletReynoldsNumber, other.outletReynoldsNumber) && userDefinedFluidProperties.Equals(other.userDefinedFluidProperties);
+                        && Utils.AreSimilar(inletTemp, other.inletTemp) && Utils.AreSimilar(outletTempDesign, other.outletTempDesign) && Utils.AreSimilar(outletTempCurrent, other.outletTempCurrent)
+                        && Utils.AreSimilar(pressureAtFluidInlet, other.pressureAtFluidInlet) && Utils.AreSimilar(maxPressureDrop, other.maxPressureDrop) && Utils.AreSimilar(pressureDrop, other.pressureDrop)
+                        && Utils.AreSimilar(inputUnitFlowRate, other.inputUnitFlowRate)
+                        && Utils.AreSimilar(massFlowRate, other.massFlowRate) && Utils.AreSimilar(firstInput, other.firstInput)
+                        && Utils.AreSimilar(secondInput, other.secondInput) && Utils.AreSimilar(fouling, other.fouling)
+                        && Utils.AreSimilar(temperatureForDensity, other.temperatureForDensity)
+                        && Utils.AreSimilar(intVectMassFlowRateIncr, other.intVectMassFlowRateIncr)
+                        && Utils.AreSimilar(mixtureConcentration, other.mixtureConcentration) && Utils.AreSimilar(inletVaporQuality, other.inletVaporQuality) && Utils.AreSimilar(outletVaporQuality, other.outletVaporQuality) && Utils.AreSimilar(dllOutputVelocity, other.dllOutputVelocity) && Utils.AreSimilar(capillarsPressureDrop, other.capillarsPressureDrop) && Utils.AreSimilar(distributorsPressureDrop, other.distributorsPressureDrop) && Utils.AreSimilar(totalPipingPressureDrop, other.totalPipingPressureDrop) && Utils.AreSimilar(condensingPressure, other.condensingPressure) && Utils.AreSimilar(evaporatingPressure, other.evaporatingPressure) && Utils.AreSimilar(condensingTemperature, other.condensingTemperature) && Utils.AreSimilar(evaporatingTemperature, other.evaporatingTemperature) && Utils.AreSimilar(subcooling, other.subcooling) && Utils.AreSimilar(superheating, other.superheating)
+                        && Utils.AreSimilar(tubesVaporVelocity, other.tubesVaporVelocity) && Utils.AreSimilar(tubesLiquidVelocity, other.tubesLiquidVelocity) && Utils.AreSimilar(temperatureDrop, other.temperatureDrop) && Utils.AreSimilar(headerVaporVelocity, other.headerVaporVelocity) && Utils.AreSimilar(averageReynoldsNumber, other.averageReynoldsNumber) && Utils.AreSimilar(inletReynoldsNumber, other.inletReynoldsNumber) && Utils.AreSimilar(outletReynoldsNumber, other.outletReynoldsNumber) && userDefinedFluidProperties.Equals(other.userDefinedFluidProperties);
                 // The same reference is always equal.
                 return true;
             }

@@ -1,4 +1,3 @@
-using DBMCommon;
 using AlvaNix;
 using CyreLix;
 using Renneren;

@@ -106,9 +106,9 @@ namespace ELTERIA
         {
             // Latent and specific heats are taken for saturated vapour (quality 1) at the
             // condensing pressure, converted with Utils.OneBar.
-            var state = (BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, 
+            var state = ((BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, 
                 TubesTherm.MixtureConcentrationByMass,
-                TubesTherm.UserDefinedFluidProperties).GetStateFromPressQuality(TubesTherm.CondensingPressure * Utils.OneBar, 1);
+                TubesTherm.UserDefinedFluidProperties)).GetStateFromPressQuality(TubesTherm.CondensingPressure * Utils.OneBar, 1);
             var UsableEnthalpyVapFluid = state.VaporLatentHeat;
             var TheDesuperheatingCpVapFluid = state.VaporSpecificHeat;
             var GetCpSubcoolingLiquid = state.LiquidSpecificHeat;

@@ -30,8 +30,8 @@ namespace ELTERIA
                 maxTubesPerCircuit,
                 HeatExchanger.FinnedLength,
                 double.PositiveInfinity,
-                mustPassHalfTube: !HeatExchanger.WorkingPosition.HasOppositeHeaders,
-                considerUnitaryCircuit: true,
+                isSameSideHeaders: !HeatExchanger.WorkingPosition.HasOppositeHeaders,
+                isBalancedCircuitsOnly: true,
                 out var combination);
             yield return combination;
         }

@@ -535,7 +535,7 @@ namespace ELTERIA.Interop
             tubesInletTemp = (he.ThermodynamicData.TubesSide.InletTemp);
             // A design outlet temperature equal to zero is treated as not set, and the current one
             // is reported instead.
-            tubesOutletTemp = (AreSimilar(he.ThermodynamicData.TubesSide.OutletTempDesign, 0.0)
+            tubesOutletTemp = (Utils.AreSimilar(he.ThermodynamicData.TubesSide.OutletTempDesign, 0.0)
                                                                                             ? he.ThermodynamicData.TubesSide.OutletTempCurrent
                                                                                             : he.ThermodynamicData.TubesSide.OutletTempDesign);
             // Mass flow divided by the liquid density, scaled by 1000; for example 0.5 divided by
@@ -604,11 +604,11 @@ namespace ELTERIA.Interop
             // The estimated count of fed lines is computed here only because the X interaxis
             // calculation needs it.
             int fedCircuits = GasCircuitRules.GetEstimatedFedLinesCount(he.CircuitsCount, he.TubesPerRowCount, he.RowsCount);
-            (_, interaxisX) = he.FrameData.GetXInteraxis(false, he.Geometry, he.WorkingPosition, he.OverallDepth, extraDepth,
+            (_, interaxisX, _) = he.FrameData.GetXInteraxis(false, he.Geometry, he.WorkingPosition, he.OverallDepth, extraDepth,
                                                                 he.RowsCount, he.TubesPerRowCount, he.InterlacedSectionsCount,
                                                                 he.CircuitsCount, fedCircuits, maxODInlet, maxODOutlet, false);
 
-            (_, interaxisY) = he.FrameData.GetYInteraxis(false, he.Geometry, he.WorkingPosition, he.RowsCount, he.TubesPerRowCount, he.CircuitsCount, maxODInlet, maxODOutlet);
+            (_, interaxisY, _) = he.FrameData.GetYInteraxis(false, he.Geometry, he.WorkingPosition, he.RowsCount, he.TubesPerRowCount, he.CircuitsCount, maxODInlet, maxODOutlet);
 
             // One output per additional working point, kept in the same order as on the exchanger.
             var points = new WorkingPointOutputs[workingPointsCount];

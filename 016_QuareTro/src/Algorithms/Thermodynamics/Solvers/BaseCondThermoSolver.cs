@@ -1,5 +1,4 @@
 using AlvaNix;
-using AlvaNix.CircuitsOptimizations;
 using Renneren;
 using System;
 using System.Collections.Generic;
@@ -8,9 +7,6 @@ using static AlvaNix.Utils;
 using static AlvaNix.CircuitRules;
 using static AlvaNix.FrameRules;
 using static AlvaNix.HeaderRules;
-using static AlvaNix.HTXGeometryRules;
-using static AlvaNix.PipeRules;
-using static AlvaNix.TubeSheetRules;
 
 namespace QuareTro.Algorithms.Thermodynamics.Solvers
 {
@@ -37,8 +33,8 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
             // finned length available in OverallLengthHeight is reduced by this amount.
             double extraCoverSize = GetExtraCoversSize(
                 HeatExchanger.FrameData.HasInletSideCoverPlate || HeatExchanger.FrameData.HasOutletSideCoverPlate,
-                HeatExchanger.FrameData.CoverBoxType != TSBoxTypes.None,
-                HeatExchanger.FrameData.DripTrayType != DripTrayTypes.None);
+                HeatExchanger.FrameData.CoverBoxType != CoverBoxType.None,
+                HeatExchanger.FrameData.DripTrayType != DripTrayType.None);
             switch (HeatExchanger.DimensioningType)
             {
                 case DimensioningType.OverallLengthHeight:

@@ -269,7 +269,7 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
                 action |= SolverActions.OptimizeMassflow;
             }
 
-            if (!AreSimilar(FinsTherm.OutletTempDesign, outputs.ExternalOutletTemperature, 0.01))
+            if (!AlvaNix.Utils.AreSimilar(FinsTherm.OutletTempDesign, outputs.ExternalOutletTemperature, 0.01))
             {
                 action |= SolverActions.AdjustExtOut;
             }
