@@ -114,15 +114,17 @@ namespace AlvaNix
         VOID3 = 20,
         VOID4 = 21,
 
-        ACQUA_GLICOLATA,
-        Glycol,
-        ETHYLENE_GLYCOL,
-        Ethylene,
-        WaterEthylene,
-        WaterPropylene,
-        WatEth,
-        WatProp,
-        WatEg,
+        // Water and ethylene / propylene glycol under the names the front door, QuareTro and the
+        // property functions use.
+        ACQUA_GLICOLATA = EthilGlycol,
+        Glycol = EthilGlycol,
+        ETHYLENE_GLYCOL = EthilGlycol,
+        Ethylene = EthilGlycol,
+        WaterEthylene = EthilGlycol,
+        WatEth = EthilGlycol,
+        WaterPropylene = PropilGlycol,
+        WatProp = PropilGlycol,
+        WatEg = 22,
         Glypnol,
         MonophaseLiquid,
         CO2,
@@ -171,8 +173,9 @@ namespace AlvaNix
         FlueGas = 3,
 
         ARIA,
-        DryAir,
-        Exhaust,
+        // Air under the name QuareTro's fluid map uses.
+        DryAir = Air,
+        Exhaust = 5,
         Water,
         AirEthilenGlycol30p,
         AirEthilenGlycol50p,
@@ -181,6 +184,7 @@ namespace AlvaNix
         PG50,
         NoFluxOrMachineInside,
         None,
-        UNDEFINED,
+        // An unset external fluid (0): the type's default fluid is taken.
+        UNDEFINED = _undefined,
     }
 }

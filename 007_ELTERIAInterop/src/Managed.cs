@@ -25,11 +25,14 @@ namespace ELTERIA.Interop
         static Managed()
         {
             objLock = new object();
+            // The daily currency rates come from the service a setting names; without one, only
+            // the loopback is tried and the cached rates are read.
+            BaseDataManager.CurrencyRatesUrl = Environment.GetEnvironmentVariable("ELTERIA_CURRENCY_RATES_URL") ?? "http://127.0.0.1:1/";
 
             // Both folders are resolved against the current working directory at the time the type
             // is first used, not against this assembly's location.
             string currHost = System.IO.Path.GetFullPath(".");
-            string t1000Host = System.IO.Path.GetFullPath($".\\{ ELTERIA_DLL_SUBFOLDER }");
+            string t1000Host = System.IO.Path.GetFullPath(System.IO.Path.Combine(".", ELTERIA_DLL_SUBFOLDER));
             
             var baseDlls = System.IO.Directory.Exists(currHost) ? System.IO.Directory.GetFiles(currHost, "*.dll", System.IO.SearchOption.AllDirectories) : new string[] { };
             var t1000Dlls = System.IO.Directory.Exists(t1000Host) ? System.IO.Directory.GetFiles(t1000Host, "*.dll", System.IO.SearchOption.AllDirectories) : new string[] { };
@@ -66,7 +69,7 @@ namespace ELTERIA.Interop
                 // replace the default customer and user.
                 if (dataManager == null || dataProvider == null)
                 {
-                    dataManager = new SerializedDataManager(useParallelReading: false, applicationType: ApplicationTypes.Ipc, dllSubFolder: "Resources", preferredSerializedDataFileName: "ELTERIA.db");
+                    dataManager = new SerializedDataManager(isDebugMode: false, applicationType: ApplicationTypes.Ipc, dbPath: "Resources", dbName: "ELTERIA.db", pluginsFolders: null);
                     dataProvider = dataManager.LoadImmutableData(null);
                 }
 
@@ -80,7 +83,7 @@ namespace ELTERIA.Interop
                 ExecutionContext.DefaultCustomerData = null;
                 while (dread.Read())
                 {
-                    customerData = new CustomerData(dread, packingTypes, heImporterPlugins, withSign: true);
+                    customerData = new CustomerData(dread, packingTypes, heImporterPlugins, enableSignCheck: true);
                     // The record is built with the signature check before the id is compared; the
                     // first record with a matching id wins, so duplicates after it are ignored.
                     if (customerData.Id == selectedCustomerId)
@@ -124,7 +127,7 @@ namespace ELTERIA.Interop
             ExecutionContext.CustomerData = null;
             while (dread.Read())
             {
-                customerData = new CustomerData(dread, packingTypes, heImporterPlugins, withSign: true);
+                customerData = new CustomerData(dread, packingTypes, heImporterPlugins, enableSignCheck: true);
                 if (customerData.Id == selectedCustomerId)
                 {
                     ExecutionContext.CustomerData = customerData;
@@ -158,7 +161,7 @@ namespace ELTERIA.Interop
             // The UTC time to the second serves as project id and name, so two projects made
             // within one second share it, e.g. 20240101T120000.
             var prDateTimeID = DateTime.UtcNow.ToString(DATETIME_FILENAME_FORMAT);
-            var projectData = new ProjectData(prDateTimeID, userData, dataProvider, customerData, prDateTimeID, null, customerData.CostFactor, customerData.CostReduction, null);
+            var projectData = new ProjectData(prDateTimeID, userData, dataProvider, customerData, prDateTimeID, null, customerData.CostFactor, customerData.CostReduction);
 
             var rhes = new List<HeatExchangerOutputs>(hesInputs.Length);
             foreach (var hesInput in hesInputs)
@@ -200,7 +203,7 @@ namespace ELTERIA.Interop
         public static HeatExchangerOutputs[] ComputeThermodynamics(HeatExchangerInputs[] hesInputs, out decimal projectPrice)
         {
             // Plain thermodynamic requests always optimize for size.
-            var optimizationTypes = Enumerable.Repeat(OptimizationType.Size, hesInputs.Length).ToArray();
+            var optimizationTypes = Enumerable.Repeat(OptimizationType.OptimizeBySize, hesInputs.Length).ToArray();
             return ComputeThermodynamicsInternal(hesInputs, optimizationTypes, out projectPrice);
         }
         
@@ -219,7 +222,7 @@ namespace ELTERIA.Interop
             var userData = ExecutionContext.UserData;
             var customerData = ExecutionContext.CustomerData;
             var prDateTimeID = DateTime.UtcNow.ToString(DATETIME_FILENAME_FORMAT);
-            var projectData = new ProjectData(prDateTimeID, userData, dataProvider, customerData, prDateTimeID, null, customerData.CostFactor, customerData.CostReduction, null);
+            var projectData = new ProjectData(prDateTimeID, userData, dataProvider, customerData, prDateTimeID, null, customerData.CostFactor, customerData.CostReduction);
 
             var rsOutputs = new RecoverySystemOutputs[rssInputs.Length];
             int outIdx = 0;
@@ -243,7 +246,7 @@ namespace ELTERIA.Interop
                 recoverySystem.NeedsHighEffCircuitation = rsInputs.Supplies.Concat(rsInputs.Exhausts).Any(v => v.NeedsHighEffCircuitation);
                 foreach (var supplyInput in rsInputs.Supplies)
                 {
-                    var heatExchanger = new HeatExchanger(projectData, dataProvider, supplyInput, ProjectType.Recovery) { Purpose = OperationalPurpose.Heating };
+                    var heatExchanger = new HeatExchanger(projectData, dataProvider, supplyInput, ProjectType.Recovery) { Purpose = OperationalPurpose.Supply };
                     recoverySystem.AddParallelHeatExchanger(heatExchanger, supply);
                     originalHeatExchangerInputs.Add(heatExchanger, supplyInput);
                     recoverySystem.Graph[heatExchanger].GroupRowsCount = heatExchanger.RowsCount;
@@ -251,7 +254,7 @@ namespace ELTERIA.Interop
                 }
                 foreach (var exhaustInput in rsInputs.Exhausts)
                 {
-                    var heatExchanger = new HeatExchanger(projectData, dataProvider, exhaustInput, ProjectType.Recovery) { Purpose = OperationalPurpose.Regeneration };
+                    var heatExchanger = new HeatExchanger(projectData, dataProvider, exhaustInput, ProjectType.Recovery) { Purpose = OperationalPurpose.Exhaust };
                     recoverySystem.AddParallelHeatExchanger(heatExchanger, exhaust);
                     originalHeatExchangerInputs.Add(heatExchanger, exhaustInput);
                     recoverySystem.Graph[heatExchanger].GroupRowsCount = heatExchanger.RowsCount;
@@ -398,7 +401,7 @@ namespace ELTERIA.Interop
             var userData = ExecutionContext.UserData;
             var customerData = ExecutionContext.CustomerData;
             var prDateTimeID = DateTime.UtcNow.ToString(DATETIME_FILENAME_FORMAT);
-            var projectData = new ProjectData(prDateTimeID, userData, dataProvider, customerData, prDateTimeID, null, customerData.CostFactor, customerData.CostReduction, null);
+            var projectData = new ProjectData(prDateTimeID, userData, dataProvider, customerData, prDateTimeID, null, customerData.CostFactor, customerData.CostReduction);
 
             var rhes = new List<HeatExchangerOutputs>(hesInputs.Length);
             for (int i = 0; i < hesInputs.Length; i++)
@@ -415,7 +418,7 @@ namespace ELTERIA.Interop
                 if (!validated) throw new HeatExchangerException(string.Join(Environment.NewLine, from v in outcome select v.Identifier + ": " + v.OutcomeCode));
 
                 var heatExchangerOptimized = OptimizerFactory.Create(projectData, hesInput, optimizationTypes[i]).Optimize(false);
-                heatExchangerOptimized.SolveAdditionalCalculations();
+                heatExchangerOptimized.SolveAdditionalCalculations(CancellationToken.None);
                 heatExchangerOptimized.ApplyInteropDocumentations(hesInput);
                 heatExchangerOptimized.ApplyInteropExtras(hesInput);
                 heatExchangerOptimized.ApplyInteropPacking(hesInput);
@@ -428,11 +431,10 @@ namespace ELTERIA.Interop
                                                                     false, false, hesInput.HeadersPlateFolderLength.Resolve(0.0), hesInput.QuoteM.Resolve(0.0),
                                                                     string.IsNullOrEmpty(hesInput.FrameNormCode) ? null : heatExchangerOptimized.FrameData.Norm);
                 heatExchangerOptimized.CalculationStatus = CalculationStatus.Calculated;
-                heatExchangerOptimized.Validate(outcome);
-                // The outcome set was refilled by the Validate call above, but the check still
-                // reads the first validation's result, so failures found only after optimization
-                // don't throw here; they stay visible through GetLastProjectValidationOutcomes
-                // because the same set was already added to the list.
+                validated = heatExchangerOptimized.Validate(outcome);
+                // The outcome set was refilled by the Validate call above, and a failure found
+                // after optimization throws; it also stays visible through
+                // GetLastProjectValidationOutcomes because the same set was already added to the list.
                 if (!validated) throw new HeatExchangerException(string.Join(Environment.NewLine, from v in outcome select v.Identifier + ": " + v.OutcomeCode));
                 heatExchangerOptimized.ComputeCost();
                 projectData.AddHeatExchanger(heatExchangerOptimized);

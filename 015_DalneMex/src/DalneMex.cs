@@ -31,10 +31,11 @@ namespace DalneMex
         /// <summary>
         /// These are the default customer records passed to the engine when a request gives no
         /// I_CustomersJsonData. The signature field is handed on unchanged, so editing any other
-        /// field of this text may cause the engine to reject it.
+        /// field of this text may cause the engine to reject it. IsCEE, which the engine reads, is
+        /// not part of the signed text.
         /// </summary>
         private const string JsonCustomersData =
-            "{\"CustomersData\": [{\"IdCustomer\": \"1\",\"CustomerName\": \"DBM RnD Test\",\"ReferenceCompanies\": \"2\",\"PaymentType\": \"62\",\"WarrantyType\": \"24 months\",\"IdPackingType\": 17,\"PackingPressurizationType\": 0,\"IsPackingHeatTreated\": \"False\",\"CostFactor\": 3.000,\"CostReduction\": 0.000,\"OfferValidity\": \"30 giorni\",\"GoodsRendered\": \"126\",\"Delivery\": \"TBD\",\"Reference\": \"DBM RnD Test\",\"Notes\": \"DBM RnD Test Customer. To be used only for demostrative purposes.\",\"PriceExpirationDate\": \"9999/12/31\",\"ValidityExpirationDate\": \"9999/12/31\",\"CertificateSign\": \"EObgD6GFcAXlW6rWcZ+kkHSYdrR47Kmp/qiv0B58qBJcl8+0Q8fSjPAHK7A6yiatjMtkpvr9fJo1N4a3xYIDBqw2WeuPm2sxxTUvkc3mAtL8k/GnZKYg7fx29qj25olGRkApbkZISi3clf0UVtqmRXf3gsdP1PQmRFgfJ5yibRHTXYnOLi9v/lHsh6X79aCJuEkmGhQ+yx7U2InNvpG0luMq9z4igHXOsh20yc4g6TBOrFbO2jLMxYAUj4wBCMW+T1+cRFDv4KzVHO8h4TjA7WNo4ofekvcepc2mMa/561hycUZkFPyZWVdVnJ2k9gTGgMRpVL2ClqmGZRjDgIK3PA==\"}]}";
+            "{\"CustomersData\": [{\"IdCustomer\": \"1\",\"CustomerName\": \"DBM RnD Test\",\"ReferenceCompanies\": \"2\",\"PaymentType\": \"62\",\"WarrantyType\": \"24 months\",\"IdPackingType\": 17,\"PackingPressurizationType\": 0,\"IsPackingHeatTreated\": \"False\",\"CostFactor\": 3.000,\"CostReduction\": 0.000,\"OfferValidity\": \"30 giorni\",\"GoodsRendered\": \"126\",\"Delivery\": \"TBD\",\"Reference\": \"DBM RnD Test\",\"Notes\": \"DBM RnD Test Customer. To be used only for demostrative purposes.\",\"IsCEE\": \"True\",\"PriceExpirationDate\": \"9999/12/31\",\"ValidityExpirationDate\": \"9999/12/31\",\"CertificateSign\": \"EObgD6GFcAXlW6rWcZ+kkHSYdrR47Kmp/qiv0B58qBJcl8+0Q8fSjPAHK7A6yiatjMtkpvr9fJo1N4a3xYIDBqw2WeuPm2sxxTUvkc3mAtL8k/GnZKYg7fx29qj25olGRkApbkZISi3clf0UVtqmRXf3gsdP1PQmRFgfJ5yibRHTXYnOLi9v/lHsh6X79aCJuEkmGhQ+yx7U2InNvpG0luMq9z4igHXOsh20yc4g6TBOrFbO2jLMxYAUj4wBCMW+T1+cRFDv4KzVHO8h4TjA7WNo4ofekvcepc2mMa/561hycUZkFPyZWVdVnJ2k9gTGgMRpVL2ClqmGZRjDgIK3PA==\"}]}";
 
         /// <summary>
         /// inDir must be an existing directory. It becomes the process working directory for the
@@ -199,7 +200,7 @@ namespace DalneMex
             HeatExchangerOutputs[] outputs;
             try
             {
-                outputs = Managed.ComputePrice(inputs, ref price);
+                outputs = Managed.ComputePrice(inputs, out price);
             }
             catch (Exception ex)
             {
@@ -285,7 +286,7 @@ namespace DalneMex
                 // One system is sent per request, so only outputs[0] is read below.
                 outputs = Managed.ComputeRecoverySystems(
                     new RecoverySystemInputs[] { recoveryInput },
-                    ref totalPrice);
+                    out totalPrice);
             }
             catch (Exception ex)
             {
@@ -343,7 +344,7 @@ namespace DalneMex
             decimal price = 0M;
             try
             {
-                HeatExchangerOutputs[] outputs = Managed.ComputePrice(inputs, ref price);
+                HeatExchangerOutputs[] outputs = Managed.ComputePrice(inputs, out price);
                 response.Add(new JProperty("totalPrice", price));
                 response.Add(new JProperty("output", BuildOutputArray(outputs)));
                 Done(response, ref outStr);

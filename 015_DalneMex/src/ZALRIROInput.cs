@@ -7,7 +7,7 @@ namespace DalneMex
   /// flags included, and defaults to an empty string rather than null, so a field that is never set
   /// still carries a value.
   /// </summary>
-  internal class ZALRIROCoilInput
+  internal class DBMCoilInput
   {
     public string I_Reference = "";
     public string I_Notes = "";
@@ -145,10 +145,10 @@ namespace DalneMex
   }
 
   /// <summary>
-  /// The top-level request. Most geometry and material fields repeat those of ZALRIROCoilInput
+  /// The top-level request. Most geometry and material fields repeat those of DBMCoilInput
   /// under the same names, and the per-coil data sits in I_Supplies and I_Exhausts.
   /// </summary>
-  internal class ZALRIROInput
+  internal class DBMInput
   {
     /// <summary>
     /// Starts as "INIT", so a request whose command is never set still carries that value.
@@ -236,8 +236,8 @@ namespace DalneMex
     /// Unlike the string fields, both coil lists start as null and not as empty lists, so code that
     /// reads them has to handle a list that was never assigned.
     /// </summary>
-    public List<ZALRIROCoilInput> I_Supplies = null;
-    public List<ZALRIROCoilInput> I_Exhausts = null;
+    public List<DBMCoilInput> I_Supplies = null;
+    public List<DBMCoilInput> I_Exhausts = null;
 
     /// <summary>
     /// Empty by default.

@@ -2,6 +2,10 @@
 -- SerializedDataManager. One table per table or view the loaders query, with the columns their
 -- readers read; the build turns this file into Resources/ELTERIA.db. Enum columns hold the
 -- enums' numbers as the code defines them; Usage is the ApplicationTypes mask (15: every application).
+-- The seed covers a P40 geometry (9.52 mm copper tube, wavy aluminium fin) for the water and DX coils,
+-- an R27 geometry (flat fin, the recovery solver's own fin table) for recovery coils, their stock
+-- items, joints and norms, the machineries and generic items the bill of materials prices with,
+-- one extra cost per ExtraCostType, and the packing types (17 is the demo customer's).
 
 CREATE TABLE SYS_METADATA_VIEW (
     DbVersion TEXT,
@@ -22,6 +26,7 @@ INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) 
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S02AL012', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S01CU9535', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S20CU9525', 1, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S20CU9532', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S21CU9560', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S03CU9530', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S22CU2210', 1, 15);
@@ -29,10 +34,18 @@ INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) 
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S22CU3510', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S22CU4210', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S22CU5410', 1, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S22CU2210', 2, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S22CU2810', 2, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S22CU3510', 2, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S22CU4210', 2, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S22CU5410', 2, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S23CU3510', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S24FE0001', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S24CU3500', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S25AG0015', 1, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S26CU0607', 1, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S27CU1222', 1, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S02AL012F', 1, 15);
 
 CREATE TABLE PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (
     FirstStockCode TEXT,
@@ -41,6 +54,7 @@ CREATE TABLE PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (
     Usage INTEGER
 );
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S01CU9535', 'S20CU9525', 'BPS-001', 15);
+INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S01CU9535', 'S20CU9532', 'BPS-001', 15);
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S01CU9535', 'S21CU9560', 'BPS-001', 15);
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S01CU9535', 'S03CU9530', 'BPS-001', 15);
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S21CU9560', 'S22CU2210', 'BPS-001', 15);
@@ -68,12 +82,15 @@ INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondS
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S22CU5410', 'S24FE0001', 'BPS-001', 15);
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S22CU5410', 'S24CU3500', 'BPS-001', 15);
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S22CU5410', 'S22CU5410', 'BPS-001', 15);
+INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S03CU9530', 'S26CU0607', 'BPS-001', 15);
+INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S26CU0607', 'S27CU1222', 'BPS-001', 15);
 
 CREATE TABLE ASM_DISTRIBUTORS_HEIGHT (
     ODCapillars REAL,
     FedLinesCount INTEGER,
     Height REAL
 );
+INSERT INTO ASM_DISTRIBUTORS_HEIGHT (ODCapillars, FedLinesCount, Height) VALUES (6.35, 12, 80.0);
 
 CREATE TABLE PIVOT_COMPATIBILITY_STOCK_ITEM_TYPES_MATERIALS (
     FirstStockItemType INTEGER,
@@ -174,6 +191,8 @@ INSERT INTO BIZ_MOI (MOI, MaterialType) VALUES ('SS304L', 2);
 INSERT INTO BIZ_MOI (MOI, MaterialType) VALUES ('SS316L', 3);
 INSERT INTO BIZ_MOI (MOI, MaterialType) VALUES ('ALMG', 6);
 
+-- IdFluidForCalculations and IdGlycolForCalculations are the property library's own codes
+-- (AlvaNix.DLLFluidCode: 1 water and glycols, 23 R410A; glycol 1 ethylene, 2 propylene).
 CREATE TABLE THERM_INTERNAL_FLUIDS (
     IdFluid INTEGER,
     Sign TEXT,
@@ -190,9 +209,9 @@ CREATE TABLE THERM_INTERNAL_FLUIDS (
     MaxTemperatureDropEvap REAL,
     MaxTubeVaporVelocityCond REAL
 );
-INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (0, 'H2O', 'Water', 15, 1, 0.0, 0.0, 0, 0, 1, 0, 1.0, 0.0, 0.0);
-INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (1, 'MEG', 'Water and ethylene glycol', 15, 1, 111.0, 0.0, 0, 1, 1, 2, 1.11, 0.0, 0.0);
-INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (8, 'R410A', 'R410A', 15, 1, 0.0, 0.5, 8, 0, 0, 0, 1.08, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (0, 'H2O', 'Water', 15, 1, 0.0, 0.0, 1, 0, 1, 0, 1.0, 0.0, 0.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (1, 'MEG', 'Water and ethylene glycol', 15, 1, 111.0, 0.0, 1, 1, 1, 2, 1.11, 0.0, 0.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (8, 'R410A', 'R410A', 15, 1, 0.0, 0.5, 23, 0, 0, 0, 1.08, 2.0, 15.0);
 
 CREATE TABLE THERM_EXTERNAL_FLUIDS (
     IdFluid INTEGER,
@@ -219,11 +238,13 @@ CREATE TABLE PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (
     MaxAllowedPressure REAL,
     TestPressure REAL
 );
-INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (1, 15, 51, 0, 24, 0, -10.0, 110.0, 16.0, 24.0);
-INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (2, 15, 51, 1, 24, 0, -25.0, 110.0, 16.0, 24.0);
-INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (3, 15, 50, 0, 24, 0, -10.0, 110.0, 16.0, 24.0);
-INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (4, 15, 50, 1, 24, 0, -25.0, 110.0, 16.0, 24.0);
-INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (5, 15, 55, 8, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (1, 15, 2, 0, 24, 0, -10.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (2, 15, 2, 1, 24, 0, -25.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (3, 15, 8, 0, 24, 0, -10.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (4, 15, 8, 1, 24, 0, -25.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (5, 15, 7, 8, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (6, 15, 1, 0, 24, 0, -10.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (7, 15, 1, 1, 24, 0, -25.0, 110.0, 16.0, 24.0);
 
 CREATE TABLE BIZ_PRODUCT_NORMS (
     IdNorm INTEGER,
@@ -233,7 +254,10 @@ CREATE TABLE BIZ_PRODUCT_NORMS (
     DesignCode INTEGER
 );
 INSERT INTO BIZ_PRODUCT_NORMS (IdNorm, NormCode, GoverningLaws, PedCategory, DesignCode) VALUES (1, 'EN-STD', 7, -1, 63);
+INSERT INTO BIZ_PRODUCT_NORMS (IdNorm, NormCode, GoverningLaws, PedCategory, DesignCode) VALUES (2, 'EN-PED-IV', 7, 6, 63);
 
+-- Working positions: WpType 1 Vertical_Lyinglength, 6 Ver, 14 GeometryVertical (the one the wizard
+-- infers); WpHeadersOrientation 2 Horizontal, 34 RightStraight; group 22 WATER_COIL, 2 Evaporator.
 CREATE TABLE ASM_WORKING_POSITIONS (
     WpCode TEXT,
     WpType INTEGER,
@@ -246,8 +270,14 @@ CREATE TABLE ASM_WORKING_POSITIONS (
     IsStandardPosition INTEGER,
     IsForThermodynamics INTEGER
 );
-INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('01110111', 6, 15, 24, 34, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('01110111', 6, 15, 22, 34, 0, 1, 1, 1, 1);
 INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('02110111', 6, 15, 2, 34, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('01010201', 1, 15, 22, 2, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('01010200', 1, 15, 22, 2, 0, 0, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('02010201', 1, 15, 2, 2, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('02010200', 1, 15, 2, 2, 0, 0, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('01140201', 14, 15, 22, 2, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('02140201', 14, 15, 2, 2, 0, 1, 1, 1, 1);
 
 CREATE TABLE ASM_COATING_TYPES (
     idItem INTEGER,
@@ -273,7 +303,38 @@ CREATE TABLE BIZ_EXTRA_COST_TYPES (
     Cost REAL,
     AppliedToQuantity INTEGER
 );
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (0, 'Drawing2D', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (1, 'Drawing3D', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (2, 'OperatingManual', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (3, 'MaterialsCertificates', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (4, 'MaterialsOriginCertification', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (5, 'MechanicalCalculations', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (6, 'WeldingBook', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (7, 'QCP', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (8, 'VT', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (9, 'PT', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (10, 'RT', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (11, 'InspectionDay', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (12, 'InspectionSocket', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (13, 'ConstructionAsPerSample', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (14, 'OtherProcedures', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (15, 'LocalPickling', 20.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (16, 'InternalPickling', 20.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (17, 'LocalInternalPickling', 20.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (18, 'InternalBathPickling', 20.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (19, 'PicklingInAcidBath', 20.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (20, 'PEDProjectApproval', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (21, 'PEDInspection', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (22, 'PEDCertificateCat_III_IV', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (23, 'ASME_U_StampProjectApproval', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (24, 'ASME_U_StampIntermInspec', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (25, 'ASME_U_StampFinalInpsection', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (26, 'ASME_U_Stamp_NameplateAfterCoating', 50.0, 1);
+INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (27, 'AHRI410Certification', 50.0, 1);
 
+-- Coil types by AlvaNix.HeatExchangerCode: 1 water coil for heating and cooling (ACQUA, the recovery
+-- coil), 2 hot water coil (WaterGlycoCoil / AIR_HTD_COIL), 8 chilled water coil, 7 DX cooling coil
+-- (DX_CLG_COIL_A). Groups by HeatExchangerGroup: 22 WATER_COIL, 2 Evaporator (direct expansion).
 CREATE TABLE ASM_HEATEXCHANGER_TYPES (
     IdHeatExchangerType INTEGER,
     Usage INTEGER,
@@ -285,9 +346,10 @@ CREATE TABLE ASM_HEATEXCHANGER_TYPES (
     IdDefaultExternalFluid INTEGER,
     IdDefaultInternalFluid INTEGER
 );
-INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (51, 15, 50, 2.1, 'HW', 'Water heating coil', 24, 1, 0);
-INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (50, 15, 50, 2.1, 'CW', 'Chilled water cooling coil', 24, 1, 0);
-INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (55, 15, 100, 2.1, 'DX', 'Direct expansion cooling coil', 2, 1, 8);
+INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (2, 15, 50, 2.1, 'HW', 'Water heating coil', 22, 1, 0);
+INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (8, 15, 50, 2.1, 'CW', 'Chilled water cooling coil', 22, 1, 0);
+INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (1, 15, 50, 2.1, 'RW', 'Water coil for heating and cooling (recovery)', 22, 1, 1);
+INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (7, 15, 100, 2.1, 'DX', 'Direct expansion cooling coil', 2, 1, 8);
 
 CREATE TABLE PIVOT_COMPATIBILITY_CONNECTIONS_HETYPES_VIEW (
     IdHEType INTEGER,
@@ -312,6 +374,11 @@ CREATE TABLE STOCK_GENERIC_ITEMS_VIEW (
     DeprecationDate TEXT,
     SupersededBy TEXT
 );
+INSERT INTO STOCK_GENERIC_ITEMS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy) VALUES ('0990030000001', 8, 'FEZN', 7, 'Generic material', -40.0, 200.0, 0.0, 1.0, 15, 0, 1, 1, NULL, NULL);
+INSERT INTO STOCK_GENERIC_ITEMS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy) VALUES ('0990030000002', 8, 'FEZN', 7, 'Coating material', -40.0, 200.0, 0.0, 8.0, 15, 0, 1, 1, NULL, NULL);
+INSERT INTO STOCK_GENERIC_ITEMS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy) VALUES ('0990030000007', 8, 'FEZN', 7, 'Stainless steel caption', -40.0, 200.0, 0.0, 2.0, 15, 0, 1, 1, NULL, NULL);
+INSERT INTO STOCK_GENERIC_ITEMS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy) VALUES ('0990030000020', 8, 'FEZN', 7, 'PED documentation', -40.0, 200.0, 0.0, 50.0, 15, 0, 1, 1, NULL, NULL);
+INSERT INTO STOCK_GENERIC_ITEMS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy) VALUES ('2990030000001', 8, 'FEZN', 7, 'Testing gas', -40.0, 200.0, 0.0, 5.0, 15, 0, 1, 1, NULL, NULL);
 
 CREATE TABLE STOCK_FILLER_METALS_VIEW (
     StockCode TEXT,
@@ -363,6 +430,7 @@ CREATE TABLE STOCK_BENDS_VIEW (
     stdHeight REAL
 );
 INSERT INTO STOCK_BENDS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, Weight, Thickness, Size, Tolerance, Volume, minHeight, stdHeight) VALUES ('S20CU9525', 5, 'CU', 7, 'Copper return bend 25 mm', -40.0, 200.0, 0.05, 0.15, 15, 0, 1, 1, 0.012, 0.35, 25.0, 0.5, 2e-06, 12.0, 18.0);
+INSERT INTO STOCK_BENDS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, Weight, Thickness, Size, Tolerance, Volume, minHeight, stdHeight) VALUES ('S20CU9532', 5, 'CU', 7, 'Copper return bend 31.75 mm', -40.0, 200.0, 0.05, 0.15, 15, 0, 1, 1, 0.012, 0.35, 31.75, 0.5, 2e-06, 12.0, 18.0);
 
 CREATE TABLE STOCK_CAPILLARS_VIEW (
     StockCode TEXT,
@@ -383,6 +451,7 @@ CREATE TABLE STOCK_CAPILLARS_VIEW (
     OD REAL,
     Thickness REAL
 );
+INSERT INTO STOCK_CAPILLARS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy, OD, Thickness) VALUES ('S26CU0607', 5, 'CU', 7, 'Copper capillary 6.35x0.7', -40.0, 200.0, 0.05, 2.0, 15, 0, 1, 1, NULL, NULL, 6.35, 0.7);
 
 CREATE TABLE STOCK_CAPS_VIEW (
     StockCode TEXT,
@@ -500,6 +569,7 @@ CREATE TABLE STOCK_DISTRIBUTORS_VIEW (
     Weight REAL,
     Volume REAL
 );
+INSERT INTO STOCK_DISTRIBUTORS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy, CapillarHolesCount, OD, ODcapillar, ODconn, Length, Weight, Volume) VALUES ('S27CU1222', 5, 'CU', 7, 'Copper distributor 12 x 6.35', -40.0, 200.0, 0.05, 12.0, 15, 0, 1, 1, NULL, NULL, 12, 22.0, 6.35, 22.0, 60.0, 0.15, 1.5e-05);
 
 CREATE TABLE STOCK_DROP_ELIMINATORS_VIEW (
     StockCode TEXT,
@@ -587,6 +657,7 @@ CREATE TABLE STOCK_FINS_VIEW (
     MaxPitch REAL
 );
 INSERT INTO STOCK_FINS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, BringBackFinStockCode, Thickness, Width, MinPitch, MaxPitch) VALUES ('S02AL012', 10, 'AL', 7, 'Aluminium fin 0.12 mm', -40.0, 200.0, 0.05, 6.5, 15, 0, 1, 1, NULL, 0.12, 1250.0, 1.6, 4.0);
+INSERT INTO STOCK_FINS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, BringBackFinStockCode, Thickness, Width, MinPitch, MaxPitch) VALUES ('S02AL012F', 10, 'AL', 7, 'Aluminium flat fin 0.12 mm', -40.0, 200.0, 0.05, 6.5, 15, 0, 1, 1, NULL, 0.12, 1250.0, 1.6, 4.0);
 
 CREATE TABLE STOCK_TUBES_VIEW (
     StockCode TEXT,
@@ -768,6 +839,7 @@ CREATE TABLE ASM_GEOMETRY_TYPES (
     MaxPressItems REAL
 );
 INSERT INTO ASM_GEOMETRY_TYPES (IdGeometry, Usage, Name, DefaultFinStockCode, DefaultTubeStockCode, SupportedFinShapes, IsLinear, TubeOD, RowPitch, TubePitch, ConfettiODForFrame, ConfettiODForFins, StdHeadersHeight, MinHeadersHeight, StdHeadersHeightWeld, MaxTempItems, MinTempItems, MaxPressItems) VALUES (1, 15, 'P40 25x21.65', 'S02AL012', 'S01CU9535', 2, 0, 9.52, 21.65, 25.0, 10.5, 9.92, 60.0, 40.0, NULL, 200.0, -40.0, 45.0);
+INSERT INTO ASM_GEOMETRY_TYPES (IdGeometry, Usage, Name, DefaultFinStockCode, DefaultTubeStockCode, SupportedFinShapes, IsLinear, TubeOD, RowPitch, TubePitch, ConfettiODForFrame, ConfettiODForFins, StdHeadersHeight, MinHeadersHeight, StdHeadersHeightWeld, MaxTempItems, MinTempItems, MaxPressItems) VALUES (13, 15, 'R27 31.75x27.5', 'S02AL012F', 'S01CU9535', 1, 0, 9.52, 27.5, 31.75, 10.5, 9.92, 60.0, 40.0, NULL, 200.0, -40.0, 45.0);
 
 CREATE TABLE PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (
     IdGeometry INTEGER,
@@ -778,6 +850,9 @@ CREATE TABLE PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (1, 15, 2.1, 8);
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (1, 15, 2.5, 8);
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (1, 15, 3.0, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (13, 15, 2.0, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (13, 15, 2.5, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (13, 15, 3.0, 8);
 
 CREATE TABLE PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (
     IdGeometry INTEGER,
@@ -788,6 +863,7 @@ CREATE TABLE PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (
     DefaultCapillarSocket TEXT
 );
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (IdGeometry, Usage, TubeStockCode, DefaultBend, DefaultLeg, DefaultCapillarSocket) VALUES (1, 15, 'S01CU9535', 'S20CU9525', 'S21CU9560', 'S03CU9530');
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (IdGeometry, Usage, TubeStockCode, DefaultBend, DefaultLeg, DefaultCapillarSocket) VALUES (13, 15, 'S01CU9535', 'S20CU9532', 'S21CU9560', 'S03CU9530');
 
 CREATE TABLE THERM_COEFF_FINS (
     IdGeometry INTEGER,
@@ -821,6 +897,24 @@ INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, B
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 6, 2.1, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 6, 2.5, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 6, 3.0, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 1, 2.0, 1, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 1, 2.5, 1, 0.106, -0.275, 7.736, 1.627, 0.061, -0.13, 11.264, 1.733);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 1, 3.0, 1, 0.086, -0.25, 7.124, 1.613, 0.051, -0.115, 11.137, 1.701);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 2, 2.0, 1, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 2, 2.5, 1, 0.106, -0.275, 7.736, 1.627, 0.061, -0.13, 11.264, 1.733);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 2, 3.0, 1, 0.086, -0.25, 7.124, 1.613, 0.051, -0.115, 11.137, 1.701);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 3, 2.0, 1, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 3, 2.5, 1, 0.106, -0.275, 7.736, 1.627, 0.061, -0.13, 11.264, 1.733);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 3, 3.0, 1, 0.086, -0.25, 7.124, 1.613, 0.051, -0.115, 11.137, 1.701);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 4, 2.0, 1, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 4, 2.5, 1, 0.106, -0.275, 7.736, 1.627, 0.061, -0.13, 11.264, 1.733);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 4, 3.0, 1, 0.086, -0.25, 7.124, 1.613, 0.051, -0.115, 11.137, 1.701);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 5, 2.0, 1, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 5, 2.5, 1, 0.106, -0.275, 7.736, 1.627, 0.061, -0.13, 11.264, 1.733);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 5, 3.0, 1, 0.086, -0.25, 7.124, 1.613, 0.051, -0.115, 11.137, 1.701);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 6, 2.0, 1, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 6, 2.5, 1, 0.106, -0.275, 7.736, 1.627, 0.061, -0.13, 11.264, 1.733);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 6, 3.0, 1, 0.086, -0.25, 7.124, 1.613, 0.051, -0.115, 11.137, 1.701);
 
 CREATE TABLE ASM_MACHINERIES (
     IdMachinery INTEGER,
@@ -846,7 +940,33 @@ CREATE TABLE ASM_MACHINERIES (
     UnloadingTime REAL,
     ConcurrentOperations INTEGER
 );
-INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (1, 'FP1', 'Fin press P40', 7, 0, 500000.0, 50000.0, 0.03, 15, 30.0, 0.2, 10000.0, 1.0, 220, 16, 1800.0, 0.85, 250.0, 30.0, 60.0, 60.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (1, 'ACME Fin Press', 'Fin press P40', 7, 0, 500000.0, 50000.0, 0.03, 15, 30.0, 0.2, 10000.0, 1.0, 220, 16, 1800.0, 0.85, 250.0, 30.0, 60.0, 60.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (2, 'ACME Auto Tube Expander', 'Automatic tube expander', 7, 2, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (3, 'ACME Manual Tube Expander', 'Manual tube expander', 7, 1, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (4, 'ACME Hairpins Maker', 'Hairpins maker', 7, 3, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (5, 'ACME Hairpins Make&Cut', 'Hairpins maker and cutter', 7, 4, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (6, 'ACME Punching Machine', 'Metal sheet punching machine', 7, 5, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (7, 'ACME Technical Office', 'Technical office', 7, 6, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (8, 'ACME Quality Office', 'Quality office', 7, 7, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (9, 'ACME Administration Office', 'Administration office', 7, 8, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (10, 'ACME Back Office', 'Back office', 7, 9, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (11, 'ACME Handling', 'Handling', 7, 10, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (12, 'ACME Packing', 'Packing', 7, 11, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (13, 'ACME General Costs', 'General costs', 7, 12, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (14, 'ACME Metal sheets bending', 'Metal sheet bending press', 7, 13, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (15, 'ACME Metal sheets Shear ', 'Metal sheet shear', 7, 15, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (16, 'ACME Cores Assembly Desk', 'Cores assembly desk', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (17, 'ACME Labour only', 'Labour only', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (18, 'ACME Auto Tube Cutter', 'Automatic tube cutter', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (19, 'ACME Manual Tubes Cutter', 'Manual tube cutter', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (20, 'ACME Tubes Spot Facing', 'Tube spot facing', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (21, 'ACME Elimin Blades Saw', 'Drop eliminator blades saw', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (22, 'ACME Headers Drilling', 'Headers drilling', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (23, 'ACME Pipes Saw', 'Pipes saw', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (24, 'ACME Legs Maker', 'Legs maker', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (25, 'ACME Ends Closing Machine', 'Header ends closing machine', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (26, 'ACME Bubble Test', 'Bubble leak test', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
+INSERT INTO ASM_MACHINERIES (IdMachinery, Sign, Description, CompanyAvailability, PhaseType, Cost, ResidualValue, Interest, OperatingLife, Power, ElectricalCost, YearlyMaintenanceCost, OperatorsCount, YearlyWorkDays, DailyWorkHours, SetupTime, Efficiency, Speed, LaborHourlyRate, LoadingTime, UnloadingTime, ConcurrentOperations) VALUES (27, 'ACME Hydro Test', 'Hydraulic pressure test', 7, 25, 50000.0, 5000.0, 0.03, 10, 5.0, 0.2, 2000.0, 1.0, 220, 8, 300.0, 0.85, 100.0, 30.0, 30.0, 30.0, 1);
 
 CREATE TABLE PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (
     IdFinPress INTEGER,
@@ -862,6 +982,7 @@ CREATE TABLE PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (
     IsElectricDefrostSupported INTEGER
 );
 INSERT INTO PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (IdFinPress, Usage, IdGeometry, FinStockCode, SupportedFinShapes, RowsForHit, IsDoubleProgression, MinFinPitch, MaxFinPitchWithCollar, MaxFinPitchWithStellar, IsElectricDefrostSupported) VALUES (1, 15, 1, 'S02AL012', 2, 4, 0, 1.6, 3.2, 2.4, 1);
+INSERT INTO PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (IdFinPress, Usage, IdGeometry, FinStockCode, SupportedFinShapes, RowsForHit, IsDoubleProgression, MinFinPitch, MaxFinPitchWithCollar, MaxFinPitchWithStellar, IsElectricDefrostSupported) VALUES (1, 15, 13, 'S02AL012F', 1, 4, 0, 1.6, 3.2, 2.4, 1);
 
 CREATE TABLE PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (
     IdTubeExpander INTEGER,
@@ -875,6 +996,10 @@ CREATE TABLE PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (
     MinTubeLength REAL,
     MaxTubeLength REAL
 );
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (2, 15, 5, 1, 10, 0.35, 60.0, 0.01, 200.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (2, 15, 5, 13, 10, 0.35, 60.0, 0.01, 200.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (3, 15, 5, 1, 1, 0.35, 30.0, 0.02, 100.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (3, 15, 5, 13, 1, 0.35, 30.0, 0.02, 100.0, 6000.0);
 
 CREATE TABLE PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (
     IdHairpinMaker INTEGER,
@@ -891,6 +1016,10 @@ CREATE TABLE PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (
     IsAutoCutting INTEGER,
     WorkingMode INTEGER
 );
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (4, 15, 1, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 0, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (4, 15, 13, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 0, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (5, 15, 1, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 1, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (5, 15, 13, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 1, 0);
 
 CREATE TABLE PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (
     IdPunchingMachine INTEGER,
@@ -901,4 +1030,6 @@ CREATE TABLE PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (
     HolesPerHit INTEGER,
     HitTime REAL
 );
+INSERT INTO PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (IdPunchingMachine, Usage, MetalSheetMaterial, IdGeometry, MetalSheetThickness, HolesPerHit, HitTime) VALUES (6, 15, 8, 1, 1.5, 4, 1.0);
+INSERT INTO PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (IdPunchingMachine, Usage, MetalSheetMaterial, IdGeometry, MetalSheetThickness, HolesPerHit, HitTime) VALUES (6, 15, 8, 13, 1.5, 4, 1.0);
 

@@ -207,7 +207,8 @@ namespace QuareTro
                                               TubesTherm.EvaporatingPressure, TubesTherm.CondensingPressure);
 
       var success = solver.TryOptimizeCircuitNumber(thermoInputs.CapillarsInfo, MaxPressureDrop,
-                                                    thermoInputs.MinCapillarsLength, InletQuality, fluidOutletState, out var combination);
+                                                    thermoInputs.MinCapillarsLength, InletQuality, fluidOutletState, out var combination,
+                                                    hasCapillaries: HeatExchanger.Type.HasDistributors);
 
       // The combination is applied even when optimisation fails, and headers and gas circuits are
       // rebuilt from it.

@@ -44,23 +44,24 @@ namespace QuareTro
     [Flags]
     public enum SolverActions
     {
+        // Accepting a solution is the absence of any further action.
         None = 0, NoAction = None, Default = None,
-        Accept = 1, AcceptSolution = Accept,
-        AdjustDesingInput = 1 << 1, AdjustDesignInput = AdjustDesingInput,
-        AdjustExtOut = 1 << 2,
+        Accept = None, AcceptSolution = Accept,
+        // The solvers' loops adjust the design input (the outlet side) under either name.
+        AdjustDesingInput = 1 << 1, AdjustDesignInput = AdjustDesingInput, AdjustExtOut = AdjustDesingInput,
         AdjustFluidInletTemp = 1 << 3, AdjustInletTemp = AdjustFluidInletTemp,
-        AdjustFluidMassFlow = 1 << 4, AdjustMassFlow = AdjustFluidMassFlow,
+        // The refrigerant mass flow is searched for the superheat or subcooling goal under each of
+        // these names (the evaporator loop reads AdjustFluidMassFlow, the condenser loop OptimizeMassflow).
+        AdjustFluidMassFlow = 1 << 4, AdjustMassFlow = AdjustFluidMassFlow, OptimizeMassflow = AdjustFluidMassFlow,
+        IncCondensingTemp = AdjustFluidMassFlow, IncEvaporatingTemp = AdjustFluidMassFlow,
         AdjustOutletTemp = 1 << 5,
         AdjustTubesCircuits = 1 << 6,
         DecMassflow = 1 << 7,
         IncMassflow = 1 << 8,
-        OptimizeMassflow = 1 << 9,
         DecreaseCircuits = 1 << 10,
         IncreaseIterationCircuits = 1 << 11,
         IncreaseTubeCircuits = 1 << 12,
         IncreaseRows = 1 << 13, IncreaseRow = IncreaseRows,
-        IncCondensingTemp = 1 << 14,
-        IncEvaporatingTemp = 1 << 15,
         UpdateHeaderDiameter = 1 << 16,
     }
 
@@ -87,7 +88,8 @@ namespace QuareTro
 
     public enum DimensioningType
     {
-        None, Automatic, FinnedLengthHeihgt, FinnedLengthHeight = FinnedLengthHeihgt, OverallLengthHeight, OverallLengthOnly, OverallHeightOnly,
+        // Automatic sizing keeps the finned length and height given.
+        None, FinnedLengthHeihgt, FinnedLengthHeight = FinnedLengthHeihgt, Automatic = FinnedLengthHeihgt, OverallLengthHeight, OverallLengthOnly, OverallHeightOnly,
     }
 
     public enum HeCalculationGoal { Rating, Capacity, Temperature, HeadersInOut }
@@ -98,9 +100,11 @@ namespace QuareTro
 
     public enum InputType
     {
-        InletTemp, OutletTemp, TempDiff, FlowRate, FlowRateParent, MassFlow, VolumeFlow, UnitFlowRate,
-        MassFlowRate, VolumetricFlowRate, MassFlowRateFromTemp, MaxPressureDrop, EvapCondTemp, EvapCondPress,
+        InletTemp, OutletTemp, TempDiff, FlowRate, FlowRateParent, VolumeFlow = 6, UnitFlowRate,
+        VolumetricFlowRate = 9, MassFlowRateFromTemp, MaxPressureDrop, EvapCondTemp, EvapCondPress,
         TempinTempoutFlowrate, Evaporatingtemporpressure,
+        // The mono solvers read the given mass flow under these names.
+        MassFlow = FlowRate, MassFlowRate = FlowRate,
     }
 
     public enum HumidityInputType
@@ -128,9 +132,11 @@ namespace QuareTro
 
     public enum WorkingPointType { Fixed, Custom, RevMode, AntiFreezing }
 
-    public enum OperationalPurpose { Standalone, Conditioning, Heating, Supply, SupplyFirstSection, Exhaust, HeatRecovery, Regeneration }
+    // A recovery system heats the supply air and regenerates on the exhaust side.
+    public enum OperationalPurpose { Standalone, Conditioning, Supply = 3, SupplyFirstSection, Exhaust, HeatRecovery, Heating = Supply, Regeneration = Exhaust }
 
-    public enum ReportExportMode { Docx, Pdf, Preview, Thermodynamic }
+    // The interop's thermodynamic report (Managed.ExportLastProjectReport) is the Word report.
+    public enum ReportExportMode { Docx, Pdf, Preview, Thermodynamic = Docx }
 
     [Flags]
     public enum ProductionCompanies { Nessuna = 0, IT = 1, DE = 2, MT = 4, All = IT | DE | MT }

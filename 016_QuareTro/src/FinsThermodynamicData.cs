@@ -823,6 +823,12 @@ namespace QuareTro
 
             switch (WorkPressureUnit)
             {
+                case AirPressureUnit.Pa:
+                    convWorkPres = pressure / 1000;
+                    break;
+                case AirPressureUnit.mbar:
+                    convWorkPres = pressure / 10;
+                    break;
                 case AirPressureUnit.bar:
                     convWorkPres = pressure * 100;
                     break;

@@ -49,7 +49,17 @@ namespace QuareTro
             { MaterialType.Plastic, SKColors.LightCyan },
             { MaterialType.Zinc_Plated_Steel, SKColors.Silver },
             { MaterialType.Copper_Zinc_2_6_Galvanized, SKColors.DodgerBlue },
-            { MaterialType.Galvanized_Steel, SKColors.Goldenrod }
+            { MaterialType.Galvanized_Steel, SKColors.Goldenrod },
+            // The materials of the reference data, in the colour of their namesake above.
+            { MaterialType.Copper, SKColors.SteelBlue },
+            { MaterialType.Aluminum, SKColors.LightGray },
+            { MaterialType.AlMg, SKColors.DarkGray },
+            { MaterialType.GalvanizedSteel, SKColors.Goldenrod },
+            { MaterialType.CarbonSteel, SKColors.SaddleBrown },
+            { MaterialType.SS304L, SKColors.Indigo },
+            { MaterialType.AISI304, SKColors.Indigo },
+            { MaterialType.SS316L, SKColors.Brown },
+            { MaterialType.Polymer, SKColors.LightCyan }
         };
 
         /// <summary>
@@ -932,7 +942,7 @@ namespace QuareTro
             bool hasVent = inputs.DrawVents;
             bool isTubeHeader = inputs.DrawTubeHeaders;
 
-            if (headersMaterial == MaterialType.None)
+            if (headersMaterial == MaterialType.Undefined)
                 return;
 
             if (orientation == WpHeadersOrientation.Vertical)
@@ -1000,7 +1010,7 @@ namespace QuareTro
             bool hasVent = inputs.DrawVents;
             bool isTubeHeader = inputs.DrawTubeHeaders;
 
-            if (headersMaterial == MaterialType.None)
+            if (headersMaterial == MaterialType.Undefined)
                 return;
 
             if (orientation == WpHeadersOrientation.Vertical)
@@ -1911,7 +1921,7 @@ namespace QuareTro
                 return;
             }
 
-            if (distMat != MaterialType.None)
+            if (distMat != MaterialType.Undefined)
             {
                 SKColor distribColor = MATERIALS_COLOR_MAP[distMat];
                 float pipeSpacing = 820f / stackedSectionsCount;
@@ -1947,7 +1957,7 @@ namespace QuareTro
         {
             MaterialType distMat = inputs.DistributorMaterial;
 
-            if (distMat != MaterialType.None)
+            if (distMat != MaterialType.Undefined)
             {
                 bool sideIsLeftOrBottom = inputs.IsInletXLeftOrBottom;
                 bool isInletYUpOrLeft = inputs.IsInletYUpOrLeft;

@@ -712,8 +712,8 @@ namespace QuareTro
 					}
 				}
 
-				// Every header norm must reach at least the exchanger's classified PED category.
-				if (he.HeadersData.Any(v => v.Header.Norms.Any(a => a.PedCategory < he.NormsData.PedClassification.Category)))
+				// Every header's norm must reach at least the exchanger's classified PED category.
+				if (he.HeadersData.Any(v => v.Norm.PedCategory < he.NormsData.PedClassification.Category))
 				{
 					outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Error, "HeaderPedCategoryOutOfRange", heIdentifierGetter?.Invoke()));
 				}

@@ -70,8 +70,8 @@ namespace QuareTro
             if (heParams.VerticalSupportsMaterialType != MaterialType.UNDEFINED && !materials.TryGetValue(heParams.VerticalSupportsMaterialType, out verticalSupportMaterial))
                 throw new HeatExchangerException("InvalidSupportMaterial");
 
-            // Corner stiffeners have no input of their own and always follow the vertical support
-            // material, whether that came from the user or from the frame default.
+            // Corner stiffeners follow the vertical support material, whether that came from the
+            // user or from the frame default, unless a corner stiffener material is requested.
             Material cornerStiffenerMaterial = verticalSupportMaterial;
 
             Material coverBoxMaterial = frameMaterial;
@@ -311,6 +311,9 @@ namespace QuareTro
             FrameData.Plates = FilterMetalSheets(TubesData.Tube.Material, MetalSheetUsabilities.Plates, frameMaterial, heParams.IsFrameAutoThickness ? null : heParams.FrameThickness).FirstOrDefault() ?? throw new HeatExchangerException("NoPlatesFound");
             FrameData.Shoulders = FilterMetalSheets(TubesData.Tube.Material, MetalSheetUsabilities.Shoulders, frameMaterial, heParams.IsFrameAutoThickness ? null : heParams.FrameThickness).FirstOrDefault() ?? throw new HeatExchangerException("NoShouldersFound");
             FrameData.Norm = FrameData.Shoulders.GetCompatibleNorms(NormsData, true).FirstOrDefault() ?? throw new HeatExchangerException("NoFrameNormFound");
+            // A requested frame norm must be one of the compatible norms.
+            if (!string.IsNullOrEmpty(heParams.FrameNormCode))
+                FrameData.Norm = FrameData.Shoulders.GetCompatibleNorms(NormsData, true).FirstOrDefault(v => v.Code == heParams.FrameNormCode) ?? throw new HeatExchangerException("InvalidFrameNormCode");
 
             FrameData.IsFrameAutoDepth = heParams.IsFrameAutoDepth;
             FrameData.IsFrameAutoThickness = heParams.IsFrameAutoThickness;
@@ -321,7 +324,7 @@ namespace QuareTro
                 FrameData.DripTrayType = heParams.DripTrayType;
                 // The drip tray is matched to the plate thickness, so the plates must be chosen
                 // first.
-                FrameData.DripTray = FilterMetalSheets(TubesData.Tube.Material, MetalSheetUsabilities.Supports, dripTrayMaterial, FrameData.Plates.Thickness).FirstOrDefault() ??
+                FrameData.DripTray = FilterMetalSheets(TubesData.Tube.Material, MetalSheetUsabilities.Supports, dripTrayMaterial, heParams.DripTrayThickness.Resolve(0.0) > 0 ? heParams.DripTrayThickness : FrameData.Plates.Thickness).FirstOrDefault() ??
                     throw new HeatExchangerException("DripTrayNotFound");
             }
 
@@ -390,7 +393,7 @@ namespace QuareTro
                 // StackedSectionsCount is only assigned further down, so its value at this point
                 // is used.
                 headerData.Length = headerData.GetHeaderLength(FinnedDimensions, WorkingPosition.HeadersOrientation, StackedSectionsCount);
-                headerData.Norm = headerData.Header.GetCompatibleNorms(NormsData).FirstOrDefault() ?? throw new HeatExchangerException("NoInletHeaderNormFound");
+                headerData.Norm = headerData.Header.GetCompatibleNorms(NormsData).FirstOrDefault(v => string.IsNullOrEmpty(heParams.HeadersNormCode) || v.Code == heParams.HeadersNormCode) ?? throw new HeatExchangerException("NoInletHeaderNormFound");
 
                 // Among matching connections, those with an aligned joint configuration come
                 // first.
@@ -410,7 +413,7 @@ namespace QuareTro
                 headerData.ConnectionData.CouplingConnectionEnd = connectionEnd.Item == null ? default : connectionEnd.Item.GetCouplingConnectionEnds(headerData.Header).FirstOrDefault();
                 // A found connection end with no compatible norm throws; a missing connection end
                 // gives a null norm.
-                headerData.ConnectionData.ConnectionEndNorm = connectionEnd.Item == null ? null : connectionEnd.Item.GetCompatibleNorms(NormsData).FirstOrDefault() ?? throw new HeatExchangerException("InvalidConnectionEndNorm");
+                headerData.ConnectionData.ConnectionEndNorm = connectionEnd.Item == null ? null : connectionEnd.Item.GetCompatibleNorms(NormsData).FirstOrDefault(v => string.IsNullOrEmpty(heParams.ConnectionEndNormCode) || v.Code == heParams.ConnectionEndNormCode) ?? throw new HeatExchangerException("InvalidConnectionEndNorm");
 
                 if (heParams.CounterFlangeType != ConnectionEndType.NO_COUNTERFLANGE)
                 {
@@ -460,7 +463,7 @@ namespace QuareTro
 
                 headerData.Length = headerData.GetHeaderLength(FinnedDimensions, WorkingPosition.HeadersOrientation, StackedSectionsCount);
 
-                headerData.Norm = headerData.Header.GetCompatibleNorms(NormsData).FirstOrDefault() ?? throw new HeatExchangerException("NoOutletNormFound");
+                headerData.Norm = headerData.Header.GetCompatibleNorms(NormsData).FirstOrDefault(v => string.IsNullOrEmpty(heParams.HeadersNormCode) || v.Code == heParams.HeadersNormCode) ?? throw new HeatExchangerException("NoOutletNormFound");
 
                 headerData.ConnectionData.Connection = headerData.FilterConnections(NormsData, OperatingConditions, headerData.Norm,
                                                                                     outletsOD, headerData.Header.Thickness).ToList().OrderByDescending(v => v.Joint.Configuration == JointConfiguration.ALIGNED).FirstOrDefault();
@@ -474,7 +477,7 @@ namespace QuareTro
 
                 headerData.ConnectionData.ConnectionEnd = connectionEnd;
                 headerData.ConnectionData.CouplingConnectionEnd = connectionEnd.Item == null ? default : connectionEnd.Item.GetCouplingConnectionEnds(headerData.Header).FirstOrDefault();
-                headerData.ConnectionData.ConnectionEndNorm = connectionEnd.Item == null ? null : connectionEnd.Item.GetCompatibleNorms(NormsData).FirstOrDefault() ?? throw new HeatExchangerException("InvalidConnectionEndNorm");
+                headerData.ConnectionData.ConnectionEndNorm = connectionEnd.Item == null ? null : connectionEnd.Item.GetCompatibleNorms(NormsData).FirstOrDefault(v => string.IsNullOrEmpty(heParams.ConnectionEndNormCode) || v.Code == heParams.ConnectionEndNormCode) ?? throw new HeatExchangerException("InvalidConnectionEndNorm");
 
                 if (heParams.CounterFlangeType != ConnectionEndType.NO_COUNTERFLANGE)
                 {
@@ -533,27 +536,28 @@ namespace QuareTro
             if (FrameData.VerticalSupportsCount > 0)
                 FrameData.VerticalSupport =
                     FilterMetalSheets(TubesData.Tube.Material, MetalSheetUsabilities.Supports,
-                                      verticalSupportMaterial, FrameData.Plates.Thickness)
+                                      verticalSupportMaterial, heParams.VerticalSupportsThickness.Resolve(0.0) > 0 ? heParams.VerticalSupportsThickness : FrameData.Plates.Thickness)
                 .FirstOrDefault() ?? throw new HeatExchangerException("VerticalSupportNotFound");
 
             if (FrameData.HorizontalSupportsCount > 0)
                 FrameData.HorizontalSupport =
                     FilterMetalSheets(TubesData.Tube.Material, MetalSheetUsabilities.Supports,
-                                      horizontalTraysMaterial, FrameData.Plates.Thickness)
+                                      horizontalTraysMaterial, heParams.HorizontalTraySupportsThickness.Resolve(0.0) > 0 ? heParams.HorizontalTraySupportsThickness : FrameData.Plates.Thickness)
                 .FirstOrDefault() ?? throw new HeatExchangerException("HorizontalSupportNotFound");
 
             if (FrameData.IntermediateTraysCount > 0)
                 FrameData.IntermediateTray =
                     FilterMetalSheets(TubesData.Tube.Material, MetalSheetUsabilities.Supports,
-                                      horizontalTraySupportMaterial, FrameData.Plates.Thickness)
+                                      horizontalTraySupportMaterial, heParams.HorizontalTraySupportsThickness.Resolve(0.0) > 0 ? heParams.HorizontalTraySupportsThickness : FrameData.Plates.Thickness)
                 .FirstOrDefault() ?? throw new HeatExchangerException("IntermediateTrayNotFound");
 
-            // This assigns FrameData.IntermediateTray, so when corner stiffeners are present it
-            // replaces the tray chosen in the block above.
+            // A requested corner stiffener material replaces the vertical support one.
+            if (heParams.CornerStiffenersMaterialType != MaterialType.None && !materials.TryGetValue(heParams.CornerStiffenersMaterialType, out cornerStiffenerMaterial))
+                throw new HeatExchangerException("InvalidSupportMaterial");
             if (FrameData.CornerStiffenersCount > 0)
-                FrameData.IntermediateTray =
+                FrameData.CornerStiffener =
                     FilterMetalSheets(TubesData.Tube.Material, MetalSheetUsabilities.Supports,
-                                      cornerStiffenerMaterial, FrameData.Plates.Thickness)
+                                      cornerStiffenerMaterial, heParams.CornerStiffenersThickness.Resolve(0.0) > 0 ? heParams.CornerStiffenersThickness : FrameData.Plates.Thickness)
                 .FirstOrDefault() ?? throw new HeatExchangerException("CornerStiffenerNotFound");
 
             if (heParams.DropEliminatorType != DropEliminatorType.NOT_PRESENT)
@@ -597,7 +601,14 @@ namespace QuareTro
             PicklingType = heParams.PicklingType;
             // Runs last because the constructive dimensions depend on every component chosen
             // above.
-            ComputeConstructiveVariables(heParams.OverallLength, heParams.OverallHeight, heParams.FrameDepth);
+            ComputeConstructiveVariables(heParams.OverallLength, heParams.OverallHeight, heParams.FrameDepth, headersPlateFolderLength: heParams.HeadersPlateFolderLength.Resolve(0.0), quoteM: heParams.QuoteM.Resolve(0.0), frameNorm: string.IsNullOrEmpty(heParams.FrameNormCode) ? null : FrameData.Norm);
+            // The request carries no PED category: the heat exchanger is made for the category it
+            // is classified in.
+            NormsData.PedCategory = NormsData.PedClassification.Category;
+            // What the request asks beyond the coil is applied over the defaults just computed.
+            ApplyInteropDocumentations(heParams);
+            ApplyInteropExtras(heParams);
+            ApplyInteropPacking(heParams);
         }
     }
 }

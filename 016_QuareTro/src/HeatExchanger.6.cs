@@ -12,12 +12,22 @@ namespace QuareTro {
         /// by earlier ones. Distributors feed the depth, headers feed the connection lengths, and
         /// frame thickness feeds the weight.
         /// </summary>
-        public void ComputeConstructiveVariables(double overallLength = 0, double overallHeight = 0, double frameDepth = 0, bool skipDefaultDocumentations = false, bool skipShouldersFoldersLength = false, bool skipHeadersLength = false, bool skipDistributorHoles = false, bool skipCapillarsLength = false, bool skipCircuitsConfiguration = false, bool skipHorizontalTraySupports = false, bool skipVerticalSupports = false, bool skipOverallLength = false, bool skipOverallHeight = false, bool skipOverallDepth = false, bool skipInteraxis = false, bool skipPed = false, bool skipWeight = false, bool skipFrameThickness = false, bool skipCoatings = false, bool skipPicklings = false, bool skipCost = false, bool skipSign = false, bool skipDefaultBends = false, bool skipDefaultLegs = false, bool skipDefaultCapillarSockets = false, bool skipCornerStiffeners = false) {
+        public void ComputeConstructiveVariables(double overallLength = 0, double overallHeight = 0, double frameDepth = 0, bool skipDefaultDocumentations = false, bool skipShouldersFoldersLength = false, bool skipHeadersLength = false, bool skipDistributorHoles = false, bool skipCapillarsLength = false, bool skipCircuitsConfiguration = false, bool skipHorizontalTraySupports = false, bool skipVerticalSupports = false, bool skipOverallLength = false, bool skipOverallHeight = false, bool skipOverallDepth = false, bool skipInteraxis = false, bool skipPed = false, bool skipWeight = false, bool skipFrameThickness = false, bool skipCoatings = false, bool skipPicklings = false, bool skipCost = false, bool skipSign = false, bool skipDefaultBends = false, bool skipDefaultLegs = false, bool skipDefaultCapillarSockets = false, bool skipCornerStiffeners = false, double headersPlateFolderLength = double.NaN, double quoteM = double.NaN, ProductNorm frameNorm = null) {
             if (!skipDefaultDocumentations) {
                 ComputeDefaultDocumentations();
             }
 
-            QuoteM = 150;
+            // A requested plate folder length, quote M or frame norm is kept; 0 or NaN leaves the
+            // engine's own.
+            if (headersPlateFolderLength > 0) {
+                FrameData.HeadersPlateFolderLength = headersPlateFolderLength;
+            }
+
+            if (frameNorm != null) {
+                FrameData.Norm = frameNorm;
+            }
+
+            QuoteM = quoteM > 0 ? quoteM : 150;
 
             if (!skipDefaultBends) {
                 ComputeDefaultJointedBends();

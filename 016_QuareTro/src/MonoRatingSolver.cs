@@ -61,7 +61,8 @@ namespace QuareTro
       }
       protected override void SetInternalInletTemp()
       {
-         if (TubesTherm.FirstInputType == InputType.OutletTemp)
+         // A given inlet temperature is kept; only an outlet-temperature input needs a first guess.
+         if (TubesTherm.FirstInputType == InputType.InletTemp)
          {
             return;
          }

@@ -56,7 +56,9 @@ namespace QuareTro
                 switch (TubesTherm.FirstInputType)
                 {
                     case InputType.InletTemp:
-                        TubesTherm.InletTemp = TubesTherm.FirstInput;
+                        // The recovery system solver sets the coil's inlet temperature itself on
+                        // each turn, so that value is the first input.
+                        TubesTherm.FirstInput = TubesTherm.InletTemp;
                         break;
 
                     case InputType.OutletTemp:

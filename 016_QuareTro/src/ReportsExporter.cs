@@ -1853,7 +1853,7 @@ namespace QuareTro
         {
             var sb = new StringBuilder(128);
             var notesChain = "";
-            sb.Append(he.CircuitData.IsHighEfficiencyCircuitation ? (texts["ZellerCircuitation"] + ", ") : "");
+            sb.Append(he.CircuitData.IsHighEfficiencyCircuitation ? (texts["AlverioCircuitation"] + ", ") : "");
 
             foreach (var h in he.HeadersData)
             {
@@ -2109,7 +2109,7 @@ namespace QuareTro
             {
                 // Example: 5 rows give ceil(2.5) − 1 = 2 pieces.
                 int tubesN = (int)(Math.Ceiling(he.RowsCount / 2.0) - 1);
-                yield return new object[] { texts["ZellerCircuitation"], tubesN + texts["Pcs"] };
+                yield return new object[] { texts["AlverioCircuitation"], tubesN + texts["Pcs"] };
             }
 
             string notesChain = "";

@@ -93,7 +93,9 @@ namespace QuareTro
 					break;
 				case InputType.MassFlowRate:
 				case InputType.VolumetricFlowRate:
-					if (TubesTherm.FirstInputType == InputType.OutletTemp)
+					// A flow with a given inlet leaves nothing to control on the tubes side, as in
+					// the temperature solver; an outlet input has to be met.
+					if (TubesTherm.FirstInputType == InputType.InletTemp)
 					{
 						return true;
 					}

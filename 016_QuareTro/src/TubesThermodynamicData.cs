@@ -366,7 +366,7 @@ namespace QuareTro
             secondInput = Utils.ConvertTo<double>(reader["TubesSecondInput"]);
             fouling = Utils.ConvertTo<double>(reader["TubesFouling"]);
             capillarsPressureDrop = Utils.ConvertTo<double>(reader["TubesCapillarsPressureDrop"]);
-            distributorsPressureDrop = Utils.ConvertTo<double>(reader["TubesDistributorssPressureDrop"]);
+            distributorsPressureDrop = Utils.ConvertTo<double>(reader["TubesDistributorsPressureDrop"]);
             temperatureForDensity = Utils.ConvertTo<double>(reader["TubesTemperatureForDensity"]);
             mixtureConcentration = Utils.ConvertTo<double>(reader["TubesMixtureConcentration"]);
             condensingTemperature = Utils.ConvertTo<double>(reader["TubesCondensingTemperature"]);

@@ -1,6 +1,6 @@
 // Stand-in for Spire.Doc (not served): the in-memory document model with only the members
-// 016_QuareTro's DocumentInspector calls. Reading and writing .docx/.pdf files is added by the
-// reports issue (handing on to the served DocumentFormat.OpenXml package).
+// 016_QuareTro's DocumentInspector calls. Reading and writing .docx hands on to the served
+// DocumentFormat.OpenXml package (Docx.cs); .pdf is a plain rendering through PDFsharp (Pdf.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -103,9 +103,12 @@ namespace Spire.Doc
         public ParagraphCollection Paragraphs => Body.Paragraphs;
         public HeadersFooters HeadersFooters => new HeadersFooters(this);
 
+        /// <summary>The section's page settings as read (w:sectPr without its header/footer references).</summary>
+        internal string SectPrXml { get; set; }
+
         protected override DocumentObject CloneSelf()
         {
-            Section copy = new Section();
+            Section copy = new Section { SectPrXml = SectPrXml };
             copy.ChildObjects.Clear();
             return copy;
         }
@@ -155,7 +158,9 @@ namespace Spire.Doc
         public string Title { get; set; }
         public override DocumentObjectType DocumentObjectType => DocumentObjectType.Table;
         public RowCollection Rows => new RowCollection(this);
-        protected override DocumentObject CloneSelf() => new Table { Title = Title };
+        internal string TblPrXml { get; set; }
+        internal string TblGridXml { get; set; }
+        protected override DocumentObject CloneSelf() => new Table { Title = Title, TblPrXml = TblPrXml, TblGridXml = TblGridXml };
     }
 
     public sealed class TableRow : DocumentObject
@@ -164,7 +169,8 @@ namespace Spire.Doc
         public CellCollection Cells => new CellCollection(this);
         public new TableRow Clone() => (TableRow)base.Clone();
         public int GetRowIndex() => Owner == null ? -1 : Owner.ChildObjects.IndexOf(this);
-        protected override DocumentObject CloneSelf() => new TableRow();
+        internal string TrPrXml { get; set; }
+        protected override DocumentObject CloneSelf() => new TableRow { TrPrXml = TrPrXml };
     }
 
     public sealed class TableCell : DocumentObject
@@ -181,7 +187,8 @@ namespace Spire.Doc
             return paragraph;
         }
 
-        protected override DocumentObject CloneSelf() => new TableCell();
+        internal string TcPrXml { get; set; }
+        protected override DocumentObject CloneSelf() => new TableCell { TcPrXml = TcPrXml };
     }
 
     public enum FileFormat { Auto, Doc, Docx, Pdf }

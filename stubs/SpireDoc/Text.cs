@@ -1,5 +1,6 @@
 // Stand-in for Spire.Doc (not served): paragraphs, text runs, pictures, formats and the
-// Document itself, with only the members 016_QuareTro's DocumentInspector calls.
+// Document itself, with only the members 016_QuareTro's DocumentInspector calls. Loading and
+// saving hand on to Docx.cs (DocumentFormat.OpenXml) and Pdf.cs (PDFsharp).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -20,6 +21,7 @@ namespace Spire.Doc.Formatting
         public Color TextColor { get; set; } = Color.Black;
         public UnderlineStyle UnderlineStyle { get; set; }
         public bool Bold { get; set; }
+        internal bool Italic { get; set; }
 
         internal CharacterFormat Copy() => (CharacterFormat)MemberwiseClone();
     }
@@ -39,8 +41,10 @@ namespace Spire.Doc.Fields
         public string Text { get; set; } = string.Empty;
         public CharacterFormat CharacterFormat { get; internal set; } = new CharacterFormat();
         public Paragraph OwnerParagraph => Owner as Paragraph;
+        /// <summary>The run properties as read, less those CharacterFormat holds.</summary>
+        internal string RPrXml { get; set; }
         public override DocumentObjectType DocumentObjectType => DocumentObjectType.TextRange;
-        protected override DocumentObject CloneSelf() => new TextRange { Text = Text, CharacterFormat = CharacterFormat.Copy() };
+        protected override DocumentObject CloneSelf() => new TextRange { Text = Text, CharacterFormat = CharacterFormat.Copy(), RPrXml = RPrXml };
     }
 
     /// <summary>
@@ -51,7 +55,7 @@ namespace Spire.Doc.Fields
         public string Link { get; set; }
         public HyperlinkType Type { get; set; }
         public override DocumentObjectType DocumentObjectType => DocumentObjectType.Field;
-        protected override DocumentObject CloneSelf() => new Field { Text = Text, Link = Link, Type = Type, CharacterFormat = CharacterFormat.Copy() };
+        protected override DocumentObject CloneSelf() => new Field { Text = Text, Link = Link, Type = Type, CharacterFormat = CharacterFormat.Copy(), RPrXml = RPrXml };
     }
 
     public sealed class DocPicture : DocumentObject
@@ -59,7 +63,7 @@ namespace Spire.Doc.Fields
         public string AlternativeText { get; set; }
         public float Width { get; set; }
         public float Height { get; set; }
-        public byte[] ImageBytes { get; private set; }
+        public byte[] ImageBytes { get; internal set; }
         public override DocumentObjectType DocumentObjectType => DocumentObjectType.Picture;
 
         /// <summary>
@@ -93,6 +97,8 @@ namespace Spire.Doc.Documents
     {
         public ParagraphFormat Format { get; private set; } = new ParagraphFormat();
         internal ParagraphStyle Style { get; set; } = new ParagraphStyle();
+        /// <summary>The paragraph properties as read (w:pPr without a section break).</summary>
+        internal string PPrXml { get; set; }
         internal SectionBreakType BreakAfter { get; set; }
         public override DocumentObjectType DocumentObjectType => DocumentObjectType.Paragraph;
 
@@ -143,7 +149,7 @@ namespace Spire.Doc.Documents
             return next;
         }
 
-        protected override DocumentObject CloneSelf() => new Paragraph { Format = Format.Copy(), Style = new ParagraphStyle { CharacterFormat = Style.CharacterFormat.Copy() }, BreakAfter = BreakAfter };
+        protected override DocumentObject CloneSelf() => new Paragraph { Format = Format.Copy(), Style = new ParagraphStyle { CharacterFormat = Style.CharacterFormat.Copy() }, BreakAfter = BreakAfter, PPrXml = PPrXml };
 
         /// <summary>
         /// Makes the characters [start, start + length) of the paragraph text one run of their
@@ -239,20 +245,41 @@ namespace Spire.Doc
 
         public Paragraph LastParagraph => Descendants<Section>().LastOrDefault()?.Body.ChildObjects.OfType<Paragraph>().LastOrDefault();
 
+        /// <summary>The styles part of the loaded package, written again on save.</summary>
+        internal string StylesXml { get; set; }
+
+        /// <summary>
+        /// Reads a .docx package (Auto and Docx); the old binary .doc is not read.
+        /// </summary>
         public void LoadFromStream(Stream stream, FileFormat fileFormat)
         {
-            throw new NotSupportedException("Reading .docx files is not part of this stand-in yet.");
+            if (fileFormat != FileFormat.Auto && fileFormat != FileFormat.Docx)
+                throw new NotSupportedException(fileFormat.ToString());
+            if (stream == null)
+                throw new ArgumentNullException(nameof(stream));
+            ChildObjects.Clear();
+            DocxReader.Read(this, stream);
         }
 
         public void SaveToFile(string fileName, FileFormat fileFormat)
         {
-            throw new NotSupportedException("Writing .docx files is not part of this stand-in yet.");
+            switch (fileFormat)
+            {
+                case FileFormat.Docx:
+                    DocxWriter.Write(this, fileName);
+                    break;
+                case FileFormat.Pdf:
+                    PdfWriter.Write(this, fileName);
+                    break;
+                default:
+                    throw new NotSupportedException(fileFormat.ToString());
+            }
         }
 
-        public void SaveToFile(string fileName, ToPdfParameterList parameters)
-        {
-            throw new NotSupportedException("Writing .pdf files is not part of this stand-in yet.");
-        }
+        /// <summary>
+        /// A plain PDF: the text, tables and pictures laid out page by page (no Word layout engine).
+        /// </summary>
+        public void SaveToFile(string fileName, ToPdfParameterList parameters) => PdfWriter.Write(this, fileName);
 
         public void Close()
         {

@@ -36,7 +36,7 @@ namespace QuareTro.Tests
             // as NoInspectionDocument.
             Assert.True(provider.PackingTypes.ContainsKey((PackingCode)17));
             Assert.True(provider.PackingTypes.ContainsKey(PackingCode.NoInspectionDocument));
-            Geometry geometry = Assert.Single(provider.Geometries.Values);
+            Geometry geometry = provider.Geometries[GeometryType.P40];
             Assert.NotNull(geometry.DefaultFin);
             Assert.NotNull(geometry.DefaultTube);
             Assert.Same(geometry.DefaultTube.DefaultFrameMetalSheet, provider.MetalSheets[geometry.DefaultTube.DefaultFrameMetalSheet.StockCode]);

@@ -14,7 +14,7 @@ namespace ELTERIA.Interop
 	/// </summary>
 	[Serializable]
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-	public sealed class HeatExchangerInputs : ICloneable
+	public sealed partial class HeatExchangerInputs : ICloneable
 	{
 		[ComponentModel.Category("01- General Data")]
 		public string Reference
@@ -1360,6 +1360,44 @@ namespace ELTERIA.Interop
 		private double userDefinedDynamicViscosity;
 		private double userDefinedSpecificHeat;
 		private double userDefinedThermalConductivity;
+		// Frame quotes and norms, extra cost and packing, documentations and extras, defrost
+		// resistors, coated parts and support sheets requested through the interop (properties in
+		// HeatExchangerInputs.2.cs). NaN and empty mean "not given"; PackingCode.NONE means the
+		// customer's packing, as CustomerData reads it.
+		private double headersPlateFolderLength = double.NaN;
+		private double quoteM = double.NaN;
+		private string frameNormCode = "";
+		private string headersNormCode = "";
+		private string connectionEndNormCode = "";
+		private double extraCost = double.NaN;
+		private AlvaNix.PackingCode packingType = AlvaNix.PackingCode.NONE;
+		private bool isSinglePacking;
+		private int packingGroup;
+		private bool hasMechanicalCalculations;
+		private bool hasMaterialCertification;
+		private bool hasOperatingManual;
+		private bool hasWeldingBook;
+		private bool hasDrawing2D;
+		private bool hasDrawing3D;
+		private bool hasQCP;
+		private bool hasAHRI410Certification;
+		private bool declarationOfEuropeanOriginPreference;
+		private bool hasOtherProcedures;
+		private bool hasStainlessSteelLabel;
+		private bool isConstructionAsPerSample;
+		private bool hasInspectionSocket;
+		private double vt = double.NaN;
+		private double pt = double.NaN;
+		private int rt;
+		private double inspectionDays = double.NaN;
+		private int defrostResistorPairsCount;
+		private AlvaNix.CoatingApplicability polymericCoatedParts;
+		private AlvaNix.CoatingApplicability metallicCoatedParts;
+		private double dripTrayThickness = double.NaN;
+		private double horizontalTraySupportsThickness = double.NaN;
+		private double verticalSupportsThickness = double.NaN;
+		private double cornerStiffenersThickness = double.NaN;
+		private AlvaNix.MaterialType cornerStiffenersMaterialType;
 		/// <summary>
 		/// The count and the handle form one pair. The setter, FromIntPtr, Clone and the finalizer
 		/// always update them together. They must stay last and in this order, because the native
