@@ -368,7 +368,7 @@ namespace ELTERIA.Interop
                 var he2DEvaporatorsGraphImages = new Dictionary<Guid, System.Drawing.Image>();
                 var he2DCondensersGraphImages = new Dictionary<Guid, System.Drawing.Image>();
                 // Only calculated recovery systems get a graph image.
-                var rsGraphImages = RsRenderer2D.RenderRecoverySystemsGraph(projectData.RecoverySystems.Values.Where(v => v.CalculationStatus == CalculationStatus.Calculated).ToArray()).ToDictionary(v => v.Key, v => v.Value);
+                var rsGraphImages = RsRenderer2D.RenderRecoverySystemsGraph(projectData.RecoverySystems.Values.Where(v => v.CalculationStatus == CalculationStatus.Completed).ToArray()).ToDictionary(v => v.Key, v => v.Value);
                 foreach (var he in projectData.AllHeatExchangers)
                 {
                     var he2DRenderInputs = He2DRenderInputs.Create(he);

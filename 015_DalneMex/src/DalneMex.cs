@@ -785,6 +785,8 @@ namespace DalneMex
                 IsManualHeadersSelection = ParseBool(dataInp.I_IsManualHeadersSelection, true),
                 IsManualGasCircuitsCount = ParseBool(dataInp.I_IsManualGasCircuitsCount, true),
                 NeedsHighEffCircuitation = ParseBool(dataInp.I_NeedsHighEffCircuitation, true),
+                TubesCondensingPressure = ParseDoubleOrNaN(dataInp.I_TubesCondensingPressure, 0.0),
+                TubesEvaporatingPressure = ParseDoubleOrNaN(dataInp.I_TubesEvaporatingPressure, 0.0),
                 Reference = string.IsNullOrWhiteSpace(dataInp.I_Reference) ? "Pricelist Coil test" : dataInp.I_Reference,
                 Notes = string.IsNullOrWhiteSpace(dataInp.I_Notes) ? "This is a test for notes" : dataInp.I_Notes,
                 WorkingPoints = null

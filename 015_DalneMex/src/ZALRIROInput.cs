@@ -225,6 +225,11 @@ namespace DalneMex
     public string I_IsManualHeadersSelection = "";
     public string I_IsManualGasCircuitsCount = "";
     public string I_NeedsHighEffCircuitation = "";
+    /// <summary>
+    /// The refrigerant state (bar) a priced DX coil or condenser reports its header velocities at.
+    /// </summary>
+    public string I_TubesCondensingPressure = "";
+    public string I_TubesEvaporatingPressure = "";
     public string I_Reference = "";
     public string I_Notes = "";
     public string I_CalculationGoal = "";

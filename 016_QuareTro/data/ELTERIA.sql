@@ -131,10 +131,10 @@ CREATE TABLE BIZ_PACKING_TYPES (
     MaterialDensity REAL,
     Cost REAL
 );
-INSERT INTO BIZ_PACKING_TYPES (IdPackingType, Sign, Usage, MaxWeight, MaxHeight, MaxDepth, MinDepth, BaseAxisPitch, VerticalAxisPitch, FirstBaseBarDistance, BaseBarsPitch, SidesAxisPitch, IsLowered, BaseBarSectionH, BaseBarSectionB, LatBarSectionH, LatBarSectionB, MaterialDensity, Cost) VALUES (23, 'STANDARD', 15, 2000.0, 2500.0, 1200.0, 100.0, 800.0, 800.0, 100.0, 400.0, 600.0, 0, 100.0, 100.0, 25.0, 100.0, 500.0, 30.0);
+INSERT INTO BIZ_PACKING_TYPES (IdPackingType, Sign, Usage, MaxWeight, MaxHeight, MaxDepth, MinDepth, BaseAxisPitch, VerticalAxisPitch, FirstBaseBarDistance, BaseBarsPitch, SidesAxisPitch, IsLowered, BaseBarSectionH, BaseBarSectionB, LatBarSectionH, LatBarSectionB, MaterialDensity, Cost) VALUES (23, 'Standard', 15, 2000.0, 2500.0, 1200.0, 100.0, 800.0, 800.0, 100.0, 400.0, 600.0, 0, 100.0, 100.0, 25.0, 100.0, 500.0, 30.0);
 INSERT INTO BIZ_PACKING_TYPES (IdPackingType, Sign, Usage, MaxWeight, MaxHeight, MaxDepth, MinDepth, BaseAxisPitch, VerticalAxisPitch, FirstBaseBarDistance, BaseBarsPitch, SidesAxisPitch, IsLowered, BaseBarSectionH, BaseBarSectionB, LatBarSectionH, LatBarSectionB, MaterialDensity, Cost) VALUES (1, 'PALLET', 15, 2000.0, 2500.0, 1200.0, 100.0, 800.0, 800.0, 100.0, 400.0, 600.0, 0, 100.0, 100.0, 25.0, 100.0, 500.0, 30.0);
 INSERT INTO BIZ_PACKING_TYPES (IdPackingType, Sign, Usage, MaxWeight, MaxHeight, MaxDepth, MinDepth, BaseAxisPitch, VerticalAxisPitch, FirstBaseBarDistance, BaseBarsPitch, SidesAxisPitch, IsLowered, BaseBarSectionH, BaseBarSectionB, LatBarSectionH, LatBarSectionB, MaterialDensity, Cost) VALUES (2, 'CRATE', 15, 2000.0, 2500.0, 1200.0, 100.0, 800.0, 800.0, 100.0, 400.0, 600.0, 0, 100.0, 100.0, 25.0, 100.0, 500.0, 30.0);
-INSERT INTO BIZ_PACKING_TYPES (IdPackingType, Sign, Usage, MaxWeight, MaxHeight, MaxDepth, MinDepth, BaseAxisPitch, VerticalAxisPitch, FirstBaseBarDistance, BaseBarsPitch, SidesAxisPitch, IsLowered, BaseBarSectionH, BaseBarSectionB, LatBarSectionH, LatBarSectionB, MaterialDensity, Cost) VALUES (17, 'STANDARD', 15, 2000.0, 2500.0, 1200.0, 100.0, 800.0, 800.0, 100.0, 400.0, 600.0, 0, 100.0, 100.0, 25.0, 100.0, 500.0, 30.0);
+INSERT INTO BIZ_PACKING_TYPES (IdPackingType, Sign, Usage, MaxWeight, MaxHeight, MaxDepth, MinDepth, BaseAxisPitch, VerticalAxisPitch, FirstBaseBarDistance, BaseBarsPitch, SidesAxisPitch, IsLowered, BaseBarSectionH, BaseBarSectionB, LatBarSectionH, LatBarSectionB, MaterialDensity, Cost) VALUES (17, 'Standard', 15, 2000.0, 2500.0, 1200.0, 100.0, 800.0, 800.0, 100.0, 400.0, 600.0, 0, 100.0, 100.0, 25.0, 100.0, 500.0, 30.0);
 
 CREATE TABLE BIZ_CUSTOMERS_VIEW (
     IdCustomer TEXT,
@@ -224,7 +224,7 @@ CREATE TABLE THERM_EXTERNAL_FLUIDS (
     MolarFractionCO2 REAL,
     MolarFractionH2O REAL
 );
-INSERT INTO THERM_EXTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, IsFlueGas, MolarFractionO2, MolarFractionN2, MolarFractionCO2, MolarFractionH2O) VALUES (1, 'AIR', 'Moist air', 15, 0, 0.2095, 0.7809, 0.0004, 0.0);
+INSERT INTO THERM_EXTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, IsFlueGas, MolarFractionO2, MolarFractionN2, MolarFractionCO2, MolarFractionH2O) VALUES (1, 'Air', 'Moist air', 15, 0, 0.2095, 0.7809, 0.0004, 0.0);
 
 CREATE TABLE PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (
     IdRule INTEGER,

@@ -36,5 +36,10 @@ namespace QuareTro
         public override bool Equals(object obj) => obj is Dimension other && (Length, Height, Depth).Equals((other.Length, other.Height, other.Depth));
 
         public override int GetHashCode() => (Length, Height, Depth).GetHashCode();
+
+        /// <summary>
+        /// Length x Height x Depth, as the reports print overall sizes ("[LxHxP]").
+        /// </summary>
+        public override string ToString() => $"{Length}x{Height}x{Depth}";
     }
 }

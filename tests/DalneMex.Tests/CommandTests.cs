@@ -84,14 +84,28 @@ namespace DalneMex.Tests
             Assert.Equal(Path.Combine(InDir, "ELTERIA_PriceList_Test.t1k"), (string)small["exportPath"]);
         }
 
-        [Fact]
-        public void ComputePricePricesTheCoilFromItsRows()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ComputePricePricesTheCoilFromItsRows(bool dx)
         {
             Init();
             JObject Coil(int rows)
             {
                 var request = WaterCoil("COMPUTE_PRICE");
                 request["I_RowsCount"] = rows.ToString();
+                if (dx)
+                {
+                    // R410A fed through a distributor; the evaporating pressure (bar) is the
+                    // refrigerant state the outputs' header velocities are read at.
+                    request["I_HeatExchangerType"] = N(HeatExchangerCode.DX_CLG_COIL_A);
+                    request["I_InternalFluidCode"] = N(InternalVectorCode.R410A);
+                    request["I_InletsCount"] = "0";
+                    request["I_OutletsOD"] = "22";
+                    request["I_GasCircuitsCount"] = "1";
+                    request["I_MaxOperatingPressure"] = "42";
+                    request["I_TubesEvaporatingPressure"] = "9.3";
+                }
                 return Run(request);
             }
             var fewRows = Coil(4);
@@ -102,12 +116,14 @@ namespace DalneMex.Tests
             Assert.True((decimal)moreRows["totalPrice"] > (decimal)fewRows["totalPrice"]);
             Assert.True((double)moreRows["output"][0]["innerVolume"] > (double)fewRows["output"][0]["innerVolume"]);
             Assert.Null(moreRows["exportPath"]);
+            Assert.Equal(dx ? 1 : 0, (int)moreRows["output"][0]["gasCircuitsCount"]);
         }
 
-        /// <summary>A run-around recovery coil, glycol on the tubes side.</summary>
+        /// <summary>A run-around recovery coil, glycol on the tubes side, of the flat-finned R27
+        /// geometry whose fin data the recovery solver holds.</summary>
         internal static JObject RecoveryCoil(double airFlowRate, double airInletTemp) => new JObject
         {
-            ["I_GeometryType"] = N(GeometryType.P40),
+            ["I_GeometryType"] = N(GeometryType.R27),
             ["I_HeatExchangerType"] = N(HeatExchangerCode.ACQUA),
             ["I_InternalFluidCode"] = N(InternalVectorCode.EthilGlycol),
             ["I_ExternalFluidCode"] = N(ExternalVectorCode.Air),
@@ -120,7 +136,7 @@ namespace DalneMex.Tests
             ["I_TubesMaterialType"] = N(MaterialType.Copper),
             ["I_TubesThickness"] = "0.35",
             ["I_FinsMaterialType"] = N(MaterialType.Aluminum),
-            ["I_FinsShape"] = N(FinsShapes.WAVE),
+            ["I_FinsShape"] = N(FinsShapes.Parallel),
             ["I_FinsThickness"] = "0.12",
             ["I_FinsPitch"] = "2.5",
             ["I_FrameMaterialType"] = N(MaterialType.GalvanizedSteel),
@@ -155,7 +171,7 @@ namespace DalneMex.Tests
             ["I_Exhausts"] = new JArray(RecoveryCoil(3000, 22)),
         };
 
-        [Fact(Skip = "Blocked in the recovery-system thermal solution: the solve ends, but the coils' air outlet temperatures stay 0 (efficiency (0 - -5) / 27 = 18.5 % whatever the air flow) and the tube temperatures NaN.")]
+        [Fact]
         public void RecoverySystemRatesTheCoilsFromTheAir()
         {
             Init();
@@ -168,8 +184,12 @@ namespace DalneMex.Tests
             // Outside air warmed by the exhaust: the supply coil leaves it warmer than it came.
             Assert.True((double)balanced["supplies"][0]["finsOutletTemp"] > -5);
             Assert.True((double)balanced["exhausts"][0]["finsOutletTemp"] < 22);
+            // The glycol loop closes: what the exhaust air gives up the supply air takes (kW).
+            Assert.InRange(-(double)balanced["exhausts"][0]["finsCapacity"] / (double)balanced["supplies"][0]["finsCapacity"], 0.98, 1.02);
             // More supply air over the same coils takes up more heat but warms each part less.
+            Assert.True((double)moreSupplyAir["supplies"][0]["finsCapacity"] > (double)balanced["supplies"][0]["finsCapacity"]);
             Assert.True((double)moreSupplyAir["supplies"][0]["finsOutletTemp"] < (double)balanced["supplies"][0]["finsOutletTemp"]);
+            Assert.True((double)moreSupplyAir["efficiency"] < efficiency);
         }
 
         [Fact]

@@ -67,7 +67,7 @@ namespace DalneMex.Tests
             Assert.All(Managed.GetLastProjectValidationOutcomes().Single(), v => Assert.NotEqual(ValidationOutcomeCode.Error, v.Outcome));
         }
 
-        [Fact(Skip = "Blocked: the wizard sets GeometryType.None and Managed builds the heat exchanger from it before optimising, so None must name a geometry of the data; the shipped data holds P40 only (InvalidGeometry).")]
+        [Fact(Skip = "Blocked: HeatExchangerInputs.FromWizardInputs sets GeometryType.None (0), which Managed builds and validates a heat exchanger from before optimising (InvalidGeometry: no geometry 0 in the data), while the optimizer expands only NotSet (-1) into Smooth_Round_19/38/51 with interlocked-wavy fins, none of which the shipped data holds (P40, R27).")]
         public void ComputeThermodynamicsWizardSizesForTheAskedAirTemperature()
         {
             Init();

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using AlvaNix;
 using DocumentFormat.OpenXml.Packaging;
+using ELTERIA.Interop;
 using QuareTro;
 using Xunit;
 using W = DocumentFormat.OpenXml.Wordprocessing;
@@ -15,8 +16,9 @@ using DW = DocumentFormat.OpenXml.Drawing.Wordprocessing;
 namespace Reports.Tests
 {
     /// <summary>
-    /// The project reports through ReportsExporter.Export, on a project built with QuareTro's own
-    /// classes from the shipped data and the built-in demo customer.
+    /// The project reports: the last project computed through Managed, exported by
+    /// Managed.ExportLastProjectReport, and the PDF through ReportsExporter.Export on a project
+    /// built with QuareTro's own classes; shipped data, built-in demo customer.
     /// </summary>
     public class ReportsExporterTests
     {
@@ -40,8 +42,7 @@ namespace Reports.Tests
 
         /// <summary>
         /// A 1000 x 600 mm, 4-row hot water coil (type 2 of the data), validated with its PED
-        /// category computed. Its cost stays at the engine's placeholder: ComputeCost needs data
-        /// the shipped ELTERIA.sql does not hold yet.
+        /// category computed (not priced).
         /// </summary>
         private static HeatExchanger AddWaterCoil(ProjectData project, ProjectType projectType)
         {
@@ -62,21 +63,24 @@ namespace Reports.Tests
         }
 
         /// <summary>
-        /// The engine's texts as Managed.ExportLastProjectReport reads them, with the caller's
-        /// additional texts: the logo, and texts for names the shipped data and enums produce that
-        /// Resources.resx has no entry for.
+        /// The caller's additional texts: the company logo.
         /// </summary>
-        private static IDictionary<string, string> Texts()
+        private static Dictionary<string, string> CallerTexts()
         {
-            var texts = QuareTro.Properties.Resources.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true)
-                .Cast<DictionaryEntry>().ToDictionary(r => r.Key.ToString(), r => r.Value.ToString());
             Directory.CreateDirectory(OutDir);
             string logo = Path.Combine(OutDir, "logo.png");
             using (var bitmap = new Bitmap(40, 20))
                 bitmap.Save(logo, System.Drawing.Imaging.ImageFormat.Png);
-            texts["CompanyLogoPathValue"] = logo;
-            foreach (var name in new[] { "STANDARD", "II", "H2O", "AIR", "WithFolders", "GAS_ISO_228_G1", "MEG" })
-                texts[name] = name;
+            return new Dictionary<string, string> { ["CompanyLogoPathValue"] = logo };
+        }
+
+        /// <summary>The engine's texts with the caller's, as Managed.ExportLastProjectReport joins them.</summary>
+        private static IDictionary<string, string> Texts()
+        {
+            var texts = QuareTro.Properties.Resources.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true)
+                .Cast<DictionaryEntry>().ToDictionary(r => r.Key.ToString(), r => r.Value.ToString());
+            foreach (var text in CallerTexts())
+                texts[text.Key] = text.Value;
             return texts;
         }
 
@@ -95,29 +99,79 @@ namespace Reports.Tests
             }
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void PriceListReportIsWrittenAsDocx(bool detailed)
+        /// <summary>
+        /// A 1000 x 500 mm, 4-row hot water coil of the shipped geometry, as a caller prices or
+        /// rates it: 3000 m3/h of air at 5 °C, water 70/50 °C.
+        /// </summary>
+        private static HeatExchangerInputs WaterCoil() => new HeatExchangerInputs
         {
-            var project = NewProject();
-            var he = AddWaterCoil(project, ProjectType.PriceList);
-            string path = Path.Combine(OutDir, $"pricelist_{detailed}.docx");
-            var culture = CultureInfo.InvariantCulture;
+            HeatExchangerType = HeatExchangerCode.AIR_HTD_COIL,
+            GeometryType = GeometryType.P40,
+            InternalFluidCode = InternalVectorCode.Water,
+            ExternalFluidCode = ExternalVectorCode.Air,
+            MinOperatingTemperature = -10,
+            MaxOperatingTemperature = 110,
+            MaxOperatingPressure = 10,
+            WorkingPositionType = WorkingPositionType.Ver,
+            HeadersOrientation = WpHeadersOrientation.RightStraight,
+            RowsCount = 4,
+            CircuitsCount = 8,
+            FinnedLength = 1000,
+            FinnedHeight = 500,
+            TubesMaterialType = MaterialType.Copper,
+            TubesThickness = 0.35,
+            FinsMaterialType = MaterialType.Aluminum,
+            FinsShape = FinsShapes.WAVE,
+            FinsThickness = 0.12,
+            FinsPitch = 2.5,
+            FrameMaterialType = MaterialType.GalvanizedSteel,
+            HeadersMaterialType = MaterialType.Copper,
+            InletsCount = 1,
+            OutletsCount = 1,
+            InletsOD = 35,
+            OutletsOD = 35,
+            CounterFlangeType = ConnectionEndType.NO_COUNTERFLANGE,
+            FinsCalcGoal = HeCalculationGoal.Rating,
+            FinsDryAirFlowRateUnit = AirFlowRateUnit.CubeMeterPerHour,
+            FinsDryAirFlowRate = 3000,
+            FinsInletTemp = 5,
+            FinsInletHumidityType = HumidityInputType.RelHumidity,
+            FinsInletHumidity = 50,
+            FinsWorkPressure = 101.325,
+            FinsWorkPressureUnit = AirPressureUnit.kPa,
+            TubesFirstInputType = InputType.InletTemp,
+            TubesInletTemp = 70,
+            TubesSecondInputType = InputType.OutletTemp,
+            TubesOutletTemp = 50,
+        };
 
-            ReportsExporter.Export(project, culture, ReportExportMode.Docx, Texts(), path, null, detailed, false, true,
-                new Dictionary<Guid, Image>(), new Dictionary<Guid, Image>(), new Dictionary<Guid, Image>());
+        /// <summary>
+        /// The last project computed through Managed, reported by Managed: a priced coil as the
+        /// detailed or the short quotation, a rated coil as the overview and its thermal sheet
+        /// with the 2D drawing Managed renders.
+        /// </summary>
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(false, false)]
+        [InlineData(true, false)]
+        public void ManagedExportsTheLastProjectAsDocx(bool rated, bool detailed)
+        {
+            Managed.Initialize("John", "Doe", "jd@company.example", "1", CustomersJson);
+            decimal price;
+            var coil = (rated ? Managed.ComputeThermodynamics(new[] { WaterCoil() }, out price) : Managed.ComputePrice(new[] { WaterCoil() }, out price)).Single();
+            string path = Path.Combine(OutDir, $"managed_{rated}_{detailed}.docx");
+
+            Assert.True(Managed.ExportLastProjectReport(path, "", detailed, false, CallerTexts()));
 
             var (text, pictures) = ReadDocx(path);
+            var culture = CultureInfo.InvariantCulture;
             Assert.Contains("DBM RnD Test", text);
-            Assert.Contains("Offer 42", text);
-            // The unit price, and the coil's sign with its computed tubes and circuits.
-            Assert.Contains(he.TotalCost.ToString("N2", culture), text);
-            Assert.Contains(he.Sign.Trim(), text);
-            Assert.Contains("24T", he.Sign);
+            Assert.True(price > 0);
+            Assert.Contains(price.ToString("N2", culture), text);
+            // The rated capacity, or the inner volume (detailed) or weight (short) the price rests on.
+            Assert.Contains((rated ? coil.FinsCapacity : detailed ? coil.InnerVolume : coil.Weight).ToString("0.00", culture), text);
             Assert.DoesNotContain("{", text);
-            Assert.DoesNotContain("<PkgCostSection>", text);
-            Assert.Contains("CompanyLogo", pictures);
+            Assert.Contains(rated ? "HePreview2D" : "CompanyLogo", pictures);
         }
 
         [Fact]
@@ -128,14 +182,11 @@ namespace Reports.Tests
             var renderer = new HeRenderer2D();
             renderer.Render(He2DRenderInputs.Create(he));
             var drawings = new Dictionary<Guid, Image> { [he.Id] = renderer.ToBitmap() };
-            string docx = Path.Combine(OutDir, "thermal.docx"), pdf = Path.Combine(OutDir, "thermal.pdf");
+            string pdf = Path.Combine(OutDir, "thermal.pdf");
 
-            ReportsExporter.Export(project, CultureInfo.InvariantCulture, ReportExportMode.Docx, Texts(), docx, null, false, false, true,
-                new Dictionary<Guid, Image>(), drawings, new Dictionary<Guid, Image>());
             ReportsExporter.Export(project, CultureInfo.InvariantCulture, ReportExportMode.Pdf, Texts(), pdf, null, false, false, true,
                 new Dictionary<Guid, Image>(), drawings, new Dictionary<Guid, Image>());
 
-            Assert.Contains("HePreview2D", ReadDocx(docx).pictures);
             using (var read = UglyToad.PdfPig.PdfDocument.Open(pdf))
             {
                 string text = string.Join(" ", read.GetPages().Select(p => p.Text));
@@ -145,25 +196,44 @@ namespace Reports.Tests
             }
         }
 
-        [Fact]
-        public void RecoverySystemReportHoldsItsGraph()
+        /// <summary>A run-around recovery coil of the shipped recovery geometry, glycol on the tubes side.</summary>
+        private static HeatExchangerInputs RecoveryCoil(double airInletTemp)
         {
-            var project = NewProject();
-            var rs = new RecoverySystem(project, Data.Value.provider, 0) { Description = "RS-7" };
-            project.AddRecoverySystem(rs);
-            // Reported only once its calculation has completed (the status the solver sets).
-            foreach (var he in rs.Graph.Keys)
-                he.CalculationStatus = CalculationStatus.Completed;
-            var graphs = RsRenderer2D.RenderRecoverySystemsGraph(rs);
-            string path = Path.Combine(OutDir, "rs.docx");
+            var coil = WaterCoil();
+            coil.GeometryType = GeometryType.R27;
+            coil.HeatExchangerType = HeatExchangerCode.ACQUA;
+            coil.InternalFluidCode = InternalVectorCode.EthilGlycol;
+            coil.FinsShape = FinsShapes.Parallel;
+            coil.RowsCount = 6;
+            coil.CircuitsCount = 12;
+            coil.FinnedHeight = 600;
+            coil.DimensioningType = DimensioningType.Automatic;
+            coil.FinsInletTemp = airInletTemp;
+            coil.TubesSecondInputType = InputType.FlowRate;
+            coil.TubesGlycolPercType = GlycolPercType.ByMass;
+            coil.TubesMixtureConcentration = 30;
+            coil.TubesFlowRateUnit = TubesFlowRateUnit.KgPerHour;
+            coil.TubesFlowRate = 2500;
+            coil.TubesMaxPressureDrop = 120;
+            return coil;
+        }
 
-            ReportsExporter.Export(project, CultureInfo.InvariantCulture, ReportExportMode.Docx, Texts(), path, rs, false, false, true,
-                graphs, new Dictionary<Guid, Image>(), new Dictionary<Guid, Image>());
+        [Fact]
+        public void ManagedExportsTheLastRecoverySystemWithItsGraph()
+        {
+            Managed.Initialize("John", "Doe", "jd@company.example", "1", CustomersJson);
+            var rs = Managed.ComputeRecoverySystems(new[] { new RecoverySystemInputs { CalculationGoal = RsCalculationGoal.Rating, MinimumEfficiency = 0,
+                Supplies = new[] { RecoveryCoil(-5) }, Exhausts = new[] { RecoveryCoil(22) } } }, out _).Single();
+            string path = Path.Combine(OutDir, "managed_rs.docx");
+
+            Assert.True(Managed.ExportLastProjectReport(path, "", false, false, CallerTexts()));
 
             var (text, pictures) = ReadDocx(path);
-            Assert.Contains("RS-7", text);
-            Assert.Contains("S-01", text);
-            Assert.Contains("E-01", text);
+            var supply = rs.Supplies.Single();
+            Assert.Contains("DBM RnD Test", text);
+            Assert.Contains(rs.Efficiency.ToString("0") + " %", text);
+            Assert.Contains($"[LxHxP] {supply.OverallLength}x{supply.OverallHeight}x{supply.OverallDepth}", text);
+            // Drawn by Managed for the completed recovery system.
             Assert.Contains("GraphImg", pictures);
         }
     }
