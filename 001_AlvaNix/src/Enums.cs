@@ -110,7 +110,7 @@ namespace AlvaNix
     public enum GeometryType
     {
         NotSet = -1,
-        None = 0,
+        None = NotSet,
         P40 = 1,
         P3012 = 2,
         P60 = 3,

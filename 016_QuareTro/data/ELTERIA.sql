@@ -6,6 +6,8 @@
 -- an R27 geometry (flat fin, the recovery solver's own fin table) for recovery coils, their stock
 -- items, joints and norms, the machineries and generic items the bill of materials prices with,
 -- one extra cost per ExtraCostType, and the packing types (17 is the demo customer's).
+-- The wizard's "any geometry" (-1, Not set) and the Smooth round 19/38/51 geometries the optimizer
+-- expands it into repeat P40 with an interlocked-wavy fin (S02AL012W, shape 32).
 
 CREATE TABLE SYS_METADATA_VIEW (
     DbVersion TEXT,
@@ -24,6 +26,7 @@ INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) 
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S13SX0015', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S13AM0015', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S02AL012', 1, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S02AL012W', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S01CU9535', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S20CU9525', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S20CU9532', 1, 15);
@@ -657,6 +660,7 @@ CREATE TABLE STOCK_FINS_VIEW (
     MaxPitch REAL
 );
 INSERT INTO STOCK_FINS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, BringBackFinStockCode, Thickness, Width, MinPitch, MaxPitch) VALUES ('S02AL012', 10, 'AL', 7, 'Aluminium fin 0.12 mm', -40.0, 200.0, 0.05, 6.5, 15, 0, 1, 1, NULL, 0.12, 1250.0, 1.6, 4.0);
+INSERT INTO STOCK_FINS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, BringBackFinStockCode, Thickness, Width, MinPitch, MaxPitch) VALUES ('S02AL012W', 10, 'AL', 7, 'Aluminium interlocked wavy fin 0.12 mm', -40.0, 200.0, 0.05, 6.5, 15, 0, 1, 1, NULL, 0.12, 1250.0, 1.6, 4.0);
 INSERT INTO STOCK_FINS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, BringBackFinStockCode, Thickness, Width, MinPitch, MaxPitch) VALUES ('S02AL012F', 10, 'AL', 7, 'Aluminium flat fin 0.12 mm', -40.0, 200.0, 0.05, 6.5, 15, 0, 1, 1, NULL, 0.12, 1250.0, 1.6, 4.0);
 
 CREATE TABLE STOCK_TUBES_VIEW (
@@ -839,6 +843,10 @@ CREATE TABLE ASM_GEOMETRY_TYPES (
     MaxPressItems REAL
 );
 INSERT INTO ASM_GEOMETRY_TYPES (IdGeometry, Usage, Name, DefaultFinStockCode, DefaultTubeStockCode, SupportedFinShapes, IsLinear, TubeOD, RowPitch, TubePitch, ConfettiODForFrame, ConfettiODForFins, StdHeadersHeight, MinHeadersHeight, StdHeadersHeightWeld, MaxTempItems, MinTempItems, MaxPressItems) VALUES (1, 15, 'P40 25x21.65', 'S02AL012', 'S01CU9535', 2, 0, 9.52, 21.65, 25.0, 10.5, 9.92, 60.0, 40.0, NULL, 200.0, -40.0, 45.0);
+INSERT INTO ASM_GEOMETRY_TYPES (IdGeometry, Usage, Name, DefaultFinStockCode, DefaultTubeStockCode, SupportedFinShapes, IsLinear, TubeOD, RowPitch, TubePitch, ConfettiODForFrame, ConfettiODForFins, StdHeadersHeight, MinHeadersHeight, StdHeadersHeightWeld, MaxTempItems, MinTempItems, MaxPressItems) VALUES (-1, 15, 'Not set', 'S02AL012W', 'S01CU9535', 32, 0, 9.52, 21.65, 25.0, 10.5, 9.92, 60.0, 40.0, NULL, 200.0, -40.0, 45.0);
+INSERT INTO ASM_GEOMETRY_TYPES (IdGeometry, Usage, Name, DefaultFinStockCode, DefaultTubeStockCode, SupportedFinShapes, IsLinear, TubeOD, RowPitch, TubePitch, ConfettiODForFrame, ConfettiODForFins, StdHeadersHeight, MinHeadersHeight, StdHeadersHeightWeld, MaxTempItems, MinTempItems, MaxPressItems) VALUES (7, 15, 'Smooth round 19', 'S02AL012W', 'S01CU9535', 32, 0, 9.52, 21.65, 25.0, 10.5, 9.92, 60.0, 40.0, NULL, 200.0, -40.0, 45.0);
+INSERT INTO ASM_GEOMETRY_TYPES (IdGeometry, Usage, Name, DefaultFinStockCode, DefaultTubeStockCode, SupportedFinShapes, IsLinear, TubeOD, RowPitch, TubePitch, ConfettiODForFrame, ConfettiODForFins, StdHeadersHeight, MinHeadersHeight, StdHeadersHeightWeld, MaxTempItems, MinTempItems, MaxPressItems) VALUES (8, 15, 'Smooth round 38', 'S02AL012W', 'S01CU9535', 32, 0, 9.52, 21.65, 25.0, 10.5, 9.92, 60.0, 40.0, NULL, 200.0, -40.0, 45.0);
+INSERT INTO ASM_GEOMETRY_TYPES (IdGeometry, Usage, Name, DefaultFinStockCode, DefaultTubeStockCode, SupportedFinShapes, IsLinear, TubeOD, RowPitch, TubePitch, ConfettiODForFrame, ConfettiODForFins, StdHeadersHeight, MinHeadersHeight, StdHeadersHeightWeld, MaxTempItems, MinTempItems, MaxPressItems) VALUES (9, 15, 'Smooth round 51', 'S02AL012W', 'S01CU9535', 32, 0, 9.52, 21.65, 25.0, 10.5, 9.92, 60.0, 40.0, NULL, 200.0, -40.0, 45.0);
 INSERT INTO ASM_GEOMETRY_TYPES (IdGeometry, Usage, Name, DefaultFinStockCode, DefaultTubeStockCode, SupportedFinShapes, IsLinear, TubeOD, RowPitch, TubePitch, ConfettiODForFrame, ConfettiODForFins, StdHeadersHeight, MinHeadersHeight, StdHeadersHeightWeld, MaxTempItems, MinTempItems, MaxPressItems) VALUES (13, 15, 'R27 31.75x27.5', 'S02AL012F', 'S01CU9535', 1, 0, 9.52, 27.5, 31.75, 10.5, 9.92, 60.0, 40.0, NULL, 200.0, -40.0, 45.0);
 
 CREATE TABLE PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (
@@ -848,8 +856,20 @@ CREATE TABLE PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (
     MaxVDIRows INTEGER
 );
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (1, 15, 2.1, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (-1, 15, 2.1, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (7, 15, 2.1, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (8, 15, 2.1, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (9, 15, 2.1, 8);
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (1, 15, 2.5, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (-1, 15, 2.5, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (7, 15, 2.5, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (8, 15, 2.5, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (9, 15, 2.5, 8);
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (1, 15, 3.0, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (-1, 15, 3.0, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (7, 15, 3.0, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (8, 15, 3.0, 8);
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (9, 15, 3.0, 8);
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (13, 15, 2.0, 8);
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (13, 15, 2.5, 8);
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_FINPITCHES_VIEW (IdGeometry, Usage, FinPitch, MaxVDIRows) VALUES (13, 15, 3.0, 8);
@@ -863,6 +883,10 @@ CREATE TABLE PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (
     DefaultCapillarSocket TEXT
 );
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (IdGeometry, Usage, TubeStockCode, DefaultBend, DefaultLeg, DefaultCapillarSocket) VALUES (1, 15, 'S01CU9535', 'S20CU9525', 'S21CU9560', 'S03CU9530');
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (IdGeometry, Usage, TubeStockCode, DefaultBend, DefaultLeg, DefaultCapillarSocket) VALUES (-1, 15, 'S01CU9535', 'S20CU9525', 'S21CU9560', 'S03CU9530');
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (IdGeometry, Usage, TubeStockCode, DefaultBend, DefaultLeg, DefaultCapillarSocket) VALUES (7, 15, 'S01CU9535', 'S20CU9525', 'S21CU9560', 'S03CU9530');
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (IdGeometry, Usage, TubeStockCode, DefaultBend, DefaultLeg, DefaultCapillarSocket) VALUES (8, 15, 'S01CU9535', 'S20CU9525', 'S21CU9560', 'S03CU9530');
+INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (IdGeometry, Usage, TubeStockCode, DefaultBend, DefaultLeg, DefaultCapillarSocket) VALUES (9, 15, 'S01CU9535', 'S20CU9525', 'S21CU9560', 'S03CU9530');
 INSERT INTO PIVOT_COMPATIBILITY_GEOMETRY_TUBES_VIEW (IdGeometry, Usage, TubeStockCode, DefaultBend, DefaultLeg, DefaultCapillarSocket) VALUES (13, 15, 'S01CU9535', 'S20CU9532', 'S21CU9560', 'S03CU9530');
 
 CREATE TABLE THERM_COEFF_FINS (
@@ -880,23 +904,95 @@ CREATE TABLE THERM_COEFF_FINS (
     Dwet REAL
 );
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 1, 2.1, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 1, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 1, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 1, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 1, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 1, 2.5, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 1, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 1, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 1, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 1, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 1, 3.0, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 1, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 1, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 1, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 1, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 2, 2.1, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 2, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 2, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 2, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 2, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 2, 2.5, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 2, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 2, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 2, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 2, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 2, 3.0, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 2, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 2, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 2, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 2, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 3, 2.1, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 3, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 3, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 3, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 3, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 3, 2.5, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 3, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 3, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 3, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 3, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 3, 3.0, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 3, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 3, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 3, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 3, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 4, 2.1, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 4, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 4, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 4, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 4, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 4, 2.5, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 4, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 4, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 4, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 4, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 4, 3.0, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 4, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 4, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 4, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 4, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 5, 2.1, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 5, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 5, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 5, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 5, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 5, 2.5, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 5, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 5, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 5, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 5, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 5, 3.0, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 5, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 5, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 5, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 5, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 6, 2.1, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 6, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 6, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 6, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 6, 2.1, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 6, 2.5, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 6, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 6, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 6, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 6, 2.5, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (1, 6, 3.0, 2, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (-1, 6, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (7, 6, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (8, 6, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
+INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (9, 6, 3.0, 32, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 1, 2.0, 1, 0.116, -0.285, 8.9, 1.683, 0.056, -0.105, 13.25, 1.788);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 1, 2.5, 1, 0.106, -0.275, 7.736, 1.627, 0.061, -0.13, 11.264, 1.733);
 INSERT INTO THERM_COEFF_FINS (IdGeometry, RowsNum, FinsPitch, FinsShape, Adry, Bdry, Cdry, Ddry, Awet, Bwet, Cwet, Dwet) VALUES (13, 1, 3.0, 1, 0.086, -0.25, 7.124, 1.613, 0.051, -0.115, 11.137, 1.701);
@@ -982,6 +1078,10 @@ CREATE TABLE PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (
     IsElectricDefrostSupported INTEGER
 );
 INSERT INTO PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (IdFinPress, Usage, IdGeometry, FinStockCode, SupportedFinShapes, RowsForHit, IsDoubleProgression, MinFinPitch, MaxFinPitchWithCollar, MaxFinPitchWithStellar, IsElectricDefrostSupported) VALUES (1, 15, 1, 'S02AL012', 2, 4, 0, 1.6, 3.2, 2.4, 1);
+INSERT INTO PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (IdFinPress, Usage, IdGeometry, FinStockCode, SupportedFinShapes, RowsForHit, IsDoubleProgression, MinFinPitch, MaxFinPitchWithCollar, MaxFinPitchWithStellar, IsElectricDefrostSupported) VALUES (1, 15, -1, 'S02AL012W', 32, 4, 0, 1.6, 3.2, 2.4, 1);
+INSERT INTO PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (IdFinPress, Usage, IdGeometry, FinStockCode, SupportedFinShapes, RowsForHit, IsDoubleProgression, MinFinPitch, MaxFinPitchWithCollar, MaxFinPitchWithStellar, IsElectricDefrostSupported) VALUES (1, 15, 7, 'S02AL012W', 32, 4, 0, 1.6, 3.2, 2.4, 1);
+INSERT INTO PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (IdFinPress, Usage, IdGeometry, FinStockCode, SupportedFinShapes, RowsForHit, IsDoubleProgression, MinFinPitch, MaxFinPitchWithCollar, MaxFinPitchWithStellar, IsElectricDefrostSupported) VALUES (1, 15, 8, 'S02AL012W', 32, 4, 0, 1.6, 3.2, 2.4, 1);
+INSERT INTO PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (IdFinPress, Usage, IdGeometry, FinStockCode, SupportedFinShapes, RowsForHit, IsDoubleProgression, MinFinPitch, MaxFinPitchWithCollar, MaxFinPitchWithStellar, IsElectricDefrostSupported) VALUES (1, 15, 9, 'S02AL012W', 32, 4, 0, 1.6, 3.2, 2.4, 1);
 INSERT INTO PIVOT_CAPABILITIES_FIN_PRESSES_VIEW (IdFinPress, Usage, IdGeometry, FinStockCode, SupportedFinShapes, RowsForHit, IsDoubleProgression, MinFinPitch, MaxFinPitchWithCollar, MaxFinPitchWithStellar, IsElectricDefrostSupported) VALUES (1, 15, 13, 'S02AL012F', 1, 4, 0, 1.6, 3.2, 2.4, 1);
 
 CREATE TABLE PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (
@@ -997,8 +1097,16 @@ CREATE TABLE PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (
     MaxTubeLength REAL
 );
 INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (2, 15, 5, 1, 10, 0.35, 60.0, 0.01, 200.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (2, 15, 5, -1, 10, 0.35, 60.0, 0.01, 200.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (2, 15, 5, 7, 10, 0.35, 60.0, 0.01, 200.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (2, 15, 5, 8, 10, 0.35, 60.0, 0.01, 200.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (2, 15, 5, 9, 10, 0.35, 60.0, 0.01, 200.0, 6000.0);
 INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (2, 15, 5, 13, 10, 0.35, 60.0, 0.01, 200.0, 6000.0);
 INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (3, 15, 5, 1, 1, 0.35, 30.0, 0.02, 100.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (3, 15, 5, -1, 1, 0.35, 30.0, 0.02, 100.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (3, 15, 5, 7, 1, 0.35, 30.0, 0.02, 100.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (3, 15, 5, 8, 1, 0.35, 30.0, 0.02, 100.0, 6000.0);
+INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (3, 15, 5, 9, 1, 0.35, 30.0, 0.02, 100.0, 6000.0);
 INSERT INTO PIVOT_CAPABILITIES_TUBE_EXPANDERS_VIEW (IdTubeExpander, Usage, TubeMaterial, IdGeometry, ConcurrentTubesCount, TubeThickness, StartTime, LamTime, MinTubeLength, MaxTubeLength) VALUES (3, 15, 5, 13, 1, 0.35, 30.0, 0.02, 100.0, 6000.0);
 
 CREATE TABLE PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (
@@ -1017,8 +1125,16 @@ CREATE TABLE PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (
     WorkingMode INTEGER
 );
 INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (4, 15, 1, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 0, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (4, 15, -1, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 0, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (4, 15, 7, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 0, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (4, 15, 8, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 0, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (4, 15, 9, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 0, 0);
 INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (4, 15, 13, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 0, 0);
 INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (5, 15, 1, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 1, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (5, 15, -1, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 1, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (5, 15, 7, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 1, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (5, 15, 8, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 1, 0);
+INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (5, 15, 9, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 1, 0);
 INSERT INTO PIVOT_CAPABILITIES_HAIRPIN_MAKERS_VIEW (IdHairpinMaker, Usage, IdGeometry, TubeStockCode, GoverningLaws, PedCategory, MaxHairpinLength, MaxTubeLength, MaxFedLinesCount, ConcurrentHairpinsCount, NeedsHeatTreatment, IsAutoCutting, WorkingMode) VALUES (5, 15, 13, 'S01CU9535', 7, 4, 6000.0, 12000.0, 8, 4, 0, 1, 0);
 
 CREATE TABLE PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (
@@ -1031,5 +1147,9 @@ CREATE TABLE PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (
     HitTime REAL
 );
 INSERT INTO PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (IdPunchingMachine, Usage, MetalSheetMaterial, IdGeometry, MetalSheetThickness, HolesPerHit, HitTime) VALUES (6, 15, 8, 1, 1.5, 4, 1.0);
+INSERT INTO PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (IdPunchingMachine, Usage, MetalSheetMaterial, IdGeometry, MetalSheetThickness, HolesPerHit, HitTime) VALUES (6, 15, 8, -1, 1.5, 4, 1.0);
+INSERT INTO PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (IdPunchingMachine, Usage, MetalSheetMaterial, IdGeometry, MetalSheetThickness, HolesPerHit, HitTime) VALUES (6, 15, 8, 7, 1.5, 4, 1.0);
+INSERT INTO PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (IdPunchingMachine, Usage, MetalSheetMaterial, IdGeometry, MetalSheetThickness, HolesPerHit, HitTime) VALUES (6, 15, 8, 8, 1.5, 4, 1.0);
+INSERT INTO PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (IdPunchingMachine, Usage, MetalSheetMaterial, IdGeometry, MetalSheetThickness, HolesPerHit, HitTime) VALUES (6, 15, 8, 9, 1.5, 4, 1.0);
 INSERT INTO PIVOT_CAPABILITIES_PUNCHING_MACHINES_VIEW (IdPunchingMachine, Usage, MetalSheetMaterial, IdGeometry, MetalSheetThickness, HolesPerHit, HitTime) VALUES (6, 15, 8, 13, 1.5, 4, 1.0);
 

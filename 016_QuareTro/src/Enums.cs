@@ -47,9 +47,10 @@ namespace QuareTro
         // Accepting a solution is the absence of any further action.
         None = 0, NoAction = None, Default = None,
         Accept = None, AcceptSolution = Accept,
-        // The solvers' loops adjust the design input (the outlet side) under either name.
-        AdjustDesingInput = 1 << 1, AdjustDesignInput = AdjustDesingInput, AdjustExtOut = AdjustDesingInput,
-        AdjustFluidInletTemp = 1 << 3, AdjustInletTemp = AdjustFluidInletTemp,
+        // The solvers' loops adjust the design input (the outlet side) under either name; the
+        // capacity solvers ask for it as AdjustFluidInletTemp when the capacity misses the design.
+        AdjustDesingInput = 1 << 1, AdjustDesignInput = AdjustDesingInput, AdjustExtOut = AdjustDesingInput, AdjustFluidInletTemp = AdjustDesingInput,
+        AdjustInletTemp = 1 << 3,
         // The refrigerant mass flow is searched for the superheat or subcooling goal under each of
         // these names (the evaporator loop reads AdjustFluidMassFlow, the condenser loop OptimizeMassflow).
         AdjustFluidMassFlow = 1 << 4, AdjustMassFlow = AdjustFluidMassFlow, OptimizeMassflow = AdjustFluidMassFlow,

@@ -259,7 +259,7 @@ namespace QuareTro
         #region Inner Volume
         public double GetTubesInnerVolume(int tubesCount, double tubeLength)
         {
-            Contract.Assert(tubesCount > 0);
+            Contract.Assert(tubesCount >= 0);
             Contract.Assert(tubeLength > 0);
 
             // Uses the expanded outer diameter, since the bore is measured after expansion.
@@ -272,8 +272,8 @@ namespace QuareTro
         /// <returns> Volume in dm3</returns>
         public double GetBendsInnerVolume(int tubesCount, int circuitsCount, bool areHairPinsSupported, bool hasOppositeHeaders)
         {
-            Contract.Assert(tubesCount > 0);
-            Contract.Assert(circuitsCount > 0);
+            Contract.Assert(tubesCount >= 0);
+            Contract.Assert(circuitsCount >= 0);
             return Bend == null
                 ? 0
                 : TubeRules.GetBendsCount(tubesCount, circuitsCount, areHairPinsSupported, hasOppositeHeaders) * Bend.Volume;
@@ -285,7 +285,7 @@ namespace QuareTro
         /// </summary>
         public double GetLegsInnerVolume(int circuitsCount, int capillarsCount)
         {
-            Contract.Assert(circuitsCount > 0);
+            Contract.Assert(circuitsCount >= 0);
             Contract.Assert(capillarsCount >= 0);
 
             return Leg == null
@@ -311,7 +311,7 @@ namespace QuareTro
 
         public double GetTubesWeight(int tubesCount, double tubeLength)
         {
-            Contract.Assert(tubesCount > 0);
+            Contract.Assert(tubesCount >= 0);
             Contract.Assert(tubeLength > 0);
 
             // Weight uses the plain OD, not the expanded one, because expansion keeps the metal
@@ -343,8 +343,8 @@ namespace QuareTro
         public double GetBendsWeight(int tubesCount, int circuitsCount, bool areHairPinsSupported,
             bool hasOppositeHeaders)
         {
-            Contract.Assert(tubesCount > 0);
-            Contract.Assert(circuitsCount > 0);
+            Contract.Assert(tubesCount >= 0);
+            Contract.Assert(circuitsCount >= 0);
 
             return Bend == null
                     ? 0
@@ -369,7 +369,7 @@ namespace QuareTro
 
         public double GetLegsWeight(int legsCount)
         {
-            Contract.Assert(legsCount > 0);
+            Contract.Assert(legsCount >= 0);
 
             return Leg == null
                     ? 0

@@ -67,7 +67,7 @@ namespace DalneMex.Tests
             Assert.All(Managed.GetLastProjectValidationOutcomes().Single(), v => Assert.NotEqual(ValidationOutcomeCode.Error, v.Outcome));
         }
 
-        [Fact(Skip = "Blocked: HeatExchangerInputs.FromWizardInputs sets GeometryType.None (0), which Managed builds and validates a heat exchanger from before optimising (InvalidGeometry: no geometry 0 in the data), while the optimizer expands only NotSet (-1) into Smooth_Round_19/38/51 with interlocked-wavy fins, none of which the shipped data holds (P40, R27).")]
+        [Fact]
         public void ComputeThermodynamicsWizardSizesForTheAskedAirTemperature()
         {
             Init();
@@ -97,6 +97,8 @@ namespace DalneMex.Tests
             var sized = Managed.ComputeThermodynamicsWizard(new[] { wizard }, out decimal price).Single();
 
             Assert.True(price > 0);
+            // 3000 m³/h of air heated from 5 to 25 °C asks about 20 kW (1.2 kg/m³, 1.005 kJ/kg K).
+            Assert.True(sized.FinsCapacity >= 3000 / 3600.0 * 1.2 * 1.005 * 20 * 0.97, sized.FinsCapacity.ToString());
             Assert.True(sized.FinsOutletTemp >= 25 - 0.5, sized.FinsOutletTemp.ToString());
             Assert.True(sized.RowsCount > 0);
         }
