@@ -7,7 +7,7 @@ namespace Renneren.Utilities
     /// in Pa, humidity ratio in kg water / kg dry air, relative humidity 0-1, enthalpy in J per kg
     /// of dry air.
     /// </summary>
-    internal static class AirUtils
+    public static class AirUtils
     {
         private const double MolarMassRatio = 0.621945;
         private const double DryAirGasConstant = 287.042;
@@ -24,7 +24,7 @@ namespace Renneren.Utilities
 
         private static double GetVapPresFromHumRatio(double w, double p) => p * w / (MolarMassRatio + w);
 
-        internal static double GetRelHumFromHumRatio(double t, double w, double p) => GetVapPresFromHumRatio(w, p) / GetSatVapPres(t);
+        public static double GetRelHumFromHumRatio(double t, double w, double p) => GetVapPresFromHumRatio(w, p) / GetSatVapPres(t);
 
         internal static double GetHumRatioFromRelHum(double t, double rh, double p) => GetHumRatioFromVapPres(rh * GetSatVapPres(t), p);
 
@@ -36,9 +36,9 @@ namespace Renneren.Utilities
             return MathUtils.FindRoot(t => Math.Log(GetSatVapPres(t) / pw), -100.0, 200.0, 1e-8);
         }
 
-        internal static double GetTDewPointFromHumRatio(double t, double w, double p) => GetTDewPointFromVapPres(GetVapPresFromHumRatio(w, p));
+        public static double GetTDewPointFromHumRatio(double t, double w, double p) => GetTDewPointFromVapPres(GetVapPresFromHumRatio(w, p));
 
-        internal static double GetTDewPointFromRelHum(double t, double rh) => GetTDewPointFromVapPres(rh * GetSatVapPres(t));
+        public static double GetTDewPointFromRelHum(double t, double rh) => GetTDewPointFromVapPres(rh * GetSatVapPres(t));
 
         internal static double GetHumRatioFromTDewPoint(double tDew, double p) => GetSatHumRatio(tDew, p);
 
@@ -52,17 +52,17 @@ namespace Renneren.Utilities
         }
 
         /// <summary>Wet bulb lies between the dew point and the dry bulb temperature.</summary>
-        internal static double GetTWetBulbFromHumRatio(double t, double w, double p)
+        public static double GetTWetBulbFromHumRatio(double t, double w, double p)
         {
             double tDew = Math.Min(t, GetTDewPointFromHumRatio(t, w, p));
             return MathUtils.FindRoot(tw => GetHumRatioFromTWetBulb(t, tw, p) - w, tDew - 0.01, t + 0.01, 1e-8);
         }
 
-        internal static double GetTWetBulbFromRelHum(double t, double rh, double p) => GetTWetBulbFromHumRatio(t, GetHumRatioFromRelHum(t, rh, p), p);
+        public static double GetTWetBulbFromRelHum(double t, double rh, double p) => GetTWetBulbFromHumRatio(t, GetHumRatioFromRelHum(t, rh, p), p);
 
-        internal static double GetTWetBulbFromTDewPoint(double t, double tDew, double p) => GetTWetBulbFromHumRatio(t, GetHumRatioFromTDewPoint(tDew, p), p);
+        public static double GetTWetBulbFromTDewPoint(double t, double tDew, double p) => GetTWetBulbFromHumRatio(t, GetHumRatioFromTDewPoint(tDew, p), p);
 
-        internal static double GetTDewPointFromTWetBulb(double t, double tWet, double p) => GetTDewPointFromHumRatio(t, GetHumRatioFromTWetBulb(t, tWet, p), p);
+        public static double GetTDewPointFromTWetBulb(double t, double tWet, double p) => GetTDewPointFromHumRatio(t, GetHumRatioFromTWetBulb(t, tWet, p), p);
 
         internal static double GetMoistAirEnthalpy(double t, double w) => (1.006 * t + w * (2501.0 + 1.86 * t)) * 1000.0;
 
