@@ -12,54 +12,13 @@ namespace DalneMex.Tests
     /// </summary>
     public partial class CommandTests
     {
-        private static HeatExchangerInputs RatedWaterCoil(double waterInletTemp) => new HeatExchangerInputs
-        {
-            HeatExchangerType = HeatExchangerCode.AIR_HTD_COIL,
-            GeometryType = GeometryType.P40,
-            InternalFluidCode = InternalVectorCode.Water,
-            ExternalFluidCode = ExternalVectorCode.Air,
-            MinOperatingTemperature = -10,
-            MaxOperatingTemperature = 110,
-            MaxOperatingPressure = 10,
-            WorkingPositionType = WorkingPositionType.Ver,
-            HeadersOrientation = WpHeadersOrientation.RightStraight,
-            RowsCount = 4,
-            CircuitsCount = 8,
-            FinnedLength = 1000,
-            FinnedHeight = 500,
-            TubesMaterialType = MaterialType.Copper,
-            TubesThickness = 0.35,
-            FinsMaterialType = MaterialType.Aluminum,
-            FinsShape = FinsShapes.WAVE,
-            FinsThickness = 0.12,
-            FinsPitch = 2.5,
-            FrameMaterialType = MaterialType.GalvanizedSteel,
-            HeadersMaterialType = MaterialType.Copper,
-            InletsCount = 1,
-            OutletsCount = 1,
-            InletsOD = 35,
-            OutletsOD = 35,
-            CounterFlangeType = ConnectionEndType.NO_COUNTERFLANGE,
-            FinsCalcGoal = HeCalculationGoal.Rating,
-            FinsDryAirFlowRateUnit = AirFlowRateUnit.CubeMeterPerHour,
-            FinsDryAirFlowRate = 3000,
-            FinsInletTemp = 5,
-            FinsInletHumidityType = HumidityInputType.RelHumidity,
-            FinsInletHumidity = 50,
-            FinsWorkPressure = 101.325,
-            FinsWorkPressureUnit = AirPressureUnit.kPa,
-            TubesFirstInputType = InputType.InletTemp,
-            TubesInletTemp = waterInletTemp,
-            TubesSecondInputType = InputType.OutletTemp,
-            TubesOutletTemp = waterInletTemp - 20,
-        };
 
         [Fact]
         public void ComputeThermodynamicsRatesFromTheWaterTemperature()
         {
             Init();
-            var warm = Managed.ComputeThermodynamics(new[] { RatedWaterCoil(60) }, out decimal warmPrice).Single();
-            var hot = Managed.ComputeThermodynamics(new[] { RatedWaterCoil(80) }, out _).Single();
+            var warm = Managed.ComputeThermodynamics(new[] { TestCoils.WaterCoil(60) }, out decimal warmPrice).Single();
+            var hot = Managed.ComputeThermodynamics(new[] { TestCoils.WaterCoil(80) }, out _).Single();
 
             Assert.True(warm.FinsCapacity > 0 && warmPrice > 0);
             Assert.True(hot.FinsCapacity > warm.FinsCapacity);

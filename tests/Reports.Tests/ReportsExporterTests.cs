@@ -99,51 +99,6 @@ namespace Reports.Tests
             }
         }
 
-        /// <summary>
-        /// A 1000 x 500 mm, 4-row hot water coil of the shipped geometry, as a caller prices or
-        /// rates it: 3000 m3/h of air at 5 °C, water 70/50 °C.
-        /// </summary>
-        private static HeatExchangerInputs WaterCoil() => new HeatExchangerInputs
-        {
-            HeatExchangerType = HeatExchangerCode.AIR_HTD_COIL,
-            GeometryType = GeometryType.P40,
-            InternalFluidCode = InternalVectorCode.Water,
-            ExternalFluidCode = ExternalVectorCode.Air,
-            MinOperatingTemperature = -10,
-            MaxOperatingTemperature = 110,
-            MaxOperatingPressure = 10,
-            WorkingPositionType = WorkingPositionType.Ver,
-            HeadersOrientation = WpHeadersOrientation.RightStraight,
-            RowsCount = 4,
-            CircuitsCount = 8,
-            FinnedLength = 1000,
-            FinnedHeight = 500,
-            TubesMaterialType = MaterialType.Copper,
-            TubesThickness = 0.35,
-            FinsMaterialType = MaterialType.Aluminum,
-            FinsShape = FinsShapes.WAVE,
-            FinsThickness = 0.12,
-            FinsPitch = 2.5,
-            FrameMaterialType = MaterialType.GalvanizedSteel,
-            HeadersMaterialType = MaterialType.Copper,
-            InletsCount = 1,
-            OutletsCount = 1,
-            InletsOD = 35,
-            OutletsOD = 35,
-            CounterFlangeType = ConnectionEndType.NO_COUNTERFLANGE,
-            FinsCalcGoal = HeCalculationGoal.Rating,
-            FinsDryAirFlowRateUnit = AirFlowRateUnit.CubeMeterPerHour,
-            FinsDryAirFlowRate = 3000,
-            FinsInletTemp = 5,
-            FinsInletHumidityType = HumidityInputType.RelHumidity,
-            FinsInletHumidity = 50,
-            FinsWorkPressure = 101.325,
-            FinsWorkPressureUnit = AirPressureUnit.kPa,
-            TubesFirstInputType = InputType.InletTemp,
-            TubesInletTemp = 70,
-            TubesSecondInputType = InputType.OutletTemp,
-            TubesOutletTemp = 50,
-        };
 
         /// <summary>
         /// The last project computed through Managed, reported by Managed: a priced coil as the
@@ -158,7 +113,7 @@ namespace Reports.Tests
         {
             Managed.Initialize("John", "Doe", "jd@company.example", "1", CustomersJson);
             decimal price;
-            var coil = (rated ? Managed.ComputeThermodynamics(new[] { WaterCoil() }, out price) : Managed.ComputePrice(new[] { WaterCoil() }, out price)).Single();
+            var coil = (rated ? Managed.ComputeThermodynamics(new[] { TestCoils.WaterCoil() }, out price) : Managed.ComputePrice(new[] { TestCoils.WaterCoil() }, out price)).Single();
             string path = Path.Combine(OutDir, $"managed_{rated}_{detailed}.docx");
 
             Assert.True(Managed.ExportLastProjectReport(path, "", detailed, false, CallerTexts()));
@@ -199,7 +154,7 @@ namespace Reports.Tests
         /// <summary>A run-around recovery coil of the shipped recovery geometry, glycol on the tubes side.</summary>
         private static HeatExchangerInputs RecoveryCoil(double airInletTemp)
         {
-            var coil = WaterCoil();
+            var coil = TestCoils.WaterCoil();
             coil.GeometryType = GeometryType.R27;
             coil.HeatExchangerType = HeatExchangerCode.ACQUA;
             coil.InternalFluidCode = InternalVectorCode.EthilGlycol;
