@@ -287,7 +287,7 @@ namespace LCC_Calculations
             // The exhaust humidity ratio is taken as the supply value plus 1 g/kg.
             xea = xsa + 0.001f;
             float phi = ((float)Math.Log(humsa / 100d) + (17.27f * t) / (237.3f + t)) / 17.27f;
-            tdsa = 273.3f * phi / (1 - phi);
+            tdsa = 237.3f * phi / (1 - phi);
 
             // Air density from the ideal gas law at standard pressure. At 20 C this is 101325 /
             // (287.05 * 293.15), about 1.20 kg/m3.
@@ -396,8 +396,7 @@ namespace LCC_Calculations
         }
 
         /// <summary>
-        /// Night counterpart of calculateQcD, weighted by topN. It never calls calculatePcl, so pcl
-        /// is whatever the last day hour or the last earlier call left behind.
+        /// Night counterpart of calculateQcD, weighted by topN.
         /// </summary>
         private float calculateQcN(float t, float hum)
         {
@@ -417,6 +416,7 @@ namespace LCC_Calculations
                 subtr = tsa - 1.0f;
 
             calculatePcs(t, hum, subtr);
+            calculatePcl(t, hum);
 
             if (pcs < 0)
             {

@@ -134,7 +134,10 @@ namespace LCC_Calculations
                 }
             }
             else
+            {
                 errorMsg = "No Location found";
+                return;
+            }
             //Parse each value from the list into its respective
             //object class.
             //Determine the type of the object and parse the data accordingly.

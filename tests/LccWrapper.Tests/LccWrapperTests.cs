@@ -6,8 +6,8 @@ using Xunit;
 
 public class LccWrapperTests
 {
-    // A year of 365 days at a constant 0 °C and 80 % RH, in the caller's <path>/Locations/<Location> layout.
-    private static string Folder()
+    // A year of 365 days (by default a constant 0 °C and 80 % RH; night is hours 0-5 and 18-23), in the caller's <path>/Locations/<Location> layout.
+    private static string Folder(float t = 0, float rh = 80, float nightT = 0, float nightRh = 80)
     {
         var dir = Path.Combine(Path.GetTempPath(), "lcc-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(dir, "Locations"));
@@ -16,8 +16,8 @@ public class LccWrapperTests
         for (int m = 1; m <= 12; m++)
         {
             var days = Enumerable.Range(0, DateTime.DaysInMonth(2001, m));
-            temp.Add(new JArray(days.Select(_ => new JArray(Enumerable.Repeat(0f, 24)))));
-            humidity.Add(new JArray(days.Select(_ => new JArray(Enumerable.Repeat(80f, 24)))));
+            temp.Add(new JArray(days.Select(_ => new JArray(Enumerable.Range(0, 24).Select(h => h < 6 || h > 17 ? nightT : t)))));
+            humidity.Add(new JArray(days.Select(_ => new JArray(Enumerable.Range(0, 24).Select(h => h < 6 || h > 17 ? nightRh : rh)))));
         }
         File.WriteAllText(Path.Combine(dir, "Locations", "Testville"),
             new JObject { ["location"] = "Testville", ["temp"] = temp, ["humidity"] = humidity }.ToString());
@@ -92,9 +92,22 @@ public class LccWrapperTests
     }
 
     [Fact]
-    public void AnUnknownLocationAnswersWithAnError()
+    public void CoolingTakesEachHoursOwnHumidityAndTheMagnusDewPoint()
     {
-        var output = Run(Request("hour").Replace("Testville", "Nowhere"), Folder());
+        // Days 32 °C / 60 % RH, nights 26 °C / 95 % RH; the coil cools to the supply dew point (Magnus, 237.3) + 0.5 K.
+        // Price per hour = kW * 0.1 / 3, kW weighted by topD or topN / 4380: day 13.086 sensible + 71.339 latent kW, night 5.518 + 27.247 kW (its own humidity).
+        var hours = JArray.Parse((string)Run(Request("hour"), Folder(32, 60, 26, 95))["outputArray"])[2]["priceArray"][0][0];
+
+        Assert.Equal(2.8142f, (float)hours[6], 0.001f);
+        Assert.Equal(1.0922f, (float)hours[18], 0.001f);
+    }
+
+    [Theory]
+    [InlineData("Nowhere")]
+    [InlineData("")]
+    public void AnUnknownOrEmptyLocationAnswersWithAnError(string location)
+    {
+        var output = Run(Request("hour").Replace("Testville", location), Folder());
 
         Assert.Equal("No Location found", (string)output["errorMsg"]);
     }
