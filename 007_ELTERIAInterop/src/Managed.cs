@@ -78,26 +78,23 @@ namespace ELTERIA.Interop
                 var packingTypes = dataProvider.PackingTypes as IDictionary<PackingCode, PackingType>;
                 var heImporterPlugins = dataManager.HeImporterPlugins as IDictionary<string, BaseHeImporterPlugin>;
                 IDataReader dread = Utilities.GetCustomerDataReader(jsonCustomersData);
-                // Cleared before the search so a missing customer leaves no earlier default
-                // behind.
-                ExecutionContext.DefaultCustomerData = null;
                 while (dread.Read())
                 {
-                    customerData = new CustomerData(dread, packingTypes, heImporterPlugins, enableSignCheck: true);
+                    var record = new CustomerData(dread, packingTypes, heImporterPlugins, enableSignCheck: true);
                     // The record is built with the signature check before the id is compared; the
                     // first record with a matching id wins, so duplicates after it are ignored.
-                    if (customerData.Id == selectedCustomerId)
+                    if (record.Id == selectedCustomerId)
                     {
-                        ExecutionContext.DefaultCustomerData = customerData;
+                        customerData = record;
                         break;
                     }
                 }
 
                 // The customer must exist in the JSON and carry a valid signature; either failure
-                // throws after the default was cleared or set, so an unsigned match stays as the
-                // default.
-                if (ExecutionContext.DefaultCustomerData == null) throw new T1000Exception("CustomerNotFound") { Data = { { "CustomerName", selectedCustomerId } } };
-                if (!ExecutionContext.DefaultCustomerData.IsSignValid) throw new T1000Exception("InvalidCustomerCertificate") { Data = { { "CustomerName", ExecutionContext.DefaultCustomerData.CustomerName } } };
+                // throws before the default is set, so the earlier default stays in force.
+                if (customerData == null) throw new T1000Exception("CustomerNotFound") { Data = { { "CustomerName", selectedCustomerId } } };
+                if (!customerData.IsSignValid) throw new T1000Exception("InvalidCustomerCertificate") { Data = { { "CustomerName", customerData.CustomerName } } };
+                ExecutionContext.DefaultCustomerData = customerData;
 
                 ExecutionContext.DefaultUserData = new UserData(operatorName, operatorLastName, operatorEmail, dataProvider.SystemData.SoftwareName, dataProvider.SystemData.DllVersion);
                 ExcelInterop.USE_EXCEL_PRICE = false;
@@ -124,19 +121,20 @@ namespace ELTERIA.Interop
             var packingTypes = dataProvider.PackingTypes as IDictionary<PackingCode, PackingType>;
             var heImporterPlugins = dataManager.HeImporterPlugins as IDictionary<string, BaseHeImporterPlugin>;
             IDataReader dread = Utilities.GetCustomerDataReader(jsonCustomersData);
-            ExecutionContext.CustomerData = null;
             while (dread.Read())
             {
-                customerData = new CustomerData(dread, packingTypes, heImporterPlugins, enableSignCheck: true);
-                if (customerData.Id == selectedCustomerId)
+                var record = new CustomerData(dread, packingTypes, heImporterPlugins, enableSignCheck: true);
+                if (record.Id == selectedCustomerId)
                 {
-                    ExecutionContext.CustomerData = customerData;
+                    customerData = record;
                     break;
                 }
             }
 
-            if (ExecutionContext.CustomerData == null) throw new T1000Exception("CustomerNotFound") { Data = { { "CustomerName", selectedCustomerId } } };
-            if (!ExecutionContext.CustomerData.IsSignValid) throw new T1000Exception("InvalidCustomerCertificate") { Data = { { "CustomerName", ExecutionContext.CustomerData.CustomerName } } };
+            // Checked before it is set, so a refused record never replaces the customer in force.
+            if (customerData == null) throw new T1000Exception("CustomerNotFound") { Data = { { "CustomerName", selectedCustomerId } } };
+            if (!customerData.IsSignValid) throw new T1000Exception("InvalidCustomerCertificate") { Data = { { "CustomerName", customerData.CustomerName } } };
+            ExecutionContext.CustomerData = customerData;
         }
 
         public static HeatExchangerOutputs[] ComputePrice(HeatExchangerInputs[] hesInputs, out decimal projectPrice)
@@ -417,7 +415,13 @@ namespace ELTERIA.Interop
                 ExecutionContext.ValidationOutcomes.Add(outcome);
                 if (!validated) throw new HeatExchangerException(string.Join(Environment.NewLine, from v in outcome select v.Identifier + ": " + v.OutcomeCode));
 
-                var heatExchangerOptimized = OptimizerFactory.Create(projectData, hesInput, optimizationTypes[i]).Optimize(false);
+                // The optimizer filters its fins by the inputs' operating limits, so those left
+                // unset (NaN) take the defaults the validated heat exchanger resolved.
+                var optInput = (HeatExchangerInputs)hesInput.Clone();
+                if (double.IsNaN(optInput.MinOperatingTemperature)) optInput.MinOperatingTemperature = heatExchanger.OperatingConditions.MinTemp;
+                if (double.IsNaN(optInput.MaxOperatingTemperature)) optInput.MaxOperatingTemperature = heatExchanger.OperatingConditions.MaxTemp;
+                if (double.IsNaN(optInput.MaxOperatingPressure)) optInput.MaxOperatingPressure = heatExchanger.OperatingConditions.MaxPressure;
+                var heatExchangerOptimized = OptimizerFactory.Create(projectData, optInput, optimizationTypes[i]).Optimize(false);
                 heatExchangerOptimized.SolveAdditionalCalculations(CancellationToken.None);
                 heatExchangerOptimized.ApplyInteropDocumentations(hesInput);
                 heatExchangerOptimized.ApplyInteropExtras(hesInput);

@@ -256,6 +256,15 @@ namespace DalneMex.Tests
             Init();
             Run(WaterCoil("PRICELIST").ToString(), out rc);
             Assert.Equal(0, rc);
+
+            // Refused records don't price; the signed one stays, and an unknown id is not found.
+            decimal Price() { ELTERIA.Interop.Managed.ComputePrice(new[] { TestCoils.WaterCoil() }, out decimal p); return p; }
+            decimal signed = Price();
+            Assert.Throws<T1000Exception>(() => ELTERIA.Interop.Managed.Initialize("a", "b", "c", "1", altered));
+            Assert.Equal(signed, Price());
+            Assert.Throws<T1000Exception>(() => ELTERIA.Interop.Managed.SetCustomerDataLocal("1", altered));
+            Assert.Equal(signed, Price());
+            Assert.Equal("CustomerNotFound", Assert.Throws<T1000Exception>(() => ELTERIA.Interop.Managed.SetCustomerDataLocal("2", demo)).Message);
         }
     }
 }
