@@ -149,6 +149,7 @@ namespace DalneMex.Tests
             ["I_FinsCalcGoal"] = N(HeCalculationGoal.Rating),
             ["I_FinsDryAirFlowRateUnit"] = N(AirFlowRateUnit.CubeMeterPerHour),
             ["I_FinsDryAirFlowRate"] = airFlowRate.ToString(System.Globalization.CultureInfo.InvariantCulture),
+            ["I_FinsVolumTempCondition"] = N(VolumTemperatureCondition.Standard),
             ["I_FinsInletTemp"] = airInletTemp.ToString(System.Globalization.CultureInfo.InvariantCulture),
             ["I_FinsInletHumidityType"] = N(HumidityInputType.RelHumidity),
             ["I_FinsInletHumidity"] = "50",

@@ -26,18 +26,13 @@ namespace DalneMex.Tests
             Assert.All(Managed.GetLastProjectValidationOutcomes().Single(), v => Assert.NotEqual(ValidationOutcomeCode.Error, v.Outcome));
         }
 
-        [Theory]
-        [InlineData(0)]
-        [InlineData(1)]
-        [InlineData(2)]
-        public void ComputeThermodynamicsTakesTheTypeDefaultsForUnsetOperatingLimits(int unset)
+        [Fact]
+        public void ComputeThermodynamicsTakesTheTypeDefaultsForUnsetOperatingLimits()
         {
             Init();
             var coil = TestCoils.WaterCoil();
-            // An unset limit (NaN) is the type's default, for the optimizer's fin choice too.
-            if (unset == 0) coil.MinOperatingTemperature = double.NaN;
-            if (unset == 1) coil.MaxOperatingTemperature = double.NaN;
-            if (unset == 2) coil.MaxOperatingPressure = double.NaN;
+            // Unset limits (NaN) are the type's defaults, for the optimizer's fin choice too.
+            coil.MinOperatingTemperature = coil.MaxOperatingTemperature = coil.MaxOperatingPressure = double.NaN;
 
             var rated = Managed.ComputeThermodynamics(new[] { coil }, out decimal price).Single();
 
