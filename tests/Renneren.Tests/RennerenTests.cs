@@ -127,10 +127,11 @@ public class RennerenTests
     [Fact]
     public void CondCoilEngine_RatesCondenser_WithSubcooling()
     {
-        var fluid = (BiphaseInternalFluid)InternalFluids.Get(InternalFluidType.R32, 0);
-        var inputs = Coil(InternalFluidType.R32, 0, 0, 0.04, 30, 0.008);
-        inputs.InternalCondensingPressure = fluid.GetLiquidSatPressure(45);
-        inputs.InternalSuperHeating = 20;
+        // R410A fed at 70 C and condensing at 48 C: the inlet lies above the fluid's saturation range.
+        var fluid = (BiphaseInternalFluid)InternalFluids.Get(InternalFluidType.R410A, 0);
+        var inputs = Coil(InternalFluidType.R410A, 0, 0, 0.04, 30, 0.008);
+        inputs.InternalCondensingPressure = fluid.GetLiquidSatPressure(48);
+        inputs.InternalSuperHeating = 70 - fluid.GetVaporSatTemperature(inputs.InternalCondensingPressure);
         var outputs = new CondCoilEngine(inputs, 20, false).Solve();
 
         double air = AirCapacity(inputs, outputs);
@@ -195,6 +196,25 @@ public class RennerenTests
         Assert.True(state.VaporLatentHeat > 0);
     }
 
+    /// <summary>
+    /// Superheated vapour is read at (p, t), not as the saturated vapour of t: R134a against the
+    /// published superheat table (1 MPa, 50 C: v = 0.02185 m3/kg, cp from h about 1.08 kJ/(kg K)),
+    /// R32 of the corresponding-states model at 1 atm and 100 C, above its saturation range, against
+    /// the ideal-gas density (M = 52.02) and cp (about 0.93 kJ/(kg K)).
+    /// </summary>
+    [Theory]
+    [InlineData(InternalFluidType.R134A, 1e6, 50.0, 45.77, 1080)]
+    [InlineData(InternalFluidType.R32, 101325.0, 100.0, 1.699, 930)]
+    public void Refrigerants_SuperheatedVapourIsReadAtPressureAndTemperature(InternalFluidType type, double p, double t, double rho, double cp)
+    {
+        var state = ((BiphaseInternalFluid)InternalFluids.Get(type, 0)).GetStateFromPressTemp(p, t);
+        Assert.Equal(1.0, state.Quality);
+        Assert.InRange(state.Density / rho, 0.99, 1.02);
+        Assert.InRange(state.SpecificHeat / cp, 0.95, 1.05);
+        Assert.InRange(state.ThermalConductivity, 0.01, 0.03);
+        Assert.InRange(state.DynamicViscosity, 1e-5, 2e-5);
+    }
+
     [Fact]
     public void Steam_FollowsIapwsSaturationAndLatentHeat()
     {
@@ -228,7 +248,10 @@ public class RennerenTests
         var r32 = (BiphaseInternalFluid)InternalFluids.Get(InternalFluidType.R32, 0);
         Assert.Throws<ArgumentOutOfRangeException>(() => r32.GetLiquidSatPressure(120));
         Assert.Throws<ArgumentOutOfRangeException>(() => r32.GetVaporSatTemperature(6e6));
+        // CyreLix's fluids answer NaN, as the engine reads them: no saturation pressure above the
+        // critical point, no state at the 0 Pa of a pressure not given.
         var r134a = (BiphaseInternalFluid)InternalFluids.Get(InternalVectorCode.R134A);
-        Assert.Throws<ThermoException>(() => r134a.GetLiquidSatPressure(150));
+        Assert.True(double.IsNaN(r134a.GetLiquidSatPressure(150)));
+        Assert.True(double.IsNaN(r134a.GetStateFromPressQuality(0, 1).Density));
     }
 }

@@ -139,13 +139,15 @@ namespace Renneren.Fluids.Internal
 
       internal override double GetVaporEnthalpy(double t) => GetLiquidEnthalpy(t) + LatentHeat(t);
 
+      /// <summary>Superheated vapour: x = 1 above the dew point of a given p below the critical pressure.</summary>
+      private bool IsSuperheated(double p, double t, double x) => x >= 1.0 && p > 0.0 && p < pc && t > GetVaporSatTemperature(p);
+
       /// <summary>
-      /// Superheated vapour (x = 1 above the dew point of a given p) adds the vapour cp over the
-      /// superheat to the saturated vapour enthalpy.
+      /// Superheated vapour adds the vapour cp over the superheat to the saturated vapour enthalpy.
       /// </summary>
       public override double GetEnthalpy(double p, double t, double x = 0.0)
       {
-         if (x >= 1.0 && p > 0.0 && p < pc && t > GetVaporSatTemperature(p))
+         if (IsSuperheated(p, t, x))
          {
             double tDew = GetVaporSatTemperature(p);
             return GetVaporEnthalpy(tDew) + GetVaporSpecificHeat(tDew) * (t - tDew);
@@ -162,8 +164,20 @@ namespace Renneren.Fluids.Internal
       }
 
       internal override double GetLiquidThermalConductivity(double t) { CheckRange(t); return lamL0 + (lamL40 - lamL0) * t / 40.0; }
-      internal override double GetVaporDynamicViscosity(double t) { CheckRange(t); return muV0 * Math.Pow((t + Kelvin) / Kelvin, 1.2); }
-      internal override double GetVaporThermalConductivity(double t) { CheckRange(t); return lamV0 * Math.Pow((t + Kelvin) / Kelvin, 2.0); }
+      internal override double GetVaporDynamicViscosity(double t) { CheckRange(t); return GasViscosity(t); }
+      internal override double GetVaporThermalConductivity(double t) { CheckRange(t); return GasConductivity(t); }
+      private double GasViscosity(double t) => muV0 * Math.Pow((t + Kelvin) / Kelvin, 1.2);
+      private double GasConductivity(double t) => lamV0 * Math.Pow((t + Kelvin) / Kelvin, 2.0);
+
+      /// <summary>Superheated vapour at (t, p): the virial density and cp, the vapour transport laws at t.</summary>
+      public override double GetDensity(double p, double t = double.NaN, double x = 0.0)
+         => IsSuperheated(p, t, x) ? GetVaporDensity(p, t) : base.GetDensity(p, t, x);
+      public override double GetSpecificHeat(double p, double t = double.NaN, double x = 0.0)
+         => IsSuperheated(p, t, x) ? GetVaporSpecificHeat(p, t) : base.GetSpecificHeat(p, t, x);
+      public override double GetThermalConductivity(double p, double t = double.NaN, double x = 0.0)
+         => IsSuperheated(p, t, x) ? GasConductivity(t) : base.GetThermalConductivity(p, t, x);
+      public override double GetDynamicViscosity(double p, double t = double.NaN, double x = 0.0)
+         => IsSuperheated(p, t, x) ? GasViscosity(t) : base.GetDynamicViscosity(p, t, x);
 
       /// <summary>Brock-Bird [N/m].</summary>
       internal override double GetLiquidSurfaceTension(double t)

@@ -38,10 +38,14 @@ namespace Renneren.Fluids.Internal
 
       /// <summary>
       /// One property through the library's 16-slot layout: selector in slot 11, its inputs from
-      /// slot 12 on (see IntVectPropertyId).
+      /// slot 12 on (see IntVectPropertyId). A state out of the library's range (an answer of zero
+      /// or below, e.g. its -1 for no saturation pressure) answers NaN, and so does a NaN input,
+      /// which the library's root searches do not take.
       /// </summary>
       private double Prop(AlvaNix.IntVectPropertyId property, double a, double b = 0.0, double c = 0.0)
       {
+         if (double.IsNaN(a) || double.IsNaN(b))
+            return double.NaN;
          var input = new double[16];
          var output = new double[1];
          input[0] = fluidCode;
@@ -50,9 +54,7 @@ namespace Renneren.Fluids.Internal
          input[13] = b;
          input[14] = c;
          Locked(() => { Thermodynamics.GetFluidProp(input, output); return output[0]; });
-         if (!(output[0] > 0.0 || property == AlvaNix.IntVectPropertyId.hL || property == AlvaNix.IntVectPropertyId.hG))
-            throw new ThermoException($"{Type}: {property} out of range.");
-         return output[0];
+         return output[0] > 0.0 || property == AlvaNix.IntVectPropertyId.hL || property == AlvaNix.IntVectPropertyId.hG ? output[0] : double.NaN;
       }
 
       private static double K(double t) => t + 273.15;
@@ -79,8 +81,19 @@ namespace Renneren.Fluids.Internal
       internal override double GetVaporSurfaceTension(double t) => GetLiquidSurfaceTension(t);
 
       /// <summary>Superheated vapour (x = 1 above the dew point of a given p) is read at (t, p).</summary>
+      private bool IsSuperheated(double p, double t, double x) => x >= 1.0 && p > 0.0 && t > GetVaporSatTemperature(p);
+      private double Gas(AlvaNix.IntVectPropertyId property, double p, double t) => Prop(property, K(t), p / 1000.0, 1.0);
+
       public override double GetEnthalpy(double p, double t, double x = 0.0)
-         => x >= 1.0 && p > 0.0 && t > GetVaporSatTemperature(p) ? Prop(AlvaNix.IntVectPropertyId.hG, K(t), p / 1000.0, 1.0) : base.GetEnthalpy(p, t, x);
+         => IsSuperheated(p, t, x) ? Gas(AlvaNix.IntVectPropertyId.hG, p, t) : base.GetEnthalpy(p, t, x);
+      public override double GetDensity(double p, double t = double.NaN, double x = 0.0)
+         => IsSuperheated(p, t, x) ? Gas(AlvaNix.IntVectPropertyId.rhoG, p, t) : base.GetDensity(p, t, x);
+      public override double GetSpecificHeat(double p, double t = double.NaN, double x = 0.0)
+         => IsSuperheated(p, t, x) ? Gas(AlvaNix.IntVectPropertyId.CpG, p, t) : base.GetSpecificHeat(p, t, x);
+      public override double GetThermalConductivity(double p, double t = double.NaN, double x = 0.0)
+         => IsSuperheated(p, t, x) ? Gas(AlvaNix.IntVectPropertyId.lamG, p, t) : base.GetThermalConductivity(p, t, x);
+      public override double GetDynamicViscosity(double p, double t = double.NaN, double x = 0.0)
+         => IsSuperheated(p, t, x) ? Gas(AlvaNix.IntVectPropertyId.muG, p, t) : base.GetDynamicViscosity(p, t, x);
       internal override double GetCriticalPressure() => Prop(AlvaNix.IntVectPropertyId.Pcr, 0.0) * 1000.0;
       internal override double GetMolarMass() => molarMass;
    }
