@@ -195,7 +195,12 @@ INSERT INTO BIZ_MOI (MOI, MaterialType) VALUES ('SS316L', 3);
 INSERT INTO BIZ_MOI (MOI, MaterialType) VALUES ('ALMG', 6);
 
 -- IdFluidForCalculations and IdGlycolForCalculations are the property library's own codes
--- (AlvaNix.DLLFluidCode: 1 water and glycols, 23 R410A; glycol 1 ethylene, 2 propylene).
+-- (ELTERIA.Zenvono.Fluids.SetFLD, as AlvaNix.DLLFluidCode and Renneren's CyreLix fluids name them:
+-- 1 water and glycols, 3/4/11 Therminol 66/D12/54, 21 R407C, 22 R134A, 23 R410A, 24 R507A,
+-- 25 R404A, 26 CO2, 27 R717, 29 R407F; 0 for a fluid the library lacks; glycol 1 ethylene,
+-- 2 propylene).
+-- One row for each fluid Renneren computes; CO2 is R744 (26), the code the engine rates.
+-- Signs are the resource keys of the fluids' texts.
 CREATE TABLE THERM_INTERNAL_FLUIDS (
     IdFluid INTEGER,
     Sign TEXT,
@@ -215,6 +220,24 @@ CREATE TABLE THERM_INTERNAL_FLUIDS (
 INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (0, 'H2O', 'Water', 15, 1, 0.0, 0.0, 1, 0, 1, 0, 1.0, 0.0, 0.0);
 INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (1, 'MEG', 'Water and ethylene glycol', 15, 1, 111.0, 0.0, 1, 1, 1, 2, 1.11, 0.0, 0.0);
 INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (8, 'R410A', 'R410A', 15, 1, 0.0, 0.5, 23, 0, 0, 0, 1.08, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (2, 'WaterPropylene', 'Water and propylene glycol', 15, 1, 99.0, 0.0, 1, 2, 1, 2, 1.04, 0.0, 0.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (14, 'Therminol66', 'Therminol 66', 15, 1, 170.0, 0.0, 3, 0, 1, 0, 1.01, 0.0, 0.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (15, 'TherminolD12', 'Therminol D12', 15, 1, 56.0, 0.0, 4, 0, 1, 0, 0.76, 0.0, 0.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (17, 'Therminol54', 'Therminol 54', 15, 1, 186.0, 0.0, 11, 0, 1, 0, 0.87, 0.0, 0.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (6, 'R407C', 'R407C', 15, 1, 0.0, 0.5, 21, 0, 0, 0, 1.16, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (7, 'R134A', 'R134A', 15, 1, 0.0, 0.5, 22, 0, 0, 0, 1.23, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (9, 'R404A', 'R404A', 15, 1, 0.0, 0.5, 25, 0, 0, 0, 1.07, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (11, 'R407F', 'R407F', 15, 1, 0.0, 0.5, 29, 0, 0, 0, 1.12, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (12, 'R717', 'R717 (ammonia)', 15, 0, 0.0, 0.5, 27, 0, 0, 0, 0.61, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (26, 'CO2', 'R744 (carbon dioxide)', 15, 1, 0.0, 0.5, 26, 0, 0, 0, 0.93, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (27, 'R32', 'R32', 15, 0, 0.0, 0.5, 0, 0, 0, 0, 0.98, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (28, 'R290', 'R290 (propane)', 15, 0, 0.0, 0.5, 0, 0, 0, 0, 0.50, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (29, 'R448a', 'R448A', 15, 1, 0.0, 0.5, 0, 0, 0, 0, 1.13, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (30, 'R449a', 'R449A', 15, 1, 0.0, 0.5, 0, 0, 0, 0, 1.12, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (33, 'R507A', 'R507A', 15, 1, 0.0, 0.5, 24, 0, 0, 0, 1.07, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (34, 'R513a', 'R513A', 15, 1, 0.0, 0.5, 0, 0, 0, 0, 1.14, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (37, 'R1234YF', 'R1234yf', 15, 0, 0.0, 0.5, 0, 0, 0, 0, 1.11, 2.0, 15.0);
+INSERT INTO THERM_INTERNAL_FLUIDS (IdFluid, Sign, Description, Usage, PedFluidGroup, FlashPoint, VaporTensionLimit, IdFluidForCalculations, IdGlycolForCalculations, IsMonoPhase, MixingType, SpecificGravity, MaxTemperatureDropEvap, MaxTubeVaporVelocityCond) VALUES (38, 'R1234ze', 'R1234ze(E)', 15, 1, 0.0, 0.5, 0, 0, 0, 0, 1.18, 2.0, 15.0);
 
 CREATE TABLE THERM_EXTERNAL_FLUIDS (
     IdFluid INTEGER,
@@ -248,6 +271,77 @@ INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, I
 INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (5, 15, 7, 8, 13, 0, -30.0, 120.0, 45.0, 50.0);
 INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (6, 15, 1, 0, 24, 0, -10.0, 110.0, 16.0, 24.0);
 INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (7, 15, 1, 1, 24, 0, -25.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (8, 15, 1, 2, 24, 0, -25.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (9, 15, 2, 2, 24, 0, -25.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (10, 15, 8, 2, 24, 0, -25.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (11, 15, 3, 0, 24, 0, -10.0, 180.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (12, 15, 3, 1, 24, 0, -25.0, 180.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (13, 15, 3, 2, 24, 0, -25.0, 180.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (14, 15, 2, 14, 24, 0, -10.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (15, 15, 2, 15, 24, 0, -10.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (16, 15, 2, 17, 24, 0, -10.0, 110.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (17, 15, 3, 14, 24, 0, -10.0, 180.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (18, 15, 3, 15, 24, 0, -10.0, 180.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (19, 15, 3, 17, 24, 0, -10.0, 180.0, 16.0, 24.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (20, 15, 7, 6, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (21, 15, 7, 7, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (22, 15, 7, 9, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (23, 15, 7, 11, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (24, 15, 7, 12, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (25, 15, 7, 26, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (26, 15, 7, 27, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (27, 15, 7, 28, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (28, 15, 7, 29, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (29, 15, 7, 30, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (30, 15, 7, 33, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (31, 15, 7, 34, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (32, 15, 7, 37, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (33, 15, 7, 38, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (34, 15, 5, 8, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (35, 15, 5, 6, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (36, 15, 5, 7, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (37, 15, 5, 9, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (38, 15, 5, 11, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (39, 15, 5, 12, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (40, 15, 5, 26, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (41, 15, 5, 27, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (42, 15, 5, 28, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (43, 15, 5, 29, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (44, 15, 5, 30, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (45, 15, 5, 33, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (46, 15, 5, 34, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (47, 15, 5, 37, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (48, 15, 5, 38, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (49, 15, 40, 8, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (50, 15, 40, 6, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (51, 15, 40, 7, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (52, 15, 40, 9, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (53, 15, 40, 11, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (54, 15, 40, 12, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (55, 15, 40, 26, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (56, 15, 40, 27, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (57, 15, 40, 28, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (58, 15, 40, 29, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (59, 15, 40, 30, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (60, 15, 40, 33, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (61, 15, 40, 34, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (62, 15, 40, 37, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (63, 15, 40, 38, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (64, 15, 6, 8, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (65, 15, 6, 6, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (66, 15, 6, 7, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (67, 15, 6, 9, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (68, 15, 6, 11, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (69, 15, 6, 12, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (70, 15, 6, 26, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (71, 15, 6, 27, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (72, 15, 6, 28, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (73, 15, 6, 29, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (74, 15, 6, 30, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (75, 15, 6, 33, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (76, 15, 6, 34, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (77, 15, 6, 37, 13, 0, -30.0, 120.0, 45.0, 50.0);
+INSERT INTO PIVOT_DEFAULT_TEMP_PRESS_CONN_VIEW (IdRule, Usage, IdHeatExchType, IdIntFluid, IdConnEndType, VentType, MinOpTemp, MaxOpTemp, MaxAllowedPressure, TestPressure) VALUES (78, 15, 6, 38, 13, 0, -30.0, 120.0, 45.0, 50.0);
 
 CREATE TABLE BIZ_PRODUCT_NORMS (
     IdNorm INTEGER,
@@ -260,7 +354,9 @@ INSERT INTO BIZ_PRODUCT_NORMS (IdNorm, NormCode, GoverningLaws, PedCategory, Des
 INSERT INTO BIZ_PRODUCT_NORMS (IdNorm, NormCode, GoverningLaws, PedCategory, DesignCode) VALUES (2, 'EN-PED-IV', 7, 6, 63);
 
 -- Working positions: WpType 1 Vertical_Lyinglength, 6 Ver, 14 GeometryVertical (the one the wizard
--- infers); WpHeadersOrientation 2 Horizontal, 34 RightStraight; group 22 WATER_COIL, 2 Evaporator.
+-- infers); WpHeadersOrientation 2 Horizontal, 34 RightStraight; group 22 WATER_COIL, 2 Evaporator,
+-- 4 Condenser, 24 Reversible. The parallel-flow condenser rows are the reversible coil's condensing
+-- side (its evaporating position with the inlet and the flow reversed).
 CREATE TABLE ASM_WORKING_POSITIONS (
     WpCode TEXT,
     WpType INTEGER,
@@ -281,6 +377,18 @@ INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, Wp
 INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('02010200', 1, 15, 2, 2, 0, 0, 1, 1, 1);
 INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('01140201', 14, 15, 22, 2, 0, 1, 1, 1, 1);
 INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('02140201', 14, 15, 2, 2, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('03110111', 6, 15, 4, 34, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('03010201', 1, 15, 4, 2, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('03010200', 1, 15, 4, 2, 0, 0, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('03140201', 14, 15, 4, 2, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('04110111', 6, 15, 24, 34, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('04010201', 1, 15, 24, 2, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('04010200', 1, 15, 24, 2, 0, 0, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('04140201', 14, 15, 24, 2, 0, 1, 1, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('03110110', 6, 15, 4, 34, 0, 0, 0, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('03010210', 1, 15, 4, 2, 0, 0, 0, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('03010211', 1, 15, 4, 2, 0, 1, 0, 1, 1);
+INSERT INTO ASM_WORKING_POSITIONS (WpCode, WpType, Usage, HeatExchangerGroup, WpHeadersOrientation, XAir, YInlet, IsCounterflow, IsStandardPosition, IsForThermodynamics) VALUES ('03140210', 14, 15, 4, 2, 0, 0, 0, 1, 1);
 
 CREATE TABLE ASM_COATING_TYPES (
     idItem INTEGER,
@@ -336,8 +444,10 @@ INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuant
 INSERT INTO BIZ_EXTRA_COST_TYPES (IdExtraCost, Description, Cost, AppliedToQuantity) VALUES (27, 'AHRI410Certification', 50.0, 1);
 
 -- Coil types by AlvaNix.HeatExchangerCode: 1 water coil for heating and cooling (ACQUA, the recovery
--- coil), 2 hot water coil (WaterGlycoCoil / AIR_HTD_COIL), 8 chilled water coil, 7 DX cooling coil
--- (DX_CLG_COIL_A). Groups by HeatExchangerGroup: 22 WATER_COIL, 2 Evaporator (direct expansion).
+-- coil), 2 hot water coil (WaterGlycoCoil / AIR_HTD_COIL), 3 superheated water coil (AIR_HGW_COIL),
+-- 8 chilled water coil, 7 DX cooling coil (DX_CLG_COIL_A), 5 and 40 DX condensing coils
+-- (DX_HTD_COIL_A / _B), 6 reversible coil (REVERSIBLE_HP). Groups by HeatExchangerGroup:
+-- 22 WATER_COIL, 2 Evaporator (direct expansion), 4 Condenser, 24 Reversible.
 CREATE TABLE ASM_HEATEXCHANGER_TYPES (
     IdHeatExchangerType INTEGER,
     Usage INTEGER,
@@ -353,6 +463,10 @@ INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, 
 INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (8, 15, 50, 2.1, 'CW', 'Chilled water cooling coil', 22, 1, 0);
 INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (1, 15, 50, 2.1, 'RW', 'Water coil for heating and cooling (recovery)', 22, 1, 1);
 INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (7, 15, 100, 2.1, 'DX', 'Direct expansion cooling coil', 2, 1, 8);
+INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (3, 15, 50, 2.1, 'HS', 'Superheated water heating coil', 22, 1, 0);
+INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (5, 15, 100, 2.1, 'DC', 'Direct expansion condensing coil', 4, 1, 8);
+INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (40, 15, 100, 2.1, 'DC2', 'Direct expansion condensing coil, second kind', 4, 1, 8);
+INSERT INTO ASM_HEATEXCHANGER_TYPES (IdHeatExchangerType, Usage, TubesMaxPdrop, DefaultFinsPitch, Sign, Description, HeatExchangerGroup, IdDefaultExternalFluid, IdDefaultInternalFluid) VALUES (6, 15, 100, 2.1, 'REV', 'Reversible heat pump coil', 24, 1, 8);
 
 CREATE TABLE PIVOT_COMPATIBILITY_CONNECTIONS_HETYPES_VIEW (
     IdHEType INTEGER,

@@ -269,6 +269,12 @@ namespace QuareTro
             {
                 { InternalVectorCode.Water, InternalFluidType.Water },
                 { InternalVectorCode.Glycol, InternalFluidType.Glycol },
+                { InternalVectorCode.PropilGlycol, InternalFluidType.PropilGlycol },
+                { InternalVectorCode.Therminol54, InternalFluidType.Therminol54 },
+                { InternalVectorCode.Therminol66, InternalFluidType.Therminol66 },
+                { InternalVectorCode.TherminolD12, InternalFluidType.TherminolD12 },
+                { InternalVectorCode.R407F, InternalFluidType.R407F },
+                { InternalVectorCode.Ammonia, InternalFluidType.Ammonia },
                 { InternalVectorCode.R32, InternalFluidType.R32 },
                 { InternalVectorCode.R134A, InternalFluidType.R134A },
                 { InternalVectorCode.R290, InternalFluidType.R290 },

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using AlvaNix;
 using QuareTro;
 using Xunit;
@@ -43,6 +44,47 @@ namespace QuareTro.Tests
             Assert.True(provider.InternalFluids[InternalVectorCode.Water].IsMonoPhase);
             Assert.False(provider.InternalFluids[InternalVectorCode.R410A].IsMonoPhase);
             Assert.Equal("1.0.0.0", provider.SystemData.DbVersion.ToString());
+        }
+
+        private static readonly InternalVectorCode[] WaterAndGlycols = { InternalVectorCode.Water, InternalVectorCode.EthilGlycol, InternalVectorCode.PropilGlycol };
+        private static readonly InternalVectorCode[] ThermalOils = { InternalVectorCode.Therminol54, InternalVectorCode.Therminol66, InternalVectorCode.TherminolD12 };
+        private static readonly InternalVectorCode[] Refrigerants = { InternalVectorCode.R410A, InternalVectorCode.R407C, InternalVectorCode.R134A,
+            InternalVectorCode.R404A, InternalVectorCode.R407F, InternalVectorCode.Ammonia, InternalVectorCode.R744, InternalVectorCode.R32, InternalVectorCode.R290,
+            InternalVectorCode.R448A, InternalVectorCode.R449A, InternalVectorCode.R507, InternalVectorCode.R513A, InternalVectorCode.R1234YF, InternalVectorCode.R1234ZEe };
+
+        /// <summary>
+        /// Every coil type the thermal solvers rate takes the fluids Renneren computes for it: the
+        /// fluid is in the data (else InvalidInternalFluid), the type has its defaults for it and
+        /// working positions of its group (else WorkingPositionNotFound), and the fluid's sign is a
+        /// text key of the reports.
+        /// </summary>
+        [Theory]
+        [InlineData(HeatExchangerCode.ACQUA, false, false)]
+        [InlineData(HeatExchangerCode.AIR_CHW_COIL, false, false)]
+        [InlineData(HeatExchangerCode.AIR_HTD_COIL, true, false)]
+        [InlineData(HeatExchangerCode.AIR_HGW_COIL, true, false)]
+        [InlineData(HeatExchangerCode.DX_CLG_COIL_A, false, true)]
+        [InlineData(HeatExchangerCode.DX_HTD_COIL_A, false, true)]
+        [InlineData(HeatExchangerCode.DX_HTD_COIL_B, false, true)]
+        [InlineData(HeatExchangerCode.REVERSIBLE_HP, false, true)]
+        public void RatedTypesTakeTheirFluids(HeatExchangerCode code, bool takesThermalOils, bool isRefrigerantCoil)
+        {
+            var provider = new SerializedDataManager(false, ApplicationTypes.Ipc, "Resources", "ELTERIA.db", new string[0]).LoadImmutableData();
+            HeatExchangerType type = provider.HeatExchangerTypes[code];
+            var fluids = isRefrigerantCoil ? Refrigerants : takesThermalOils ? WaterAndGlycols.Concat(ThermalOils) : WaterAndGlycols;
+
+            foreach (var fluid in fluids.Select(v => provider.InternalFluids[v]))
+            {
+                Assert.Contains(fluid, type.SupportedInternalFluids);
+                Assert.NotNull(QuareTro.Properties.Resources.ResourceManager.GetString(fluid.Sign));
+            }
+            Assert.Contains(type.DefaultIntFluid, type.SupportedInternalFluids);
+            Assert.Contains(provider.WokingPositions.Values, v => v.HeatExchangerGroup == type.Group && v.IsCounterflow);
+            // The reversible coil's condensing side works at its position with the inlet and the flow reversed.
+            if (type.IsReversibleCoil)
+                foreach (var wp in provider.WokingPositions.Values.Where(v => v.HeatExchangerGroup == type.Group))
+                    Assert.Contains(provider.WokingPositions.Values, v => v.HeatExchangerGroup == provider.HeatExchangerTypes[HeatExchangerCode.CondReversible].Group
+                        && v.Type == wp.Type && v.HeadersOrientation == wp.HeadersOrientation && v.IsTopInlet != wp.IsTopInlet && !v.IsCounterflow);
         }
 
         [Fact]

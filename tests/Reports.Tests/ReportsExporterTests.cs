@@ -125,6 +125,8 @@ namespace Reports.Tests
             Assert.Contains(price.ToString("N2", culture), text);
             // The rated capacity, or the inner volume (detailed) or weight (short) the price rests on.
             Assert.Contains((rated ? coil.FinsCapacity : detailed ? coil.InnerVolume : coil.Weight).ToString("0.00", culture), text);
+            // The thermal sheet writes the air working pressure in kPa.
+            if (rated) Assert.Contains("101.325 kPa", text);
             Assert.DoesNotContain("{", text);
             Assert.Contains(rated ? "HePreview2D" : "CompanyLogo", pictures);
         }

@@ -50,7 +50,7 @@ namespace ELTERIA
         {
             var state = (BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties);
             // Density is taken for saturated vapour (quality 1) at the condensing state.
-            var fluidDensity = state.GetDensity(TubesTherm.CondensingPressure, TubesTherm.CondensingTemperature, 1.0);
+            var fluidDensity = state.GetDensity(TubesTherm.CondensingPressure * 100000, TubesTherm.CondensingTemperature, 1.0);
             // The load is 80% of the fluid's maximum vapour velocity in condensing tubes.
             var circuitMassLoad = TubesTherm.Fluid.MaxTubeVaporVelocityCond * 0.8;
             // The inner diameter divided by 2000 gives the radius, so 8 becomes 0.004. Area times

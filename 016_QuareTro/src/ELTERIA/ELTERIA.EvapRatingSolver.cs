@@ -42,7 +42,7 @@ namespace ELTERIA
             var state = (BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass);
             // Density is taken for saturated liquid (quality 0), unlike the condenser's vapour
             // density.
-            var fluidDensity = state.GetDensity(TubesTherm.EvaporatingPressure, TubesTherm.EvaporatingTemperature, 0.0);
+            var fluidDensity = state.GetDensity(TubesTherm.EvaporatingPressure * 100000, TubesTherm.EvaporatingTemperature, 0.0);
             // This is a fixed starting load only; AdjustFluidMassFlowAction refines the flow
             // against superheat.
             var circuitMassLoad = 0.2;
@@ -85,9 +85,23 @@ namespace ELTERIA
                 var secondGuess = initialMassFlow - 0.1 > 0 && 0.1 * initialMassFlow > 0.1 ? initialMassFlow - 0.1 : initialMassFlow * 0.95;
                 ThermoOutputs outs = null;
 
-                // The secant works on per-second flow, and its residual is the superheat error.
+                // The secant works on per-second flow, and its residual is the superheat error. A
+                // trial flow whose pressure drop is too high is not evaluable, so the secant
+                // shortens its step instead of ending the search.
                 var solverResult = Utils.SecantSolver.Solve(
-                    x => SuperHeatingErrorOnMassflow(x, out outs),
+                    (double x, out double error) =>
+                    {
+                        try
+                        {
+                            error = SuperHeatingErrorOnMassflow(x, out outs);
+                            return true;
+                        }
+                        catch (ThermoException ex) when (IsPressureDropTooHighException(ex))
+                        {
+                            error = double.NaN;
+                            return false;
+                        }
+                    },
                     initialMassFlow,
                     secondGuess,
                     0.1,
