@@ -92,6 +92,29 @@ namespace QuareTro.Tests
         }
 
         [Fact]
+        public void CondenserIsRatedWithItsEnergyBalance()
+        {
+            var inputs = Coil(HeatExchangerCode.Cond, InternalVectorCode.R410A, 30);
+            inputs.TubesFirstInputType = InputType.EvapCondTemp; inputs.TubesCondensingTemperature = 48;
+            inputs.TubesSuperheating = 22; inputs.TubesSubcooling = 3;
+
+            var he = RateAndPrice(inputs);
+            var air = he.ThermodynamicData.FinsSide;
+            var refrigerant = he.ThermodynamicData.TubesSide;
+
+            // Fed at 70 C, the refrigerant mass flow is found for the subcooling asked; the
+            // refrigerant gives up (kW) what the air takes.
+            var fluid = (Renneren.BiphaseInternalFluid)Renneren.InternalFluids.Get(InternalVectorCode.R410A);
+            double p = refrigerant.CondensingPressure * 1e5;
+            Assert.Equal(70, refrigerant.InletTemp, 1);
+            Assert.InRange(48 - refrigerant.OutletTempCurrent, 2.8, 3.2);
+            double refrigerantDuty = refrigerant.MassFlowRate / 3600 * (fluid.GetEnthalpy(p, refrigerant.InletTemp, 1) - fluid.GetEnthalpy(p, refrigerant.OutletTempCurrent, 0)) / 1000;
+            Assert.True(air.OutletTempCurrent > air.InletTemp);
+            Assert.InRange(air.CapacityCurrent, 5, 50);
+            Assert.InRange(refrigerantDuty / air.CapacityCurrent, 0.97, 1.03);
+        }
+
+        [Fact]
         public void RecoverySystemIsRatedWithAClosedWaterLoop()
         {
             var provider = Provider.Value;

@@ -322,8 +322,10 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
 
         /// <summary>
         /// Up to 4 attempts to find a mass flow that gives the required subcooling. If the outlet
-        /// still holds vapour (quality above 0.001), the flow is first cut by that fraction and
-        /// re-solved. For example, quality 0.2 on 1000 kg/h gives 800 kg/h.
+        /// still holds vapour (quality above 0.001), the flow is first set to what the coil's
+        /// capacity can desuperheat, condense and subcool, and re-solved. Without superheat and
+        /// subcooling this is about the flow cut by the outlet quality: quality 0.2 on 1000 kg/h gives
+        /// 800 kg/h.
         /// </summary>
         protected override ThermoOutputs AdjustFluidMassFlowAction(ThermoOutputs outputs)
         {
@@ -331,7 +333,8 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
             {
                 if (outputs.InternalOutletQuality > 1E-3)
                 {
-                    TubesTherm.MassFlowRate *= 1 - outputs.InternalOutletQuality;
+                    var sat = ((BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties)).GetStateFromPressQuality(TubesTherm.CondensingPressure * 1e5, 1);
+                    TubesTherm.MassFlowRate = ThermoUtilities.GetTubesMassflowFromCapacityCond(Math.Abs(outputs.Capacity) * 1000, sat.VaporLatentHeat, TubesTherm.Superheating, TubesTherm.Subcooling, sat.VaporSpecificHeat, sat.LiquidSpecificHeat) * 3600;
                     SetHeaders();
                     return new CondCoilEngine(
                         HeatExchanger.ToThermodynamicInputs(),
