@@ -71,10 +71,15 @@ namespace QuareTro.Tests
             Assert.Equal(1, airDuty / air.CapacityCurrent, 1);
         }
 
-        [Fact]
-        public void DxCoilIsRatedWithItsEnergyBalance()
+        [Theory]
+        [InlineData(InternalVectorCode.R410A)]
+        [InlineData(InternalVectorCode.R134A)]
+        public void DxCoilIsRatedWithItsEnergyBalance(InternalVectorCode fluid)
         {
-            var inputs = Coil(HeatExchangerCode.DX_CLG_COIL_A, InternalVectorCode.R410A, 27);
+            var inputs = Coil(HeatExchangerCode.DX_CLG_COIL_A, fluid, 27);
+            // 1000 x 600 mm, air at standard conditions: R134a's second trial flow leaves the 12-volume
+            // counter-flow core unconverged, and the search retries it with 24 volumes.
+            inputs.FinnedHeight = 600; inputs.FinsVolumTempCondition = VolumTemperatureCondition.Standard;
             inputs.TubesFirstInputType = InputType.EvapCondTemp; inputs.TubesEvaporatingTemperature = 5; inputs.TubesCondensingTemperature = 40;
             inputs.TubesSuperheating = 5; inputs.TubesSubcooling = 3;
             inputs.InletsCount = 0; inputs.GasCircuitsCount = 1; inputs.CapillarsOD = 6.35;

@@ -135,9 +135,10 @@ namespace ELTERIA
             TubesTherm.MassFlowRate = massFlowRate * 3600.0;
             SetHeadersGasCircuits();
 
-            // A fresh engine is built from the current heat exchanger inputs on every evaluation.
-            var engine = new EvapCoilEngine(HeatExchanger.ToThermodynamicInputs(), FiniteVolumesCount);
-            outputs = engine.Solve();
+            // A fresh engine is built from the current heat exchanger inputs on every evaluation; a
+            // counter-flow core that does not converge is retried once with twice the volumes.
+            var inputs = HeatExchanger.ToThermodynamicInputs();
+            outputs = BaseCoilEngine.SolveRefined(n => new EvapCoilEngine(inputs, n), FiniteVolumesCount).outputs;
             return outputs.InternalSuperHeating - TubesTherm.Superheating;
         }
 
