@@ -97,14 +97,15 @@ namespace DalneMex.Tests
                 if (dx)
                 {
                     // R410A fed through a distributor; the evaporating pressure (bar) is the
-                    // refrigerant state the outputs' header velocities are read at.
+                    // refrigerant state the outputs' header velocities are read at, and one coil
+                    // is priced without it.
                     request["I_HeatExchangerType"] = N(HeatExchangerCode.DX_CLG_COIL_A);
                     request["I_InternalFluidCode"] = N(InternalVectorCode.R410A);
                     request["I_InletsCount"] = "0";
                     request["I_OutletsOD"] = "22";
                     request["I_GasCircuitsCount"] = "1";
                     request["I_MaxOperatingPressure"] = "42";
-                    request["I_TubesEvaporatingPressure"] = "9.3";
+                    if (rows > 4) request["I_TubesEvaporatingPressure"] = "9.3";
                 }
                 return Run(request);
             }
