@@ -262,8 +262,7 @@ namespace AlvaNix
         REBOILER,
         KNOCK_OUT_POT_REBOILER,
         WATER_COIL,
-        Condensing,
-        Reversible,
+        Reversible = 24,
         Liquid,
         CondensingUnit,
         AirHeated,
@@ -271,7 +270,7 @@ namespace AlvaNix
         // The direct expansion groups under the names the coil inputs and types use.
         Directexpansion = Evaporator,
         DXA_COOLING = Evaporator,
-        DXA_HOT_GAS = Condenser,
+        DXA_HOT_GAS = Condenser, Condensing = Condenser,
     }
 
     public enum PedCategory

@@ -52,9 +52,9 @@ namespace AlvaNix
             // material check below, or SS316L would throw.
             material = material == MaterialType.SS316L ? MaterialType.SS304L : material;
 
-            // COND and REV are remapped to ED here, so their later cases in the type switch are
-            // never reached with the original value.
-            heTypeIndex = heTypeIndex == HeatExchangerCode.Cond || heTypeIndex == HeatExchangerCode.Rev ? HeatExchangerCode.Ed : heTypeIndex;
+            // COND, REV and the second direct expansion heating coil are remapped to ED here, so
+            // their later cases in the type switch are never reached with the original value.
+            heTypeIndex = heTypeIndex == HeatExchangerCode.Cond || heTypeIndex == HeatExchangerCode.Rev || heTypeIndex == HeatExchangerCode.DX_HTD_COIL_B ? HeatExchangerCode.Ed : heTypeIndex;
 
             // This only rejects materials that have no header velocity; any material not listed
             // throws before a velocity is chosen.

@@ -48,21 +48,22 @@ namespace QuareTro
         None = 0, NoAction = None, Default = None,
         Accept = None, AcceptSolution = Accept,
         // The solvers' loops adjust the design input (the outlet side) under either name; the
-        // capacity solvers ask for it as AdjustFluidInletTemp when the capacity misses the design.
+        // capacity solvers ask for it as AdjustFluidInletTemp (DecMassflow for the condenser) when
+        // the capacity misses the design.
         AdjustDesingInput = 1 << 1, AdjustDesignInput = AdjustDesingInput, AdjustExtOut = AdjustDesingInput, AdjustFluidInletTemp = AdjustDesingInput,
+        DecMassflow = AdjustDesingInput,
         AdjustInletTemp = 1 << 3,
         // The refrigerant mass flow is searched for the superheat or subcooling goal under each of
         // these names (the evaporator loop reads AdjustFluidMassFlow, the condenser loop OptimizeMassflow).
         AdjustFluidMassFlow = 1 << 4, AdjustMassFlow = AdjustFluidMassFlow, OptimizeMassflow = AdjustFluidMassFlow,
         IncCondensingTemp = AdjustFluidMassFlow, IncEvaporatingTemp = AdjustFluidMassFlow,
-        AdjustOutletTemp = 1 << 5,
         AdjustTubesCircuits = 1 << 6,
-        DecMassflow = 1 << 7,
-        IncMassflow = 1 << 8,
         DecreaseCircuits = 1 << 10,
         IncreaseIterationCircuits = 1 << 11,
         IncreaseTubeCircuits = 1 << 12,
-        IncreaseRows = 1 << 13, IncreaseRow = IncreaseRows,
+        // A capacity short of the design grows the coil: the capacity solvers, which start from
+        // one row, ask for it as AdjustOutletTemp (IncMassflow for the condenser).
+        IncreaseRows = 1 << 13, IncreaseRow = IncreaseRows, AdjustOutletTemp = IncreaseRows, IncMassflow = IncreaseRows,
         UpdateHeaderDiameter = 1 << 16,
     }
 

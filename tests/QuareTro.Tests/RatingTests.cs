@@ -120,6 +120,23 @@ namespace QuareTro.Tests
         }
 
         [Fact]
+        public void CondenserIsSizedForTheAskedAirOutletTemperature()
+        {
+            var inputs = Coil(HeatExchangerCode.Cond, InternalVectorCode.R410A, 25);
+            inputs.FinsCalcGoal = HeCalculationGoal.Temperature; inputs.FinsOutletTemp = 35;
+            inputs.TubesFirstInputType = InputType.EvapCondTemp; inputs.TubesCondensingTemperature = 45;
+            inputs.TubesSuperheating = 20; inputs.TubesSubcooling = 3;
+
+            var he = RateAndPrice(inputs);
+            var air = he.ThermodynamicData.FinsSide;
+
+            // Started from one row, the coil grows until it meets the asked 10 K rise (kW).
+            Assert.InRange(air.OutletTempCurrent, 34.7, 35.3);
+            Assert.InRange(he.RowsCount, 2, 4);
+            Assert.Equal(1, air.DryAirFlowRate / 3600 * 1.01 * (air.OutletTempCurrent - air.InletTemp) / air.CapacityCurrent, 1);
+        }
+
+        [Fact]
         public void RecoverySystemIsRatedWithAClosedWaterLoop()
         {
             var provider = Provider.Value;
