@@ -242,7 +242,7 @@ namespace AlvaNix
             // The result only reports feasibility. The combination is built and returned through
             // the out parameter even when this is false.
             bool logics = totalTubes - circuitsCount * halfCircuitLength < halfCircuitLength
-                          && circuitsCount / tubesPerRowCount <= maxFedRowsOnOneSide
+                          && circuitsCount / (double)tubesPerRowCount <= maxFedRowsOnOneSide
                           && halfCircuitLength * finnedLength <= maxCircuitLength;
 
             if (rowsCount * tubesPerRowCount - leftTubes - variant1Circuits * halfCircuitLength -
