@@ -107,7 +107,7 @@ namespace AlvaNix
 
         /// <summary>
         /// Depth per row count for each header OD class and distribution; trailing zeros in the 25
-        /// and 26 mm rows would return a depth of only the drop eliminator for 26 to 30 rows.
+        /// and 26 mm rows mark missing entries, which are extended from the last non-zero value.
         /// </summary>
         private static readonly Dictionary<(int, double, int), double[]> ZALRIRO_STD_QUOTE_S_TABLE = new Dictionary<(int, double, int), double[]>
         {
@@ -293,7 +293,7 @@ namespace AlvaNix
             if (ZALRIRO_STD_QUOTE_S_TABLE.TryGetValue((headerIndexByOD, rowPitch, quoteSRowPitchIndex), out var sValues)
                 && rowsCount > 0)
             {
-                if (rowsCount <= sValues.Length)
+                if (rowsCount <= sValues.Length && sValues[rowsCount - 1] > 0)
                 {
                     // Depth for the row count is read from the 1-based table and rounded to 0.1
                     // mm.
@@ -303,7 +303,7 @@ namespace AlvaNix
                 else
                 {
                     //(rowsCount - sValues.Length) we add 1s for each missing row + DropElim Space + Round to Math.Ceiling(rowsPitch)
-                    evapDepth = Math.Round(sValues.Last() + dropEliminatorExtraDepth + Math.Ceiling(rowPitch) * (rowsCount - sValues.Length), 1);
+                    evapDepth = Math.Round(sValues.Last(v => v > 0) + dropEliminatorExtraDepth + Math.Ceiling(rowPitch) * (rowsCount - sValues.Count(v => v > 0)), 1);
                 }
                 
                 // Cover boxes add 60 mm on top of the larger of table and distributor depth.
