@@ -165,14 +165,15 @@ namespace AlvaNix
             minTempResult = Math.Min(Utils.FloorToMultiple(minTempResult, 5) - 10, defMinTemp);
             maxTempResult = Math.Max(Utils.CeilingToMultiple(maxTempResult, 5) + 10, defMaxTemp);
 
-            // Because of the else, when the minimum is clamped the maximum is not checked. A range
-            // that is out on both ends reports only the minimum.
+            // The minimum and the maximum are checked independently. A range that is out on both
+            // ends reports both.
             if (minTempResult < matMinTemp)
             {
                 minTempOutOfRange = true;
                 minTempResult = matMinTemp;
             }
-            else if (maxTempResult > matMaxTemp)
+
+            if (maxTempResult > matMaxTemp)
             {
                 maxTempOutOfRange = true;
                 maxTempResult = matMaxTemp;
