@@ -237,7 +237,7 @@ namespace AlvaNix
                     {
                         CategoriaPED = PedCategory.ClassIII;
                     }
-                    else if (maxPressure > 10 && maxPressure * innerVolume > 200)
+                    else if ((maxPressure > 10 && maxPressure * innerVolume > 200) || maxPressure > 500)
                     {
                         CategoriaPED = PedCategory.ClassII;
                     }
@@ -294,16 +294,16 @@ namespace AlvaNix
                     break;
 
                 case AssesmentTableNumber.Table6:
-                    // The three alternatives all reduce to DN above 100 with DN times pressure
-                    // above 3500.
+                    // A DN above 350 alone, or a DN above 100 with DN times pressure above 3500,
+                    // gives ClassIII.
                     if ((biggestHeaderDn > 100 && (biggestHeaderDn * maxPressure > 3500)) ||
-                        (biggestHeaderDn > 350 && (biggestHeaderDn * maxPressure > 3500)) ||
+                        (biggestHeaderDn > 350) ||
                         (biggestHeaderDn >= 100 && biggestHeaderDn <= 350 && (biggestHeaderDn * maxPressure > 3500)))
                     {
                         CategoriaPED = PedCategory.ClassIII;
                     }
                     else if ((biggestHeaderDn > 25 && (biggestHeaderDn * maxPressure > 1000)) ||
-                            (biggestHeaderDn > 100 && (biggestHeaderDn * maxPressure > 1000)) ||
+                            (biggestHeaderDn > 100) ||
                             (biggestHeaderDn >= 25 && biggestHeaderDn <= 100 && (biggestHeaderDn * maxPressure > 1000)))
                     {
                         CategoriaPED = PedCategory.ClassII;
