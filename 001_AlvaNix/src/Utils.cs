@@ -93,7 +93,7 @@ namespace AlvaNix
             // Both parts truncate toward zero. The decimal part is kept to thousandths, so 1.3759
             // gives 375.
             int inchIntegerPart = (int)Math.Truncate(inch);
-            int inchDecimalPart = (int)Math.Truncate((inch - inchIntegerPart) * 1000);
+            int inchDecimalPart = (int)Math.Truncate(Math.Round((inch - inchIntegerPart) * 1000, 6));
 
             // Only exactly 125, 250, 500 and 750 become fractions. Anything else is truncated to
             // two digits: 1.375 gives "1.37" and 0.005 gives ".00".
