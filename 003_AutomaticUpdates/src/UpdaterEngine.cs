@@ -118,6 +118,12 @@ namespace AutomaticUpdates {
           LogInfo("Downloading patch: " + url);
           WebClient.DownloadFile(url, path);
 
+          if(!ChecksumIsMatching(url, path)) {
+            LogError("Checksum mismatch for downloaded patch: " + url);
+            File.Delete(path);
+            continue;
+          }
+
           readyUpdates.Add(path);
           pendingUpdates.Remove(url);
         }
@@ -178,7 +184,7 @@ namespace AutomaticUpdates {
         Process proc = Process.Start(
           new ProcessStartInfo {
             FileName = zipper,
-            Arguments = string.Format("x {0} -o{1} -y", path, tmpFolder),
+            Arguments = string.Format("x \"{0}\" -o\"{1}\" -y", path, tmpFolder),
             WindowStyle = ProcessWindowStyle.Hidden
           }
         );
@@ -188,6 +194,10 @@ namespace AutomaticUpdates {
         // https://sevenzip.osdn.jp/chm/cmdline/exit_codes.htm
         if(proc.ExitCode == 2 || proc.ExitCode == 7 || proc.ExitCode == 8 || proc.ExitCode == 255) {
           LogError("7zip returned code: " + proc.ExitCode);
+          if(Directory.Exists(tmpFolder)) {
+            DeleteFolderWorkaround(tmpFolder);
+          }
+          continue;
         }
         else if(proc.ExitCode == 1) {
           LogWarn("7zip returned code: " + proc.ExitCode);
@@ -226,6 +236,10 @@ namespace AutomaticUpdates {
         }
         else {
           LogWarn("Update contains no executable, skipping: " + path);
+          if(Directory.Exists(tmpFolder)) {
+            DeleteFolderWorkaround(tmpFolder);
+          }
+          continue;
         }
 
         if(Directory.Exists(tmpFolder)) {
@@ -417,7 +431,7 @@ namespace AutomaticUpdates {
 
         if(checksumFile.Trim() == "" || checksumFile.Length <= 34) {
           LogInfo("Malformed checksum");
-          return true;
+          return false;
         }
 
         string checksumAsString = checksumFile.Substring(0, 34);
@@ -442,7 +456,7 @@ namespace AutomaticUpdates {
         LogError("Checksums download failed: " + e.ToString());
       }
 
-      return true;
+      return false;
     }
 
     private string MakeMD5FromFile(string filename) {
