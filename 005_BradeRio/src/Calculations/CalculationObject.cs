@@ -132,9 +132,9 @@ namespace BradeRio.Calculations
 
         public void ForceSettingsIfNeeded()
         {
-            // In AVS mode settings are kept as they are, so values already on the object are not
+            // Outside AVS mode settings are kept as they are, so values already on the object are not
             // overwritten by defaults.
-            if (calculation_mode == CALCULATION_MODES.AVS)
+            if (calculation_mode != CALCULATION_MODES.AVS)
             {
                 return; // no need
             }
