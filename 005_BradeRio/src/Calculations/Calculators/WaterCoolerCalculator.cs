@@ -342,7 +342,7 @@ namespace BradeRio.Calculations.Calculators
 			t1o = data.requested_water_temperature;
 			// Without a requested water temperature mode, the outlet water temperature is seeded 5
 			// K above the inlet.
-			if (byWaterTemp)
+			if (byWaterVolume)
 			{
 				t1o = t1i + 5d;
 			}
@@ -2136,7 +2136,7 @@ namespace BradeRio.Calculations.Calculators
 			foreach (BaseResult item in list)
 			{
 				index++;
-				if (item.Geometry.rows <= minRows && item.Geometry.fin_pitch >= list[bestIndex].Geometry.fin_pitch)
+				if (item.Geometry.rows <= minRows && (list[bestIndex].Geometry.rows > minRows || item.Geometry.fin_pitch >= list[bestIndex].Geometry.fin_pitch))
 				{
 					bestIndex = index;
 				}
