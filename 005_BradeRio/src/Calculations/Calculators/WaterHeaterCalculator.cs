@@ -473,8 +473,8 @@ namespace BradeRio.Calculations.Calculators
             if (L3 > 0.133)
             {
                 // eilrat is filled here only when the trimmed height exceeds 0.133 m. Skaiciavimas
-                // walks eilrat without a null check, so it needs a non-null table, for example one
-                // built by automatinisIsoriniaiMatmenys.
+                // produces no candidates while eilrat is null; automatinisIsoriniaiMatmenys builds
+                // its own table.
                 eilrat = flowcycle_manager.Calculate((int)(L3 * 1000), (int)dat.inner_length, EILES, RATAI, dat.collector_connection, 0, 140, dat.collector_type == "T4");
             }
 
@@ -852,6 +852,11 @@ namespace BradeRio.Calculations.Calculators
 
                 etaoL[i] = 1 - (AfL[i] / A2L[i]) * (1 - etafL[i]);
                 // -2
+            }
+
+            if (eilrat == null)
+            {
+                return;
             }
 
             for (int i = 0; i < eilrat.Count; i++) // ratai
@@ -1442,9 +1447,10 @@ namespace BradeRio.Calculations.Calculators
                 if (L1 > leftover_inner_length || (L3 > 2.5))
                 {
 
-                    if (this.data.Results.Count == 0 && this.backup != null)
+                    if (this.data.Results.Count == 0 && this.back_inner_length != 0)
                     {
-                        this.data.Results.Add(this.backup);
+                        this.getBackUp();
+                        data.found_coil_count = this.data.Results.Count();
                     }
 
                     return;
@@ -2118,7 +2124,7 @@ namespace BradeRio.Calculations.Calculators
 
                 temp1l.price = Math.Round((Double)this.Handler.ModelHandler.calculatePrice(Convert.ToDouble(delta), Convert.ToInt32(geometry0.total_tubes), Convert.ToDouble(geometry0.plate_weight)), 2, MidpointRounding.AwayFromZero);
                 temp1l.total_heat_transmition_factor = UA1opt;
-                temp1l.KVS = KVSL[i, j];
+                temp1l.KVS = KVS[i, j];
 
                 if (this.data.display_percentage)
                 {
