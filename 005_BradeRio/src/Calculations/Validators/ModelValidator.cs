@@ -32,6 +32,7 @@ namespace BradeRio.Calculations.Validators
             string[] split_model = model.Split('-');
             if(split_model.Length == 13)//IF CTW
             {
+                deprecated_model = false;
                 model_parts = new WHModelParts();
                 model_parts.coilType = split_model[1];
                 // A wrong coil type stops parsing at once, because the fin pitch table chosen
@@ -80,6 +81,7 @@ namespace BradeRio.Calculations.Validators
             }
             else if (split_model.Length == 12)//IF DEPRECATED
             {
+                deprecated_model = true;
                 model_parts = new WHModelParts();
                 model_parts.coilType = split_model[1];
                 if (split_model[1] != "WH" && split_model[1] != "WQ")
@@ -92,9 +94,10 @@ namespace BradeRio.Calculations.Validators
                 model_parts.rows = ValidateRows(split_model[5]);
                 model_parts.tubes = validateTubesPerRow(split_model[6], model_parts.height, mode);
                 model_parts.finpitchx10 = validateFinPitch(split_model[7]);
-                model_parts.collectorcon = validateCollectorConn_old(split_model[9]);
-                model_parts.collectorType = validateCollectorType_old(split_model[9]);
-                model_parts.connectionSide = validateCollectorConnSide_old(split_model[9]);
+                string collector_field = split_model[9].PadRight(3);
+                model_parts.collectorcon = validateCollectorConn_old(collector_field);
+                model_parts.collectorType = validateCollectorType_old(collector_field);
+                model_parts.connectionSide = validateCollectorConnSide_old(collector_field);
                 model_parts.flowcycles = ParseFlowCycle(split_model[8]);
                 // The older format prefixes the collector width with "1x" or "2x"; both are
                 // stripped, so "2x35" becomes "35".
@@ -255,8 +258,8 @@ namespace BradeRio.Calculations.Validators
         }
 
         /// <summary>
-        /// Older codes put the connection letter first or second, so both positions are tried. A
-        /// field shorter than three characters can throw IndexOutOfRangeException.
+        /// Older codes put the connection letter first or second, so both positions are tried. The
+        /// caller pads the field to three characters, so missing characters read as spaces.
         /// </summary>
         private string validateCollectorConn_old(string collector)
         {
