@@ -171,7 +171,7 @@ namespace BradeRio
                     rez.reynolds_number_air = Math.Round(air_results.reynolds_number);
                     rez.reynolds_number_water = Math.Round(water_results.reynolds_number);
                     rez.rows = geometry_results.rows;
-                    rez.total_heat_transmition_factor = Utils.RoundToDecimal(rez.total_heat_transmition_factor, 2);
+                    rez.total_heat_transmition_factor = Utils.RoundToDecimal(result.total_heat_transmition_factor, 2);
                     rez.total_tubes = geometry_results.total_tubes;
                     rez.tubes_per_row = geometry_results.tubes_per_row;
                     rez.used_water_mass = Utils.RoundToDecimal(water_results.used_mass_m3h / 3.6, 3);
@@ -274,7 +274,7 @@ namespace BradeRio
                     rez.reynolds_number_air = Math.Round(air_results.reynolds_number);
                     rez.reynolds_number_water = Math.Round(water_results.reynolds_number);
                     rez.rows = geometry_results.rows;
-                    rez.total_heat_transmition_factor = Utils.RoundToDecimal(rez.total_heat_transmition_factor, 2);
+                    rez.total_heat_transmition_factor = Utils.RoundToDecimal(result.total_heat_transmition_factor, 2);
                     rez.total_tubes = geometry_results.total_tubes;
                     rez.tubes_per_row = geometry_results.tubes_per_row;
                     rez.used_water_mass = Utils.RoundToDecimal(water_results.used_mass_m3h / 3.6, 3);
