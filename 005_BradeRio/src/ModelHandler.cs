@@ -232,7 +232,7 @@ namespace BradeRio
             {
                 // A collector-only code is prefixed with placeholder type and dimension fields so
                 // it can go through the full model check.
-                model = "H-WH-1000-1000-1000" + model;
+                model = "H-WH-1000-1000-1000-" + model.TrimStart('-');
                 data_length = model.Split('-').Length;
             }
             if (data_length == 13)
