@@ -40,7 +40,7 @@ namespace BradeRio.Services
 
         /// <summary>
         /// The last two placeholders are left unquoted so that SQLite evaluates strftime as a
-        /// timestamp; the other values are inserted without escaping quotes.
+        /// timestamp; single quotes in the text values are doubled so they stay inside their literals.
         /// </summary>
         public string ToSQLString()
         {
@@ -49,9 +49,9 @@ namespace BradeRio.Services
                                         id,
                                         rows,
                                         flowcycles,
-                                        connection_type,
-                                        connection_dn,
-                                        air_removal_type,
+                                        connection_type?.Replace("'", "''"),
+                                        connection_dn?.Replace("'", "''"),
+                                        air_removal_type?.Replace("'", "''"),
                                         tubes_in_row,
                                         collector_e,
                                         collector_f,
@@ -103,11 +103,13 @@ namespace BradeRio.Services
         {
             // Doubling single quotes keeps text values inside their SQL string literals. The
             // material suffix is appended to the connection type before matching.
-            string query = string.Format("SELECT * FROM Collectors WHERE rows = '{0}' AND flowcycles = '{1}' AND connection_type_id = '{2}' AND connection_dn_id = '{3}'",
+            string query = string.Format("SELECT * FROM Collectors WHERE rows = '{0}' AND flowcycles = '{1}' AND connection_type_id = '{2}' AND connection_dn_id = '{3}' AND tubes_in_row = '{4}' AND air_removal_type_id = '{5}'",
                 rows,
                 flowcycles,
                 (collector_connection + coil_material).Replace("'", "''"),
-                connection_dn?.Replace("'", "''"));
+                connection_dn?.Replace("'", "''"),
+                tubes_in_row,
+                air_removal_connection?.Replace("'", "''"));
             // The reader is never closed here, so its lifetime depends on DatabaseManager.
             SQLiteDataReader reader = db.ExecuteSQLCommand(query);
 
@@ -161,9 +163,8 @@ namespace BradeRio.Services
                 using (var client = new WebClient())
                 {
                     string path = Path.Combine(file_directory, file_name);
-                    // The download is asynchronous and the client is disposed right after it
-                    // starts, so the success message does not confirm the files arrived.
-                    client.DownloadFileAsync(new Uri(Constants.cfg.download_by_id_url + line_obj["id"]), path);
+                    // The download completes before the client is disposed; a failure throws.
+                    client.DownloadFile(new Uri(Constants.cfg.download_by_id_url + line_obj["id"]), path);
                 }
             }
 
