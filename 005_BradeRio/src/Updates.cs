@@ -128,9 +128,9 @@ namespace BradeRio
             }
 
             var myVersion = Assembly.GetExecutingAssembly().GetName().Version;
-            Version version = new Version(programVersion);
-            Version newVersion = new Version(newestVersion);
-            Version tekversion = new Version(tekVersion);
+            Version version = string.IsNullOrEmpty(programVersion) ? new Version(0, 0) : new Version(programVersion);
+            Version newVersion = string.IsNullOrEmpty(newestVersion) ? new Version(0, 0) : new Version(newestVersion);
+            Version tekversion = string.IsNullOrEmpty(tekVersion) ? new Version(0, 0) : new Version(tekVersion);
             if (version > myVersion)
             {
                 Updates.allowPriceCalculation = false;
