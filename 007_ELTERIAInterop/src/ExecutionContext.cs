@@ -54,8 +54,8 @@ namespace ELTERIA.Interop
         }
 
         /// <summary>
-        /// Keeps a separate value in a thread-local store and an async-local store and picks one on
-        /// every access. It is never cached.
+        /// Keeps a value in a thread-local store and an async-local store; a set outside a task writes
+        /// both, and every get picks one. It is never cached.
         /// </summary>
         class HybridLocal<T>
         {
@@ -67,9 +67,8 @@ namespace ELTERIA.Interop
                 get { return IsAsyncContext ? asyncLocal.Value : threadLocal.Value; }
                 set
                 {
-                    if (IsAsyncContext)
-                        asyncLocal.Value = value;
-                    else
+                    asyncLocal.Value = value;
+                    if (!IsAsyncContext)
                         threadLocal.Value = value;
                 }
             }
@@ -78,7 +77,7 @@ namespace ELTERIA.Interop
             {
                 // Counts as asynchronous while a task body is running or a synchronization context
                 // is installed. On the same thread the answer can change between a set and a later
-                // get, so the value is read from the other store.
+                // get, so a set made outside a task is written to both stores.
                 get { return Task.CurrentId != null || SynchronizationContext.Current != null; }
             }
         }
