@@ -2,6 +2,7 @@ using BradeRio;
 using BradeRio.Calculations;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 using System.Reflection;
 
 namespace SolleVioLib.JsonReaders
@@ -71,7 +72,7 @@ namespace SolleVioLib.JsonReaders
                 }
             }
             double d = -1;
-            if (!Double.TryParse(rows.Replace(',', '.'), out d))
+            if (!Double.TryParse(rows.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
             {
                 return -1;
             }
