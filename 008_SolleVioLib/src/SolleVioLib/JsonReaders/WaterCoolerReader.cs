@@ -86,10 +86,10 @@ namespace SolleVioLib.JsonReaders
                         {
                             this.error_manager.Add(ERRORS.MISSING_DESIRED_WATER_TEMPERATURE_AND_FLOW_RATE);
                         }
-                        if (desired_capacity == -1 && desired_air_temperature != -1)
+                        if (desired_capacity == -1)
                         {
-                            // The guard already ensures the air target is given, so the ternary
-                            // always keeps it.
+                            // A given air target is kept; otherwise the ternary falls back to the
+                            // inlet air temperature minus 10.
                             data.requested_air_temperature = desired_air_temperature != -1 ? desired_air_temperature : (data.supply_air_temperature - 10);
                         }
                         break;
@@ -98,7 +98,7 @@ namespace SolleVioLib.JsonReaders
                         {
                             this.error_manager.Add(ERRORS.MISSING_DESIRED_WATER_TEMPERATURE_AND_FLOW_RATE);
                         }
-                        if (desired_capacity == -1 && desired_air_temperature != -1)
+                        if (desired_capacity == -1 && desired_air_temperature == -1)
                         {
                             // Example: with inlet air at 27, the requested air temperature becomes
                             // 17.
