@@ -97,7 +97,7 @@ namespace SolleVioLib.JsonReaders
                         {
                             this.error_manager.Add(ERRORS.MISSING_DESIRED_WATER_TEMPERATURE_AND_FLOW_RATE);
                         }
-                        if (desired_capacity == -1 && desired_air_temperature != -1)
+                        if (desired_capacity == -1 && desired_air_temperature == -1)
                         {
                             // Example: with inlet air at 10, the requested air temperature becomes
                             // 40.
