@@ -373,8 +373,8 @@ namespace Renneren
          double tLiq = GetLiquidSatTemperature(p);
          double tVap = GetVaporSatTemperature(p);
 
-         // Between tLiq and tVap, which includes the glide of zeotropic blends, quality stays 0,
-         // and it is set to 1 only above tVap. So t alone never gives a two-phase state.
+         // Between tLiq and tVap, which includes the glide of zeotropic blends, quality is
+         // interpolated linearly across the glide, and it is set to 1 above tVap.
          double liquidQuality = 0.0;
 
          if (t < tLiq)
@@ -384,6 +384,10 @@ namespace Renneren
          else if (t > tVap)
          {
             liquidQuality = 1.0;
+         }
+         else if (tVap > tLiq)
+         {
+            liquidQuality = (t - tLiq) / (tVap - tLiq);
          }
 
          double temp = t;
