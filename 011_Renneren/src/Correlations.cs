@@ -209,7 +209,7 @@ namespace Renneren
             double ratio = geometry.AreaTotal / geometry.AreaTubes;
 
             jFactorWet = n == 4
-                ? 0.29773 * Math.Pow(reynolds, ratio - 0.364) * Math.Pow(ratio, -0.168)
+                ? 0.29773 * Math.Pow(reynolds, -0.364) * Math.Pow(ratio, -0.168)
                 : 0.4 * Math.Pow(reynolds, -0.468 + 0.04076 * n) * Math.Pow(ratio, 0.159) * Math.Pow(n, -1.261);
 
             jFactorDry = 0.164 * Math.Pow(reynolds, -0.392) *
@@ -591,8 +591,10 @@ namespace Renneren
 
             int iter = 0;
             double length;
+            double guessPressureDrop;
             do
             {
+                guessPressureDrop = pressureDropCap;
                 length = GetCapillarsLengthZilioLongo(evapPress, condPress, pressDropHe, pressureDropCap, massFlowRate, circuitsCount, capillarsInternalDiameter, liquidViscosity, vaporViscosity, vaporQuality, specificVolume);
 
                 // This assumes computed length grows with pressureDropCap. A length that is too
@@ -608,13 +610,13 @@ namespace Renneren
             }
             while (Math.Abs(length - capillarsLength) > 1 && iter < 100);
 
-            // A run that converges exactly on the 100th pass also reports NaN here.
-            if (iter == 100) // Cannot converge
+            // A run that ends outside the length tolerance reports NaN here.
+            if (Math.Abs(length - capillarsLength) > 1) // Cannot converge
             {
                 return double.NaN;
             }
 
-            return pressureDropCap;
+            return guessPressureDrop;
         }
 
         /// <summary>
@@ -733,9 +735,8 @@ namespace Renneren
             double B, D;
             double A1 = tubesPitch / tubeOD;
             double A2 = rowsPitch / tubeOD;
-            // A3 is the diagonal pitch ratio, multiplied by the same ratio computed in a second
-            // form.
-            double A3 = Math.Sqrt(0.25 * tubesPitch * tubesPitch + rowsPitch * rowsPitch) / tubeOD * Math.Sqrt(Math.Pow(A1 / 2, 2) + Math.Pow(A2, 2));
+            // A3 is the diagonal pitch ratio.
+            double A3 = Math.Sqrt(Math.Pow(A1 / 2, 2) + Math.Pow(A2, 2));
             double Wmax;
             // The maximum velocity occurs in the transverse gap for inline banks or wide
             // longitudinal pitch, and in the diagonal gap otherwise.
