@@ -331,7 +331,7 @@ namespace Renneren
             AreaTubes = ComputeAreaTubes(TubeDc, finnedLength, tubesPerRowCount, rowsCount) * (1 - emptyPercentage);
             // The inner surface uses the bore diameter OD − 2·thickness, so the collar is never
             // included here.
-            AreaTubesInner = ComputeAreaTubes((tubeOD - 2 * tubeThk), finnedLength, tubesPerRowCount, rowsCount);
+            AreaTubesInner = ComputeAreaTubes((tubeOD - 2 * tubeThk), finnedLength, tubesPerRowCount, rowsCount) * (1 - emptyPercentage);
 
             Fin = new Fin(finThk, finPitch, finConductivity, finsShape);
             FinsCoeff = new FinsEmpiricalCoeff(aDry, bDry, cDry, dDry, aWet, bWet, cWet, dWet);
