@@ -42,7 +42,7 @@ sealed class Therminol54InternalFluid : MonoPhaseInternalFluid {
     }
 
     public override double GetDynamicViscosity(double p, double t, double x) {
-        return GetDynamicViscosityFromKelvin(t + KelvinOffset) * 1.0E-3; // from cP to Pa.s
+        return GetDynamicViscosityFromKelvin(t + KelvinOffset); // in Pa.s
     }
 
     public override double GetEnthalpy(double p, double t, double x) {
