@@ -106,9 +106,11 @@ namespace Renneren
                 InternalOutletEnthalpy = enthalpy;
                 InternalOutletTemperature = temperature;
             }
-            // Each h/T ratio is the mean specific heat from a zero reference. If either
-            // temperature is 0 °C the division blows up and gives Infinity or NaN.
-            InternalAvgLiquidSpecificHeat = 0.5 * (InternalInletEnthalpy / InternalInletTemperature + InternalOutletEnthalpy / InternalOutletTemperature);
+            // Each h/T ratio is the specific heat at that end, as the enthalpy is stored as cp times
+            // the temperature. An end at 0 °C gives 0/0, so the other end's ratio stands for it.
+            var inletSpecificHeat = InternalInletTemperature != 0.0 ? InternalInletEnthalpy / InternalInletTemperature : InternalOutletEnthalpy / InternalOutletTemperature;
+            var outletSpecificHeat = InternalOutletTemperature != 0.0 ? InternalOutletEnthalpy / InternalOutletTemperature : inletSpecificHeat;
+            InternalAvgLiquidSpecificHeat = 0.5 * (inletSpecificHeat + outletSpecificHeat);
         }
 
         /// <summary>
@@ -185,20 +187,20 @@ namespace Renneren
         }
 
         /// <summary>
-        /// Swaps the superheat already in the outlet temperature for the design value. Call it once
-        /// per design value, because it reads the InternalSuperHeating it may overwrite.
+        /// Swaps the superheat or subcooling already in the outlet temperature for the design value.
+        /// Call it once per design value, because it reads the field it may overwrite.
         /// </summary>
         public void SetEvapInternalState(bool setSuperHeat, double designDeltaTemp)
         {
-            InternalOutletTemperature = InternalOutletTemperature - InternalSuperHeating + designDeltaTemp;  // Update internal fluid outlet temperature based on required super heating
             if (setSuperHeat)
             {
+                InternalOutletTemperature = InternalOutletTemperature - InternalSuperHeating + designDeltaTemp;  // Update internal fluid outlet temperature based on required super heating
                 InternalSuperHeating = designDeltaTemp;
             }
             else
             {
-                // When setSuperHeat is false, only the subcooling field is updated, but the outlet
-                // temperature has still been shifted by the superheat.
+                // When setSuperHeat is false, the outlet temperature is shifted by the subcooling.
+                InternalOutletTemperature = InternalOutletTemperature + InternalSubCooling - designDeltaTemp;
                 InternalSubCooling = designDeltaTemp;
             }
         }
