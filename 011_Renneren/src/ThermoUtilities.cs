@@ -260,10 +260,10 @@ namespace Renneren
                     }
                 }
                 // Even at full length this size gives too little drop, and smaller sizes are not
-                // tried, so true is returned with the last result.
+                // tried, so false is returned with the last result.
                 if (actualPressDrop < minReqPressDrop)
                 {
-                    return true; // no need to look for lower diameters
+                    return false; // no need to look for lower diameters
                 }
             }
             // After all sizes are used up, a relaxed lower bound of 1.5 times the coil drop
