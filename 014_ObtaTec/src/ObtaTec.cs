@@ -266,9 +266,9 @@ namespace ObtaTec
             AddField(XmlIn, "I_PTQta", OSymetiaInput.I_PTQta);
             AddField(XmlIn, "I_MatPlate", OSymetiaInput.I_MatPlate);
             AddField(XmlIn, "I_MatFra", OSymetiaInput.I_MatFra);
-            // I_PTSize alone goes through Convert.ToInt32, so an empty string here throws
-            // FormatException, while every other field is passed as text. "012" is sent as "12".
-            AddField(XmlIn, "I_PTSize", Convert.ToInt32(OSymetiaInput.I_PTSize));
+            // I_PTSize alone goes through Convert.ToInt32 unless it is empty, in which case it is
+            // sent empty, while every other field is passed as text. "012" is sent as "12".
+            AddField(XmlIn, "I_PTSize", String.IsNullOrEmpty(OSymetiaInput.I_PTSize) ? (object)"" : Convert.ToInt32(OSymetiaInput.I_PTSize));
             AddField(XmlIn, "I_PTLen", OSymetiaInput.I_PTLen);
             AddField(XmlIn, "I_BypDmp", OSymetiaInput.I_BypDmp);
             AddField(XmlIn, "I_BypWidth", OSymetiaInput.I_BypWidth);
