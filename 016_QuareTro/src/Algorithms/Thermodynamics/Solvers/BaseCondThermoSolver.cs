@@ -331,7 +331,7 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
         {
             for (int cnt = 0; cnt < 4; cnt++)
             {
-                if (outputs.InternalOutletQuality > 1E-3)
+                if (outputs?.InternalOutletQuality > 1E-3)
                 {
                     var sat = ((BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties)).GetStateFromPressQuality(TubesTherm.CondensingPressure * 1e5, 1);
                     TubesTherm.MassFlowRate = ThermoUtilities.GetTubesMassflowFromCapacityCond(Math.Abs(outputs.Capacity) * 1000, sat.VaporLatentHeat, TubesTherm.Superheating, TubesTherm.Subcooling, sat.VaporSpecificHeat, sat.LiquidSpecificHeat) * 3600;
