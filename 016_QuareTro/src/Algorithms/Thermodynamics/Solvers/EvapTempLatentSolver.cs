@@ -141,6 +141,7 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
                 }
                 catch (Exception)
                 {
+                    success = false;
                     // An engine failure is taken to mean the coil is too small; a row is added
                     // without counting an iteration.
                     HeatExchanger.RowsCount++;
@@ -236,7 +237,7 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
             if (cntIterations >= MAX_SOLVER_ITERATIONS)
                 ThrowIfSolverLoopDidNotConverge("evap temp latent row search", cntIterations);
 
-            // Reached only if the last row count tried had no valid circuits.
+            // Reached only if the last row count tried had no valid circuits or the engine failed on it.
             if (!success)
                 throw new SolutionNotFoundException("PressureDropTooHigh");
         }
