@@ -41,9 +41,9 @@ namespace QuareTro
         {
             StockItem                            = stockItems[reader["StockCode"].ConvertTo<string>()];
             ItemSubType                          = reader["ItemSubType"].ConvertTo<StockItemSubType>();
-            // Read as int, so the quantity taken from a record is always whole, although the
-            // property is double.
-            Quantity                             = reader["Quantity"].ConvertTo<int>();
+            // Read as double, so a fractional quantity taken from a record is kept, matching
+            // the property type.
+            Quantity                             = reader["Quantity"].ConvertTo<double>();
             TotalCost                            = reader["TotalCost"].ConvertTo<decimal>();
             Description                          = reader["Description"].ConvertTo<string>();
         }
