@@ -22,9 +22,12 @@ namespace QuareTro
             int tubeInitial = -1;
             bool SecondRowInversion = false;
             var check = false;
-            // The start tube is read before the allocation flags are cleared below, so it reflects
-            // whatever allocation an earlier run left behind. Index 0 throws if no tube is free.
-            // Tubes are ordered by Y, then X.
+            // The allocation flags are cleared before the start tube is read, so an earlier run
+            // does not affect it. Tubes are ordered by Y, then X.
+            foreach (var td in HePrimarySettings.Tubes)
+            {
+                td.IsAllocated = false;
+            }
             var tubeStart = HePrimarySettings.TubesList.FindAll(td => !td.IsAllocated).OrderBy(td => td.Y).ThenBy(td => td.X).ToList();
             // RowPosition and TubePosition are 1-based, while the Tubes grid and the ref positions
             // are 0-based. Every conversion subtracts 1.
@@ -35,11 +38,6 @@ namespace QuareTro
             var rowInc = 1;
             var tubeInc = 1;
             var sectorCircuitsAlreadyDone = 0;
-
-            foreach (var td in HePrimarySettings.Tubes)
-            {
-                td.IsAllocated = false;
-            }
 
             int diagonalsNumber;
 
@@ -320,7 +318,7 @@ namespace QuareTro
 
 
             // candidate 1: top sx
-            if ((rowPPrec + rowInc * 2) <= RowsNumber - 1 && !HePrimarySettings.Tubes[(int)tubePPrec, (int)(rowPPrec + rowInc * 2)].IsAllocated)
+            if ((rowPPrec + rowInc * 2) >= 0 && (rowPPrec + rowInc * 2) <= RowsNumber - 1 && !HePrimarySettings.Tubes[(int)tubePPrec, (int)(rowPPrec + rowInc * 2)].IsAllocated)
             {
 
                 newTubingPos[0, 0] = tubePPrec;
@@ -350,7 +348,7 @@ namespace QuareTro
                 if ((tubeP >= 0) && (tubeP < TubesNumber) && !HePrimarySettings.Tubes[(int)tubeP, newTubingPos[1, 1]].IsAllocated)
                 {
                     newTubingPos[1, 0] = tubeP;
-                    if (newTubingPos[1, 1] >= (RowsNumber - 2) && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2] != null && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2].IsAllocated == true)
+                    if (newTubingPos[1, 1] < (RowsNumber - 2) && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2] != null && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2].IsAllocated == true)
                     {
                         tubeP = newTubingPos[1, 0];
                         rowP = newTubingPos[1, 1];
@@ -378,7 +376,7 @@ namespace QuareTro
                 if ((tubeP >= 0) && (tubeP < TubesNumber) && !HePrimarySettings.Tubes[(int)tubeP, newTubingPos[2, 1]].IsAllocated)
                 {
                     newTubingPos[2, 0] = tubeP;
-                    if (newTubingPos[1, 1] >= (RowsNumber - 2) && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2] != null && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2].IsAllocated == true)
+                    if (newTubingPos[1, 1] < (RowsNumber - 2) && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2] != null && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2].IsAllocated == true)
                     {
                         tubeP = newTubingPos[2, 0];
                         rowP = newTubingPos[2, 1];
@@ -411,7 +409,7 @@ namespace QuareTro
                     // Candidates 3 and 4 can end the search early only on the circuit's last tube.
                     if (isLastTube)
                     {
-                        if (newTubingPos[1, 1] >= (RowsNumber - 2) && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2] != null && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2].IsAllocated == true)
+                        if (newTubingPos[1, 1] < (RowsNumber - 2) && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2] != null && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2].IsAllocated == true)
                         {
                             tubeP = newTubingPos[3, 0];
                             rowP = newTubingPos[3, 1];
@@ -442,7 +440,7 @@ namespace QuareTro
                     newTubingPos[4, 0] = tubeP;
                     if (isLastTube)
                     {
-                        if (newTubingPos[1, 1] >= (RowsNumber - 2) && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2] != null && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2].IsAllocated == true)
+                        if (newTubingPos[1, 1] < (RowsNumber - 2) && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2] != null && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2].IsAllocated == true)
                         {
                             tubeP = newTubingPos[4, 0];
                             rowP = newTubingPos[4, 1];
@@ -474,7 +472,7 @@ namespace QuareTro
             if (isLastTube)
             {
                 var tubePrec = HePrimarySettings.Tubes[tubePPrec, rowPPrec];
-                var analisAreaFinaleCalshaggio = HePrimarySettings.TubesList.FindAll(tds => !tds.IsAllocated && tds.Y >= tubePrec.Y && !(tds.RowPosition < RowsNumber - 2)).OrderBy(td => td.Y).ThenByDescending(td => td.X).ToList();
+                var analisAreaFinaleCalshaggio = HePrimarySettings.TubesList.FindAll(tds => !tds.IsAllocated && tds.Y >= tubePrec.Y && !(tds.RowPosition < RowsNumber - 1)).OrderBy(td => td.Y).ThenByDescending(td => td.X).ToList();
                 tubeP = analisAreaFinaleCalshaggio[0].TubePosition - 1;
                 rowP = analisAreaFinaleCalshaggio[0].RowPosition - 1;
                 return;
@@ -745,8 +743,8 @@ namespace QuareTro
                 }
 
                 // va sotto il muretto
-                rowP = newTubingPosNoRef[3];
-                tubeP = newTubingPosNoRef[2];
+                rowP = newTubingPosNoRef[2] >= 0 ? newTubingPosNoRef[3] : vect[0, 1];
+                tubeP = newTubingPosNoRef[2] >= 0 ? newTubingPosNoRef[2] : vect[0, 0];
 
             }
             else
