@@ -303,7 +303,7 @@ namespace QuareTro
                 }
             }
 
-            else if (HePrimarySettings.Tubes[TubePnextTube, rowPPrec + 1].IsAllocated) // salta una riga
+            else if (rowPPrec > 0 && HePrimarySettings.Tubes[TubePnextTube, rowPPrec + 1].IsAllocated) // salta una riga
             {
                 rowP = rowR = rowPPrec - 1;
             }
