@@ -27,7 +27,7 @@ namespace QuareTro
         {
           if (GenHeatExchangerSupport(solver))
           {
-            solver.CircuitsData = CircuitsAutoGenOrizzontalHe();
+            solver.CircuitsData = solver.CircuitsAutoGenOrizzontalHe();
             foreach (SingleCircuitDAKAR item3 in solver.CircuitsData)
             {
               SingleCircuitDAKAR singleCircuitDAKAR = new SingleCircuitDAKAR();
@@ -54,7 +54,7 @@ namespace QuareTro
         }
         else if (GenHeatExchangerSupport(solver))
         {
-          solver.CircuitsData = CircuitsAutoGenRectangDx();
+          solver.CircuitsData = solver.CircuitsAutoGenRectangDx();
           foreach (SingleCircuitDAKAR item5 in solver.CircuitsData)
           {
             SingleCircuitDAKAR singleCircuitDAKAR2 = new SingleCircuitDAKAR();
