@@ -64,7 +64,7 @@ namespace QuareTro
 				}
 				else//sono ancora in mezzo
 				{
-					rowPos++;
+					rowPos += rowIncrement;
 				}
 				if (!HePrimarySettings.Tubes[tubePos, rowPos].Closed)
 				{
