@@ -260,7 +260,7 @@ namespace QuareTro
                                     // circuits.
                                     tempCirc.AddRange(notSpecularCircs.GetRange(
                                         Math.Max(0, notSpecularCircs.Count - LastCircuitsToBeDeleted),
-                                        LastCircuitsToBeDeleted));
+                                        Math.Min(LastCircuitsToBeDeleted, notSpecularCircs.Count)));
 
                                     foreach (var c in tempCirc)
                                     {
@@ -932,6 +932,7 @@ namespace QuareTro
                     // rebuild fails.
                     if (tempList.Count <= 1)
                     {
+                        this.RifaInProgress = false;
                         if (this.AvoidMirrorCompletely || this.AvoidMirrorInRifa)
                         {
                             throw new GeneratePrankException();
