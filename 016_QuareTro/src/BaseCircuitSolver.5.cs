@@ -408,7 +408,7 @@ namespace QuareTro
                 tubeP = tubePPrec;
                 return;
             }
-            else if ((rowPPrec + 2 * rowIncLoc >= 0) && !HePrimarySettings.Tubes[tubePPrec, rowPPrec + 2 * rowIncLoc].IsAllocated)
+            else if ((rowPPrec + 2 * rowIncLoc >= 0) && (rowPPrec + 2 * rowIncLoc <= RowsNumber - 1) && !HePrimarySettings.Tubes[tubePPrec, rowPPrec + 2 * rowIncLoc].IsAllocated)
             {
                 // Applies to the first circuit only, once the remaining tubes fit the triangular
                 // sector: it fixes a diagonal on the first pass and stays on the inner side of it.
