@@ -198,7 +198,7 @@ namespace QuareTro
 
                         if (t3_2 != null && t3_2.RowPosition <= RowsNumber - 1)
                         {
-                            t2 = (tubes.FindAll(td => td.Y > temp[0].Y).OrderBy(td => td.X).ThenBy(td => td.Y).ToList())[0];
+                            t2 = tubes.FindAll(td => temp.Count > 0 && td.Y > temp[0].Y).OrderBy(td => td.X).ThenBy(td => td.Y).FirstOrDefault();
 
 
                         }
@@ -255,7 +255,7 @@ namespace QuareTro
                             }
                             else
                             {
-                                if (t != null && !t.IsAllocated)
+                                if (sc.TubeSingleCircuit.Last().RowPosition - 2 > 0)
                                 {
                                     t = HePrimarySettings.Tubes[sc.TubeSingleCircuit.Last().TubePosition - 1, sc.TubeSingleCircuit.Last().RowPosition - 2];
                                 }
