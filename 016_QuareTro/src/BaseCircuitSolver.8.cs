@@ -122,7 +122,7 @@ namespace QuareTro
                                     // A tube whose predecessor in the diagonal is allocated is
                                     // kept, and the scan of this diagonal moves to the next runOut
                                     // start.
-                                    if (CriticalDiag[CriticalDiag.Count - 1 - y - 1].IsAllocated)
+                                    if (CriticalDiag.Count - 1 - y - 1 >= 0 && CriticalDiag[CriticalDiag.Count - 1 - y - 1].IsAllocated)
                                     {
                                         break;
                                     }
@@ -138,6 +138,11 @@ namespace QuareTro
                     }
 
                     currentDiagonalIndex++;
+                    if (indDiag - currentDiagonalIndex < 0)
+                    {
+                        break;
+                    }
+
                     CriticalDiag = Diagonals[indDiag - currentDiagonalIndex];
                 }
 
@@ -237,8 +242,8 @@ namespace QuareTro
                         if (sc.TubeSingleCircuit.Count % 2 != 0 &&
                             Math.Abs(possibleTubes[0].TubePosition - sc.TubeSingleCircuit[0].TubePosition) > 1 &&
                             HePrimarySettings.TubesList.Where(td => !td.IsAllocated &&
-                                                                    td.TubePosition == temp.Last().TubePosition + 1 &&
-                                                                    td.RowPosition == temp.Last().RowPosition).Count() > 0 &&
+                                                                    td.TubePosition == sc.TubeSingleCircuit.Last().TubePosition + 1 &&
+                                                                    td.RowPosition == sc.TubeSingleCircuit.Last().RowPosition).Count() > 0 &&
                             sc.TubeSingleCircuit.Last().TubePosition % 2 != 0)
                         {
                             // Takes the tube next to the last one in its own row instead. Single()
@@ -296,8 +301,10 @@ namespace QuareTro
                 }
 
                 // Needs at least two tubes in the circuit. A circuit whose last step lowers
-                // TubePosition ends going backwards and triggers a rebuild.
-                if (sc.TubeSingleCircuit.Last().TubePosition <
+                // TubePosition ends going backwards and triggers a rebuild while recorded choices
+                // remain unflipped.
+                if (countDone < tubeToDo.Count &&
+                    sc.TubeSingleCircuit.Last().TubePosition <
                     sc.TubeSingleCircuit[sc.TubeSingleCircuit.Count - 2].TubePosition)
                 {
                     wantSimile = true;
@@ -339,7 +346,7 @@ namespace QuareTro
             int[,] currentCandidates = new int[5, 2];
             // A free tube two rows ahead in the same TubePosition is taken at once, and rowInc is
             // left unchanged.
-            if (rowPPrec + 2 * rowInc <= RowsNumber - 1 && !HePrimarySettings.Tubes[tubePPrec, rowPPrec + 2 * rowInc].IsAllocated)
+            if (rowPPrec + 2 * rowInc >= 0 && rowPPrec + 2 * rowInc <= RowsNumber - 1 && !HePrimarySettings.Tubes[tubePPrec, rowPPrec + 2 * rowInc].IsAllocated)
             {
                 currentCandidates[0, 0] = tubePPrec;
                 currentCandidates[0, 1] = rowPPrec + 2 * rowInc;
@@ -375,7 +382,7 @@ namespace QuareTro
                 currentCandidates[1, 1] = currentCandidates[1, 0] = -1;
             }
 
-            if (rowPPrec - rowInc >= 0)
+            if (rowPPrec - rowInc >= 0 && rowPPrec - rowInc <= RowsNumber - 1)
             {
                 currentCandidates[2, 1] = rowPPrec - rowInc;
                 tubeP = GetNextTube(tubeInc, rowPPrec, tubePPrec);
@@ -456,7 +463,7 @@ namespace QuareTro
                 int rPos = currentCandidates[2, 1];
                 SingleTubeDAKAR current = HePrimarySettings.Tubes[tubePPrec, rowPPrec];
                 if (tPos > TubesNumber - 1 ||
-                    (HePrimarySettings.Tubes[tPos, rPos + 1].IsAllocated && (rPos - 1 < 0 || HePrimarySettings.Tubes[tPos, rPos - 1].IsAllocated)))
+                    ((rPos + 1 > RowsNumber - 1 || HePrimarySettings.Tubes[tPos, rPos + 1].IsAllocated) && (rPos - 1 < 0 || HePrimarySettings.Tubes[tPos, rPos - 1].IsAllocated)))
                 {
                     eureka = true;
                 }
