@@ -134,7 +134,7 @@ namespace QuareTro
             if (CurrentLastTubeDynamicSelection != null)
                 currentTube = CurrentLastTubeDynamicSelection;
             else if (HePrimarySettings.Zeller)
-                currentTube = HePrimarySettings.TubesList.FindAll(td => !td.IsAllocated && !td.Closed && !(td.RowPosition < RowsNumber - 1)).OrderBy(td => td.Y).Last();
+                currentTube = HePrimarySettings.TubesList.FindAll(td => !td.IsAllocated && !td.Closed && !(td.RowPosition < RowsNumber - 1)).OrderBy(td => td.Y).LastOrDefault();
             // The exit reference is the busy out slot unless there is none (row index < 0) or the
             // current tube is at or above it in Y. RemainigTubes counts toward this tube.
             var nextTube = busySlot[1] < 0 || currentTube != null && currentTube.Y <= HePrimarySettings.Tubes[busySlot[1], busySlot[0]].Y
@@ -284,7 +284,7 @@ namespace QuareTro
                     // With no back-jump available and the busy slot itself being the current tube,
                     // any pick that leaves fewer reachable tubes than the circuit still needs is
                     // dropped.
-                    if (currentCandidates[0, 0] < 0 && ReferenceEquals(HePrimarySettings.Tubes[busySlot[1], busySlot[0]], currentTube) && CurrentCheckGoingOut[1] < currentNumberTubesCircuit - sc.TubeSingleCircuit.Count)
+                    if (currentCandidates[0, 0] < 0 && busySlot[1] >= 0 && ReferenceEquals(HePrimarySettings.Tubes[busySlot[1], busySlot[0]], currentTube) && CurrentCheckGoingOut[1] < currentNumberTubesCircuit - sc.TubeSingleCircuit.Count)
                         CurrentCheckGoingOut[2] = -1;
                     CurrentCheckGoingOut[0] = priority[currentIndex];
                     
