@@ -575,7 +575,7 @@ namespace QuareTro
                     if (sectionFound)
                     {
                         CircuitForSector[0, 1] = ProgressiveTubeForSector;
-                        return false;
+                        return true;
                     }
                     else
                     {
@@ -821,7 +821,7 @@ namespace QuareTro
                         heSupport = new BaseCircuitSolver(Geometry, HeType, WpType, FrameMetalSheet, Signature, HeadersNumber, RowsNumber, TubesNumber, CircuitsNumber, Counterflow, FrameHeight, FrameWidth, FrameShift, FinnedLength);
                         if (GenHeatExchangerSupport(heSupport))
                         {
-                            heSupport.CircuitsData = CircuitsAutoGenZeller();
+                            heSupport.CircuitsData = heSupport.CircuitsAutoGenZeller();
 
                             foreach (var heSupportCirc in heSupport.CircuitsData)
                             {
