@@ -423,7 +423,7 @@ return ExecNonQuery(transaction, q.ToString(), namedParams.ToArray());
             // For each order line, only the most recently created row (RowNum = 1) is kept. That
             // row is kept only if both of the lowest two Status bits are clear. A nonzero
             // projectType excludes rows of that same type.
-            IDataReader reader = ExecQuery(@"WITH CTE AS
+            using IDataReader reader = ExecQuery(@"WITH CTE AS
                   (
                       SELECT
                           IdOrderLine,
@@ -559,7 +559,7 @@ return ExecNonQuery(transaction, q.ToString(), namedParams.ToArray());
             // file is streamed to the customer's importer plugin.
             if (Path.GetExtension(filePath).ToLower() == ".t1k")
                 return ImportHeatExchangersFromRawData(project, File.ReadAllBytes(filePath), dataProvider, projectType);
-            using FileStream inputStream = new FileStream(filePath, FileMode.Open);
+            using FileStream inputStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             List<HeatExchanger> hes = new List<HeatExchanger>();
             // The Select is materialized by AddRange while the stream is still open. Deferring it
             // past the using block would read a disposed stream.
