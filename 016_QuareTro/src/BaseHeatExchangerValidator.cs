@@ -140,7 +140,7 @@ namespace QuareTro
                 // Etag needs Corten on every part present. Optional frame parts are checked only
                 // when they exist, fins are skipped for bare tubes, and custom connection ends are
                 // exempt.
-                if ((!he.FinsData.HasBareTubes && he.FinsData.Fin.MaterialType != MaterialType.Corten)
+                if ((!he.FinsData.HasBareTubes && he.FinsData.Fin != null && he.FinsData.Fin.MaterialType != MaterialType.Corten)
                     || he.TubesData.Tube.MaterialType != MaterialType.Corten
                     || he.FrameData.Plates.MaterialType != MaterialType.Corten
                     || he.FrameData.Shoulders.MaterialType != MaterialType.Corten
@@ -153,7 +153,7 @@ namespace QuareTro
                         he.FrameData.HorizontalSupport.MaterialType != MaterialType.Corten)
                     || (he.FrameData.VerticalSupport != null &&
                         he.FrameData.VerticalSupport.MaterialType != MaterialType.Corten)
-                    || (he.HeadersData.Any(v => v.Header.MaterialType != MaterialType.Corten))
+                    || (he.HeadersData.Any(v => v.Header != null && v.Header.MaterialType != MaterialType.Corten))
                     || (he.GasCircuitsData.Any(v => v.Capillar.MaterialType != MaterialType.Corten))
                     || he.HeadersData.Any(v =>
                         v.ConnectionData.ConnectionEnd.HasItem &&
@@ -170,7 +170,7 @@ namespace QuareTro
             {
                 // Etam applies the same rule by material group, requiring copper. Unlike Etag,
                 // connection ends are not checked here.
-                if ((!he.FinsData.HasBareTubes && he.FinsData.Fin.MaterialGroup != MaterialGroupType.Copper)
+                if ((!he.FinsData.HasBareTubes && he.FinsData.Fin != null && he.FinsData.Fin.MaterialGroup != MaterialGroupType.Copper)
                     || he.TubesData.Tube.MaterialGroup != MaterialGroupType.Copper
                     || he.FrameData.Plates.MaterialGroup != MaterialGroupType.Copper
                     || he.FrameData.Shoulders.MaterialGroup != MaterialGroupType.Copper
@@ -184,7 +184,7 @@ namespace QuareTro
                         he.FrameData.HorizontalSupport.MaterialGroup != MaterialGroupType.Copper)
                     || (he.FrameData.VerticalSupport != null &&
                         he.FrameData.VerticalSupport.MaterialGroup != MaterialGroupType.Copper)
-                    || (he.HeadersData.Any(v => v.Header.MaterialGroup != MaterialGroupType.Copper))
+                    || (he.HeadersData.Any(v => v.Header != null && v.Header.MaterialGroup != MaterialGroupType.Copper))
                     || (he.GasCircuitsData.Any(v => v.Capillar.MaterialGroup != MaterialGroupType.Copper))
                     || (he.FrameData.CornerStiffener != null
                         && he.FrameData.CornerStiffener.MaterialGroup != MaterialGroupType.Copper))
@@ -197,7 +197,7 @@ namespace QuareTro
             {
                 // Finblock tinning only touches fins and tubes, so only those two need to be
                 // copper.
-                if ((!he.FinsData.HasBareTubes && he.FinsData.Fin.MaterialGroup != MaterialGroupType.Copper)
+                if ((!he.FinsData.HasBareTubes && he.FinsData.Fin != null && he.FinsData.Fin.MaterialGroup != MaterialGroupType.Copper)
                     || he.TubesData.Tube.MaterialGroup != MaterialGroupType.Copper)
                 {
                     outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Error, "FinBlockTinningOnNonCuCoil",
@@ -205,7 +205,7 @@ namespace QuareTro
                 }
             }
             else if (he.MetallicCoating.Code == CoatingType.FinTinning &&
-                !he.FinsData.HasBareTubes && he.FinsData.Fin.MaterialGroup != MaterialGroupType.Copper)
+                !he.FinsData.HasBareTubes && he.FinsData.Fin != null && he.FinsData.Fin.MaterialGroup != MaterialGroupType.Copper)
             {
                 outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Error, "FinTinningOnNonCuCoil",
                     heIdentifierGetter?.Invoke()));
@@ -278,7 +278,7 @@ namespace QuareTro
             {
                 // These coatings are rejected on fins that already carry their own epoxy,
                 // polyester or hydrophilic finish.
-                if (!he.FinsData.HasBareTubes && (he.FinsData.Fin.MaterialType == MaterialType.EpoxyAluminum
+                if (!he.FinsData.HasBareTubes && he.FinsData.Fin != null && (he.FinsData.Fin.MaterialType == MaterialType.EpoxyAluminum
                     || he.FinsData.Fin.MaterialType == MaterialType.PolyesterAluminum
                     || he.FinsData.Fin.MaterialType == MaterialType.HydrophilicAluminum))
                 {
@@ -300,7 +300,7 @@ namespace QuareTro
             {
                 // Copper tubes on Corten headers without coating give a warning unless both the
                 // HeadersAndTubes and the Tubes flags are set.
-                if (he.TubesData.Tube.MaterialType == MaterialType.Copper && headerMaterial == MaterialType.Corten &&
+                if (he.TubesData.Tube?.MaterialType == MaterialType.Copper && headerMaterial == MaterialType.Corten &&
                     (!he.PolymericCoatedParts.HasFlag(CoatingApplicability.HeadersAndTubes) ||
                      !he.PolymericCoatedParts.HasFlag(CoatingApplicability.Tubes)))
                 {
@@ -423,14 +423,17 @@ namespace QuareTro
             }
 
             //============START CUSTOM RULE============
-            var (minThicknessStd, minThicknessHeight) = he.FrameData.GetMinimumFrameThickness(
-                he.TubesData.Tube.Material.Type, he.Weight, he.FinnedLength, he.RowsCount);
-            // Auto thickness bypasses this check. A manual plate thickness must reach the larger
-            // of the two minimums returned, and falling short is only a warning.
-            if (!he.FrameData.IsFrameAutoThickness && he.FrameData.Plates.Thickness < Math.Max(minThicknessStd, minThicknessHeight))
+            if (he.TubesData.Tube != null)
             {
-                outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Warning, "FrameThicknessTooSmallManual",
-                    heIdentifierGetter?.Invoke()));
+                var (minThicknessStd, minThicknessHeight) = he.FrameData.GetMinimumFrameThickness(
+                    he.TubesData.Tube.Material.Type, he.Weight, he.FinnedLength, he.RowsCount);
+                // Auto thickness bypasses this check. A manual plate thickness must reach the larger
+                // of the two minimums returned, and falling short is only a warning.
+                if (!he.FrameData.IsFrameAutoThickness && he.FrameData.Plates.Thickness < Math.Max(minThicknessStd, minThicknessHeight))
+                {
+                    outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Warning, "FrameThicknessTooSmallManual",
+                        heIdentifierGetter?.Invoke()));
+                }
             }
             //============END CUSTOM RULE============
 
@@ -469,7 +472,7 @@ namespace QuareTro
             var (minLengthStd, minLengthHeight) = he.FrameData.GetMinimumShouldersFoldersLength(he.DimensioningType,
                 he.OverallHeight, he.FinnedHeight, he.FinnedLength, he.Weight,
                 he.WorkingPosition.HeadersOrientation == WpHeadersOrientation._20_Horizontal,
-                (he.OutletsData ?? Enumerable.Empty<HeaderData>()).Select(h => h.Header.OD).DefaultIfEmpty(0).Max());
+                (he.OutletsData ?? Enumerable.Empty<HeaderData>()).Select(h => h.Header?.OD ?? 0).DefaultIfEmpty(0).Max());
             // The top folder is compared with the first minimum and the bottom folder with the
             // second. Only a warning is raised.
             if (he.FrameData.TopFolderLength < minLengthStd || he.FrameData.BottomFolderLength < minLengthHeight)
