@@ -29,9 +29,9 @@ namespace QuareTro
       }
       else
       {
-        // Candidates are first ordered by how many of their stock items are on stock, ascending,
+        // Candidates are first ordered by how many of their stock items are on stock, descending,
         // and only then by the chosen criterion.
-        sorted = heCandidates.OrderBy(v => v.GetStockItems().Count(s => s.IsOnStock));
+        sorted = heCandidates.OrderByDescending(v => v.GetStockItems().Count(s => s.IsOnStock));
 
         switch (OptimizationType)
         {
