@@ -41,9 +41,9 @@ namespace QuareTro
 
             if (he.ExtraData.IsConstructionAsPerSample)
             {
-                // Unlike the other additions, these 3 hours are not divided by the batch size, so
-                // every piece carries the full sample-construction time.
-                technicalOfficeTime += 3 * 60 * 60;
+                // Like the other additions, these 3 hours are divided by the batch size, so the
+                // sample-construction time is spread over the pieces.
+                technicalOfficeTime += 3 * 60 * 60.0 / he.BatchCount;
             }
 
             if (he.FrameData.IsFrameFloating)
