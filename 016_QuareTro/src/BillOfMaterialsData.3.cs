@@ -62,7 +62,7 @@ namespace QuareTro
 		/// Adds group properties rather than filtering again, so any change to a group's filter
 		/// also changes this total.
 		/// </summary>
-		public decimal TotalHeadersManufacturingCost => HeadersManufacturingCost + ConnectionsManufacturingCost + CapsManufacturingCost + CapillarsManufacturingCost + CapillarSocketsManufacturingCost + DistributorsManufacturingCost;
+		public decimal TotalHeadersManufacturingCost => HeadersManufacturingCost + LegsManufacturingCost + ConnectionsManufacturingCost + CapsManufacturingCost + CapillarsManufacturingCost + CapillarSocketsManufacturingCost + DistributorsManufacturingCost;
 
 		public decimal TubesManufacturingLaborCost => manufacturing.Where(v => v.StockItem is StockTube).Sum(v => v.LaborCost);
 
