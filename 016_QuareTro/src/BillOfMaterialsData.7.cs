@@ -71,12 +71,11 @@ namespace QuareTro
                 //
                 var angularsItem = new ItemBillOfMaterials(he.FrameData.Plates, StockItemSubType.MetalSheet_AngularsForFloat, angularsCount, angularsCost, angularsGrossWeight, angularsDim.Length, angularsDim.Height);
                 stockItems.Add(angularsItem);
-                ComputeMetalSheetsCuttingManufBOM(angularsItem, angularsItem.StockItem, StockItemSubType.MetalSheet_AngularsForFloat, he.BatchCount, 1);
+                ComputeMetalSheetsCuttingManufBOM(angularsItem, angularsItem.StockItem, StockItemSubType.MetalSheet_AngularsForFloat, he.BatchCount, angularsCount);
                 ComputeMetalSheetsBendingManufBOM(angularsItem, angularsItem.StockItem, StockItemSubType.MetalSheet_AngularsForFloat, he.BatchCount, angularsCount, 1);
-                // Punch count divides the angular length by 80 per piece across all angulars,
-                // using integer division, so short angulars give zero punches; angularsCount is
-                // never zero here, so the division cannot fail.
-                ComputeMetalSheetsPunchingManufBOM(he.Geometry, supportsItem, he.FrameData.Plates.Thickness, supportsItem.StockItem, StockItemSubType.MetalSheet_AngularsForFloat, he.BatchCount, angularsCount, 1, (int)angularsItem.Length!.Value / (angularsCount * 80));
+                // Each angular is punched once every 80 mm of its length, truncated, so short
+                // angulars give zero punches.
+                ComputeMetalSheetsPunchingManufBOM(he.Geometry, angularsItem, he.FrameData.Plates.Thickness, angularsItem.StockItem, StockItemSubType.MetalSheet_AngularsForFloat, he.BatchCount, angularsCount, 1, (int)(angularsItem.Length!.Value / 80));
                 //
                 manufacturing.Add(new ManufacturingBillOfMaterials(he.FrameData.Plates, benchMachinery, StockItemSubType.MetalSheet_AngularsForFloat, ManufacturingPhaseType.FrameAssembly, 1, 0, 0m, tComplAnggls + tAssemblyTime, 2m * (decimal)(tComplAnggls + tAssemblyTime) / 3600m * (decimal)benchMachinery.LaborHourlyRate));
             }
