@@ -500,9 +500,9 @@ namespace QuareTro
             // split is 3, 2 and 2; with 6 legs it is 2, 2 and 2.
             int legsCount = TubeRules.GetLegsCount(he.CircuitsCount, feedingCircuitsCount);
 
-            // This counts every header, tube headers included, but only non-tube headers decrement
-            // it, so the divisor stays at least 1 while a non-tube header remains.
-            int headersLeftCount = he.HeadersData.Count;
+            // This counts only the non-tube headers, which are the ones that decrement it, so the
+            // divisor stays at least 1 while a non-tube header remains.
+            int headersLeftCount = he.HeadersData.Count(h => !h.Header.IsTubeHeader);
             foreach (HeaderData headerData in he.HeadersData)
             {
                 // Tube headers get only a connection item, with no header pipe, legs or connection
@@ -532,7 +532,7 @@ namespace QuareTro
                     }
 
                     // Taking each share from the running total keeps the shares summing to the
-                    // original leg count whenever all headers are non-tube headers.
+                    // original leg count.
                     legsCount -= legCount;
                     headersLeftCount--;
 
