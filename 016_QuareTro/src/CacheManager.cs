@@ -239,11 +239,35 @@ namespace QuareTro
             }
         }
 
-        public async void AsyncLoadFromDisk() =>
-            await Task.Run(() => this.LoadFromDisk());
+        public async void AsyncLoadFromDisk()
+        {
+            try
+            {
+                await Task.Run(() => this.LoadFromDisk());
+            }
+            catch (IOException)
+            {
+                // A background load that cannot read the disk leaves the cache as it was.
+            }
+            catch (UnauthorizedAccessException)
+            {
+            }
+        }
 
-        public async void AsyncFlushToDisk() =>
-            await Task.Run(() => this.FlushToDisk());
+        public async void AsyncFlushToDisk()
+        {
+            try
+            {
+                await Task.Run(() => this.FlushToDisk());
+            }
+            catch (IOException)
+            {
+                // A background flush that cannot write the disk leaves the in-memory cache intact.
+            }
+            catch (UnauthorizedAccessException)
+            {
+            }
+        }
 
         public void RemoveDiskCache() => File.Delete(this.cacheFilePath);
 
