@@ -542,8 +542,8 @@ namespace QuareTro
                 var vent = Vent.Item;
                 var R = vent.HoleD / 2;
                 // The vent bore is a cylinder of diameter HoleD over Projection, times Count.
-                // Unlike the pipe volume, it is not divided by 1e6.
-                var ventInnerVol = R * R * Math.PI * vent.Projection * Count;
+                // Like the pipe volume, it is divided by 1e6.
+                var ventInnerVol = R * R * Math.PI * vent.Projection * Count / 1e6;
 
                 return ventInnerVol;
             }
@@ -561,10 +561,10 @@ namespace QuareTro
                 var vent = Vent.Item;
                 var Router = vent.OD / 2;
                 var ventInnerVol = GetVentsInnerVolume();
-                var ventVol = Router * Router * Math.PI * vent.Projection * Count;
-                // The solid volume here is multiplied by density with no /1000, unlike the pipe
-                // weight.
-                var ventWeight = (ventVol - ventInnerVol) * vent.Material.Density;
+                var ventVol = Router * Router * Math.PI * vent.Projection * Count / 1e6;
+                // The solid volume here is multiplied by density and divided by 1000, like the
+                // pipe weight.
+                var ventWeight = (ventVol - ventInnerVol) * vent.Material.Density / 1000.0;
 
                 return ventWeight;
             }
