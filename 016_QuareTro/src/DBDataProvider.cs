@@ -272,6 +272,9 @@ namespace QuareTro
       foreach (var stock in this.GenericItems.Values)
         stock.SetReplacement(stockItems);
 
+      foreach (var stock in this.FillerMetals.Values)
+        stock.SetReplacement(stockItems);
+
       foreach (var stock in this.Bends.Values)
         stock.SetReplacement(stockItems);
 
