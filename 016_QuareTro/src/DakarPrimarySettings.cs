@@ -203,10 +203,6 @@ namespace QuareTro {
                 TubesListClosed = TubesList.FindAll(T => T.Closed);
             }
 
-            // Array is indexed [tube, row]: the first index runs along a row (Y), the second
-            // across rows (X).
-            Tubes = new SingleTubeDAKAR[TubesNumber, RowsNumber];
-
             double CalculatedX = 0.0;
             double CalculatedY = 0.0;
 
@@ -281,6 +277,10 @@ namespace QuareTro {
                 return false;
 
 
+
+            // Array is indexed [tube, row]: the first index runs along a row (Y), the second
+            // across rows (X).
+            Tubes = new SingleTubeDAKAR[TubesNumber, RowsNumber];
 
             if (includeFrame) {
                 // Fin is centred in the frame and then moved sideways by FrameShift; every tube
@@ -463,7 +463,7 @@ namespace QuareTro {
                     // the -1.
                     if (tube.TubePosition >= NotNourishedMiddleRowsNumber && tube.TubePosition <= (NotNourishedMiddleRowsNumber + (NotNourishedUntilRowsNumber / 2))) {
                         if ((NotNourishedUntilRowsNumber + 1) % 2 != 0) {
-                            if (tube.Y <= Math.Min(Tubes[NotNourishedMiddleRowsNumber + NotNourishedUntilRowsNumber / 2 - 1, 0].Y, Tubes[NotNourishedMiddleRowsNumber + (NotNourishedUntilRowsNumber / 2) - 1, 1].Y))
+                            if (tube.Y <= Math.Min(Tubes[NotNourishedMiddleRowsNumber + NotNourishedUntilRowsNumber / 2 - 1, 0].Y, Tubes[NotNourishedMiddleRowsNumber + (NotNourishedUntilRowsNumber / 2) - 1, Math.Min(1, RowsNumber - 1)].Y))
                                 tube.Closed = true;
                         } else {
                             tube.Closed = true; // in questo caso non è necessario il doppio check if ( Math.Abs(NotNourishedMiddleRowsNumber - NotNourishedUntilRowsNumber) == 1 || NotNourishedMiddleRowsNumber == NotNourishedUntilRowsNumber)
