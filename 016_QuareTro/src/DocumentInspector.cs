@@ -438,19 +438,21 @@ namespace QuareTro
             // guardamos el resultado en el fichero temporal
             this.SaveAs(tempFilePath, ReportExportMode.Docx);
 
-            // Printing uses the shell "Print" verb of the program that handles .docx. Quotes are
-            // removed from the printer name so the argument stays a single quoted value.
+            // Printing uses the shell "PrintTo" verb (or "Print" without a printer name) of the
+            // program that handles .docx. Quotes are removed from the printer name so the argument
+            // stays a single quoted value.
             ProcessStartInfo processInfo = new ProcessStartInfo(tempFilePath)
             {
                 Arguments = "\"" + printerName?.Replace("\"", string.Empty) + "\"",
                 CreateNoWindow = true,
                 WindowStyle = ProcessWindowStyle.Minimized,
                 UseShellExecute = true,
-                Verb = "Print",
+                Verb = string.IsNullOrEmpty(printerName) ? "Print" : "PrintTo",
             };
 
             // imprimimos el fichero temporal
-            Process.Start(processInfo).WaitForExit();
+            using (Process printProcess = Process.Start(processInfo))
+                printProcess?.WaitForExit();
 
             // lo borramos
             File.Delete(tempFilePath);
@@ -464,12 +466,15 @@ namespace QuareTro
         {
             foreach(var instance in documents)
             {
-                // Insert a new page for the added document
-                this.document.LastParagraph.InsertSectionBreak(SectionBreakType.NewPage);
+                // The first section of the added document starts on a new page
+                int firstAddedIndex = this.document.Sections.Count;
 
                 // Append the sections of the added document to end of this instance
                 foreach (Section section in instance.document.Sections)
                     this.document.Sections.Add(section.Clone() as ISection);
+
+                if (this.document.Sections.Count > firstAddedIndex)
+                    this.document.Sections[firstAddedIndex].BreakCode = SectionBreakType.NewPage;
             }
         }
 

@@ -103,6 +103,9 @@ namespace Spire.Doc
         public ParagraphCollection Paragraphs => Body.Paragraphs;
         public HeadersFooters HeadersFooters => new HeadersFooters(this);
 
+        /// <summary>How the section starts; every section is written to start on a new page.</summary>
+        public SectionBreakType BreakCode { get; set; } = SectionBreakType.NewPage;
+
         /// <summary>The section's page settings as read (w:sectPr without its header/footer references).</summary>
         internal string SectPrXml { get; set; }
 
