@@ -1101,7 +1101,7 @@ namespace ELTERIA.Interop
 				// A mono-phase coil is described by inlet and outlet temperature. Otherwise the
 				// tubes side is described by an evaporating or condensing temperature, with 5 of
 				// subcooling and 5 of superheating.
-				if (inferredHeType.IsMonoPhaseCoil)
+				if (inferredHeType != null && inferredHeType.IsMonoPhaseCoil)
 				{
 					inputs.TubesFirstInputType = Models.InputType.InletTemp;
 					inputs.TubesSecondInputType = Models.InputType.OutletTemp;
@@ -1117,9 +1117,9 @@ namespace ELTERIA.Interop
 				// coil it becomes the condensing temperature. For a bi-phase coil it becomes the
 				// evaporating temperature and the condensing temperature is fixed at 45. Any other
 				// coil keeps it as the tubes inlet temperature.
-				if (inferredHeType.IsCondensingCoil)
+				if (inferredHeType != null && inferredHeType.IsCondensingCoil)
 					inputs.TubesCondensingTemperature = wizardInputs.TubesInletTemp;
-				else if (inferredHeType.IsBiPhaseCoil)
+				else if (inferredHeType != null && inferredHeType.IsBiPhaseCoil)
 				{
 					inputs.TubesEvaporatingTemperature = wizardInputs.TubesInletTemp;
 					inputs.TubesCondensingTemperature = 45;
