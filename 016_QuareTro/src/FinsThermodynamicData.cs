@@ -482,7 +482,7 @@ namespace QuareTro
             temperatureTolerance = Utils.ConvertTo<double>(reader["FinsTemperatureTolerance"]);
             capacityCurrent = Utils.ConvertTo<double>(reader["OutputFinsCapacity"]);
             capacitySensibleCurrent = Utils.ConvertTo<double>(reader["OutputFinsCapacitySensible"]);
-            outletTempDesign = Utils.ConvertTo<double>(reader["OutputFinsOutletTemp"]);
+            double outletTempSaved = Utils.ConvertTo<double>(reader["OutputFinsOutletTemp"]);
             rHOutCurrent = Utils.ConvertTo<double>(reader["OutputFinsOutletHumidity"]);
             xOutCurrent = Utils.ConvertTo<double>(reader["OutputFinsXOutCurrent"]);
             pressureDrop = Utils.ConvertTo<double>(reader["OutputFinsPressureDrop"]);
@@ -499,7 +499,7 @@ namespace QuareTro
                 // Outlet temperature and condensate are copied to current for non-recovery records
                 // only. This mirrors ToKeyValuePairs, which writes current values for those
                 // records.
-                outletTempCurrent = outletTempDesign;
+                outletTempCurrent = outletTempSaved;
                 condensateCurrent = condensateDesign;
             }
             // The flow is marked as converged whenever a design capacity not within 1E-2 of zero
@@ -845,7 +845,7 @@ namespace QuareTro
                     convWorkPres = pressure * 0.1333224;
                     break;
                 case AirPressureUnit.mmH2O:
-                    convWorkPres = pressure * 9.806;
+                    convWorkPres = pressure * 0.009806;
                     break;
                 case AirPressureUnit.mtslm:
                     // The input is treated as an altitude, and pressure decays exponentially from
