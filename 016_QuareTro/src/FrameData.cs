@@ -836,7 +836,7 @@ namespace QuareTro
             {
                 var tubeArea = (Math.Pow(
                     (Plates.HasCollar ? geometry.ConfettiODForFrame : tube.ODAfterExpansion) / 2, 2) * Math.PI) * // tube area (aka hole area)
-                    Plates.Thickness * rowsCount * tubesPerRowCount;
+                    GetBringBackFin(finsData, tube).Thickness * rowsCount * tubesPerRowCount;
 
                 // Piece count as in the gross weight. Holes are subtracted per piece before
                 // multiplying.
@@ -903,9 +903,9 @@ namespace QuareTro
 
         public decimal GetShoulderCost(StockBend bend, Dimension framesize, Dimension finnedDimensions, double folderLength, double counterFolderLength)
         {
-            if (Plates != null && bend != null)
+            if (Shoulders != null && bend != null)
             {
-                return (decimal)GetShoulderGrossWeight(bend, framesize, finnedDimensions, folderLength, counterFolderLength) * Plates.Cost!.Value;
+                return (decimal)GetShoulderGrossWeight(bend, framesize, finnedDimensions, folderLength, counterFolderLength) * Shoulders.Cost!.Value;
             }
             return 0.0m;
         }
