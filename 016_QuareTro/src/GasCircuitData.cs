@@ -93,14 +93,15 @@ namespace QuareTro
             this.FedCircuitsCount = 0;
             this.CapillarsLength = capillarsLength;
 
+            // The project date is set before the search, because FilterDistributors reads it
+            // during the search below.
+            this.projectDate = prjDate;
+
             // FedCircuitsCount was set to zero just above, so the first distributor search asks
             // for zero capillar holes and never takes the two-distributor branch.
             var (d1, d2) = this.FindDistributorsPair(normsData, operatingConditions, this.Capillar?.OD ?? 0.0, this.FedCircuitsCount);
             this.Distributor1 = d1;
             this.Distributor2 = d2;
-            // The project date is set last, but FilterDistributors reads it during the search
-            // above, so the search there runs with DateTime.MinValue.
-            this.projectDate = prjDate;
         }
 
         /// <summary>
@@ -182,9 +183,12 @@ namespace QuareTro
         public IEnumerable<StockItem> GetStockItems()
         {
             yield return this.Capillar;
-            // Distributor1.Item is returned even when it is empty, so the sequence can contain
-            // null.
-            yield return this.Distributor1.Item;
+            // Distributor1.Item is returned only when it holds an item.
+            if (this.Distributor1.HasItem)
+            {
+                yield return this.Distributor1.Item;
+            }
+
             if (this.Distributor2.HasItem)
             {
                 yield return this.Distributor2.Item;
@@ -207,9 +211,9 @@ namespace QuareTro
                 this.Capillar = (StockCapillar)this.Capillar.Replacement;
             }
 
-            var distributor1 = this.Distributor1.Item;
-            // Unlike Distributor2, this assumes Distributor1 always holds an item.
-            if (distributor1.IsDeprecated && distributor1.DeprecationDate <= prjDate && distributor1.Replacement is not null)
+            var distributor1 = this.Distributor1.HasItem ? this.Distributor1.Item : null;
+            // Like Distributor2, a missing item is mapped to null and the check skips it.
+            if ((distributor1?.IsDeprecated ?? false) && distributor1.DeprecationDate <= prjDate && distributor1.Replacement is not null)
             {
                 yield return (distributor1, distributor1.Replacement);
                 // The replacement is looked up with no norms or operating conditions, so only the
@@ -329,8 +333,8 @@ namespace QuareTro
             var promo2 = this.Distributor2.Item;
             return this.DistributorsCount switch
             {
-                1 => promo1.Cost!.Value * (decimal)promo1.Waste,
-                2 => (promo1.Cost!.Value * (decimal)promo1.Waste) + (promo2.Cost!.Value * (decimal)promo2.Waste),
+                1 => promo1.Cost!.Value * (1m + (decimal)promo1.Waste),
+                2 => (promo1.Cost!.Value * (1m + (decimal)promo1.Waste)) + (promo2.Cost!.Value * (1m + (decimal)promo2.Waste)),
                 _ => 0.0m
             };
         }
@@ -435,10 +439,9 @@ namespace QuareTro
                     // Integer division puts the odd circuit on the first distributor: for 7 holes,
                     // halfCount is 3, so the second gets 3 and the first gets the rest.
                     var halfCount = capillarHolesCount / 2;
-                    // The first share is taken from FedCircuitsCount, not from capillarHolesCount,
-                    // so the two shares add up to capillarHolesCount only when both values are
-                    // equal.
-                    var fed1 = this.FedCircuitsCount - halfCount;
+                    // The first share is taken from capillarHolesCount, so the two shares add up
+                    // to capillarHolesCount.
+                    var fed1 = capillarHolesCount - halfCount;
                     var fed2 = halfCount;
                     var src1 = this.FilterDistributors(normsData, operatingConditions, od, fed1).FirstOrDefault();
                     var src2 = this.FilterDistributors(normsData, operatingConditions, od, fed2).FirstOrDefault();
