@@ -505,9 +505,8 @@ namespace QuareTro
             source = usability == null ? source : usability == MetalSheetUsabilities.NONE ? Enumerable.Empty<StockMetalSheet>() : source.Where(v => v.Usability.HasFlag(usability));
 
             // Norms are checked only for sheets requested as cover-box usable for a ResistorsBox;
-            // other sheets skip the norm check. This line reads usability.Value, so it relies on
-            // usability being set whenever normsData is given.
-            source = normsData == null || !usability.Value.HasFlag(MetalSheetUsabilities.CoverBoxUsable) || coverBoxType != CoverBoxType.ResistorsBox ? source : source.Where(v => v.HasMatchingNorm(normsData));
+            // other sheets skip the norm check. A null usability also skips the norm check.
+            source = normsData == null || usability == null || !usability.Value.HasFlag(MetalSheetUsabilities.CoverBoxUsable) || coverBoxType != CoverBoxType.ResistorsBox ? source : source.Where(v => v.HasMatchingNorm(normsData));
 
             // Passing PositiveInfinity as the pressure limit means sheets are checked on
             // temperature only.
