@@ -215,8 +215,8 @@ namespace QuareTro
                 refHe.ComputeCost();
 
                 // Relative drift of at least 5%, e.g. 1050 locked against 1000 reference gives
-                // 0.05 and warns; a zero reference cost would throw on division.
-                if (Math.Abs(1.0m - he.TotalCost / refHe.TotalCost) >= 0.05m)
+                // 0.05 and warns; a zero reference cost skips the comparison.
+                if (refHe.TotalCost != 0.0m && Math.Abs(1.0m - he.TotalCost / refHe.TotalCost) >= 0.05m)
                 {
                     // A price update after the first version was created explains the drift, so a
                     // different message is used than for a plain excess.
