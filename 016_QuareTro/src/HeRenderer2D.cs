@@ -711,13 +711,13 @@ namespace QuareTro
         public HeRenderer2D() : this(default, null) { }
 
         /// <summary>
-        /// File.OpenWrite does not truncate an existing file. PNG ignores the quality value.
+        /// File.Create truncates an existing file. PNG ignores the quality value.
         /// </summary>
         public void SaveToFile(string filePath)
         {
             using (SKImage image = surface.Snapshot())
             using (SKData data = image.Encode(SKEncodedImageFormat.Png, PNG_ENCODE_QUALITY))
-            using (FileStream stream = File.OpenWrite(filePath))
+            using (FileStream stream = File.Create(filePath))
                 data.SaveTo(stream);
         }
 
