@@ -690,7 +690,7 @@ namespace QuareTro
 
 				if (he.Type.IsReversibleCoil)
 				{
-					if (he.ReversibleWorkingPoint.TubesVaporVelocity < 4)
+					if (he.ReversibleWorkingPoint.TubesVaporVelocity > he.ThermodynamicData.TubesSide.Fluid.MaxTubeVaporVelocityCond)
 					{
 						outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Warning, "CondLiquidVelocityOutOfRange",
 							heIdentifierGetter?.Invoke(), he.ThermodynamicData.TubesSide.Fluid.MaxTubeVaporVelocityCond));
