@@ -199,7 +199,9 @@ namespace QuareTro
                 var heInputs = ToHeatExchangerInputs();
                 // The optimizer works on a detached input snapshot; results are copied back only
                 // on success, so a failure leaves the previous results in place.
+                token.ThrowIfCancellationRequested();
                 var result = OptimizerFactory.Create(Project, heInputs, optimizationType).Optimize(false);
+                token.ThrowIfCancellationRequested();
                 CopySolverResultsFrom(result);
                 CalculationStatus = CalculationStatus.Completed;
             }
@@ -228,7 +230,7 @@ namespace QuareTro
 
                 // Points of type RevMode are skipped here and keep whatever results they already
                 // have.
-                foreach (var wp in AdditionalWorkingPoints.Where(v => v.Type != WorkingPointType.RevMode))
+                foreach (var wp in AdditionalWorkingPoints.Where(v => v.Type != WorkingPointType.RevMode).ToList())
                 {
                     // Each point is a rating run on the fixed geometry: headers, gas circuits and
                     // fin pitch are locked and the surface safety margin is zeroed, so the solver
@@ -293,10 +295,10 @@ namespace QuareTro
                     }
                     catch (Exception ex)
                     {
-                        // A failing point is removed from the copy's list. Only a Custom point
+                        // A failing point is removed from this list. Only a Custom point
                         // aborts the whole run with a user-facing exception; generated points are
                         // dropped silently.
-                        workingCopy.AdditionalWorkingPoints.Remove(wp);
+                        AdditionalWorkingPoints.Remove(wp);
                         if (wp.Type == WorkingPointType.Custom)
                             throw new WorkingPointNotComputableException(ex.Message);
                         continue;
