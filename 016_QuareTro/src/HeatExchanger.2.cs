@@ -21,7 +21,7 @@ namespace QuareTro
                     &&
                     (FrameData.Plates == null || FrameData.Plates.MaterialGroup == MaterialGroupType.Stainless_Steel)
                     &&
-                    (DropEliminatorData.Frame == null || DropEliminatorData.Type != DropEliminatorType.Without || DropEliminatorData.Frame.MaterialGroup == MaterialGroupType.Stainless_Steel)
+                    (DropEliminatorData.Frame == null || DropEliminatorData.Type == DropEliminatorType.Without || DropEliminatorData.Frame.MaterialGroup == MaterialGroupType.Stainless_Steel)
                     &&
                     (FrameData.CoverBox == null || FrameData.CoverBox.MaterialGroup == MaterialGroupType.Stainless_Steel)
                     &&
