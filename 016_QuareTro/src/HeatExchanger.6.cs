@@ -474,9 +474,8 @@ namespace QuareTro {
                 if (firstInputIsEvapCondPress) {
                     constSat = tubesSide.CondensingPressure;
                 } else {
-                    // The condensing temperature is converted through this fixed fluid, whatever
-                    // the tube-side fluid is.
-                    var fluid = (BiphaseInternalFluid)Renneren.InternalFluids.Get(InternalFluidType.R744, 0, null);
+                    // The condensing temperature is converted through the tube-side fluid.
+                    var fluid = (BiphaseInternalFluid)Renneren.InternalFluids.Get(tubesSide.Fluid.Id, 0, tubesSide.UserDefinedFluidProperties);
 
                     constSat = fluid.GetVaporSatPressure(tubesSide.CondensingTemperature) / 1e5;
                 }
