@@ -284,8 +284,8 @@ namespace QuareTro
 
             // The header with the largest PED DN supplies the header volume used for
             // classification.
-            var maxMaker = this.HeadersData.OrderByDescending(v => v.Header.DN_PED).First();
-            maxHeaderVolume = maxMaker.GetHeaderInnerVolume();
+            var maxMaker = this.HeadersData.Where(v => v.Header != null).OrderByDescending(v => v.Header.DN_PED).FirstOrDefault();
+            maxHeaderVolume = maxMaker?.GetHeaderInnerVolume() ?? 0;
 
             if (Type.HasDistributors)
             {
