@@ -469,8 +469,8 @@ namespace QuareTro
                 {
                     var hdr = TubesData.FilterHeaders(Type, NormsData, OperatingConditions, res.HeaderInlets.Material, null, CircuitsCount, res.HeaderInlets.OD, res.HeaderInlets.Thickness).First();
                     var cap = hdr.Item.SupportedCaps.FirstOrDefault();
-                    inletHdrData.Norm = inletHdrData.Header.Norms.FirstOrDefault();
                     inletHdrData.Header = hdr.Item;
+                    inletHdrData.Norm = inletHdrData.Header.Norms.FirstOrDefault();
                     inletHdrData.BottomCap = cap;
                     inletHdrData.TopCap = cap;
 
@@ -493,8 +493,8 @@ namespace QuareTro
                     {
                         var hdr = TubesData.FilterHeaders(Type, NormsData, OperatingConditions, res.HeaderOutlets.Material, null, CircuitsCount, res.HeaderOutlets.OD, res.HeaderOutlets.Thickness).First();
                         var cap = hdr.Item.SupportedCaps.FirstOrDefault();
-                        outletHdrData.Norm = outletHdrData.Header.Norms.FirstOrDefault();
                         outletHdrData.Header = hdr.Item;
+                        outletHdrData.Norm = outletHdrData.Header.Norms.FirstOrDefault();
                         outletHdrData.BottomCap = cap;
                         outletHdrData.TopCap = cap;
 
