@@ -224,10 +224,13 @@ namespace QuareTro
             heatExchangerInputs.TubesMaxPressureDrop = this.ThermodynamicData.TubesSide.MaxPressureDrop;
             heatExchangerInputs.TubesFouling = this.ThermodynamicData.TubesSide.Fouling;
             heatExchangerInputs.TubesMixtureConcentration = this.ThermodynamicData.TubesSide.MixtureConcentration;
-            heatExchangerInputs.TubesCondensingPressure = this.ThermodynamicData.TubesSide.CondensingPressure;
-            heatExchangerInputs.TubesCondensingTemperature = this.ThermodynamicData.TubesSide.CondensingTemperature;
-            heatExchangerInputs.TubesEvaporatingPressure = this.ThermodynamicData.TubesSide.EvaporatingPressure;
-            heatExchangerInputs.TubesEvaporatingTemperature = this.ThermodynamicData.TubesSide.EvaporatingTemperature;
+            if (!this.Type.IsBiPhaseCoil)
+            {
+                heatExchangerInputs.TubesCondensingPressure = this.ThermodynamicData.TubesSide.CondensingPressure;
+                heatExchangerInputs.TubesCondensingTemperature = this.ThermodynamicData.TubesSide.CondensingTemperature;
+                heatExchangerInputs.TubesEvaporatingPressure = this.ThermodynamicData.TubesSide.EvaporatingPressure;
+                heatExchangerInputs.TubesEvaporatingTemperature = this.ThermodynamicData.TubesSide.EvaporatingTemperature;
+            }
             heatExchangerInputs.TubesSubcooling = this.ThermodynamicData.TubesSide.Subcooling;
             heatExchangerInputs.TubesSuperheating = this.ThermodynamicData.TubesSide.Superheating;
             heatExchangerInputs.UserDefinedFluidSign = this.ThermodynamicData.TubesSide.UserDefinedFluidProperties.Sign;
