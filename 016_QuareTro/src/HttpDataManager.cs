@@ -223,7 +223,7 @@ namespace QuareTro
             var response = this.Post<object, JsonDataResponse>("ELTERIA/LoadLooseItemsInfo", new { });
             JObject looseItems = JObject.Parse(response.Data);
             // A missing or null "Rows" token yields an empty list instead of a null sequence.
-            return ReadLooseItemsInfo(((JArray)looseItems["Rows"]).ToObject<IEnumerable<IDictionary<string, object>>>() ?? Array.Empty<IDictionary<string, object>>());
+            return ReadLooseItemsInfo((looseItems["Rows"] as JArray)?.ToObject<IEnumerable<IDictionary<string, object>>>() ?? Array.Empty<IDictionary<string, object>>());
         }
 
         public override ProjectType GetHeProjectType(
