@@ -80,8 +80,7 @@ namespace QuareTro
             }
 
             // Each non-empty branch appends a trailing separator, and the length is cut by one to
-            // drop it. If no En, Asme, AsmePed or Std flag is set, the first cut removes nothing
-            // that was appended.
+            // drop it. If no En, Asme, AsmePed or Std flag is set, there is nothing to cut.
             if (theNorms.Count > 0)
             {
                 Norms = theNorms;
@@ -99,7 +98,8 @@ namespace QuareTro
                 if (designCodes.HasFlag(DesignCode.Std))
                     normsSign.Append("Std").Append('/');
 
-                normsSign.Length--;
+                if (normsSign.Length > 0)
+                    normsSign.Length--;
                 normsSign.Append(" | ");
 
                 // Welding norms are listed once each, comma-separated, after the design-code part,
