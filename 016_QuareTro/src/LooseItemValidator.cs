@@ -47,15 +47,15 @@ namespace QuareTro
                 if (li.UnitPrice == 0.0m)
                     outcomes?.Add(new ValidationOutcome(ValidationOutcomeCode.Warning, "UnitPriceZeroWarning", li.OrderLineId.ToString()));
                 // Compares against local time, so a date earlier today already raises the warning.
-                // Unlike the lines above, this Add has no null guard.
+                // Like the lines above, this Add is null guarded.
                 if (li.DeliveryDate != null && li.DeliveryDate < DateTime.Now)
-                    outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Warning, "InvalidDeliveryDate", li.OrderLineId.ToString()));
+                    outcomes?.Add(new ValidationOutcome(ValidationOutcomeCode.Warning, "InvalidDeliveryDate", li.OrderLineId.ToString()));
             }
             #endregion
 
             // Reads the whole collection, so errors added by earlier validators also make this
             // return false.
-            return outcomes.All(v => v.Outcome != ValidationOutcomeCode.Error);
+            return outcomes?.All(v => v.Outcome != ValidationOutcomeCode.Error) ?? (li.IsUploaded || li.Quantity > 0);
         }
     }
 }
