@@ -76,6 +76,8 @@ namespace QuareTro
 
             if (this.Position == original.Position && this.SubPosition == original.SubPosition && this.GroupRowsCount == original.GroupRowsCount && this.SectionsCount == original.SectionsCount)
             {
+                if (this.Children.Count != original.Children.Count)
+                    return true;
                 // Zip stops at the end of the shorter sequence, so only paired entries are
                 // compared.
                 foreach (var item in thisFirstVersionIdsOrdered.Zip(originalFirstVersionIdsOrdered, (thisFirstGuid, originalFirstGuid) => new { thisFirstGuid, originalFirstGuid }))
@@ -214,7 +216,7 @@ namespace QuareTro
     [Serializable]
     public sealed class UserData
     {
-        private static readonly Regex MAIL_REGEX = new Regex("^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,3})+)$");
+        private static readonly Regex MAIL_REGEX = new Regex("^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,})+)$");
         public string SoftwareName { get; set; }
 
         public Version SoftwareVersion { get; set; }
