@@ -97,8 +97,10 @@ namespace QuareTro
             }
             else if (TubesTherm.FirstInputType == InputType.OutletTemp)
             {
-                InternalInletTempMin = ThermoUtilities.GetTubesInletTempFromCapacityMono(powerToExchange_toCalculateMaxMass, TubesTherm.MassFlowRate / 3600, TubesTherm.OutletTempDesign, InternalSpecificHeat) * 0.9;          
-                InternalInletTempMax = ThermoUtilities.GetTubesInletTempFromCapacityMono(powerToExchange_toCalculateMinMass, TubesTherm.MassFlowRate / 3600, TubesTherm.OutletTempDesign, InternalSpecificHeat) * 1.1;
+                double inletTempFromMaxPower = ThermoUtilities.GetTubesInletTempFromCapacityMono(powerToExchange_toCalculateMaxMass, TubesTherm.MassFlowRate / 3600, TubesTherm.OutletTempDesign, InternalSpecificHeat);
+                double inletTempFromMinPower = ThermoUtilities.GetTubesInletTempFromCapacityMono(powerToExchange_toCalculateMinMass, TubesTherm.MassFlowRate / 3600, TubesTherm.OutletTempDesign, InternalSpecificHeat);
+                InternalInletTempMin = inletTempFromMaxPower - Math.Abs(inletTempFromMaxPower) * 0.1;          
+                InternalInletTempMax = inletTempFromMinPower + Math.Abs(inletTempFromMinPower) * 0.1;
             }
 
             else
