@@ -367,11 +367,11 @@ namespace QuareTro
 
         /// <summary>
         /// Picks the connection whose OD and thickness equal the header's; yields null when none
-        /// matches. It always searches the inlet header's supported list, including for the outlet.
+        /// matches. It searches the supported list of the given header.
         /// </summary>
         private JointedItem<StockPipe> SetConnection(StockPipe header)
         {
-            return InletHeader.Header.SupportedConnections.Where(v => v.Item.OD == header.OD && v.Item.Thickness == header.Thickness).FirstOrDefault();
+            return header.SupportedConnections.Where(v => v.Item.OD == header.OD && v.Item.Thickness == header.Thickness).FirstOrDefault();
         }
 
         protected override void CheckManualDiameter(bool throwOnTooSmallHeader)
@@ -389,9 +389,9 @@ namespace QuareTro
                     InletHeader.Header.MaterialType, 1, TubesTherm.MassFlowRate / TubesTherm.MonophaseLiquidDensity, TubesTherm.Fluid.SpecificGravity,
                     false, out double minHeaderID, out int numCircuitsRequired);
                 var numMin = Math.Min(InletHeadersCount, OutletHeadersCount);
-                // Fails when no size fits, when fewer circuits are required than the smaller
+                // Fails when no size fits, when more circuits are required than the smaller
                 // header count, or when either header bore is below the minimum.
-                if (throwOnTooSmallHeader && (!success || numCircuitsRequired < numMin || InletHeader.Header.OD - 2.0d * InletHeader.Header.Thickness < minHeaderID
+                if (throwOnTooSmallHeader && (!success || numCircuitsRequired > numMin || InletHeader.Header.OD - 2.0d * InletHeader.Header.Thickness < minHeaderID
                     || OutletHeader.Header.OD - 2.0d * OutletHeader.Header.Thickness < minHeaderID))
                 {
                     // A given flow rate reports a validation outcome with the error; other inputs
