@@ -41,12 +41,12 @@ namespace QuareTro
         public DesignCode DesignCode
         {
             get => designCode;
-            // IsEn also depends on DesignCode, but only DesignCode itself is re-notified here, so
-            // views bound to IsEn are refreshed only when GoverningLaws changes.
+            // IsEn also depends on DesignCode, so bound views are told to re-read it whenever
+            // DesignCode changes.
             set
             {
                 SetField(ref designCode, value);
-                Notify(nameof(DesignCode));
+                Notify(nameof(IsEn));
             }
         }
         public PedApplication PedApplication
