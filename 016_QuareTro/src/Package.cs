@@ -202,6 +202,13 @@ public sealed class Package
             return false;
         }
         
+        // A package with no items cannot be sized.
+        if (this.items.Count == 0)
+        {
+            outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Error, "ErrorNoItems", this.PackingType.ToString()));
+            return false;
+        }
+
         // The dimension helpers below read packingMap, so they must run after Organize.
         this.ItemsWeight = this.items.Sum((ItemToPack v) => v.Weight);
         var maxPkgLength = this.GetMaxLength();
