@@ -573,7 +573,9 @@ namespace QuareTro
                 await task;
                 // A cancel request sets this instance's status while the copy is still running, so
                 // both the status and the token are checked before results are adopted.
-                if (CalculationStatus != CalculationStatus.Canceled && !token.IsCancellationRequested)
+                if (CalculationStatus != CalculationStatus.Canceled &&
+                    CalculationStatus != CalculationStatus.RunningPhase1Canceled &&
+                    !token.IsCancellationRequested)
                 {
                     if (workingCopy.CalculationStatus == CalculationStatus.Completed)
                     {
@@ -606,7 +608,9 @@ namespace QuareTro
             }
             finally
             {
-                if (CalculationStatus != CalculationStatus.Canceled && !token.IsCancellationRequested)
+                if (CalculationStatus != CalculationStatus.Canceled &&
+                    CalculationStatus != CalculationStatus.RunningPhase2Canceled &&
+                    !token.IsCancellationRequested)
                 {
                     if (workingCopy.CalculationStatus == CalculationStatus.Completed)
                     {
@@ -1159,9 +1163,9 @@ namespace QuareTro
                     modified |= RootSuppliesCount != original.RootSuppliesCount;
                     modified |= RootExhaustsCount != original.RootExhaustsCount;
 
-                    // These operators compare set references, not their contents.
-                    modified |= supplyPositionCounter != original.supplyPositionCounter;
-                    modified |= exhaustPositionCounter != original.exhaustPositionCounter;
+                    // These sets are compared by their contents.
+                    modified |= !supplyPositionCounter.SetEquals(original.supplyPositionCounter);
+                    modified |= !exhaustPositionCounter.SetEquals(original.exhaustPositionCounter);
 
                     modified |= (NeedsHighEffCircuitation != original.NeedsHighEffCircuitation);
                     // As exception, some double properties are compared with a certain degree of tollerance.
