@@ -1339,7 +1339,7 @@ namespace QuareTro
                     }
                     heClone.ComputeSign(); heClone.DimensioningType = other.DimensioningType;
                     heClone.IsManualHeadersSelection = other.IsManualHeadersSelection;
-                    heSequential.Add(heClone);
+                    heSequential.Add(heClone.Clone());
                     remainingRows -= rows; heClone.ThermodynamicData.FinsSide.InletTemp = heClone.ThermodynamicData.FinsSide.OutletTempCurrent;
                     heClone.ThermodynamicData.FinsSide.InletHumidity = heClone.ThermodynamicData.FinsSide.RHOutCurrent;
                     tubesOutTemp = heClone.ThermodynamicData.TubesSide.InletTemp;
