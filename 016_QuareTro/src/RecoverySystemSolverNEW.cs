@@ -868,10 +868,11 @@ namespace QuareTro
                     he = heForEff.Clone();
                     if (!OptimizationCylceCircs(nr, heForEff, false, heCount, nr == 1))
                     {
-                        heForEff = he;
+                        OptimizationCylceCircs(nr + 1, heForEff, false, heCount, false);
                         return true;
                     }
                 }
+                return true;
             }
             return false;
         }
@@ -1581,8 +1582,8 @@ namespace QuareTro
                     tryHE.DimensioningType = other.DimensioningType;
                     tryHE.IsManualHeadersSelection = other.IsManualHeadersSelection;
 
-                    // The same tryHE instance is added for every section.
-                    heList.Add(tryHE);
+                    // A copy of tryHE is added for every section.
+                    heList.Add(tryHE.Clone());
                     rowsLeft -= rows;
                     tryHE.ThermodynamicData.FinsSide.InletTemp = tryHE.ThermodynamicData.FinsSide.OutletTempCurrent;
                     tryHE.ThermodynamicData.FinsSide.InletHumidity = tryHE.ThermodynamicData.FinsSide.RHOutCurrent;
