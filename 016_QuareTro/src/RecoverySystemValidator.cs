@@ -245,9 +245,9 @@ namespace QuareTro
                     foreach (IEnumerable<WorkingPoint> exhWPwgroup in exhWPs)
                     {
                         // FirstOrDefault on a reference type gives null when an exhaust root has
-                        // no point with this GroupId, and the property reads below would then
-                        // throw.
+                        // no point with this GroupId; such an exhaust root is skipped.
                         var wpRefEx = exhWPwgroup.FirstOrDefault(w => w.GroupId == wpRefSu.GroupId);
+                        if (wpRefEx == null) { continue; }
 
                         // checks also for suspect airs temperatures not considering WP commons (Cooling/Heating) and inconsistency between suWPs and exWPs
                         if (wpRefSu.Type == WorkingPointType.Custom && Utils.AreSimilar(wpRefEx.InletTemperature, wpRefSu.InletTemperature, 3.0, true, true))
