@@ -198,7 +198,7 @@ namespace QuareTro
                                  IDictionary<Guid, Image> recSys2DPreviews,
                                  IDictionary<Guid, Image> he2DPreviews,
                                  IDictionary<Guid, Image> tempGraphs)
-            => GenerateReport(pd, culture, texts, selectedRecoverySystem, isDetailedReportExport, isGeneratePackingList, isPrintDrawings, recSys2DPreviews, he2DPreviews, tempGraphs).Print(printerName);
+            => GenerateReport(pd, culture, texts, selectedRecoverySystem, isDetailedReportExport, isGeneratePackingList, isPrintDrawings, recSys2DPreviews, he2DPreviews, tempGraphs)?.Print(printerName);
 
         /// <summary>
         /// Project-wide counterpart of PrintAsync. The returned Task completes after the whole
@@ -277,6 +277,10 @@ namespace QuareTro
         /// </summary>
         private static void SaveOrPreview(DocumentInspector doc, string path, ReportExportMode exportMode)
         {
+            if (doc == null)
+            {
+                return;
+            }
             if (exportMode != ReportExportMode.Preview)
             {
                 doc.SaveAs(path, exportMode);
@@ -434,13 +438,16 @@ namespace QuareTro
             }
 
             // The first generated document becomes the container, and the rest are appended to it
-            // in order. With nothing generated, doc is null and Concat is skipped.
-            // ReplaceCompanyLogo then receives null and would fail if a logo path is configured.
+            // in order. With nothing generated, doc is null, Concat and the logo step are skipped,
+            // and null is returned.
             var doc = resDocs.FirstOrDefault();
 
             doc?.Concat(resDocs.Skip(1));
 
-            ReplaceCompanyLogo(doc, texts);
+            if (doc != null)
+            {
+                ReplaceCompanyLogo(doc, texts);
+            }
 
             return doc;
         }
