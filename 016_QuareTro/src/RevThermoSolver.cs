@@ -87,6 +87,7 @@ namespace QuareTro
 
                 // Condenser follows the evaporator's new circuit count; rows are then realigned.
                 // Circuit counts are not re-checked after this.
+                HeatExchangerCond.IsManualCircuitsCount = true;
                 HeatExchangerCond.CircuitsCount = HeatExchangerEvap.CircuitsCount;
                 ThermoSolverFactory.Create(HeatExchangerCond).Solve();
 
