@@ -421,7 +421,10 @@ namespace QuareTro
                         throw new HeatExchangerException("InvalidTubesMaterial");
 
                     //Frame Material
-                    if (Enum.TryParse(framesMatStr, true, out MaterialType frames_headersMatType)
+                    // The aliases the frames map sends to ALMG win over the enum names, so "ALUM"
+                    // gives ALMG; other names are tried as enum names first, then through the map.
+                    if ((FRAMES_MAT_MAP.TryGetValue(framesMatStr, out MaterialType frames_headersMatType) && frames_headersMatType == MaterialType.ALMG)
+                        || Enum.TryParse(framesMatStr, true, out frames_headersMatType)
                         || FRAMES_MAT_MAP.TryGetValue(framesMatStr, out frames_headersMatType))
                         heatExchangerInputs.FrameMaterialType = frames_headersMatType;
                     else
