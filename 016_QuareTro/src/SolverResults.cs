@@ -126,8 +126,12 @@ namespace QuareTro
             CircuitsCount = other.CircuitsCount;
             HeaderInlets = other.HeaderInlets;
             HeaderOutlets = other.HeaderOutlets;
-            // InletsCount, OutletsCount, GasCircuitsCount and the three capillary values are not
-            // copied, so they keep their defaults in the new instance.
+            InletsCount = other.InletsCount;
+            OutletsCount = other.OutletsCount;
+            GasCircuitsCount = other.GasCircuitsCount;
+            CapillarsOD = other.CapillarsOD;
+            CapillarsThk = other.CapillarsThk;
+            CapillarsLength = other.CapillarsLength;
             Distributors = other.Distributors;
 
             IsHighEfficiencyCircuitation = other.IsHighEfficiencyCircuitation;
@@ -141,8 +145,8 @@ namespace QuareTro
         public WorkingPoint ReversibleWP { get; set; }
 
         /// <summary>
-        /// A copy is not always equal to its source: Equals compares GasCircuitsCount and the
-        /// capillary values, which the copy constructor skips. ReversibleWP, the header and
+        /// A copy is not always equal to its source: the copy constructor gives ReversibleWP a new
+        /// instance. ReversibleWP, the header and
         /// distributor values are compared with ==, so separately built working points can differ
         /// here even with the same content. The doubles use AreSimilar, except FinnedLength, which
         /// must match exactly.
