@@ -40,8 +40,8 @@ namespace QuareTro
             OD = reader["OD"].ConvertTo<double>();
             SchThk = reader["SchThk"].ConvertTo<double>();
             const double ratio = 1_000_000.0;
-            // The radius uses half the schedule thickness taken off the OD, not the full wall.
-            var radius = (OD - SchThk) / 2.0;
+            // The radius takes the full schedule thickness off each side of the OD.
+            var radius = (OD - 2.0 * SchThk) / 2.0;
             var coneHeight = Height - CylHeight;
             var cylinder = radius * radius * Math.PI * CylHeight;
             // The domed end is taken as half of an ellipsoid of height coneHeight, 2/3·π·r²·h;
