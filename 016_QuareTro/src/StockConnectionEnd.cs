@@ -140,8 +140,8 @@ namespace QuareTro
                 SupportedCounterFlanges = new HashSet<StockConnectionEnd>(connEnds.Values.Where(v => v.PN == PN &&
                                                                      v.OD == OD &&
                                                                      (v.Group == ConnectionEndGroup.Flanges || v.Group == ConnectionEndGroup.Valves)
-                                                                     && (v.Type == ConnectionEndType.FF || v.Norms.FirstOrDefault() == flangeNorm &&
-                                                                     v.MaxTemp >= MaxTemp && v.MinTemp <= MinTemp && v.MaxPressure >= MaxPressure)));
+                                                                     && (v.Type == ConnectionEndType.FF || v.Norms.FirstOrDefault() == flangeNorm) &&
+                                                                     v.MaxTemp >= MaxTemp && v.MinTemp <= MinTemp && v.MaxPressure >= MaxPressure));
             }
         }
 
