@@ -370,6 +370,9 @@ namespace QuareTro
 
 					if (e is System.InvalidOperationException)
 						throw;
+
+					if (isCircuitsGiven || (i == circuitsCombinations.Count - 1))
+						throw;
 				}
 			}
 
