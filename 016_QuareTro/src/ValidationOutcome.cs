@@ -65,9 +65,9 @@ namespace QuareTro
             int p = that.Priority.CompareTo(this.Priority); // Sort by priority DESC (higher - more important - value first - such as 3 - Error, 2 - Warning and so on)
             if (p == 0)
             {
-                // A null Identifier on either side counts as equal here, so ordering falls through
+                // A null Identifier sorts before any non-null Identifier; two nulls fall through
                 // to the next keys.
-                int i = this.Identifier == null || that.Identifier == null ? 0 : this.Identifier.CompareTo(that.Identifier); // Sort by Identifier ASC (Identifier string - Aa1, 2Bb,...)
+                int i = string.Compare(this.Identifier, that.Identifier); // Sort by Identifier ASC (Identifier string - Aa1, 2Bb,...)
                 if (i == 0)
                 {
                     // Reversed operands put higher severity first, matching the Priority order.
@@ -93,7 +93,7 @@ namespace QuareTro
         public bool Equals(ValidationOutcome that)
         {
             return (Outcome, OutcomeCode, Priority, Identifier).Equals((that.Outcome, that.OutcomeCode, that.Priority, that.Identifier))
-                                    && Parameters.SequenceEqual(that.Parameters);
+                                    && (Parameters ?? Enumerable.Empty<object>()).SequenceEqual(that.Parameters ?? Enumerable.Empty<object>());
         }
 
         /// <summary>
