@@ -320,9 +320,9 @@ namespace QuareTro {
             yield return (typeof(double), "FreonPressureDropInC", LiquidTemperatureDrop);
             yield return (typeof(double), nameof(TubesVaporVelocity), TubesVaporVelocity);
             yield return (typeof(double), nameof(TubesLiquidVelocity), TubesLiquidVelocity);
-            yield return (typeof(int), "TubesLiquidInputType", LiquidInputType);
-            yield return (typeof(int), "TubesLiquidFlowRateUnit", LiquidFlowRateUnit);
-            yield return (typeof(int), nameof(DryAirFlowRate), DryAirFlowRate);
+            yield return (typeof(int), nameof(LiquidInputType), LiquidInputType);
+            yield return (typeof(int), nameof(LiquidFlowRateUnit), LiquidFlowRateUnit);
+            yield return (typeof(double), nameof(DryAirFlowRate), DryAirFlowRate);
         }
 
         /// <summary>
