@@ -59,7 +59,7 @@ namespace QuareTro
         /// <summary>
         /// Equivalent to XInlet == 0 when XAir is 0 or 1.
         /// </summary>
-        public bool                              IsFrontInlet            => (XAir == 0 && IsCounterflow) || (XAir == 1 && !IsCounterflow);
+        public bool                              IsFrontInlet            => (XAir == 1 && IsCounterflow) || (XAir == 0 && !IsCounterflow);
         public bool                              HasOppositeHeaders      => HeadersOrientation == WpHeadersOrientation.RightOpposite || HeadersOrientation == WpHeadersOrientation.LeftOpposite
                                                                          || HeadersOrientation == WpHeadersOrientation.RightRear || HeadersOrientation == WpHeadersOrientation.LeftRear;
 
