@@ -45,6 +45,10 @@ namespace RecuBox
         {
             //---Funzione per trovare la portata in base al DP target
 
+            // globalize mutex (multi-process)
+            GetMutex().WaitOne();
+            try
+            {
             mdlFunctions.Init();
             double DPcalc; double DiffDP;
             int i;
@@ -97,6 +101,12 @@ namespace RecuBox
 
 
             return Qinit;
+            }
+            finally
+            {
+                // globalize mutex (multi-process)
+                GetMutex().ReleaseMutex();
+            }
 
         }
 
@@ -1511,7 +1521,7 @@ namespace RecuBox
                         prezzo_s = prezzo_s * dCambio * (1d + dTrasPorto);
                         prezzo_s = prezzo_s * NumRot;
                         if (Operators.ConditionalCompareObjectNotEqual(ModInterfaccia.dataInp.ModoCalcolo, ModConst.SINGOLO, false))
-                            prezzo_s = dCambio * prezzo_s * 2d;
+                            prezzo_s = prezzo_s * 2d;
                     }
                     else
                     {
