@@ -1130,7 +1130,7 @@ namespace RecuBox
             NoMot = false;
             if (Information.IsNumeric(sDrive)) {
                 iRet = 0;
-                NoMot = false;
+                NoMot = true;
             }
             else
             {
