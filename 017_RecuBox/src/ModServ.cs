@@ -1361,6 +1361,7 @@ namespace RecuBox
                     }
                     else
                     {
+                        pAmb = ModInterfaccia.dataInp.iPmmHg;
                         // Effective-flow input is already actual flow, so it is copied unchanged.
                         dOut[j, Conversions.ToInteger(ModConst.SecondOUTQs_inlet_actual)] = qRin;
                         dOut[j, Conversions.ToInteger(ModConst.SecondOUTQe_inlet_actual)] = qEsp;
@@ -2159,8 +2160,8 @@ namespace RecuBox
         }
 
         /// <summary>
-        /// Checks each inlet state for impossible humidity at the pressure in atm. Patm = 0 makes
-        /// every check divide by zero pressure. The second-case states are checked when NoCalSecond
+        /// Checks each inlet state for impossible humidity at the pressure in atm. Patm = 0 takes
+        /// the pressure from the altitude. The second-case states are checked when NoCalSecond
         /// is 0, the opposite flag value to ControlloInput's second-case checks.
         /// </summary>
         public static bool ControlloInputAriaUmida(ref ModInterfaccia.t_inputData inp, ref string sValoError)
@@ -2170,6 +2171,8 @@ namespace RecuBox
             int ab;
 
             PatmAtm = inp.Patm / 1013.25;
+            if (inp.Patm == 0)
+                PatmAtm = Conversions.ToDouble(AltitudePressAmb(Conversions.ToInteger(ModConst.DATA_H), inp.Altitudine)) / 1013.25;
 
             ab = WetBulbRelHumidityErr(PatmAtm, inp.TempAriaRinnovoIN, inp.UmidRelRinnovoIN, ref sValoError);
             if (ab > 0)
