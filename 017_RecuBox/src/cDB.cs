@@ -375,8 +375,7 @@ namespace RecuBox
                 OleDbCommand cmd = new OleDbCommand(SQL, conn);
                 OleDbDataReader dr;
 
-                dr = cmd.ExecuteReader(); 
-
+                using (dr = cmd.ExecuteReader())
                 while (dr.Read())
                 {
                     // CopyArray keeps the existing rows while growing the outer array by one for
@@ -388,7 +387,7 @@ namespace RecuBox
                         // as many cells as the reader has columns.
                         Matrice[i] = (string[])Utils.CopyArray(Matrice[i], new string[(j + 1)]);
                         // Every field is turned into a string whatever its database type.
-                        Matrice[i][j] = Conversions.ToString(dr[j]);
+                        Matrice[i][j] = dr.IsDBNull(j) ? "" : Conversions.ToString(dr[j]);
                     }
                     i++;
                 }
