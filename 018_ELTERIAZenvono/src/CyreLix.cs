@@ -165,7 +165,7 @@ namespace ELTERIA.Zenvono
 
         internal static double fFang()
         {
-            return 1.613 * Math.Pow(Math.Pow(Math.Log(0.234 * (Common.HXDATA.e / Common.HXDATA.di)), 1.1007) - 60.525 / Math.Pow(Common.XFLD.Re, 1.1105) + 56.291 / Math.Pow(Common.XFLD.Re, 1.0712), -2.0);
+            return 1.613 * Math.Pow(Math.Log(0.234 * Math.Pow(Common.HXDATA.e / Common.HXDATA.di, 1.1007) - 60.525 / Math.Pow(Common.XFLD.Re, 1.1105) + 56.291 / Math.Pow(Common.XFLD.Re, 1.0712)), -2.0);
         }
 
         internal static double fSP()
@@ -431,7 +431,7 @@ namespace ELTERIA.Zenvono
             double ReL = Common.XFLD.G * (1.0 - Common.XFLD.q) * Common.HXDATA.di / Common.XFLD.muL;
             double PrL = Common.XFLD.muL * Common.XFLD.CpL / Common.XFLD.lamL;
             double hLO = 0.023 * Math.Pow(ReL, 0.8) * Math.Pow(PrL, 0.4) * (Common.XFLD.lamL / Common.HXDATA.di);
-            double hNB1 = 1.8 * hLO * Math.Pow(_NN, 0.8);
+            double hNB1 = 1.8 * hLO * Math.Pow(_NN, -0.8);
             double C2;
             if (_GG > 1.1E-3)
             {
@@ -458,11 +458,11 @@ namespace ELTERIA.Zenvono
             }
             else if (_NN > 0.1)
             {
-                hNB2 = hLO * C2 * Math.Pow(_GG, 0.5) * Math.Exp(2.74 * _NN - 0.1);
+                hNB2 = hLO * C2 * Math.Pow(_GG, 0.5) * Math.Exp(2.74 * Math.Pow(_NN, -0.1));
             }
             else
             {
-                hNB2 = hLO * C2 * Math.Pow(_GG, 0.5) * Math.Exp(2.74 * _NN - 0.15);
+                hNB2 = hLO * C2 * Math.Pow(_GG, 0.5) * Math.Exp(2.74 * Math.Pow(_NN, -0.15));
             }
 
             // The larger of the two estimates hNB1 and hNB2 is returned.
