@@ -228,9 +228,9 @@ namespace ELTERIA.Zenvono
 
             Rw = -D_AMMWAT.Rgas * (-D_AMMWAT.srw0G - D_AMMWAT.Dw[1] * Math.Log(Tv / D_AMMWAT.Trw0) - D_AMMWAT.Dw[2] * (Tv - D_AMMWAT.Trw0) - D_AMMWAT.Dw[3] / 2.0 * (Tv * Tv - D_AMMWAT.Trw0 * D_AMMWAT.Trw0) + Math.Log(Pa / D_AMMWAT.Prw0) + 3.0 * D_AMMWAT.Cw[2] * (-Pa * Math.Pow(Tv, -4.0) + D_AMMWAT.Prw0 * Math.Pow(D_AMMWAT.Trw0, -4.0)) + 11.0 * D_AMMWAT.Cw[3] * (-Pa * Math.Pow(Tv, -12.0) + D_AMMWAT.Prw0 * Math.Pow(D_AMMWAT.Trw0, -12.0)) + 11.0 * D_AMMWAT.Cw[4] / 3.0 * (Math.Pow(-Pa, 3.0) * Math.Pow(Tv, -12.0) + Math.Pow(D_AMMWAT.Prw0, 3.0) * Math.Pow(D_AMMWAT.Trw0, -12.0)));
 
-            // This is the ideal entropy of mixing. It is NaN at Wv=0 or 1 because 0*log(0) yields
-            // NaN in IEEE arithmetic.
-            RL = -D_AMMWAT.Rgas * ((1.0 - Wv) * Math.Log(1.0 - Wv) + Wv * Math.Log(Wv));
+            // This is the ideal entropy of mixing. Each term is taken as zero at its limit Wv=0 or
+            // 1, since 0*log(0) would yield NaN in IEEE arithmetic.
+            RL = -D_AMMWAT.Rgas * ((Wv < 1.0 ? (1.0 - Wv) * Math.Log(1.0 - Wv) : 0.0) + (Wv > 0.0 ? Wv * Math.Log(Wv) : 0.0));
             R = (Wv * Ra + (1.0 - Wv) * Rw + RL) / (Wv * D_AMMWAT.Ma + (1.0 - Wv) * D_AMMWAT.Mw);
 
             return 1000.0 * R;
@@ -267,7 +267,7 @@ namespace ELTERIA.Zenvono
 
             R_E = -D_AMMWAT.Rgas * Wv * (1.0 - Wv) * (D_AMMWAT.E[3] + D_AMMWAT.E[4] * Pa - D_AMMWAT.E[5] / Math.Pow(Tv, 2.0) - 2.0 * D_AMMWAT.E[6] / Math.Pow(Tv, 3.0) + (2.0 * Wv - 1.0) * (D_AMMWAT.E[9] + D_AMMWAT.E[10] * Pa - D_AMMWAT.E[11] / Math.Pow(Tv, 2.0) - 2.0 * D_AMMWAT.E[12] / Math.Pow(Tv, 3.0)) + Math.Pow(2.0 * Wv - 1.0, 2.0) * (-D_AMMWAT.E[15] / Math.Pow(Tv, 2.0) - 2.0 * D_AMMWAT.E[16] / Math.Pow(Tv, 3.0)));
 
-            RL = -D_AMMWAT.Rgas * ((1.0 - Wv) * Math.Log(1.0 - Wv) + Wv * Math.Log(Wv));
+            RL = -D_AMMWAT.Rgas * ((Wv < 1.0 ? (1.0 - Wv) * Math.Log(1.0 - Wv) : 0.0) + (Wv > 0.0 ? Wv * Math.Log(Wv) : 0.0));
 
             R = (Wv * Ra + (1.0 - Wv) * Rw + R_E + RL) / (Wv * D_AMMWAT.Ma + (1.0 - Wv) * D_AMMWAT.Mw);
 
