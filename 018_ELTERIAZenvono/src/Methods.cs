@@ -259,7 +259,7 @@ namespace ELTERIA.Zenvono
 					Common.HXDATA.re = 1.28 * minPitch / 2.0 * Math.Pow(maxPitch / minPitch - 0.2, 0.5);
 				}
 				// For tubeArr 1 the trailing term drops out and the rows factor is exactly NH.
-				Common.HXDATA.Amin = Math.Min(Common.HXDATA.XH - Common.HXDATA.dc, 2.0 * (Math.Pow(0.25 * (Common.HXDATA.XH * Common.HXDATA.XH) + Common.HXDATA.XL * Common.HXDATA.XL, 0.5) - Common.HXDATA.dc)) * ((double) Common.HXDATA.NH + 0.5 * ((double) Common.HXDATA.tubeArr - 1.0)) * Common.HXDATA.W * (1.0 - Common.HXDATA.t / Common.HXDATA.p) + (1.0 - (double) Common.HXDATA.tubeArr) * Common.HXDATA.XH * (1.0 - Common.HXDATA.t / Common.HXDATA.p);
+				Common.HXDATA.Amin = Math.Min(Common.HXDATA.XH - Common.HXDATA.dc, 2.0 * (Math.Pow(0.25 * (Common.HXDATA.XH * Common.HXDATA.XH) + Common.HXDATA.XL * Common.HXDATA.XL, 0.5) - Common.HXDATA.dc)) * ((double) Common.HXDATA.NH + 0.5 * ((double) Common.HXDATA.tubeArr - 1.0)) * Common.HXDATA.W * (1.0 - Common.HXDATA.t / Common.HXDATA.p) + (1.0 - (double) Common.HXDATA.tubeArr) * Common.HXDATA.XH * Common.HXDATA.W * (1.0 - Common.HXDATA.t / Common.HXDATA.p);
 			}
 			// Gmax is the mass flux of wet gas, dry flow times (1+X), through Amin.
 			Common.HXDATA.Gmax = Common.HXDATA.m_gas_i * (1.0 + Common.HXDATA.X_gas_i) / Common.HXDATA.Amin;
@@ -374,8 +374,8 @@ namespace ELTERIA.Zenvono
 					else if (flag)
 					{
 						// Manifold numbers are set by position after the marker. Outlet manifolds
-						// are numbered after the NMI inlet ones. String_Id is set only in the
-						// shared-manifold layout.
+						// are numbered after the NMI inlet ones. String_Id follows the inlet
+						// manifold.
 						if (cnf[pos - 1] < 0.0 && separateManyfolds == 0)
 						{
 							Common.LOOPS.Element[Common.LOOPS.Active].ManyfoldI = cnf[pos]; // Общий коллектор входа
@@ -386,6 +386,7 @@ namespace ELTERIA.Zenvono
 						else if (cnf[pos - 2] < 0.0 && separateManyfolds == 1)
 						{
 							Common.LOOPS.Element[Common.LOOPS.Active].ManyfoldI = cnf[pos - 1];
+							Common.LOOPS.Element[Common.LOOPS.Active].String_Id = cnf[pos - 1];
 							Common.LOOPS.Element[Common.LOOPS.Active].ManyfoldO = Common.HXDATA.NMI + cnf[pos];
 							flag = false;
 						}
