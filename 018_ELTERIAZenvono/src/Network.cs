@@ -285,9 +285,9 @@ namespace ELTERIA.Zenvono
 
                             if (NTW.manyfold_out_type == 2 || NTW.manyfold_out_type == 3)
                             {
-                                // This uses the inlet index and inlet count, not the outlet ones,
-                                // to place the drain points.
-                                streams[k].x_outlet = NTW.MOX0[i] + ni * NTW.MOLen[i] / (NTW.n_of_inlets_per_string + 1);
+                                // This uses the outlet index and outlet count to place the drain
+                                // points.
+                                streams[k].x_outlet = NTW.MOX0[i] + no * NTW.MOLen[i] / (NTW.n_of_outlets_per_string + 1);
                             }
                             else if (NTW.manyfold_out_type == 1)
                             {
