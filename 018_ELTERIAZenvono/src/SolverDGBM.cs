@@ -33,7 +33,7 @@ namespace ELTERIA.Zenvono
       // Ось в данных исследуемого программиста выбрана таким образом, что при чтении
       // узлов от первого к последнему минус появится в узле ko за счет kVer = -1
       //
-      Tj1 = 0.0;
+      Tj1 = Tj;
       hj = Common.FLD.h_new[typeNode.i, typeNode.j, typeNode.ki];
       Xj = Common.FLD.X_new[typeNode.i, typeNode.j, typeNode.ki];
       Dpj = 0.0;
@@ -101,7 +101,7 @@ namespace ELTERIA.Zenvono
       Common.XFLD.lamG = Common.pFLD.lamG(Tj, Pj, Xj);
       Common.XFLD.Pred = Pj / Common.pFLD.Pcr(Xj);
       Common.XFLD.Qex = typeNode.Q_ex;
-      // Tj1 is still 0.0 here, so the mean fluid temperature in DTwall works out to 0.5*Tj.
+      // Tj1 still equals Tj here, so the mean fluid temperature in DTwall works out to Tj.
       Common.XFLD.DTwall = 0.5 * (Tj + Tj1) - ti;
       // All XFLD fields are filled in first, so they are current when the fluid heat transfer
       // delegate runs.
