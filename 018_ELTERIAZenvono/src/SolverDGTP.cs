@@ -79,9 +79,9 @@ namespace ELTERIA.Zenvono
       Common.XFLD.lamG = Common.pFLD.lamG(tj, Pj, 0);
       Common.XFLD.Pred = Pj / Common.pFLD.Pcr(0);
       Common.XFLD.Qex = typeNode.Q_ex;
-      // The sign here is wall minus fluid, the reverse of SolverDGBM. tj1 is still 0, so the mean
-      // is 0.5*tj.
-      Common.XFLD.DTwall = ti - 0.5 * (tj + tj1);
+      // The sign here is wall minus fluid, the reverse of SolverDGBM. tj1 is not known yet, so the
+      // inlet temperature tj stands for the fluid.
+      Common.XFLD.DTwall = ti - tj;
       muj1 = Common.hFLDFun.Invoke();
       // Only node (1,4,5) writes FLDv and hFLD, using gas density.
       if ((typeNode.i == 1 && typeNode.j == 4 && typeNode.k == 5))
