@@ -38,7 +38,7 @@ namespace ELTERIA.Zenvono
             hGAS = pGAS.hG(tb, Pb, xb);
             m__in_i = GAS.m_old[typeNode.i, typeNode.j, typeNode.k];
             T__in_i = FLD.T_new[typeNode.i, typeNode.j, typeNode.ki];
-            T__out = 0;
+            T__out = T__in_i;
             X__in_i = FLD.X_new[typeNode.i, typeNode.j, typeNode.ki];
             h_in_i = FLD.h_new[typeNode.i, typeNode.j, typeNode.ki];
             P__in_i = FLD.P_new[typeNode.i, typeNode.j, typeNode.ki];
