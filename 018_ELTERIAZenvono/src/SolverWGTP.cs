@@ -106,7 +106,7 @@ namespace ELTERIA.Zenvono
             // Reduced pressure for the boiling correlation.
             Common.XFLD.Pred = Pfin / pFLD.Pcr(0.0);
             Common.XFLD.Qex = typeNode.Q_ex;
-            Common.XFLD.DTwall = Tgair - 0.5 * (Tfin + Tfo);
+            Common.XFLD.DTwall = Tgair - Tfin;
 
             hFLD = hFLDFun();
             if (typeNode.i == 1 && typeNode.j == 1 && typeNode.k == 1)
