@@ -131,13 +131,14 @@ namespace braretia.Eng.Renrorix
 
 				object ds = null;
 				object oWorker = null;
-				// Creating the worker only when it is null means a failed Startup leaves
-				// moELHWorker set, so the next call skips Startup and uses that worker anyway.
+				// The worker is created only when it is null; a failed Startup clears
+				// moELHWorker, so the next call creates and starts a new worker.
 				if (moELHWorker is null)
 				{
 					moELHWorker = new WorkerELH();
 					if (!moELHWorker.Startup())
 					{
+						moELHWorker = null;
 						sReturn = JsonHelper.SetRSTate("ER0015", 1, "");
 						return sReturn;
 					}
