@@ -210,7 +210,7 @@ namespace braretia.Eng.Renrorix
                         // new element is written into that slot.
                         k = Bins[j].GetUpperBound(0);
                         iSumtmp = 0;
-                        int loopTo2 = k;
+                        int loopTo2 = k - 1;
                         for (l = 0; l <= loopTo2; l++) // Go through all elements in the bin
                             iSumtmp = iSumtmp + (Conversions.ToInteger(Interaction.IIf(l == 0, 0, _CutGap)) + Bins[j][l]); // Cut´s not the last elements
 
@@ -295,7 +295,7 @@ namespace braretia.Eng.Renrorix
                     {
                         k = Bins[j].GetUpperBound(0);
                         iSum = 0;
-                        int loopTo2 = k;
+                        int loopTo2 = k - 1;
                         for (l = 0; l <= loopTo2; l++) // Go through all elements in the bin
                             iSum = iSum + (Bins[j][l] + Conversions.ToInteger(Interaction.IIf(l == 0, 0, _CutGap))); // Cut´s not the last elements
 
@@ -386,7 +386,7 @@ namespace braretia.Eng.Renrorix
                     {
                         k = Bins[j].GetUpperBound(0);
                         iSum = 0;
-                        int loopTo2 = k;
+                        int loopTo2 = k - 1;
                         for (l = 0; l <= loopTo2; l++) // Go through all elements in the bin
                             iSum = iSum + (Bins[j][l] + Conversions.ToInteger(Interaction.IIf(l == 0, 0, _CutGap))); // Cut´s not the last elements
 
