@@ -11,9 +11,11 @@ namespace SPROWrapper
     public class SPROWrapper : MarshalByRefObject, ISPROWrapper
     {
         private static RenrorixEngine ointerface ;
+        private static readonly object ointerfaceLock = new object();
         
         public int ExecuteRequest(ref string inStr, ref string outStr, ref string status)
         {
+            lock (ointerfaceLock) {
             // Builds an engine on the first call, or again after the previous call cleared it.
             if (ointerface == null){
                 ointerface = new RenrorixEngine();
@@ -28,6 +30,7 @@ namespace SPROWrapper
             // so callers read the status text instead.
             ointerface = null;
             return 0;
+            }
         }
     }
 }
