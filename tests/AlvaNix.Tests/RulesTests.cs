@@ -27,6 +27,13 @@ namespace AlvaNix.Tests
             Assert.True(CircuitRules.TryComputeCircuitData(2, 4, 2, 4, 1000, 100000, true, true, out combination));
         }
 
+        [Fact]
+        public void Circuits_MoreThanTheFedLinesHold_AreNotFeasible()
+        {
+            // 28 tubes / 9 circuits = 3 tubes each, but 9 circuits over 4 tubes per row need 3 fed lines, not 2.
+            Assert.False(CircuitRules.TryComputeCircuitData(7, 4, 9, 2, 1000, 100000, false, true, out _));
+        }
+
         [Theory]
         [InlineData(0, 38)]   // folds 15 + 15: (1000 - 30) / 25 = 38.8
         [InlineData(1, 37)]   // a drip tray adds 30 on the right: (1000 - 60) / 25 = 37.6
