@@ -94,6 +94,15 @@ namespace AlvaNix.Tests
         }
 
         [Fact]
+        public void Ped_DangerousGasPiping_AboveDn100_IsClassII()
+        {
+            // DN 150 at 5 bar: 750 is not above 1000, yet a DN above 100 alone gives category II in table 6.
+            var ped = PedRules.GetPedClassification(PedApplication.HVACorRefr, GoverningLaws.Ped, 10, 2, 150, 5, 50,
+                PedFluidGroup.Dangerous, 0, 100, true);
+            Assert.Equal(new PedClassification(AssesmentTableNumber.Table6, PedTypology.Piping, PedCategory.ClassII), ped);
+        }
+
+        [Fact]
         public void Ped_LowPressure_IsNotApplicable()
         {
             var ped = PedRules.GetPedClassification(PedApplication.HVACorRefr, GoverningLaws.Ped, 10, 2, 50, 0.5, 50,
