@@ -104,6 +104,13 @@ public class TestConfig : BaseConfig
     public override void LogWarn(string msg) { lock (Log) Log.Add("warn: " + msg); }
 }
 
+/// <summary>The same settings with a temp folder whose name holds a space, as a user profile's often does.</summary>
+public class SpacedTempConfig : TestConfig
+{
+    public SpacedTempConfig(string root, string remote) : base(root, remote) { }
+    public override string TempPath => base.TempPath + " folder";
+}
+
 public class UpdaterTests
 {
     private static string Status(TestConfig config)
@@ -161,6 +168,26 @@ public class UpdaterTests
 
             Assert.Equal(site.Served["5.0.1.7z"], File.ReadAllBytes(local));
             Assert.Contains(site.Config.Log, l => l == "info: Checksums validation result: False");
+        }
+    }
+
+    [Fact]
+    public void APatchIsUnpackedWhenTheTempFolderNameHoldsASpace()
+    {
+        using (var site = new UpdateSite())
+        {
+            site.Publish("5.0.1");
+            var config = new SpacedTempConfig(site.Root, site.Url + "remote.xml");
+            var engine = new UpdaterEngine(config);
+            Directory.CreateDirectory(config.TempPath);
+
+            Assert.Equal(CheckForUpdateResult.UpdateExists, engine.CheckForUpdates());
+            engine.DownloadUpdates();
+            engine.ApplyPatch();
+
+            var readme = Path.Combine(site.Root, "install", "data", "readme.txt");
+            Assert.True(File.Exists(readme), string.Join("\n", config.Log));
+            Assert.Equal("version 5.0.1", File.ReadAllText(readme));
         }
     }
 
