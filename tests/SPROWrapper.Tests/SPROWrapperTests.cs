@@ -92,6 +92,15 @@ namespace SPROWrapper.Tests
             Assert.Equal("ELH NV 0850x0400x0095 09kW(S2)(P2) 400V PTC T1 GA-F1-05-05-07-050 1-10.3 2A24+1B30 M20 A IP43 R", ds.OPKey);
         }
 
+        [Fact]
+        public void First_fit_puts_two_cuts_and_their_gap_into_one_exact_bar()
+        {
+            // 45 + 10 + 45 fills a 100 bar exactly.
+            var optimizer = new RowOptimizer { CutGap = 10, BinHeight = 100, Elements = new[] { 45, 45 }, Algorithm = RowOptimizer.BinPackingAlgorithm.FirstFit };
+            optimizer.Go();
+            Assert.Equal(new[] { new[] { 45, 45 } }, optimizer.Result);
+        }
+
         [Theory]
         [InlineData(20, 0.5, 7.26)]     // chart values at 101.325 kPa, g/kg
         [InlineData(25, 0.5, 9.88)]
