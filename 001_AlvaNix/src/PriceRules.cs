@@ -9,7 +9,7 @@ namespace AlvaNix
     {
 
         /// <summary>
-        /// Compute the amortisation cost per minute, in euros.
+        /// Compute the amortisation cost per second, in euros.
         /// </summary>
         /// <param name="cost">The initial cost, in euros</param>
         /// <param name="residualValue">Residual value after the end of operating life, in euros</param>
