@@ -89,7 +89,7 @@ namespace AlvaNix
                     && tubesForCircuit * finnedLength <= maxCircuitLength)
                 {
                     int totalCircuits = circuitsNumber;
-                    int fullCircuits, circuitsWithTubes, tubesFoShortCircuit;
+                    int fullCircuits, fullCircuitTubes, tubesForShortCircuit;
                     // Short circuits here take two extra tubes each, so the remainder is split in
                     // pairs. Any odd remainder tube is left over.
                     int shortCircuits =
@@ -98,20 +98,20 @@ namespace AlvaNix
                             : totalTubes % tubesForCircuit / 2;
 
                     fullCircuits = circuitsNumber - shortCircuits;
-                    circuitsWithTubes = tubesForCircuit;
-                    tubesFoShortCircuit = shortCircuits != 0
+                    fullCircuitTubes = tubesForCircuit;
+                    tubesForShortCircuit = shortCircuits != 0
                                             ? tubesForCircuit + 2
                                             : 0;
 
                     int tubesWithReturnCircuits = rowsCount * tubesPerRowCount
-                                                   - fullCircuits * circuitsWithTubes
-                                                   - shortCircuits * tubesFoShortCircuit;
-                    bool logics = true;
+                                                   - fullCircuits * fullCircuitTubes
+                                                   - shortCircuits * tubesForShortCircuit;
+                    bool isStandardCircuit = true;
                     // This is a consistency check. It throws if the tube counts do not add up or
                     // the leftover goes negative, rather than yielding a bad layout.
                     if (rowsCount * tubesPerRowCount - tubesWithReturnCircuits
                         - fullCircuits * tubesForCircuit - shortCircuits
-                        * tubesFoShortCircuit != 0
+                        * tubesForShortCircuit != 0
                         || tubesWithReturnCircuits < 0)
                     {
                         throw new ArgumentException("Total number of tubes does not match sum of circuits type and their number of tubes.");
@@ -119,11 +119,11 @@ namespace AlvaNix
                     yield return new CircuitCombination(
                         totalCircuits,
                         fullCircuits,
-                        circuitsWithTubes,
+                        fullCircuitTubes,
                         shortCircuits,
-                        tubesFoShortCircuit,
+                        tubesForShortCircuit,
                         tubesWithReturnCircuits,
-                        logics);
+                        isStandardCircuit);
 
                     // This second variant tries one more circuit, with some circuits two tubes
                     // shorter. It is skipped for balanced-only layouts or when the extra circuit
@@ -141,18 +141,18 @@ namespace AlvaNix
                                           ? ((circuitsNumber + 1) * tubesForCircuit - totalTubes) / 2
                                           : ((circuitsNumber + 1) * tubesForCircuit - totalTubes) / 2 + 1;
                         fullCircuits = circuitsNumber + 1 - shortCircuits;
-                        circuitsWithTubes = tubesForCircuit;
-                        tubesFoShortCircuit = tubesForCircuit - 2;
+                        fullCircuitTubes = tubesForCircuit;
+                        tubesForShortCircuit = tubesForCircuit - 2;
 
                         tubesWithReturnCircuits = rowsCount * tubesPerRowCount
-                                                  - fullCircuits * circuitsWithTubes
-                                                  - shortCircuits * tubesFoShortCircuit;
+                                                  - fullCircuits * fullCircuitTubes
+                                                  - shortCircuits * tubesForShortCircuit;
                         // Variants from this branch are flagged false, while the first branch
                         // yields true.
-                        logics = false;
+                        isStandardCircuit = false;
                         if (rowsCount * tubesPerRowCount - tubesWithReturnCircuits
-                            - fullCircuits * circuitsWithTubes - shortCircuits
-                            * tubesFoShortCircuit != 0
+                            - fullCircuits * fullCircuitTubes - shortCircuits
+                            * tubesForShortCircuit != 0
                             || tubesWithReturnCircuits < 0)
                         {
                             throw new ArgumentException("Total number of tubes does not match sum of circuits type and their number of tubes.");
@@ -160,11 +160,11 @@ namespace AlvaNix
                         yield return new CircuitCombination(
                             totalCircuits,
                             fullCircuits,
-                            circuitsWithTubes,
+                            fullCircuitTubes,
                             shortCircuits,
-                            tubesFoShortCircuit,
+                            tubesForShortCircuit,
                             tubesWithReturnCircuits,
-                            logics);
+                            isStandardCircuit);
                     }
                 }
             }
@@ -241,7 +241,7 @@ namespace AlvaNix
 
             // The result only reports feasibility. The combination is built and returned through
             // the out parameter even when this is false.
-            bool logics = totalTubes - circuitsCount * halfCircuitLength < halfCircuitLength
+            bool isFeasible = totalTubes - circuitsCount * halfCircuitLength < halfCircuitLength
                           && circuitsCount / (double)tubesPerRowCount <= maxFedRowsOnOneSide
                           && halfCircuitLength * finnedLength <= maxCircuitLength;
 
@@ -258,9 +258,9 @@ namespace AlvaNix
                                 variant2Circuits,
                                 tubesWithReturnCircuits,
                                 leftTubes,
-                                logics);
+                                isFeasible);
 
-            return logics;
+            return isFeasible;
         }
 
         public static bool AreLegsNecessary(
