@@ -97,7 +97,7 @@ namespace AlvaNix
 
             // Only exactly 125, 250, 500 and 750 become fractions. Anything else is truncated to
             // two digits: 1.375 gives "1.37" and 0.005 gives ".00".
-            string decimaltStr = inchDecimalPart switch
+            string decimalStr = inchDecimalPart switch
             {
                 0 => "",
                 125 => "1/8",
@@ -111,8 +111,8 @@ namespace AlvaNix
             return inchIntegerPart switch
             {
                 0 when inchDecimalPart == 0 => "0",
-                0 => decimaltStr,
-                _ => inchDecimalPart != 0 ? inchIntegerPart.ToString() + decimaltStr : inchIntegerPart.ToString(),
+                0 => decimalStr,
+                _ => inchDecimalPart != 0 ? inchIntegerPart.ToString() + decimalStr : inchIntegerPart.ToString(),
             };
         }
 
