@@ -10,25 +10,25 @@ namespace SPROWrapper
 
     public class SPROWrapper : MarshalByRefObject, ISPROWrapper
     {
-        private static RenrorixEngine ointerface ;
-        private static readonly object ointerfaceLock = new object();
+        private static RenrorixEngine engine ;
+        private static readonly object engineLock = new object();
         
         public int ExecuteRequest(ref string inStr, ref string outStr, ref string status)
         {
-            lock (ointerfaceLock) {
+            lock (engineLock) {
             // Builds an engine on the first call, or again after the previous call cleared it.
-            if (ointerface == null){
-                ointerface = new RenrorixEngine();
+            if (engine == null){
+                engine = new RenrorixEngine();
             }
 
             // The input command runs first and the output command second, and the returned status
             // joins both results in that order.
-            status = ointerface.ExecuteCommand(ref inStr);
-            status = status + ointerface.ExecuteCommand(ref outStr);
+            status = engine.ExecuteCommand(ref inStr);
+            status = status + engine.ExecuteCommand(ref outStr);
 
             // Clearing the engine means every call builds a new one. The return value is always 0,
             // so callers read the status text instead.
-            ointerface = null;
+            engine = null;
             return 0;
             }
         }
