@@ -186,7 +186,7 @@ namespace ObtaTec
             // The engine is created before the input is checked, so every later early return
             // leaves it without a ServiceEnd call.
             HolEngine oHol = new HolEngine();
-            StringBuilder XmlIn = new StringBuilder();
+            StringBuilder engineInput = new StringBuilder();
 
             // Missing JSON properties keep the class defaults: empty strings, and "0" for I_Debug.
             // The literal "null" yields null and returns 1 below.
@@ -206,7 +206,7 @@ namespace ObtaTec
             // ServiceStart takes the working directory and licence key; any non-zero code aborts
             // before the input is built.
             ret = oHol.ServiceStart(inDir, OSymetiaInput.I_Key);
-            JObject jResulObject = new JObject();
+            JObject jResultObject = new JObject();
 
             if (ret != 0)
             {
@@ -217,12 +217,12 @@ namespace ObtaTec
 
                 // Failures are reported as JSON with critical_error and critical_code, code 9999
                 // meaning the engine could not start.
-                jResulObject.Add(new JProperty("critical_error", 
+                jResultObject.Add(new JProperty("critical_error", 
                     String.Format("{0} {1}", "initialize error ", oHol.SystemMessage.ToString())));
 
-                jResulObject.Add(new JProperty("critical_code", Convert.ToString(9999)));
+                jResultObject.Add(new JProperty("critical_code", Convert.ToString(9999)));
 
-                outStr = jResulObject.ToString();
+                outStr = jResultObject.ToString();
 
                 return 1;
             }
@@ -230,64 +230,64 @@ namespace ObtaTec
             // The engine receives one "Field=Value" string joined by ';', in this order, e.g.
             // "I_Family=TS;I_Product=TS;I_BaseSea=0". A value containing ';' or '=' would split
             // into extra fields.
-            AddField(XmlIn, "I_Family", OSymetiaInput.I_Family);
-            AddField(XmlIn, "I_Product", OSymetiaInput.I_Product);
-            AddField(XmlIn, "I_BaseSea", OSymetiaInput.I_BaseSea);
-            AddField(XmlIn, "I_BaseDens", OSymetiaInput.I_BaseDens);      
-            AddField(XmlIn, "I_BaseMode", OSymetiaInput.I_BaseMode);      
-            AddField(XmlIn, "I_BaseBar", OSymetiaInput.I_BaseBar);
-            AddField(XmlIn, "I_Active1", OSymetiaInput.I_Active1);
-            AddField(XmlIn, "I_AirflowZL1", OSymetiaInput.I_AirflowZL1);
-            AddField(XmlIn, "I_AirflowAL1", OSymetiaInput.I_AirflowAL1);
-            AddField(XmlIn, "I_AirmassZL1", OSymetiaInput.I_AirmassZL1);
-            AddField(XmlIn, "I_AirmassAL1", OSymetiaInput.I_AirmassAL1);
-            AddField(XmlIn, "I_AirTleZL1", OSymetiaInput.I_AirTleZL1);
-            AddField(XmlIn, "I_AirRfeZL1", OSymetiaInput.I_AirRfeZL1);
-            AddField(XmlIn, "I_AirTleAL1", OSymetiaInput.I_AirTleAL1);
-            AddField(XmlIn, "I_AirRfeAL1", OSymetiaInput.I_AirRfeAL1);
-            AddField(XmlIn, "I_EtaZL1", OSymetiaInput.I_EtaZL1);
-            AddField(XmlIn, "I_AirPaZL1", OSymetiaInput.I_AirPaZL1);
-            AddField(XmlIn, "I_AirPaAL1", OSymetiaInput.I_AirPaAL1);
-            AddField(XmlIn, "I_Active2", OSymetiaInput.I_Active2);
-            AddField(XmlIn, "I_AirflowZL2", OSymetiaInput.I_AirflowZL2);
-            AddField(XmlIn, "I_AirflowAL2", OSymetiaInput.I_AirflowAL2);
-            AddField(XmlIn, "I_AirmassZL2", OSymetiaInput.I_AirmassZL2);
-            AddField(XmlIn, "I_AirmassAL2", OSymetiaInput.I_AirmassAL2);
-            AddField(XmlIn, "I_AirTleZL2", OSymetiaInput.I_AirTleZL2);
-            AddField(XmlIn, "I_AirRfeZL2", OSymetiaInput.I_AirRfeZL2);
-            AddField(XmlIn, "I_AirTleAL2", OSymetiaInput.I_AirTleAL2);
-            AddField(XmlIn, "I_AirRfeAL2", OSymetiaInput.I_AirRfeAL2);
-            AddField(XmlIn, "I_EtaZL2", OSymetiaInput.I_EtaZL2);
-            AddField(XmlIn, "I_AirPaZL2", OSymetiaInput.I_AirPaZL2);
-            AddField(XmlIn, "I_AirPaAL2", OSymetiaInput.I_AirPaAL2);
+            AddField(engineInput, "I_Family", OSymetiaInput.I_Family);
+            AddField(engineInput, "I_Product", OSymetiaInput.I_Product);
+            AddField(engineInput, "I_BaseSea", OSymetiaInput.I_BaseSea);
+            AddField(engineInput, "I_BaseDens", OSymetiaInput.I_BaseDens);      
+            AddField(engineInput, "I_BaseMode", OSymetiaInput.I_BaseMode);      
+            AddField(engineInput, "I_BaseBar", OSymetiaInput.I_BaseBar);
+            AddField(engineInput, "I_Active1", OSymetiaInput.I_Active1);
+            AddField(engineInput, "I_AirflowZL1", OSymetiaInput.I_AirflowZL1);
+            AddField(engineInput, "I_AirflowAL1", OSymetiaInput.I_AirflowAL1);
+            AddField(engineInput, "I_AirmassZL1", OSymetiaInput.I_AirmassZL1);
+            AddField(engineInput, "I_AirmassAL1", OSymetiaInput.I_AirmassAL1);
+            AddField(engineInput, "I_AirTleZL1", OSymetiaInput.I_AirTleZL1);
+            AddField(engineInput, "I_AirRfeZL1", OSymetiaInput.I_AirRfeZL1);
+            AddField(engineInput, "I_AirTleAL1", OSymetiaInput.I_AirTleAL1);
+            AddField(engineInput, "I_AirRfeAL1", OSymetiaInput.I_AirRfeAL1);
+            AddField(engineInput, "I_EtaZL1", OSymetiaInput.I_EtaZL1);
+            AddField(engineInput, "I_AirPaZL1", OSymetiaInput.I_AirPaZL1);
+            AddField(engineInput, "I_AirPaAL1", OSymetiaInput.I_AirPaAL1);
+            AddField(engineInput, "I_Active2", OSymetiaInput.I_Active2);
+            AddField(engineInput, "I_AirflowZL2", OSymetiaInput.I_AirflowZL2);
+            AddField(engineInput, "I_AirflowAL2", OSymetiaInput.I_AirflowAL2);
+            AddField(engineInput, "I_AirmassZL2", OSymetiaInput.I_AirmassZL2);
+            AddField(engineInput, "I_AirmassAL2", OSymetiaInput.I_AirmassAL2);
+            AddField(engineInput, "I_AirTleZL2", OSymetiaInput.I_AirTleZL2);
+            AddField(engineInput, "I_AirRfeZL2", OSymetiaInput.I_AirRfeZL2);
+            AddField(engineInput, "I_AirTleAL2", OSymetiaInput.I_AirTleAL2);
+            AddField(engineInput, "I_AirRfeAL2", OSymetiaInput.I_AirRfeAL2);
+            AddField(engineInput, "I_EtaZL2", OSymetiaInput.I_EtaZL2);
+            AddField(engineInput, "I_AirPaZL2", OSymetiaInput.I_AirPaZL2);
+            AddField(engineInput, "I_AirPaAL2", OSymetiaInput.I_AirPaAL2);
 
-            AddField(XmlIn, "I_Serie", OSymetiaInput.I_Serie);
-            AddField(XmlIn, "I_Bypass", OSymetiaInput.I_Bypass);
-            AddField(XmlIn, "I_PTQta", OSymetiaInput.I_PTQta);
-            AddField(XmlIn, "I_MatPlate", OSymetiaInput.I_MatPlate);
-            AddField(XmlIn, "I_MatFra", OSymetiaInput.I_MatFra);
+            AddField(engineInput, "I_Serie", OSymetiaInput.I_Serie);
+            AddField(engineInput, "I_Bypass", OSymetiaInput.I_Bypass);
+            AddField(engineInput, "I_PTQta", OSymetiaInput.I_PTQta);
+            AddField(engineInput, "I_MatPlate", OSymetiaInput.I_MatPlate);
+            AddField(engineInput, "I_MatFra", OSymetiaInput.I_MatFra);
             // I_PTSize alone goes through Convert.ToInt32 unless it is empty, in which case it is
             // sent empty, while every other field is passed as text. "012" is sent as "12".
-            AddField(XmlIn, "I_PTSize", String.IsNullOrEmpty(OSymetiaInput.I_PTSize) ? (object)"" : Convert.ToInt32(OSymetiaInput.I_PTSize));
-            AddField(XmlIn, "I_PTLen", OSymetiaInput.I_PTLen);
-            AddField(XmlIn, "I_BypDmp", OSymetiaInput.I_BypDmp);
-            AddField(XmlIn, "I_BypWidth", OSymetiaInput.I_BypWidth);
-            AddField(XmlIn, "I_BypVelo", OSymetiaInput.I_BypVelo);
+            AddField(engineInput, "I_PTSize", String.IsNullOrEmpty(OSymetiaInput.I_PTSize) ? (object)"" : Convert.ToInt32(OSymetiaInput.I_PTSize));
+            AddField(engineInput, "I_PTLen", OSymetiaInput.I_PTLen);
+            AddField(engineInput, "I_BypDmp", OSymetiaInput.I_BypDmp);
+            AddField(engineInput, "I_BypWidth", OSymetiaInput.I_BypWidth);
+            AddField(engineInput, "I_BypVelo", OSymetiaInput.I_BypVelo);
 
             // The whole input object is echoed back as a JSON string under "input", licence key
             // included.
             string OInputStr = JsonConvert.SerializeObject(OSymetiaInput);
 
-            jResulObject.Add(new JProperty("input", OInputStr));
+            jResultObject.Add(new JProperty("input", OInputStr));
 
             if (bdbg)
             {
-                LogMessageToFile(XmlIn.ToString());
+                LogMessageToFile(engineInput.ToString());
             }
 
             // A non-zero return means no results; the code is passed through MessageText for the
             // caller and also returned from this method.
-            ret = oHol.Calculate(XmlIn.ToString());
+            ret = oHol.Calculate(engineInput.ToString());
 
             if (ret != 0)
             {
@@ -297,11 +297,11 @@ namespace ObtaTec
                     LogMessageToFile(oHol.SystemMessage);
                 }
 
-                jResulObject.Add(new JProperty("critical_error", HolEngine.MessageText(ret)));
+                jResultObject.Add(new JProperty("critical_error", HolEngine.MessageText(ret)));
 
-                jResulObject.Add(new JProperty("critical_code", Convert.ToString(ret)));
+                jResultObject.Add(new JProperty("critical_code", Convert.ToString(ret)));
 
-                outStr = jResulObject.ToString();
+                outStr = jResultObject.ToString();
             }
             else
             {
@@ -358,15 +358,15 @@ namespace ObtaTec
                 jResultObjectOut.Add(oversOggetto);
 
 
-                jResulObject.Add(new JProperty("output", jResultObjectOut));
-                outStr = jResulObject.ToString();
+                jResultObject.Add(new JProperty("output", jResultObjectOut));
+                outStr = jResultObject.ToString();
                 if (bdbg)
                     LogMessageToFile(String.IsNullOrEmpty(OSymetiaInput.I_Key) ? outStr : outStr.Replace(OSymetiaInput.I_Key, "***"));
             }
 
             // Both branches reach here, so ServiceEnd runs after a calculation regardless of its
             // outcome.
-            outStr = jResulObject.ToString();
+            outStr = jResultObject.ToString();
             oHol.ServiceEnd();
 
             return ret;
