@@ -253,13 +253,13 @@ namespace AutomaticUpdates {
         LogInfo(settings.LogProgramName + " v" + Path.GetFileNameWithoutExtension(path) + " update completed");
 
         if(File.Exists(postSetupBat)) {
-          Process clearDBproc = Process.Start(
+          Process postSetupProc = Process.Start(
             new ProcessStartInfo {
               FileName = postSetupBat
             }
           );
 
-          clearDBproc.WaitForExit();
+          postSetupProc.WaitForExit();
           File.Delete(postSetupBat);
         }
       }
