@@ -46,8 +46,8 @@ namespace SolleVioLib.JsonReaders
                 }
             }
             double d = -1;
-            // Commas are turned into points so "1,5" and "1.5" both parse under the '.' culture.
-            if (!Double.TryParse(rows.Replace(',', '.'), out d))
+            // Commas are turned into points so "1,5" and "1.5" both parse under the invariant culture.
+            if (!Double.TryParse(rows.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
             {
                 return -1;
             }
