@@ -86,7 +86,7 @@ namespace SolleVioLib.JsonReaders
                         {
                             this.error_manager.Add(ERRORS.MISSING_DESIRED_WATER_TEMPERATURE_AND_FLOW_RATE);
                         }
-                        if (desired_capacity == -1 && desired_air_temperature != -1)
+                        if (desired_capacity == -1)
                         {
                             // This is weird, I hope it is what it says in the SPEC 
                             data.requested_air_temperature = desired_air_temperature != -1 ? desired_air_temperature : (data.supply_air_temperature + 30);
