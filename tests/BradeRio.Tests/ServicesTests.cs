@@ -142,6 +142,13 @@ namespace BradeRio.Tests
         }
 
         [Fact]
+        public void UpdateCheckWithoutProgramVersionAnswersUpToDate()
+        {
+            Serve("/updates.xml", "<?xml version=\"1.0\"?><SolleVio><Version>1.0.0</Version></SolleVio>");
+            Assert.Equal(0, new Updates().checkForUpdates());
+        }
+
+        [Fact]
         public void CollectorsAreListedStoredDownloadedAndUploaded()
         {
             Serve("/collectors", "[{\"id\": 7, \"rows\": 3, \"flowcycles\": 6, \"connection_type\": \"T\", \"connection_dn\": \"DN25\", \"air_removal_type\": \"X\", \"tubes_in_row\": 18, \"collector_e\": 40, \"collector_f\": 38, \"collector_g\": 48, \"collector_air_removal_in\": 30, \"collector_air_in\": 570, \"collector_air_removal_out\": 30, \"collector_air_out\": 570}]");
