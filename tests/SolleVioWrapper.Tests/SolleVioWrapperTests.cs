@@ -113,6 +113,15 @@ namespace SolleVioWrapper.Tests
             Assert.Equal(12, new SolleVioWrapper().ExecuteRequestWithFolder("/nonexistent-folder", "{}", ref output));
         }
 
+        [Fact]
+        public void CoolerModelByWaterTemperatureWithoutAirTarget()
+        {
+            var (code, output) = Run(Request("select_cooler_model", ("desired_air_temperature", null)));
+            Assert.Equal(0, code);
+            // The air target defaults to the inlet air temperature minus 10.
+            Assert.Equal(18.0, D(output["results"][0]["outlet_air_temperature"]), 1);
+        }
+
         [Theory]
         [InlineData("air_flow_rate", null, 304)]
         [InlineData("action", "size", 200)]
