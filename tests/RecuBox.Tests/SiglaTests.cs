@@ -25,4 +25,16 @@ public class SiglaTests
         string s = ModSiglaRota.TornaSiglaRota(1, 1, 1500, 2, kTel, 1, 0, 1, 1600, 1600, 1, 1, 1, 0, 0, 0, numRecu, 0, 0, ref settori);
         Assert.Equal(expected, s);
     }
+
+    // Casing part with no drive letter: the height starts at the first character.
+    [Fact]
+    public void RotaryCasingWithoutDrive()
+    {
+        int kDrive = 0, posiz = 0;
+        double h = 0, l = 0;
+        string opz = "";
+        Assert.True(ModCalcPrice.TornoValoriMot_Casing("1600-1600V10", ref kDrive, ref h, ref l, ref posiz, ref opz));
+        Assert.Equal(1600, h);
+        Assert.Equal(1600, l);
+    }
 }
