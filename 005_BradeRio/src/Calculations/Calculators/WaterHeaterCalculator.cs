@@ -65,7 +65,6 @@ namespace BradeRio.Calculations.Calculators
         public int eilesplus = 0;
 
         protected CalculationObject data;
-        private WaterHeaterResults backup = null;
 
         public double MINTARPELIS = 1.8;
 
