@@ -1942,9 +1942,7 @@ namespace BradeRio.Calculations.Calculators
 
                     capacity = data.desired_capacity;
 
-                    string mnjs = temp1l.display_capacity_string;
-
-                    if (mnjs.Contains("-"))
+                    if (temp1l.display_capacity_string.Contains("-"))
                     {
                         temp1l.display_capacity_string = temp1l.capacity.ToString("0.##");
                         capacity = temp1l.capacity;
@@ -1954,17 +1952,17 @@ namespace BradeRio.Calculations.Calculators
                         temp1l.display_capacity_string = Utils.CalculatePercentage(data.desired_capacity, temp1l.capacity);
                     }
 
-                    string tmjss = Utils.CalculatePercentage(data.desired_capacity, temp1l.capacity);
+                    string capacity_percentage = Utils.CalculatePercentage(data.desired_capacity, temp1l.capacity);
 
                     // A result under the desired capacity shows the physical outlet temperature;
                     // one over it shows the ideal one.
-                    if(tmjss.Contains("-") && (this.back_T2optB != 1000))
+                    if(capacity_percentage.Contains("-") && (this.back_T2optB != 1000))
                     {
                         air0.temperature = Utils.RoundToDecimal(this.back_T2optB,1);
                         air0.display_string = air0.temperature.ToString();
                     }
 
-                    if (tmjss.Contains("+") && (this.back_T2optB != 1000))
+                    if (capacity_percentage.Contains("+") && (this.back_T2optB != 1000))
                     {
                         air0.temperature = Utils.RoundToDecimal(this.back_T2optP, 1);
                         air0.display_string = air0.temperature.ToString();
