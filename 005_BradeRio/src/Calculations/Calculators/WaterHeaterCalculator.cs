@@ -1806,9 +1806,9 @@ namespace BradeRio.Calculations.Calculators
                     // With percentage display, the water flow is recomputed for the displayed
                     // capacity and the requested water temperatures. Equal supply and requested
                     // temperatures divide by zero.
-                    double masss = (capacity * (1000.0)) / (cp1 * (data.supply_water_temperature - data.requested_water_temperature));
-                    water0.used_mass = masss;
-                    water0.used_mass_m3h = Utils.RoundToDecimal((masss * 3600) / ro1, 3);
+                    double water_mass = (capacity * (1000.0)) / (cp1 * (data.supply_water_temperature - data.requested_water_temperature));
+                    water0.used_mass = water_mass;
+                    water0.used_mass_m3h = Utils.RoundToDecimal((water_mass * 3600) / ro1, 3);
 
                     // Display strings always use '.' as the decimal separator, whatever the
                     // current culture.
@@ -2002,10 +2002,10 @@ namespace BradeRio.Calculations.Calculators
                     water0.display_string = water0.temperature.ToString();
                 }
 
-                double masss = (capacity * (1000.0)) / (cp1 * (data.supply_water_temperature - data.requested_water_temperature));
+                double water_mass = (capacity * (1000.0)) / (cp1 * (data.supply_water_temperature - data.requested_water_temperature));
 
-                water0.used_mass = masss;
-                water0.used_mass_m3h = Utils.RoundToDecimal((masss * 3600) / ro1, 3);
+                water0.used_mass = water_mass;
+                water0.used_mass_m3h = Utils.RoundToDecimal((water_mass * 3600) / ro1, 3);
 
                 air0.display_string = air0.display_string.Replace(this.culture, '.');
                 water0.display_string = water0.display_string.Replace(this.culture, '.');
@@ -2165,9 +2165,9 @@ namespace BradeRio.Calculations.Calculators
                         water0.display_string = water0.temperature.ToString();
                     }
 
-                    double masss = (capacity * (1000.0)) / (cp1 * (data.supply_water_temperature - data.requested_water_temperature));
-                    water0.used_mass = masss;
-                    water0.used_mass_m3h = Utils.RoundToDecimal((masss * 3600) / ro1, 3);
+                    double water_mass = (capacity * (1000.0)) / (cp1 * (data.supply_water_temperature - data.requested_water_temperature));
+                    water0.used_mass = water_mass;
+                    water0.used_mass_m3h = Utils.RoundToDecimal((water_mass * 3600) / ro1, 3);
 
                     air0.display_string = air0.display_string.Replace(this.culture, '.');
                     water0.display_string = water0.display_string.Replace(this.culture, '.');
