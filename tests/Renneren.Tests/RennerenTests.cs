@@ -215,6 +215,18 @@ public class RennerenTests
         Assert.InRange(state.DynamicViscosity, 1e-5, 2e-5);
     }
 
+    /// <summary>
+    /// Therminol 54 at 40 C: its fit gives the viscosity in Pa s (about 0.016, a liquid's), so the
+    /// Prandtl number stays that of an oil.
+    /// </summary>
+    [Fact]
+    public void Therminol54_ViscosityIsInPascalSeconds()
+    {
+        var oil = InternalFluids.Get(InternalFluidType.Therminol54, 0);
+        Assert.InRange(oil.GetDynamicViscosity(Atm, 40, 0), 0.01, 0.025);
+        Assert.InRange(oil.GetPrandtlNumber(Atm, 40, 0), 50, 500);
+    }
+
     [Fact]
     public void Steam_FollowsIapwsSaturationAndLatentHeat()
     {
