@@ -105,6 +105,16 @@ namespace ELTERIAZenvono.Tests
             Assert.InRange(Thermodynamics.GetFluidPb(aw, 350, xl), 980.0, 1020.0);
         }
 
+        // Ammonia-water entropies of a pure component (pure water liquid, pure ammonia vapour) are
+        // the limits of a nearly pure mixture, as the mixing term x*ln(x) goes to zero.
+        [Fact]
+        public void AmmoniaWaterPureComponentEntropy()
+        {
+            var aw = InternalVectorCode.WaterAmmonia;
+            Near(Thermodynamics.GetFluidSL(aw, 320, 1000, 1e-9), Thermodynamics.GetFluidSL(aw, 320, 1000, 0.0), 0.001);
+            Near(Thermodynamics.GetFluidSG(aw, 320, 1000, 1.0 - 1e-9), Thermodynamics.GetFluidSG(aw, 320, 1000, 1.0), 0.001);
+        }
+
         // A 2-row, 6-tube, 600 mm inline copper/aluminium coil heating 1000 kg/h of dry air at
         // 20 °C with 500 kg/h of water at 80 °C in two circuits.
         private static double[] CoilInput(int fluid = 1, int inletMode = -1)
