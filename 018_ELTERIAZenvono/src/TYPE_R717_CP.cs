@@ -3,7 +3,7 @@ using System.Diagnostics;
 
 namespace ELTERIA.Zenvono
 {
-#if false // this copy of the ammonia class gives negative density and conductivity: TYPE_R717_CP.2.cs is built
+#if false // this copy of the ammonia class gives negative density and conductivity: TYPE_R717_CP.FittedPolynomials.cs is built
     /// <summary>
     /// R717の熱物性定義
     ///     飽和状態以外での定義値：スパンロ線図(-35.5～100C)より作成

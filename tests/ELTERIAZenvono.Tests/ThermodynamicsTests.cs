@@ -57,7 +57,7 @@ namespace ELTERIAZenvono.Tests
             Near(221000.0, hlg, 0.02);
         }
 
-        // Ammonia (TYPE_R717_CP.2): saturation 429.4 kPa at 0 °C, liquid 638.6 kg/m3 and
+        // Ammonia (TYPE_R717_CP.FittedPolynomials): saturation 429.4 kPa at 0 °C, liquid 638.6 kg/m3 and
         // 0.54 W/mK; the other copy of the class gave negative density and conductivity.
         [Fact]
         public void AmmoniaLiquid()
