@@ -406,7 +406,7 @@ namespace ELTERIA.Zenvono
 
         internal static double Padova_boil()
         {
-            double _GG, _NN;
+            double boilingNumber;
             if (Common.XFLD.q < 0.01)
             {
                 double ReL0 = Common.XFLD.G * Common.HXDATA.di / Common.XFLD.muL;
@@ -423,17 +423,16 @@ namespace ELTERIA.Zenvono
             // A0P_P is the inner tube wall area π·di·W divided by NW. It turns Qex into a heat
             // flux for the boiling number.
             double A0P_P = 3.141617 * Common.HXDATA.di * Common.HXDATA.W / Common.HXDATA.NW;
-            double XX = Math.Pow((1.0 - Common.XFLD.q) / Common.XFLD.q, 0.8) * Math.Pow(Common.XFLD.rhoG / Common.XFLD.rhoL, 0.5);
+            double convectionNumber = Math.Pow((1.0 - Common.XFLD.q) / Common.XFLD.q, 0.8) * Math.Pow(Common.XFLD.rhoG / Common.XFLD.rhoL, 0.5);
             // The boiling number uses |Qex|, so the sign of Qex does not matter here. It is
             // floored at 0.0001 so the square roots below never see zero.
-            _GG = Math.Max(Math.Abs(Common.XFLD.Qex / A0P_P) / (Common.XFLD.G * Common.XFLD.hLG), 0.0001);
-            _NN = XX;
+            boilingNumber = Math.Max(Math.Abs(Common.XFLD.Qex / A0P_P) / (Common.XFLD.G * Common.XFLD.hLG), 0.0001);
             double ReL = Common.XFLD.G * (1.0 - Common.XFLD.q) * Common.HXDATA.di / Common.XFLD.muL;
             double PrL = Common.XFLD.muL * Common.XFLD.CpL / Common.XFLD.lamL;
             double hLO = 0.023 * Math.Pow(ReL, 0.8) * Math.Pow(PrL, 0.4) * (Common.XFLD.lamL / Common.HXDATA.di);
-            double hNB1 = 1.8 * hLO * Math.Pow(_NN, -0.8);
+            double hNB1 = 1.8 * hLO * Math.Pow(convectionNumber, -0.8);
             double C2;
-            if (_GG > 1.1E-3)
+            if (boilingNumber > 1.1E-3)
             {
                 C2 = 14.7;
             }
@@ -442,27 +441,27 @@ namespace ELTERIA.Zenvono
                 C2 = 15.43;
             }
             double hNB2;
-            // _NN selects the nucleate regime. Above 1 the branch depends on the boiling-number
-            // threshold 0.003. Between 0.1 and 1, and below 0.1, exponential forms are used that
-            // differ only in the constant 0.1 or 0.15.
-            if (_NN > 1)
+            // The convection number selects the nucleate regime. Above 1 the branch depends on the
+            // boiling-number threshold 0.003. Between 0.1 and 1, and below 0.1, exponential forms
+            // are used that differ only in the exponent -0.1 or -0.15.
+            if (convectionNumber > 1)
             {
-                if (_GG > 3.0E-3)
+                if (boilingNumber > 3.0E-3)
                 {
-                    hNB2 = 230.0 * hLO * Math.Pow(_GG, 0.5);
+                    hNB2 = 230.0 * hLO * Math.Pow(boilingNumber, 0.5);
                 }
                 else
                 {
-                    hNB2 = hLO * (1.0 + 46.0 * Math.Pow(_GG, 0.5));
+                    hNB2 = hLO * (1.0 + 46.0 * Math.Pow(boilingNumber, 0.5));
                 }
             }
-            else if (_NN > 0.1)
+            else if (convectionNumber > 0.1)
             {
-                hNB2 = hLO * C2 * Math.Pow(_GG, 0.5) * Math.Exp(2.74 * Math.Pow(_NN, -0.1));
+                hNB2 = hLO * C2 * Math.Pow(boilingNumber, 0.5) * Math.Exp(2.74 * Math.Pow(convectionNumber, -0.1));
             }
             else
             {
-                hNB2 = hLO * C2 * Math.Pow(_GG, 0.5) * Math.Exp(2.74 * Math.Pow(_NN, -0.15));
+                hNB2 = hLO * C2 * Math.Pow(boilingNumber, 0.5) * Math.Exp(2.74 * Math.Pow(convectionNumber, -0.15));
             }
 
             // The larger of the two estimates hNB1 and hNB2 is returned.
