@@ -17,7 +17,7 @@ namespace ELTERIA.Zenvono
         {
             #region Declarations
 
-            double Tgin, Xgin, Pgin, Tgair, Tfin, Pfin, Pfo, qin, qout, hFin, hFo,
+            double Tgin, Xgin, Pgin, Twall, Tfin, Pfin, Pfo, qin, qout, hFin, hFo,
                    mG, hG, mF, hF, hG_new, hG_dry, hG_wet, TG_dry, Xgo, Tgo, XG_dry, XG_wet,
                    AFRS, GmaxF, Aflow, jColb, jColbF, hC_cond, hC_condW,
                    hFLD, mAF, mC, etaF, etaF_wet, maz, maW, etaC, etaC_w, Ai, KAi, KAdry, KAwet,
@@ -43,7 +43,7 @@ namespace ELTERIA.Zenvono
             // kVer scales the stored fluid mass flow for this node.
             mF = Common.FLD.m_new[typeNode.i, typeNode.j, typeNode.ki] * typeNode.kVer;
             hFin = pGAS.hG(Tfin, Pgin, pGAS.XofTPr(Tfin, Pgin, 1.0));  // saturated gas enthalpy at the fluid temperature
-            Tgair = Common.FLD.T_wall[typeNode.i, typeNode.j, typeNode.ki];
+            Twall = Common.FLD.T_wall[typeNode.i, typeNode.j, typeNode.ki];
 
             #region Heat Exchanger geometric data
 
@@ -70,7 +70,7 @@ namespace ELTERIA.Zenvono
             hC_cond = 1 / (1 / hC_cond + Common.HXDATA.ice_t / Common.HXDATA.ice_lam);
             hC_condW = 1 / (1 / hC_condW + Common.HXDATA.ice_t / Common.HXDATA.ice_lam);
 
-            dhsdT_w = pGAS.dhsdT(Math.Min(Tgair, 353.15), Pgin);
+            dhsdT_w = pGAS.dhsdT(Math.Min(Twall, 353.15), Pgin);
             mAF = Math.Pow(2 * hC_condW / Common.HXDATA.lam_p / Common.HXDATA.t * dhsdT_w / Common.XGAS.Cp, 0.5);
             mC = Math.Pow(2 * hC_cond / Common.HXDATA.lam_p / Common.HXDATA.t, 0.5);
             etaF = Common.etacf(mAF, Common.HXDATA.dc / 2, Common.HXDATA.re);
@@ -106,7 +106,7 @@ namespace ELTERIA.Zenvono
             // Reduced pressure for the boiling correlation.
             Common.XFLD.Pred = Pfin / pFLD.Pcr(0.0);
             Common.XFLD.Qex = typeNode.Q_ex;
-            Common.XFLD.DTwall = Tgair - Tfin;
+            Common.XFLD.DTwall = Twall - Tfin;
 
             hFLD = hFLDFun();
             if (typeNode.i == 1 && typeNode.j == 1 && typeNode.k == 1)
@@ -153,7 +153,7 @@ namespace ELTERIA.Zenvono
             #region Extended wet-surface effectiveness
 
             maW = etaF_wet * hC_condW * AFRS / Common.XGAS.Cp;
-            dhsdT_s = pGAS.dhsdT(Math.Min(Tgair, 353.15), Pgin);
+            dhsdT_s = pGAS.dhsdT(Math.Min(Twall, 353.15), Pgin);
             KAwet = 1 / (1 / maW + dhsdT_s * (Common.HXDATA.Rfo / AFRS + Rwg2 + Common.HXDATA.Rfi / Ai + 1 / KAi)) * (1 + Common.HXDATA.A_corr);
             if (typeNode.i == 1 && typeNode.j == 1 && typeNode.k == 1)
             {
