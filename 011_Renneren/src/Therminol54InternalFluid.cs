@@ -52,23 +52,21 @@ sealed class Therminol54InternalFluid : MonoPhaseInternalFluid {
     // The pressure argument is intentionally ignored.
 
     double GetDensityFromKelvin(double t) {
-        // Despite the names, A4 multiplies t^4, A3 t^3 and A2 t^2.
         const double A4 = -1.1641315014254146E-09, A3 = 1.1280898699718357E-06,
                      A2 = -3.828405074983222E-04, A1 = -0.6218494022162553, A = 1067.1176772961837;
-        // x, x2, x3 hold t^2, t^3, t^4.
-        var x = t * t;
-        var x2 = x * t;
-        var x3 = x2 * t;
-        return A4 * x3 + A3 * x2 + A2 * x + A1 * t + A;
+        var t2 = t * t;
+        var t3 = t2 * t;
+        var t4 = t3 * t;
+        return A4 * t4 + A3 * t3 + A2 * t2 + A1 * t + A;
     }
 
     double GetThermalConductivityFromKelvin(double t) {
         const double A4 = 5.242756632591763E-13, A3 = -8.265960521360387E-10, A2 = 4.780251994297699E-07,
                      A1 = -2.368336993770628E-04, B = 0.17370490568678368;
-        var x = t * t;
-        var x2 = x * t;
-        var x3 = x2 * t;
-        return A4 * x3 + A3 * x2 + A2 * x + A1 * t + B;
+        var t2 = t * t;
+        var t3 = t2 * t;
+        var t4 = t3 * t;
+        return A4 * t4 + A3 * t3 + A2 * t2 + A1 * t + B;
     }
 
     double GetDynamicViscosityFromKelvin(double t) {
@@ -92,9 +90,9 @@ sealed class Therminol54InternalFluid : MonoPhaseInternalFluid {
     double GetEnthalpyFromKelvin(double t) {
         const double A5 = -6.418955031539759E-07, A4 = 0.0010718928565656735, A3 = 1.1081340854820525,
                      A2 = 1048.422844063754, A1 = -355407.20281393774;
-        var x = t * t;
-        var x2 = x * t;
-        var x3 = x2 * t;
-        return A5 * x3 + A4 * x2 + A3 * x + A2 * t + A1;
+        var t2 = t * t;
+        var t3 = t2 * t;
+        var t4 = t3 * t;
+        return A5 * t4 + A4 * t3 + A3 * t2 + A2 * t + A1;
     }
 }
