@@ -169,7 +169,7 @@ namespace QuareTro
       {
          // Extra size for cover plates, cover box and drip tray is subtracted from the overall
          // length before tubes per row are derived.
-         var tolleranceToAdd =
+         var toleranceToAdd =
             AlvaNix.FrameRules.GetExtraCoversSize(
               HeatExchanger.FrameData.HasInletSideCoverPlate
               || HeatExchanger.FrameData.HasOutletSideCoverPlate,
@@ -182,7 +182,7 @@ namespace QuareTro
             case DimensioningType.OverallLengthHeight:
                HeatExchanger.TubesPerRowCount = AlvaNix.FrameRules.GetTubesNumber(
                   HeatExchanger.OverallDimensions.Height,
-                  HeatExchanger.OverallDimensions.Length - HeatExchanger.HeadersHeight - tolleranceToAdd,
+                  HeatExchanger.OverallDimensions.Length - HeatExchanger.HeadersHeight - toleranceToAdd,
                   HeatExchanger.Geometry.TubePitch,
                   HeatExchanger.Weight,
                   HeatExchanger.FrameData.DripTrayType,

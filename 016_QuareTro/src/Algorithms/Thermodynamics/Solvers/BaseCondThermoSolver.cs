@@ -229,9 +229,9 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
 
             ThermoInputs inputs = HeatExchanger.ToThermodynamicInputs();
 
-            var OptimizeCondCircuits = new CondPressureDropSolver(GetAllowableCircuitsCombinations(HeatExchanger.RowsCount).ToList(), inputs);
+            var pressureDropSolver = new CondPressureDropSolver(GetAllowableCircuitsCombinations(HeatExchanger.RowsCount).ToList(), inputs);
 
-            bool minFound = OptimizeCondCircuits.TryOptimizeCircuitNumber(
+            bool minFound = pressureDropSolver.TryOptimizeCircuitNumber(
                 HeatExchanger.ThermodynamicData.TubesSide.Fluid.MaxTubeVaporVelocityCond,
                 refState,
                 out CircuitCombination optimalResult);
@@ -268,7 +268,7 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
             else if (IsSteamCoil)
             {
                 var maxTubesPerCirc = HeatExchanger.WorkingPosition.HasOppositeHeaders ? 1 : 2;
-                var allowableCircu = GetAllowableCircuitsCombinations(
+                var allowableCircuits = GetAllowableCircuitsCombinations(
                     rowsCount,
                     maximumFedLines,
                     double.PositiveInfinity,
@@ -276,8 +276,8 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
 
                 // If the steam filter leaves no combination, sizing fails with InvalidCircuit
                 // instead of returning an empty set.
-                if (allowableCircu.Count() > 0)
-                    return allowableCircu;
+                if (allowableCircuits.Count() > 0)
+                    return allowableCircuits;
 
                 throw new SolutionNotFoundException("InvalidCircuit");
             }
@@ -345,8 +345,8 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
                 // The secant method works in kg/s. The second start point is 0.1 below the first
                 // when that stays well above zero, otherwise 80% of it. For example, 0.5 kg/s
                 // gives 0.4, because 0.1 × 0.5 is not above 0.1.
-                var timeFactor = TubesTherm.MassFlowRate / 3600;
-                var startingPoint = timeFactor - 0.1 > 0 && 0.1 * timeFactor > 0.1 ? timeFactor - 0.1 : timeFactor * 0.8;
+                var massFlowRate = TubesTherm.MassFlowRate / 3600;
+                var startingPoint = massFlowRate - 0.1 > 0 && 0.1 * massFlowRate > 0.1 ? massFlowRate - 0.1 : massFlowRate * 0.8;
                 ThermoOutputs outs = null;
 
                 var result = SecantSolver.Solve((double d, out double error) => {
@@ -361,7 +361,7 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
                         outs = null;
                         return false;
                     }
-                }, timeFactor, startingPoint);
+                }, massFlowRate, startingPoint);
 
                 if (result.Converged)
                 {

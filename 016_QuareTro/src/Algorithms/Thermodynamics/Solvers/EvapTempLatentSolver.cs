@@ -332,12 +332,12 @@ namespace QuareTro.Algorithms.Thermodynamics.Solvers
                     (outputs.InternalOutletQuality - outputs.InternalInletQuality)
                     / (OutletQualityGoal - outputs.InternalInletQuality);
 
-            var timeFactor = TubesTherm.MassFlowRate / 3600;
+            var massFlowRate = TubesTherm.MassFlowRate / 3600;
             // Same start-point rule as the condenser, but the fallback is 95% instead of 80%.
-            var startingPoint = timeFactor - 0.1 > 0 && 0.1 * timeFactor > 0.1 ? timeFactor - 0.1 : timeFactor * 0.95;
+            var startingPoint = massFlowRate - 0.1 > 0 && 0.1 * massFlowRate > 0.1 ? massFlowRate - 0.1 : massFlowRate * 0.95;
             ThermoOutputs outs = null;
 
-            var result = SecantSolver.Solve(d => SuperHeatingErrorOnMassflow(d, out outs), timeFactor, startingPoint);
+            var result = SecantSolver.Solve(d => SuperHeatingErrorOnMassflow(d, out outs), massFlowRate, startingPoint);
             
             if (result.Converged)
             {
