@@ -306,8 +306,8 @@ namespace QuareTro
         {
             // tubiRimasti counts the tubes still to place, including the one being chosen now. A
             // value of 1 means this pick closes the circuit.
-            var tubiMode = sc.TubeSingleCircuit.Count();
-            var tubiRimasti = currentNumberTubesCircuit - tubiMode;
+            var placedTubes = sc.TubeSingleCircuit.Count();
+            var tubiRimasti = currentNumberTubesCircuit - placedTubes;
 
             bool isLastTube = tubiRimasti == 1;
             int[] newTubingPosNoRef = new int[4]; //IDTube, NumberTubes, bestTubeP, bestRowP - bestTubeP and bestRowPos return by the function RemainigTubes
@@ -472,9 +472,9 @@ namespace QuareTro
             if (isLastTube)
             {
                 var tubePrec = HePrimarySettings.Tubes[tubePPrec, rowPPrec];
-                var analisAreaFinaleCalshaggio = HePrimarySettings.TubesList.FindAll(tds => !tds.IsAllocated && tds.Y >= tubePrec.Y && !(tds.RowPosition < RowsNumber - 1)).OrderBy(td => td.Y).ThenByDescending(td => td.X).ToList();
-                tubeP = analisAreaFinaleCalshaggio[0].TubePosition - 1;
-                rowP = analisAreaFinaleCalshaggio[0].RowPosition - 1;
+                var finalAreaTubes = HePrimarySettings.TubesList.FindAll(tds => !tds.IsAllocated && tds.Y >= tubePrec.Y && !(tds.RowPosition < RowsNumber - 1)).OrderBy(td => td.Y).ThenByDescending(td => td.X).ToList();
+                tubeP = finalAreaTubes[0].TubePosition - 1;
+                rowP = finalAreaTubes[0].RowPosition - 1;
                 return;
             }
 

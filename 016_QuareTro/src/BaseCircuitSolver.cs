@@ -477,15 +477,15 @@ namespace QuareTro
 
             for (int i = 0; i < n; i++)
             {
-                int adddronbuilder = Math.Min(RowsNumber, 2 * i + 1); //righe di 2*i+1 tubi
+                int diagonalTubes = Math.Min(RowsNumber, 2 * i + 1); //righe di 2*i+1 tubi
                 // Only diagonals that are nearly full (at least RowsNumber - 1 tubes) count
                 // towards the sector's tube number.
-                if (adddronbuilder >= RowsNumber - 1)
+                if (diagonalTubes >= RowsNumber - 1)
                     ProgressiveTubeForSector += 1; //conta il numero progressivo di tubi per settore
                 if (2 * i + 1 < RowsNumber + 1)
-                    TubeInTriangSector += adddronbuilder;
+                    TubeInTriangSector += diagonalTubes;
 
-                progressiveNumber += adddronbuilder; //conta i tubi
+                progressiveNumber += diagonalTubes; //conta i tubi
                 // Trials start only once the diagonal reaches half the row count. With 4 rows that
                 // is from i = 1.
                 if (i >= RowsNumber / 2 - 1)
@@ -545,13 +545,13 @@ namespace QuareTro
 
             for (int i = 0; i < n; i++)
             {
-                int adddronbuilder = Math.Min(RowsNumber, 2 * (i + 1));
-                if (adddronbuilder == RowsNumber)
+                int diagonalTubes = Math.Min(RowsNumber, 2 * (i + 1));
+                if (diagonalTubes == RowsNumber)
                     ProgressiveTubeForSector += 1;
                 if (2 * (i + 1) <= RowsNumber)
-                    TubeInTriangSector += adddronbuilder;
+                    TubeInTriangSector += diagonalTubes;
 
-                progressiveNumber += adddronbuilder;
+                progressiveNumber += diagonalTubes;
 
                 if (i >= RowsNumber / 2 - 1)
                 {

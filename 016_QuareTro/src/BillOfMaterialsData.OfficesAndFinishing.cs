@@ -17,7 +17,7 @@ namespace QuareTro
         /// <param name="he">heat exchanger.</param>
         public void ComputeOfficesManufBOM(HeatExchanger he)
         {
-            StockItem genric = GenericItems["0990030000001"];
+            StockItem generic = GenericItems["0990030000001"];
             StockItem PED = GenericItems["0990030000020"];
 
             decimal extraCostAsmeCertificationTotal = 0.0M;
@@ -175,19 +175,19 @@ namespace QuareTro
             // Times are in seconds, so the machinery rate must be per second; labor uses its
             // hourly rate divided by 3600.
             var technicalOfficeHoursPrice = (decimal)technicalOfficeTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost, m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
-            manufacturing.Add(new ManufacturingBillOfMaterials(genric, m, StockItemSubType.Undefined, ManufacturingPhaseType.TechnicalOfficeHours, 1, technicalOfficeTime, technicalOfficeHoursPrice, technicalOfficeTime, (decimal)(m.LaborHourlyRate * technicalOfficeTime / 3600.0)));
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.TechnicalOfficeHours, 1, technicalOfficeTime, technicalOfficeHoursPrice, technicalOfficeTime, (decimal)(m.LaborHourlyRate * technicalOfficeTime / 3600.0)));
 
             m = Machineries["ACME Quality Office"];
             var qualityOfficeHoursPrice = (decimal)qualityOfficeTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost, m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
-            manufacturing.Add(new ManufacturingBillOfMaterials(genric, m, StockItemSubType.Undefined, ManufacturingPhaseType.QualityOfficeHours, 1, qualityOfficeTime, qualityOfficeHoursPrice, qualityOfficeTime, (decimal)(m.LaborHourlyRate * qualityOfficeTime / 3600.0)));
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.QualityOfficeHours, 1, qualityOfficeTime, qualityOfficeHoursPrice, qualityOfficeTime, (decimal)(m.LaborHourlyRate * qualityOfficeTime / 3600.0)));
 
             m = Machineries["ACME Administration Office"];
             var administrationOfficeHoursPrice = (decimal)administrationOfficeTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost, m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
-            manufacturing.Add(new ManufacturingBillOfMaterials(genric, m, StockItemSubType.Undefined, ManufacturingPhaseType.AdministrationOfficeHours, 1, administrationOfficeTime, administrationOfficeHoursPrice, administrationOfficeTime, (decimal)(m.LaborHourlyRate * administrationOfficeTime / 3600.0)));
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.AdministrationOfficeHours, 1, administrationOfficeTime, administrationOfficeHoursPrice, administrationOfficeTime, (decimal)(m.LaborHourlyRate * administrationOfficeTime / 3600.0)));
 
             m = Machineries["ACME Back Office"];
             var backOfficeHoursPrice = (decimal)backOfficeTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost, m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
-            manufacturing.Add(new ManufacturingBillOfMaterials(genric, m, StockItemSubType.Undefined, ManufacturingPhaseType.BackOfficeHours, 1, backOfficeTime, backOfficeHoursPrice, backOfficeTime, (decimal)(m.LaborHourlyRate * backOfficeTime / 3600.0)));
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.BackOfficeHours, 1, backOfficeTime, backOfficeHoursPrice, backOfficeTime, (decimal)(m.LaborHourlyRate * backOfficeTime / 3600.0)));
         }
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace QuareTro
         /// <param name="he">Heat Exchanger.</param>
         public void ComputePicklingBillOfMaterial(HeatExchanger he)
         {
-            StockItem genric = GenericItems["0990030000001"];
+            StockItem generic = GenericItems["0990030000001"];
 
             var totalTubesCount = he.RowsCount * he.TubesPerRowCount;
 
@@ -281,7 +281,7 @@ namespace QuareTro
                 case PicklingTypes.Outer:
                     var outerPicklingPrice = LocalPickling.Cost * lc;
 
-                    stockItems.Add(new ItemBillOfMaterials(genric, StockItemSubType.Undefined,
+                    stockItems.Add(new ItemBillOfMaterials(generic, StockItemSubType.Undefined,
                                                            lc, outerPicklingPrice, 0.0, null, null, LocalPickling.Description));
                     // Set property
                     PicklingCost = outerPicklingPrice;
@@ -292,7 +292,7 @@ namespace QuareTro
                     // with the exchanger weight.
                     var totalOuterBath = PicklingInAcidBath.Cost * (decimal)he.Weight + 120.0M / he.BatchCount;
 
-                    stockItems.Add(new ItemBillOfMaterials(genric, StockItemSubType.Undefined,
+                    stockItems.Add(new ItemBillOfMaterials(generic, StockItemSubType.Undefined,
                                                            1, totalOuterBath, 0.0, null, null, PicklingInAcidBath.Description));
                     // Set property
                     PicklingCost = totalOuterBath;
@@ -301,7 +301,7 @@ namespace QuareTro
                 case PicklingTypes.Inner:
                     var totalIntenralPickling = InternalPickling.Cost * (decimal)he.InnerVolume + 120.0M / he.BatchCount;
 
-                    stockItems.Add(new ItemBillOfMaterials(genric, StockItemSubType.Undefined,
+                    stockItems.Add(new ItemBillOfMaterials(generic, StockItemSubType.Undefined,
                                                            1, totalIntenralPickling, 0.0, null, null, InternalPickling.Description));
                     // Set property
                     PicklingCost = totalIntenralPickling;
@@ -310,7 +310,7 @@ namespace QuareTro
                 case PicklingTypes.OuterInner:
                     var totalOuterInner = LocalPickling.Cost * lc + InternalPickling.Cost * (decimal)he.InnerVolume + 120.0M / he.BatchCount;
 
-                    stockItems.Add(new ItemBillOfMaterials(genric, StockItemSubType.Undefined,
+                    stockItems.Add(new ItemBillOfMaterials(generic, StockItemSubType.Undefined,
                                                            1, totalOuterInner, 0.0, null, null, LocalInternalPickling.Description));
                     // Set property
                     PicklingCost = totalOuterInner;
@@ -319,7 +319,7 @@ namespace QuareTro
                 case PicklingTypes.OuterBathInner:
                     var totalOuterBathInner = PicklingInAcidBath.Cost * (decimal)he.Weight + InternalPickling.Cost * (decimal)he.InnerVolume + 120.0M / he.BatchCount;
 
-                    stockItems.Add(new ItemBillOfMaterials(genric, StockItemSubType.Undefined,
+                    stockItems.Add(new ItemBillOfMaterials(generic, StockItemSubType.Undefined,
                                                            1, totalOuterBathInner, 0.0, null, null, InternalBathPickling.Description));
                     // Set property
                     PicklingCost = totalOuterBathInner;
@@ -341,7 +341,7 @@ namespace QuareTro
         /// <param name="productionTime">The production time.</param>
         public void ComputeHandlingManufBillOfMaterial(HeatExchanger he, double productionTime)
         {
-            StockItem genric = GenericItems["0990030000001"];
+            StockItem generic = GenericItems["0990030000001"];
 
             var extraTime = .1;// Adds .1 hr of handling per unit.
 
@@ -371,7 +371,7 @@ namespace QuareTro
             var handlingHoursPrice = (decimal)proTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost,
                                          m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
 
-            manufacturing.Add(new ManufacturingBillOfMaterials(genric, m, StockItemSubType.Undefined,
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined,
                                                                ManufacturingPhaseType.HandlingHours, 1, proTime, handlingHoursPrice, proTime, (decimal)(m.LaborHourlyRate * proTime / 3600.0)));
         }
 
@@ -382,7 +382,7 @@ namespace QuareTro
         /// <param name="packingType">Type of the packing.</param>
         public void ComputePackingManufBillOfMaterial(Dimension finnedDimensions, PackingType packingType)
         {
-            StockItem genric = GenericItems["0990030000001"];
+            StockItem generic = GenericItems["0990030000001"];
 
             // The cast truncates, so only whole metres count; a 1999 mm length adds nothing beyond
             // the 240 s base.
@@ -433,7 +433,7 @@ namespace QuareTro
             var m = Machineries["ACME Packing"];
             var packingHoursPrice = (decimal)totalPackingTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost,
                                          m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
-            manufacturing.Add(new ManufacturingBillOfMaterials(genric, m, StockItemSubType.Undefined,
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined,
                                                                ManufacturingPhaseType.PackingHours, 1, totalPackingTime, packingHoursPrice, totalPackingTime, (decimal)(m.LaborHourlyRate * totalPackingTime / 3600.0)));
         }
 
@@ -443,14 +443,14 @@ namespace QuareTro
         /// <param name="productionTime">The production time.</param>
         public void ComputeGeneralManufBillOfMaterial(double productionTime)
         {
-            StockItem genric = GenericItems["0990030000001"];
+            StockItem generic = GenericItems["0990030000001"];
 
             var m = Machineries["ACME General Costs"];
             var general_Costs_Price_PP = (decimal)productionTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost,
                                      m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
             // The fourth time argument is 0 here, unlike the other phases, which pass their time
             // again.
-            manufacturing.Add(new ManufacturingBillOfMaterials(genric, m, StockItemSubType.Undefined,
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined,
                                                                ManufacturingPhaseType.GeneralCostsHours, 1, productionTime, general_Costs_Price_PP,
                                                                0.0, (decimal)(m.LaborHourlyRate * productionTime / 3600.0)));
         }
