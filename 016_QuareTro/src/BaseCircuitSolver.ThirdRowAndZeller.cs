@@ -318,7 +318,7 @@ namespace QuareTro
 
 
             // candidate 1: top sx
-            if ((rowPPrec + rowInc * 2) >= 0 && (rowPPrec + rowInc * 2) <= RowsNumber - 1 && !HePrimarySettings.Tubes[(int)tubePPrec, (int)(rowPPrec + rowInc * 2)].IsAllocated)
+            if ((rowPPrec + rowInc * 2) >= 0 && (rowPPrec + rowInc * 2) <= RowsNumber - 1 && !HePrimarySettings.Tubes[tubePPrec, rowPPrec + rowInc * 2].IsAllocated)
             {
 
                 newTubingPos[0, 0] = tubePPrec;
@@ -345,7 +345,7 @@ namespace QuareTro
                 // candidate is rejected. The final fallback restores it from tubePPrec.
                 tubeP = GetNextTube(tubeInc, rowPPrec, tubePPrec);
 
-                if ((tubeP >= 0) && (tubeP < TubesNumber) && !HePrimarySettings.Tubes[(int)tubeP, newTubingPos[1, 1]].IsAllocated)
+                if ((tubeP >= 0) && (tubeP < TubesNumber) && !HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1]].IsAllocated)
                 {
                     newTubingPos[1, 0] = tubeP;
                     if (newTubingPos[1, 1] < (RowsNumber - 2) && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2] != null && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2].IsAllocated == true)
@@ -373,7 +373,7 @@ namespace QuareTro
                 newTubingPos[2, 1] = rowPPrec + (rowInc);
                 tubeP = GetNextTube(tubeInc, rowPPrec, tubePPrec);
 
-                if ((tubeP >= 0) && (tubeP < TubesNumber) && !HePrimarySettings.Tubes[(int)tubeP, newTubingPos[2, 1]].IsAllocated)
+                if ((tubeP >= 0) && (tubeP < TubesNumber) && !HePrimarySettings.Tubes[tubeP, newTubingPos[2, 1]].IsAllocated)
                 {
                     newTubingPos[2, 0] = tubeP;
                     if (newTubingPos[1, 1] < (RowsNumber - 2) && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2] != null && HePrimarySettings.Tubes[tubeP, newTubingPos[1, 1] + 2].IsAllocated == true)
@@ -403,7 +403,7 @@ namespace QuareTro
                 newTubingPos[3, 1] = rowPPrec + (3 * rowInc);
                 tubeP = GetNextTube(tubeInc, rowPPrec, tubePPrec);
 
-                if ((tubeP >= 0) && (tubeP < TubesNumber) && !HePrimarySettings.Tubes[(int)tubeP, newTubingPos[3, 1]].IsAllocated)
+                if ((tubeP >= 0) && (tubeP < TubesNumber) && !HePrimarySettings.Tubes[tubeP, newTubingPos[3, 1]].IsAllocated)
                 {
                     newTubingPos[3, 0] = tubeP;
                     // Candidates 3 and 4 can end the search early only on the circuit's last tube.
@@ -435,7 +435,7 @@ namespace QuareTro
                 newTubingPos[4, 1] = rowPPrec + (5 * rowInc);
                 tubeP = GetNextTube(tubeInc, rowPPrec, tubePPrec);
 
-                if ((tubeP >= 0) && (tubeP < TubesNumber) && !HePrimarySettings.Tubes[(int)tubeP, newTubingPos[4, 1]].IsAllocated)
+                if ((tubeP >= 0) && (tubeP < TubesNumber) && !HePrimarySettings.Tubes[tubeP, newTubingPos[4, 1]].IsAllocated)
                 {                    
                     newTubingPos[4, 0] = tubeP;
                     if (isLastTube)
@@ -739,7 +739,7 @@ namespace QuareTro
                 // numTubesForCircuits.
                 for (var i = 0; (i < 2 && newTubingPosNoRef[2] == -1); i++)
                 {
-                    newTubingPosNoRef = RemainigTubesThirdRow(tubeIncr, rowIncr, (int)vect[i, 0], (int)vect[i, 1], numTubesForCircuits, i);
+                    newTubingPosNoRef = RemainigTubesThirdRow(tubeIncr, rowIncr, vect[i, 0], vect[i, 1], numTubesForCircuits, i);
                 }
 
                 // va sotto il muretto
