@@ -151,7 +151,7 @@ namespace QuareTro
                 // Results are copied back only if neither this instance's status nor the token
                 // signals cancellation, so a cancel requested while the working copy was running
                 // leaves the previous additional points untouched.
-                if (!(CalculationStatus == CalculationStatus.Canceled || token.IsCancellationRequested))
+                if (!(CalculationStatus == CalculationStatus.Canceled || CalculationStatus == CalculationStatus.Suspended || token.IsCancellationRequested))
                 {
                     // Only a completed run replaces the points; a failed or suspended copy still
                     // propagates its status below but keeps the old point list.
