@@ -1,6 +1,0 @@
-namespace QuareTro
-{
-    public partial class HeatExchanger : ObservableObject
-    {
-    }
-}
