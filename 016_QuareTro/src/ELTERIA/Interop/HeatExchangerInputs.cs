@@ -1362,7 +1362,7 @@ namespace ELTERIA.Interop
 		private double userDefinedThermalConductivity;
 		// Frame quotes and norms, extra cost and packing, documentations and extras, defrost
 		// resistors, coated parts and support sheets requested through the interop (properties in
-		// HeatExchangerInputs.2.cs). NaN and empty mean "not given"; PackingCode.NONE means the
+		// HeatExchangerInputs.Extras.cs). NaN and empty mean "not given"; PackingCode.NONE means the
 		// customer's packing, as CustomerData reads it.
 		private double headersPlateFolderLength = double.NaN;
 		private double quoteM = double.NaN;
