@@ -49,7 +49,7 @@ namespace QuareTro
             // The pitch is converted to hundredths and rounded away from zero to match the integer
             // table keys. Example: 2.4 gives 240. A geometry, row, pitch and shape combination
             // with no entry makes the dictionary indexer throw KeyNotFoundException.
-            int finsPitchCm = (int)Math.Round(finsPitch * 100, MidpointRounding.AwayFromZero); //que-request-15//que-306
+            int finsPitchCm = (int)Math.Round(finsPitch * 100, MidpointRounding.AwayFromZero);
             return FINS_COEFFICIENTS[(geometry, rowsNum, finsPitchCm, finsShape)];
         }
 
@@ -225,7 +225,7 @@ namespace QuareTro
             #region Calculation of fin coeffs
             // The coefficient table only has keys for 1 to 6 rows, so deeper coils are looked up
             // as 6 rows.
-            int finsTubesRows = Math.Min(6, RowsCount); //que-request-16
+            int finsTubesRows = Math.Min(6, RowsCount);
             var (adry, bdry, cdry, ddry, awet, bwet, cwet, dwet) = GetFinsCoefficients(Geometry.Code, finsTubesRows, FinPitch, FinsShape);
             FinsCoeff fc = new FinsCoeff(Geometry.Code, finsTubesRows, FinPitch, FinsShape, adry, bdry, cdry, ddry, awet, bwet, cwet, dwet); //12/12/2017. Added the fin pitch to match the xls values
 
@@ -401,7 +401,7 @@ namespace QuareTro
                 input[14] = FinMaterialCond;
                 input[21] = FinPitch;
                 input[44] = 0;
-                input[45] = (int)FinsCollar; //que-request-17
+                input[45] = (int)FinsCollar;
             }
             input[6] = Tube.Thickness;
             input[13] = Tube.Material.Conductivity;
@@ -450,12 +450,12 @@ namespace QuareTro
             input[35] = finsCoeffSet.Bdry;
             // Scales the dry C coefficient by rows over the capped lookup rows. Example: 9 rows
             // give 9 / 6 = 1.5 times Cdry, and 6 rows or fewer leave it unchanged.
-            input[36] = RowsCount / (double)Math.Min(6, RowsCount) * finsCoeffSet.Cdry; //que-request-16
+            input[36] = RowsCount / (double)Math.Min(6, RowsCount) * finsCoeffSet.Cdry;
             input[37] = finsCoeffSet.Ddry;
             input[38] = finsCoeffSet.Awet;
             input[39] = finsCoeffSet.Bwet;
             // Same row scaling as the dry C coefficient, applied to the wet one.
-            input[40] = RowsCount / (double)Math.Min(6, RowsCount) * finsCoeffSet.Cwet; //que-request-16
+            input[40] = RowsCount / (double)Math.Min(6, RowsCount) * finsCoeffSet.Cwet;
             input[41] = finsCoeffSet.Dwet;
             input[42] = NumFiniteVolumes;
             input[43] = Tube.IsRifled ? 1 : 0;
@@ -503,10 +503,10 @@ namespace QuareTro
             }
             sum += 1;
 
-            fortranCircs[sum] = 1; //que-request-5
+            fortranCircs[sum] = 1;
             sum += 1;
 
-            fortranCircs[sum] = 1; //que-request-5
+            fortranCircs[sum] = 1;
             sum += 1;
 
             fortranCircs[sum] = 0;

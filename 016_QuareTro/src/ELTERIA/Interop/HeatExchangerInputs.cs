@@ -948,7 +948,7 @@ namespace ELTERIA.Interop
 
 			workingPointsCount = 0;
 
-			// Reg #17286 - Performing a null check before freeing the GCHandle.
+			// Performing a null check before freeing the GCHandle.
 			if (ptr != IntPtr.Zero)
 			{
 				// Exceptions are swallowed because an exception escaping a finalizer terminates
