@@ -401,8 +401,8 @@ namespace QuareTro
             // Tubes fluid hotter than the air inlet classes the coil as a heater side; above 110
             // °C a monophase fluid is inferred as a preheater, and a biphase fluid becomes an
             // evaporator rather than a condenser.
-            var isAirWetted = tubesInletTemp > airInletTemp;
-            var isHighTemperaturePreheater = isAirWetted && tubesInletTemp > 110;
+            var isTubesFluidHotter = tubesInletTemp > airInletTemp;
+            var isHighTemperaturePreheater = isTubesFluidHotter && tubesInletTemp > 110;
             var isMonophase = internalFluid?.IsMonoPhase ?? false;
             var isCO2 = internalFluid is InternalVector ev && ev.Id == InternalVectorCode.CO2;
 
@@ -416,11 +416,11 @@ namespace QuareTro
             if (isMonophase)
             {
                 inferredHeType = heTypes[isHighTemperaturePreheater ? HeatExchangerCode.PREHEATER :
-                                         isAirWetted ? HeatExchangerCode.COIL : HeatExchangerCode.SENSIBLE_HEATER];
+                                         isTubesFluidHotter ? HeatExchangerCode.COIL : HeatExchangerCode.SENSIBLE_HEATER];
             }
             else
             {
-                inferredHeType = heTypes[isAirWetted ? HeatExchangerCode.EVAPORATOR : HeatExchangerCode.CONDENSER];
+                inferredHeType = heTypes[isTubesFluidHotter ? HeatExchangerCode.EVAPORATOR : HeatExchangerCode.CONDENSER];
             }
 
             // The dictionary lookup throws if the inferred type has no defaults for this fluid; a
