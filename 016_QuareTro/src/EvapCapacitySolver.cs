@@ -119,7 +119,7 @@ namespace QuareTro
             TubesTherm.MassFlowRate *= (outputs.InternalOutletQuality - outputs.InternalInletQuality) / (OutletQualityGoal - outputs.InternalInletQuality);
          }
 
-         double m1 = TubesTherm.MassFlowRate / 3600.0;
+         double m1 = TubesTherm.MassFlowRate / HOUR_TO_SECOND;
          // The second secant seed is 0.1 kg/s lower only when the flow exceeds 1 kg/s; below that
          // it is 5% lower, so it stays positive.
          double m2 = (m1 - 0.1 > 0.0 && 0.1 * m1 > 0.1) ? m1 - 0.1 : m1 * 0.95;
@@ -133,7 +133,7 @@ namespace QuareTro
 
          if (res.Converged)
          {
-            TubesTherm.MassFlowRate = res.FinalX * 3600.0;
+            TubesTherm.MassFlowRate = res.FinalX * HOUR_TO_SECOND;
 
             return outs;
          }
@@ -144,7 +144,7 @@ namespace QuareTro
       {
          // The secant works in kg/s while the tube data holds kg/h, hence the 3600 factor both
          // ways.
-         TubesTherm.MassFlowRate = massFlowRate * 3600.0;
+         TubesTherm.MassFlowRate = massFlowRate * HOUR_TO_SECOND;
 
          // Headers depend on the mass flow, so they are recomputed before each engine run.
          SetHeadersGasCircuits();

@@ -146,7 +146,7 @@ namespace QuareTro
 
       protected override ThermoOutputs AdjustFluidMassFlowAction(ThermoOutputs outputs)
       {
-         double m1 = TubesTherm.MassFlowRate / 3600.0;
+         double m1 = TubesTherm.MassFlowRate / HOUR_TO_SECOND;
          
          ThermoOutputs outs = null;
 
@@ -156,7 +156,7 @@ namespace QuareTro
 
          if (res.Converged)
          {
-            TubesTherm.MassFlowRate = res.FinalX * 3600.0;
+            TubesTherm.MassFlowRate = res.FinalX * HOUR_TO_SECOND;
             return outs;
          }
          throw new ThermoException("ConvergenceMethodFailed");
@@ -164,7 +164,7 @@ namespace QuareTro
 
       protected double OutletTempErrorOnMassflow(double massFlowRate, out ThermoOutputs outputs)
       {
-         TubesTherm.MassFlowRate = massFlowRate * 3600.0;
+         TubesTherm.MassFlowRate = massFlowRate * HOUR_TO_SECOND;
 
          // Headers are resized for each trial mass flow with the liquid density at both ends.
          SetHeaders(TubesTherm.MonophaseLiquidDensity, TubesTherm.MonophaseLiquidDensity);
