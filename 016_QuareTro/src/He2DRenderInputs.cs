@@ -342,9 +342,8 @@ namespace QuareTro
             StockBend tubeBendData = null;
             if (he.TubesData.Tube != null)
             {
-                // If no supported bend matches, FirstOrDefault returns null and reading .Item from
-                // it throws. The default-bend fallback therefore only applies when a matching
-                // bend's Item is itself null.
+                // If no supported bend matches, FirstOrDefault gives an empty JointedItem whose
+                // Item is null, so the default-bend fallback applies.
                 tubeBendData = he.TubesData.Bend
                                ?? he.TubesData.Tube.SupportedBends
                                    .OrderBy(v => v.Item.Cost)
