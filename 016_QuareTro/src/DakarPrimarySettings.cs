@@ -561,12 +561,12 @@ namespace QuareTro {
                 minShift = OSHIFT;
             }
 
-            double pippo = Math.Max(0, folderLength - flangiaDist);
+            double extraDepth = Math.Max(0, folderLength - flangiaDist);
             // Half of the extra depth beyond the flange span, rounded; never negative.
-            double fraZa = Math.Round(pippo / 2, 0);
+            double halfExtraDepth = Math.Round(extraDepth / 2, 0);
 
             if (getMinimum)
-                return (folderLength, minInterAxis, minShift, fraZa);
+                return (folderLength, minInterAxis, minShift, halfExtraDepth);
 
             return (FrameDepthW, OriginalShift, maxInterAxis, counterFolderLength);
         }
