@@ -109,27 +109,27 @@ namespace QuareTro
         {
             if (jointsAssoc.TryGetValue(StockCode, out var suppConnEndsCCsJoints))
             {
-                var tcces = new HashSet<JointedItem<StockConnectionEnd>>(); // Connection Ends
-                var tccs = new HashSet<JointedItem<StockConnectionEnd>>(); // Couplings
+                var connectionEnds = new HashSet<JointedItem<StockConnectionEnd>>(); // Connection Ends
+                var couplings = new HashSet<JointedItem<StockConnectionEnd>>(); // Couplings
                 foreach (var (connOrCoupStockCode, jointCode) in suppConnEndsCCsJoints)
                     if (connEnds.TryGetValue(connOrCoupStockCode, out var connEnd))
                         if (IsCoupling)
-                            tcces.Add(new JointedItem<StockConnectionEnd>(connEnd, joints[jointCode]));
+                            connectionEnds.Add(new JointedItem<StockConnectionEnd>(connEnd, joints[jointCode]));
                         else
-                            tccs.Add(new JointedItem<StockConnectionEnd>(connEnd, joints[jointCode]));
+                            couplings.Add(new JointedItem<StockConnectionEnd>(connEnd, joints[jointCode]));
                 // Each list is replaced only when it gained entries, so an empty result keeps the
                 // empty array from construction.
-                if (tcces.Count > 0)
+                if (connectionEnds.Count > 0)
                 {
-                    tcces.TrimExcess();
-                    SupportedConnectionEnds = tcces;
+                    connectionEnds.TrimExcess();
+                    SupportedConnectionEnds = connectionEnds;
                 }
-                if (tccs.Count > 0)
+                if (couplings.Count > 0)
                 {
-                    tccs.TrimExcess();
+                    couplings.TrimExcess();
                     // Couplings made of the same material as this end come first. The order among
                     // the rest is not defined, because the source is a HashSet.
-                    SupportedCouplings = tccs.OrderByDescending(v => v.Item.Material == Material).ToArray();
+                    SupportedCouplings = couplings.OrderByDescending(v => v.Item.Material == Material).ToArray();
                 }
             }
             // Counter flanges are not read from jointsAssoc. They are matched from all loaded ends
@@ -154,12 +154,12 @@ namespace QuareTro
         {
             if (jointsAssoc.TryGetValue(StockCode, out var suppConnEndsCCsJoints))
             {
-                var tcces = new HashSet<JointedItem<StockPipe>>(); // Connection Ends
+                var supportedHeaders = new HashSet<JointedItem<StockPipe>>();
                 foreach (var (pipeStockCode, jointCode) in suppConnEndsCCsJoints)
                     if (headers.TryGetValue(pipeStockCode, out var pipe))
-                        tcces.Add(new JointedItem<StockPipe>(pipe, joints[jointCode]));
-                tcces.TrimExcess();
-                SupportedHeaders = tcces;
+                        supportedHeaders.Add(new JointedItem<StockPipe>(pipe, joints[jointCode]));
+                supportedHeaders.TrimExcess();
+                SupportedHeaders = supportedHeaders;
             }
         }
     }
