@@ -172,17 +172,17 @@ namespace QuareTro
             #region NPT Connections needed
             // Only the first header's connection end is inspected; with no headers nothing is
             // reported.
-            var fh = he.HeadersData.FirstOrDefault();
+            var firstHeader = he.HeadersData.FirstOrDefault();
 
-            if (fh != null)
+            if (firstHeader != null)
             {
-                var ce = fh.ConnectionData.ConnectionEnd;
+                var connectionEnd = firstHeader.ConnectionData.ConnectionEnd;
 
-                if (ce.Item != null)
+                if (connectionEnd.Item != null)
                 {
-                    if (ce.Item.Group == ConnectionEndGroup.Flange)
+                    if (connectionEnd.Item.Group == ConnectionEndGroup.Flange)
                     {
-                        if (ce.Item.Norms.Any(v => v.IsAsmeOnly))
+                        if (connectionEnd.Item.Norms.Any(v => v.IsAsmeOnly))
                         {
                             outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Info, "NPTConnectionsNeeded",
                             heIdentifierGetter?.Invoke()));
