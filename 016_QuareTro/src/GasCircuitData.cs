@@ -327,14 +327,14 @@ namespace QuareTro
         /// <returns>The <see cref="Distributor1"/> cost in currency.</returns>
         public decimal GetDistributorsCost()
         {
-            var promo1 = this.Distributor1.Item;
+            var distributor1 = this.Distributor1.Item;
             // Reading Distributor2.Item is not guarded; the switch below uses it only when
             // DistributorsCount is 2.
-            var promo2 = this.Distributor2.Item;
+            var distributor2 = this.Distributor2.Item;
             return this.DistributorsCount switch
             {
-                1 => promo1.Cost!.Value * (1m + (decimal)promo1.Waste),
-                2 => (promo1.Cost!.Value * (1m + (decimal)promo1.Waste)) + (promo2.Cost!.Value * (1m + (decimal)promo2.Waste)),
+                1 => distributor1.Cost!.Value * (1m + (decimal)distributor1.Waste),
+                2 => (distributor1.Cost!.Value * (1m + (decimal)distributor1.Waste)) + (distributor2.Cost!.Value * (1m + (decimal)distributor2.Waste)),
                 _ => 0.0m
             };
         }
