@@ -473,7 +473,7 @@ namespace QuareTro
             // used. Otherwise the set is the project's validated, non-deprecated price-list
             // exchangers. The enumerable is lazy and is enumerated three times: the price rows,
             // the per-index tables and the packing list.
-            var itas = singleHe == null ? (project == null ? Array.Empty<HeatExchanger>() : project.HeatExchangers.Values.Where(v => v.ProjectType == ProjectType.PriceList && !v.IsDeprecated && v.IsValidated)) : Enumerable.Repeat(singleHe, 1);
+            var heatExchangers = singleHe == null ? (project == null ? Array.Empty<HeatExchanger>() : project.HeatExchangers.Values.Where(v => v.ProjectType == ProjectType.PriceList && !v.IsDeprecated && v.IsValidated)) : Enumerable.Repeat(singleHe, 1);
 
             // LocalizeTexts loads the template and fills every localized-text placeholder before
             // any data value is written.
@@ -514,29 +514,29 @@ namespace QuareTro
                 rdi.ReplacePlaceHolderText("DelValue", !project.DefaultDeliveryDate.HasValue ? texts["TBDSign"] : project.DefaultDeliveryDate.Value.ToShortDateString());
             }
 
-            foreach (var ita in itas)
+            foreach (var he in heatExchangers)
             {
                 string pressure;
                 string uStampString;
                 // Each row carries the exchanger encoded as a base64 URL payload, paired with its
                 // sign. DocumentInspector receives it as a SerializedPair.
-                var base64 = Utilities.EncodeHesToBase64Url(new[] { ita });
+                var base64 = Utilities.EncodeHesToBase64Url(new[] { he });
                 // Totals count the whole batch. For example, BatchCount 3 at TotalCost 1200.00
                 // adds 3 pieces and 3600.00 to the amount.
-                totalPieces += ita.BatchCount;
-                totalAmount += ita.TotalCost * ita.BatchCount;
+                totalPieces += he.BatchCount;
+                totalAmount += he.TotalCost * he.BatchCount;
 
                 // For ASME exchangers, or PED category 2 and above, the test pressure is not
                 // stated. The localized "TBA" text is shown instead.
-                if (ita.NormsData.IsAsme || ita.NormsData.PedClassification.Category >= PedCategory.Category2)
+                if (he.NormsData.IsAsme || he.NormsData.PedClassification.Category >= PedCategory.Category2)
                 {
                     pressure = texts["TBA"];
                 }
                 else
                 {
-                    pressure = ita.OperatingConditions.TestPressure.ToString("N0", culture) + texts["BarG"];
+                    pressure = he.OperatingConditions.TestPressure.ToString("N0", culture) + texts["BarG"];
                 }
-                if (ita.NormsData.IsUStamp)
+                if (he.NormsData.IsUStamp)
                 {
                     uStampString = texts["Ustamp"];
                 }
@@ -548,20 +548,20 @@ namespace QuareTro
                 // This notes string is built but not placed in the HED row. The notes that reach
                 // the document are built again in the per-index loop below and written to
                 // HENOTES{i}.
-                string notesBox = ita.CustomerNotes;
+                string notesBox = he.CustomerNotes;
                 var divLabel = "";
                 // The division label appears only for coils split into more than one section. A
                 // positive section id means "section k of n". Id 0 means the coil is still to be
                 // divided into n sections.
-                if (ita.CoilSectionsCount > 1)
+                if (he.CoilSectionsCount > 1)
                 {
-                    if (ita.CoilSectionId > 0)
+                    if (he.CoilSectionId > 0)
                     {
-                        divLabel = $"{texts["CoilDivided"]} {ita.CoilSectionId}/{ita.CoilSectionsCount}.";
+                        divLabel = $"{texts["CoilDivided"]} {he.CoilSectionId}/{he.CoilSectionsCount}.";
                     }
                     else
                     {
-                        divLabel = $"{texts["CoilToBeDivided"]} {ita.CoilSectionsCount} {texts["Sections"].ToLower()}.";
+                        divLabel = $"{texts["CoilToBeDivided"]} {he.CoilSectionsCount} {texts["Sections"].ToLower()}.";
                     }
                     notesBox = divLabel + Environment.NewLine + notesBox;
                 }
@@ -572,11 +572,11 @@ namespace QuareTro
                 // array.
                 data.Add(new object[]
                 {
-                    $"{texts["Ref"]}.{ita.Reference}" + "   " + (ita.OrderLineId == 0 ? "" : texts["OrderRow"] + " " + ita.OrderLineId) + "  " + texts["RevisionShort"] + ". " + $"{ita.VersionNumber:00}",
-                    new SerializedPair(ita.Sign, base64),
-                    $"{texts["Ped"]}: {texts[ita.NormsData.PedClassification.Category.ToString()]} | {ita.OperatingConditions.MinTemp}{texts["CelsiusSign"]} / {ita.OperatingConditions.MaxTemp}{texts["CelsiusSign"]} | {texts[ita.ThermodynamicData.TubesSide.Fluid.ToString()]} @{ita.OperatingConditions.MaxPressure}{texts["BarG"]} - {texts["Test"]} @{pressure}",
-                    $"{texts["Code"]}: {texts[ita.NormsData.DesignCode.ToString()]} {uStampString} | {texts["EmptyWeight"]}: {(Math.Round(ita.Weight))}{texts["KgSign"]} | {texts["InnerVolume"]}: {ita.InnerVolume:0.00}{texts["CubeDecimeterSign"]} | {texts["ExchSurface"]}: {ita.ExchangeSurface.ToString("0.00")}{texts["SquareMeter"]}", "",
-                    ita.BatchCount, ita.TotalCost.ToString("N2", culture)!, (ita.TotalCost * ita.BatchCount).ToString("N2", culture)!
+                    $"{texts["Ref"]}.{he.Reference}" + "   " + (he.OrderLineId == 0 ? "" : texts["OrderRow"] + " " + he.OrderLineId) + "  " + texts["RevisionShort"] + ". " + $"{he.VersionNumber:00}",
+                    new SerializedPair(he.Sign, base64),
+                    $"{texts["Ped"]}: {texts[he.NormsData.PedClassification.Category.ToString()]} | {he.OperatingConditions.MinTemp}{texts["CelsiusSign"]} / {he.OperatingConditions.MaxTemp}{texts["CelsiusSign"]} | {texts[he.ThermodynamicData.TubesSide.Fluid.ToString()]} @{he.OperatingConditions.MaxPressure}{texts["BarG"]} - {texts["Test"]} @{pressure}",
+                    $"{texts["Code"]}: {texts[he.NormsData.DesignCode.ToString()]} {uStampString} | {texts["EmptyWeight"]}: {(Math.Round(he.Weight))}{texts["KgSign"]} | {texts["InnerVolume"]}: {he.InnerVolume:0.00}{texts["CubeDecimeterSign"]} | {texts["ExchSurface"]}: {he.ExchangeSurface.ToString("0.00")}{texts["SquareMeter"]}", "",
+                    he.BatchCount, he.TotalCost.ToString("N2", culture)!, (he.TotalCost * he.BatchCount).ToString("N2", culture)!
                 });
             }
 
@@ -628,9 +628,9 @@ namespace QuareTro
 
             // The index ties each exchanger to its own numbered placeholders in the template
             // (HEMATS0, HEACC0, and so on). The template must provide a block per index, in the
-            // same order as itas.
+            // same order as heatExchangers.
             int i = 0;
-            foreach (var he in itas)
+            foreach (var he in heatExchangers)
             {
                 rdi.SetPlaceHolderTableRows($"HEMATS{i}", GenerateDetailedMaterialsList(he, texts));
                 rdi.SetPlaceHolderTableRows($"HEACC{i}", GenerateDetailedInfoList(he, texts));
@@ -721,7 +721,7 @@ namespace QuareTro
             {
                 // The packing list covers the same exchanger set as the rows above. Exchangers
                 // with the GP packing code are left out inside the helper.
-                var plData = GeneratePackingListTableData(texts, project, project.DataProvider.PackingTypes, project.DataProvider.TransportTypes, itas, out var totalCost);
+                var plData = GeneratePackingListTableData(texts, project, project.DataProvider.PackingTypes, project.DataProvider.TransportTypes, heatExchangers, out var totalCost);
                 rdi.SetPlaceHolderTableRows("PLD", plData);
                 // The packing total is printed rounded to whole units with the invariant "0"
                 // format. The overview report uses the culture's N2 format.
@@ -753,7 +753,7 @@ namespace QuareTro
         {
             // The overview accepts both thermal-calculation and price-list exchangers, as long as
             // they are validated and not deprecated.
-            var itas = singleHe == null ? (project == null ? Array.Empty<HeatExchanger>() : project.HeatExchangers.Values.Where(v => (v.ProjectType == ProjectType.ThermCalc || v.ProjectType == ProjectType.PriceList) && !v.IsDeprecated && v.IsValidated)) : Enumerable.Repeat(singleHe, 1);
+            var heatExchangers = singleHe == null ? (project == null ? Array.Empty<HeatExchanger>() : project.HeatExchangers.Values.Where(v => (v.ProjectType == ProjectType.ThermCalc || v.ProjectType == ProjectType.PriceList) && !v.IsDeprecated && v.IsValidated)) : Enumerable.Repeat(singleHe, 1);
 
             var rdi = LocalizeTexts(texts, "HeatExchangersTemplate.docx");
 
@@ -782,23 +782,23 @@ namespace QuareTro
                 rdi.ReplacePlaceHolderText("DelValue", !project.DefaultDeliveryDate.HasValue ? texts["TBDSign"] : project.DefaultDeliveryDate.Value.ToShortDateString());
             }
 
-            foreach (var ita in itas)
+            foreach (var he in heatExchangers)
             {
-                totalPieces += ita.BatchCount;
-                totalAmount += ita.TotalCost * ita.BatchCount;
+                totalPieces += he.BatchCount;
+                totalAmount += he.TotalCost * he.BatchCount;
 
                 // Each row gets the exchanger encoded as a base64 URL payload, paired with its
                 // sign, as in the detailed report.
-                var base64 = Utilities.EncodeHesToBase64Url(new[] { ita });
+                var base64 = Utilities.EncodeHesToBase64Url(new[] { he });
 
                 var materials = new StringBuilder(256);
 
-                var materialsList = GenerateMaterialsList(ita, texts);
-                var connectionsEndList = GenerateConnectionEndsList(ita, texts);
-                var accessories = GenerateAccessoriesList(ita, texts);
-                var documents = GenerateDocumentsList(ita, texts);
-                var designConditions = GenerateDesignConditionsList(ita, texts);
-                var notes = GenerateNotes(ita, texts);
+                var materialsList = GenerateMaterialsList(he, texts);
+                var connectionsEndList = GenerateConnectionEndsList(he, texts);
+                var accessories = GenerateAccessoriesList(he, texts);
+                var documents = GenerateDocumentsList(he, texts);
+                var designConditions = GenerateDesignConditionsList(he, texts);
+                var notes = GenerateNotes(he, texts);
 
                 // The description cell is a block of labelled lines. Materials always appear.
                 // Every other block is added on its own new line only when it has text.
@@ -829,10 +829,10 @@ namespace QuareTro
                 // payload, description block, quantity, unit price and line total.
                 data.Add(new object[]
                 {
-                    $"{texts["Ref"]}.{ita.Reference}" + "   " + (ita.OrderLineId == 0 ? "" : texts["OrderRow"] + " " + ita.OrderLineId) + "  " + texts["RevisionShort"] + ". " + $"{ita.VersionNumber:00}" + " - " + $"{ita.Weight:0.00}" + texts["KgSign"],
-                    new SerializedPair(ita.Sign, base64),
+                    $"{texts["Ref"]}.{he.Reference}" + "   " + (he.OrderLineId == 0 ? "" : texts["OrderRow"] + " " + he.OrderLineId) + "  " + texts["RevisionShort"] + ". " + $"{he.VersionNumber:00}" + " - " + $"{he.Weight:0.00}" + texts["KgSign"],
+                    new SerializedPair(he.Sign, base64),
                     materials.ToString(),
-                    ita.BatchCount, ita.TotalCost.ToString("N2", culture)!, (ita.TotalCost * ita.BatchCount).ToString("N2", culture)!
+                    he.BatchCount, he.TotalCost.ToString("N2", culture)!, (he.TotalCost * he.BatchCount).ToString("N2", culture)!
                 });
             }
 
@@ -881,7 +881,7 @@ namespace QuareTro
             }
             else
             {
-                var plData = GeneratePackingListTableData(texts, project, project.DataProvider.PackingTypes, project.DataProvider.TransportTypes, itas, out var totalCost);
+                var plData = GeneratePackingListTableData(texts, project, project.DataProvider.PackingTypes, project.DataProvider.TransportTypes, heatExchangers, out var totalCost);
                 rdi.SetPlaceHolderTableRows("PLD", plData);
                 // Here the packing total uses the report culture's N2 format, unlike the detailed
                 // report.
