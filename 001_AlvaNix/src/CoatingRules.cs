@@ -222,10 +222,10 @@ namespace AlvaNix
 
             // Areas use the first band whose upper bound is at least the area, so a value on a
             // boundary stays in the lower band.
-            var finue = coatingData.First(v => v.Item1 >= finArea);
-            double costPerSquareMeter = finue.Item2;
-            double fullAreaCost = finue.Item3;
-            double limitArea = finue.Item4;
+            var areaBand = coatingData.First(v => v.Item1 >= finArea);
+            double costPerSquareMeter = areaBand.Item2;
+            double fullAreaCost = areaBand.Item3;
+            double limitArea = areaBand.Item4;
 
             switch (coating)
             {

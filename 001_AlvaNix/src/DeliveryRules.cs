@@ -166,7 +166,7 @@ public static class DeliveryRules
         //EASTER SUNDAY (Most usual calculation.)
         //Also know as the first Sunday after the first full moon after the vernal (spring) equinox.
         var a = year % 19;        
-        var times =  year / 100;
+        var century =  year / 100;
         //  century (note integer divide)
         // (a) leap year fraction year/4 ignore remainder - this gives the number of leap years since AD thru
         //                                                  before this century
@@ -175,14 +175,14 @@ public static class DeliveryRules
         // (c) corrects for the lunar orbit around the earth. Masks a 19 year cycle that repeats on the
         //                      same day, month every 19 years.
         // (e) Calculates lunar cycle based on the Sunday corrected Equinox       
-        var calc = (times - (times / 4) - ((8 * times + 13) / 25) + 19 * a + 15) % 30;        
+        var calc = (century - (century / 4) - ((8 * century + 13) / 25) + 19 * a + 15) % 30;        
         // Handles the two edge cases of the lunar step (calc 28 and 29) so that Easter stays
         // inside its usual window.
         var g =  calc - (calc / 28) * (1 - (calc / 28) * (29 / (calc + 1)) * ((21 - a) / 11));
         
         // Day counted from March 1st and "Sunday corrected";
         // past March 31st it rolls over into April
-        var iDay = g - ((year + year / 4 + g + 2 - times + (times / 4)) % 7) + 28;
+        var iDay = g - ((year + year / 4 + g + 2 - century + (century / 4)) % 7) + 28;
         // Example: 2024 gives iDay 31, March 31; a value of 32 or more becomes April 1 onwards.
         var iMonth = 3;
         if (iDay > 31)

@@ -18,12 +18,12 @@ namespace AlvaNix
         {
             // Height per stacked circuit; a stackedCircuitsCount of zero gives infinity, so the
             // result is then infinite rather than an exception.
-            double aux = finnedHeight / stackedCircuitsCount;
-            double aux1 = aux <= 1620 ? 0.5 : 0.667;
-            double aux2 = odCapillar <= 6 ? 200 : 250;
+            double circuitHeight = finnedHeight / stackedCircuitsCount;
+            double lengthFactor = circuitHeight <= 1620 ? 0.5 : 0.667;
+            double extraLength = odCapillar <= 6 ? 200 : 250;
             // Length is at least 550 and is rounded up to a multiple of 50. Example: height 3000
             // over 2 circuits gives 1500, times 0.5 plus 200 for a 6 mm OD gives 950.
-            return Math.Ceiling(Math.Round(Math.Max(550, aux * aux1 + aux2)) / 50) * 50;
+            return Math.Ceiling(Math.Round(Math.Max(550, circuitHeight * lengthFactor + extraLength)) / 50) * 50;
         }
 
         /// <summary>
