@@ -1196,11 +1196,11 @@ namespace AlvaNix
             var extraCoversSize = GetExtraCoversSize(hasCoverPlate,hasCoverBoxes, hasTray);
 
             var headerHeightSize = GetTotalHeaderHeightSize(maxHeaderOD, headersHeight, isHighEffCirc, isSingleCircuit);
-            var distributorHeigthSize = GetTotalDistributorSizeNEW(maxDistribOD, bendsHeight);
+            var distributorHeightSize = GetTotalDistributorSizeNEW(maxDistribOD, bendsHeight);
 
             // The larger of header and distributor stack plus the cover allowance is rounded up to
             // 5 mm, e.g. 42 + 60 + 10 = 112 becomes 115.
-            var quoteD = Utils.CeilingToMultiple(Math.Max(headerHeightSize, distributorHeigthSize) + extraCoversSize, 5);
+            var quoteD = Utils.CeilingToMultiple(Math.Max(headerHeightSize, distributorHeightSize) + extraCoversSize, 5);
             return quoteD;
         }
 
@@ -1212,9 +1212,9 @@ namespace AlvaNix
         public static double GetExtraCoversSize(bool hasCoverPlates, bool hasCoverBoxes, bool hasTray)
         {
             // Both the cover plates and the trays add the same extra height, but we don't want to sum them. We want to maximize them.
-            var cooverPlatesSize = (hasCoverPlates || hasTray) ? DEFAULT_COVER_PLATE_EXTRA_SIZE : 0;
-            var cooverBoxesSize = hasCoverBoxes ? DEFAULT_COVER_BOXES_EXTRA_SIZE : 0;
-            return Math.Max(cooverPlatesSize, cooverBoxesSize);
+            var coverPlatesSize = (hasCoverPlates || hasTray) ? DEFAULT_COVER_PLATE_EXTRA_SIZE : 0;
+            var coverBoxesSize = hasCoverBoxes ? DEFAULT_COVER_BOXES_EXTRA_SIZE : 0;
+            return Math.Max(coverPlatesSize, coverBoxesSize);
         }
 
         public static int GetHorizontalSupportsOrTraysCount(double finnedHeight)
@@ -1351,7 +1351,7 @@ namespace AlvaNix
                 }
                 else
                 {
-                    var posibleHeaderInteraxis = new List<(double left, double right)>();
+                    var possibleHeaderInteraxis = new List<(double left, double right)>();
                     for (var i = 1; i < rowsCount; i++)
                     {
                         // Candidate i keeps the interaxis spanned by the remaining rows (rowsCount
@@ -1359,16 +1359,16 @@ namespace AlvaNix
                         // value 0.5*(i+1) at 3.
                         if ((rowsCount - i) * rowsPitch >= diametersIntraxis && (0.5 * (i + 1)) <= 3)
                         {
-                            posibleHeaderInteraxis.Add(((rowsCount - i) * rowsPitch, 0.5 * (i + 1)));
+                            possibleHeaderInteraxis.Add(((rowsCount - i) * rowsPitch, 0.5 * (i + 1)));
                         }
                     }
 
                     // When the candidates stop short of line 3, the bare diameters interaxis is
                     // appended as a fallback with a -1 marker so it can only be picked by the
                     // Last() fallback, never by line match.
-                    if (posibleHeaderInteraxis.Count != 0 && posibleHeaderInteraxis.Last().right < 3)
+                    if (possibleHeaderInteraxis.Count != 0 && possibleHeaderInteraxis.Last().right < 3)
                     {
-                        posibleHeaderInteraxis.Add((diametersIntraxis, -1));
+                        possibleHeaderInteraxis.Add((diametersIntraxis, -1));
                     }
 
                     double minLine;
@@ -1390,15 +1390,15 @@ namespace AlvaNix
                         maxLine = 3;
                     }
 
-                    if (posibleHeaderInteraxis.Count != 0)
+                    if (possibleHeaderInteraxis.Count != 0)
                     {
                         headersLine = getMinimum ? minLine : maxLine;
 
                         // Find returns default((0,0)) when no entry has the wanted line; that
                         // default is detected by both fields being zero and replaced with the last
                         // candidate, the smallest interaxis.
-                        var chosenInteraxis = posibleHeaderInteraxis.Find(v => v.right == headersLine);
-                        chosenInteraxis = chosenInteraxis.left == 0 && chosenInteraxis.right == 0 ? posibleHeaderInteraxis.Last() : chosenInteraxis;
+                        var chosenInteraxis = possibleHeaderInteraxis.Find(v => v.right == headersLine);
+                        chosenInteraxis = chosenInteraxis.left == 0 && chosenInteraxis.right == 0 ? possibleHeaderInteraxis.Last() : chosenInteraxis;
                         return chosenInteraxis.left;
                     }
                     else
