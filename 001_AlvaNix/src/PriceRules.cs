@@ -106,7 +106,7 @@ namespace AlvaNix
             // The cost is charged once per started batch and then shared over the pieces. Example:
             // cost 100, 250 pieces, batches of 100 gives 3 batches, so 300 / 250 = 1.2 per piece.
             // A batch count or quantity of zero divides by zero and throws.
-            return cost * (decimal)(Math.Ceiling((decimal)batchCount / (decimal)appliedToQuantity)) / (decimal)batchCount ;
+            return cost * Math.Ceiling((decimal)batchCount / (decimal)appliedToQuantity) / (decimal)batchCount ;
         }
         #region pricing of drop eliminators
 
