@@ -1200,8 +1200,7 @@ namespace AlvaNix
 
             // The larger of header and distributor stack plus the cover allowance is rounded up to
             // 5 mm, e.g. 42 + 60 + 10 = 112 becomes 115.
-            var quoteD = Utils.CeilingToMultiple(Math.Max(headerHeightSize, distributorHeightSize) + extraCoversSize, 5);
-            return quoteD;
+            return Utils.CeilingToMultiple(Math.Max(headerHeightSize, distributorHeightSize) + extraCoversSize, 5);
         }
 
         public static double GetHeaderHeightSizeWithoutOD(double stdHeadersHeight, bool hasCoverPlate, bool hasCoverBoxes, bool hasTray)
