@@ -77,26 +77,26 @@ namespace LCC_Calculations
                               )
                             {
                                 //create weathernorm array of desired average parameters
-                                WeatherNorm tempWN = new WeatherNorm();
-                                tempWN.location = "Custom";
-                                tempWN.temp = new float[12][][];
-                                tempWN.humidity = new float[12][][];
+                                WeatherNorm customWeather = new WeatherNorm();
+                                customWeather.location = "Custom";
+                                customWeather.temp = new float[12][][];
+                                customWeather.humidity = new float[12][][];
                                 for (int i = 0; i < 12; i++)
                                 {
-                                    tempWN.temp[i] = new float[DateTime.DaysInMonth(2001, i + 1)][];
-                                    tempWN.humidity[i] = new float[tempWN.temp[i].Length][];
-                                    for (int j = 0; j < tempWN.temp[i].Length; j++)
+                                    customWeather.temp[i] = new float[DateTime.DaysInMonth(2001, i + 1)][];
+                                    customWeather.humidity[i] = new float[customWeather.temp[i].Length][];
+                                    for (int j = 0; j < customWeather.temp[i].Length; j++)
                                     {
-                                        tempWN.temp[i][j] = new float[24];
-                                        tempWN.humidity[i][j] = new float[24];
+                                        customWeather.temp[i][j] = new float[24];
+                                        customWeather.humidity[i][j] = new float[24];
                                         for (int k = 0; k < 24; k++)
                                         {
-                                            tempWN.temp[i][j][k] = AvgTemperature;
-                                            tempWN.humidity[i][j][k] = AvgHumidity;
+                                            customWeather.temp[i][j][k] = AvgTemperature;
+                                            customWeather.humidity[i][j][k] = AvgHumidity;
                                         }
                                     }
                                 }
-                                weather = tempWN;
+                                weather = customWeather;
                             }
                         }
                         else
@@ -162,21 +162,21 @@ namespace LCC_Calculations
         {
             float averageTemp = 0;
             float averageHumidity = 0;
-            int iter = 0;
+            int hourCount = 0;
             for(int i = 0; i < 12; i++)
             {
                 for(int j =0; j < weather.temp[i].Count(); j++)
                 {
                     for(int k = 0; k < 24; k++)
                     {
-                        iter++;
+                        hourCount++;
                         averageTemp += weather.temp[i][j][k];
                         averageHumidity += weather.humidity[i][j][k];
                     }
                 }
             }
-            AvgTemperature = averageTemp / iter;
-            AvgHumidity = averageHumidity / iter;
+            AvgTemperature = averageTemp / hourCount;
+            AvgHumidity = averageHumidity / hourCount;
         }
         
         public void LogMessageToFile(String msg)
@@ -262,7 +262,7 @@ namespace LCC_Calculations
                         break;
                     case "heating":
                         String system_type = item["system"];
-                        String heatCW_Type = item["coilType"];
+                        String heatCoilType = item["coilType"];
                         period = item["period"];
                         float _pCirc = checkForProperty(item, "pCirc");
                         float _qvCoil = checkForProperty(item, "qvCoil");
@@ -287,9 +287,9 @@ namespace LCC_Calculations
                                 priceCoeff = Prices.calcDisPriceCoeff(phEfficiency, disPrice);
                                 break;
                         }
-                        if (heatCW_Type != null)
+                        if (heatCoilType != null)
                         {
-                            switch (heatCW_Type.ToLower())
+                            switch (heatCoilType.ToLower())
                             {
                                 case "water":
                                     if (_pCirc <= 0)
@@ -572,7 +572,7 @@ namespace LCC_Calculations
         private float[] calcPeriodSumArray(float[][][] pricesArray, string period)
         {
             float[] periodSums = new float[0];
-            int co = 0;
+            int dayIndex = 0;
             switch ( period.ToLower() )
             {
                 case "day":
@@ -581,33 +581,33 @@ namespace LCC_Calculations
                     else
                         periodSums = new float[365];
                     //Calculate the sum for each day 1-365
-                    co = 0;
+                    dayIndex = 0;
                     for (int i = 0; i < pricesArray.Count(); i++)
                     {
                         for (int j = 0; j < pricesArray[i].Count(); j++)
                         {
-                            periodSums[co] = (float)Math.Round(Statistics.calcDailySum(pricesArray[i][j]), 2);
-                            co++;
+                            periodSums[dayIndex] = (float)Math.Round(Statistics.calcDailySum(pricesArray[i][j]), 2);
+                            dayIndex++;
                         }
                     }
                     break;
                 case "week":
                     periodSums = new float[53];
-                    co = 0;
-                    int count = 0;
+                    dayIndex = 0;
+                    int monthIndex = 0;
                     //Calculate for weeks 1-53
                     for (int i = 0; i < periodSums.Count(); i++)
                     {
                         periodSums[i] = 0;
                         for (int j = 0; j < 7; j++)
                         {
-                            periodSums[i] += (float)Math.Round(Statistics.calcDailySum(pricesArray[count][co]), 2);
-                            co++;
-                            if (co >= pricesArray[count].Count())
+                            periodSums[i] += (float)Math.Round(Statistics.calcDailySum(pricesArray[monthIndex][dayIndex]), 2);
+                            dayIndex++;
+                            if (dayIndex >= pricesArray[monthIndex].Count())
                             {
-                                count++;
-                                co = 0;
-                                if (count > 11)
+                                monthIndex++;
+                                dayIndex = 0;
+                                if (monthIndex > 11)
                                     return periodSums;
                             }
                         }
