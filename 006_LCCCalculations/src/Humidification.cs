@@ -172,7 +172,7 @@ namespace LCC_Calculations
 
             // This local shadows the pMom property, so the property is only set once at the end of
             // Calculate.
-            float _pMom = ((float)(nVAV) * qv * p * cWater * ((xsa - xoa) - snx / 100.0f * (xea - xoa)));
+            float _pMom = (nVAV * qv * p * cWater * ((xsa - xoa) - snx / 100.0f * (xea - xoa)));
 
             if (_pMom < 0.0f) _pMom = 0.0f;
 
@@ -186,7 +186,7 @@ namespace LCC_Calculations
         {
             adjustVariables(t, hum);
 
-            float _pMom = ((float)(nVAV) * qv * p * cWater * ((xsa - xoa) - snx / 100.0f * (xea - xoa)));
+            float _pMom = (nVAV * qv * p * cWater * ((xsa - xoa) - snx / 100.0f * (xea - xoa)));
 
             if (_pMom < 0.0f) _pMom = 0.0f;
 

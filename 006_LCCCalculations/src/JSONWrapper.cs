@@ -66,7 +66,7 @@ namespace LCC_Calculations
                     {
                         string file = File.ReadAllText(filename);
 
-                        weather = (WeatherNorm)JsonConvert.DeserializeObject<WeatherNorm>(file);
+                        weather = JsonConvert.DeserializeObject<WeatherNorm>(file);
 
                         //Read the or create the average temperature and humidity for the calculation
                         // of humidification power and cooling power.
