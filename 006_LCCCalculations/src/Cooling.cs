@@ -10,7 +10,7 @@ namespace LCC_Calculations
         /// Ratio of the molar mass of water to that of dry air, used to turn a vapour pressure into
         /// a humidity ratio in kg water per kg dry air.
         /// </summary>
-        private const float x = (0.62198f);
+        private const float molarMassRatio = (0.62198f);
         private const int P = 101325;
         private const float cp = 1.005f; // J/kg K
         private const float K = 273.15f;
@@ -282,7 +282,7 @@ namespace LCC_Calculations
             // This is the same saturation-pressure fit used in Humidification, so both classes
             // must change together to stay consistent.
             ps = 288.68f * (float)Math.Pow(1.098f + (t / 100.0f), 8.02f);
-            xoa = x * ((hum / 100) * ps) / (P - (hum / 100.0f) * ps);
+            xoa = molarMassRatio * ((hum / 100) * ps) / (P - (hum / 100.0f) * ps);
                
             // The exhaust humidity ratio is taken as the supply value plus 1 g/kg.
             xea = xsa + 0.001f;

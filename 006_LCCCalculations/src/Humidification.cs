@@ -10,7 +10,7 @@ namespace LCC_Calculations
         private const int P = 101325;
         private const float K = 273.15f;
         private const float R = 287.05f;
-        private const float x = (0.62198f);
+        private const float molarMassRatio = (0.62198f);
         private float xoa = 0.0f; // (kgw/kgda)
         private float xea = 0.0f; // (kgw/kgda)
         private float p;
@@ -157,7 +157,7 @@ namespace LCC_Calculations
             p = P / (R * (t + K));
             ps = 288.68f * (float)Math.Pow(1.098f + (t / 100.0f), 8.02f);
             // For example hum 50 with ps 1000 Pa gives 0.62198 * 500 / 100825, about 0.0031 kg/kg.
-            xoa = x * ((hum / 100) * ps) / (P - (hum / 100.0f) * ps);
+            xoa = molarMassRatio * ((hum / 100) * ps) / (P - (hum / 100.0f) * ps);
             xea = xsa + 0.001f;
         }
 
