@@ -14,18 +14,18 @@ namespace LccWrapper
             wrapper.inputJSON = inStr;
             wrapper.locationPath = path;
             wrapper.parse();
-            JSONWrapp wrap = new JSONWrapp();
-            wrap.errorMsg = wrapper.errorMsg;
-            wrap.inputJSON = wrapper.inputJSON;
+            JSONWrapp envelope = new JSONWrapp();
+            envelope.errorMsg = wrapper.errorMsg;
+            envelope.inputJSON = wrapper.inputJSON;
             // Serialized separately so the client receives them as JSON strings inside the
             // envelope rather than as nested objects.
-            wrap.itemL = JsonConvert.SerializeObject(wrapper.itemL);
-            wrap.outputArray = JsonConvert.SerializeObject(wrapper.outputArray);
-            wrap.outputJSON = wrapper.outputJSON;
-            wrap.outputLocation = wrapper.outputLocation;
+            envelope.itemL = JsonConvert.SerializeObject(wrapper.itemL);
+            envelope.outputArray = JsonConvert.SerializeObject(wrapper.outputArray);
+            envelope.outputJSON = wrapper.outputJSON;
+            envelope.outputLocation = wrapper.outputLocation;
             // The whole envelope goes back as one JSON string; any error is carried in errorMsg,
             // since the return code is always 0.
-            outStr = JsonConvert.SerializeObject(wrap);
+            outStr = JsonConvert.SerializeObject(envelope);
             return 0;
         }
     }
