@@ -21,10 +21,10 @@ namespace MiveNor
                     // A bare file name with no folder part fails this check too.
                     if (Directory.Exists(Path.GetDirectoryName(outputfile)))
                     {
-                        pdfProcessor pp = new pdfProcessor();
+                        pdfProcessor processor = new pdfProcessor();
                         // The full list goes in, output path included; the merge skips its first
                         // entry.
-                        pp.savePdf(outputfile,args);
+                        processor.savePdf(outputfile,args);
                     }
                     else
                     {
