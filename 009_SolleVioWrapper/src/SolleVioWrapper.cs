@@ -21,8 +21,8 @@ namespace SolleVioWrapper
     {
         public int ExecuteRequest(string inStr, ref string outStr)
         {
-            SolleVioLib.SolleVioCalculator CalcObject = new SolleVioLib.SolleVioCalculator();
-            return CalcObject.ExecuteRequest(inStr, ref outStr);
+            SolleVioLib.SolleVioCalculator calculator = new SolleVioLib.SolleVioCalculator();
+            return calculator.ExecuteRequest(inStr, ref outStr);
         }
 
         public int ExecuteRequestWithFolder(string inDir, string inStr, ref string outStr)
@@ -37,30 +37,30 @@ namespace SolleVioWrapper
             {
                 return 8;
             }
-            Assembly inA = Assembly.LoadFrom(dllPath);
+            Assembly libraryAssembly = Assembly.LoadFrom(dllPath);
 
-            Type inType = inA.GetType("SolleVioLib.SolleVioJSON");
-            if(inType == null)
+            Type jsonType = libraryAssembly.GetType("SolleVioLib.SolleVioJSON");
+            if(jsonType == null)
             {
                 return 9;
             }
             object[] parameter;
-            object HRObject = Activator.CreateInstance(inType);
-            MethodInfo Meth = inType.GetMethod("ExecuteRequest");
-            MethodInfo DBSetter = inType.GetMethod("SetDatabasePath");
-            if(DBSetter == null)
+            object jsonCalculator = Activator.CreateInstance(jsonType);
+            MethodInfo executeRequest = jsonType.GetMethod("ExecuteRequest");
+            MethodInfo setDatabasePath = jsonType.GetMethod("SetDatabasePath");
+            if(setDatabasePath == null)
             {
                 return 10;
             }
-            DBSetter.Invoke(HRObject, new Object[] { dllPath });
-            if (Meth == null)
+            setDatabasePath.Invoke(jsonCalculator, new Object[] { dllPath });
+            if (executeRequest == null)
             {
                 return 11;
             }
             parameter = new object[2];
             parameter[0] = inStr;
             parameter[1] = outStr;
-            int result = Convert.ToInt32(Meth.Invoke(HRObject, parameter).ToString());
+            int result = Convert.ToInt32(executeRequest.Invoke(jsonCalculator, parameter).ToString());
             outStr = parameter[1].ToString();
             return result;
         }
