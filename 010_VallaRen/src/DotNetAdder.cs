@@ -19,12 +19,10 @@ namespace VallaRen
     {
         public string Expr3(string param)
         {
-            string aa =param;
             // Every backslash in the paths is doubled before splitting, and the returned text is
             // this doubled form, not the input.
-            string bb = aa.Replace("\\", "\\\\");
-            string h = bb;
-            String[] a = h.Split(';');
+            string bb = param.Replace("\\", "\\\\");
+            String[] a = bb.Split(';');
 	        Program ss = new Program();
             ss.MainRun(a);
             return bb;
