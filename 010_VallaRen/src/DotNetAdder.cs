@@ -21,11 +21,11 @@ namespace VallaRen
         {
             // Every backslash in the paths is doubled before splitting, and the returned text is
             // this doubled form, not the input.
-            string bb = param.Replace("\\", "\\\\");
-            String[] a = bb.Split(';');
-	        Program ss = new Program();
-            ss.MainRun(a);
-            return bb;
+            string escapedText = param.Replace("\\", "\\\\");
+            String[] paths = escapedText.Split(';');
+	        Program program = new Program();
+            program.MainRun(paths);
+            return escapedText;
         }
 
         class pdfProcessor
@@ -41,7 +41,7 @@ namespace VallaRen
             {
                 bool isFirstFile = true;
                 if (files.Length == 0)  return null;
-                PdfDocument dddoc = new PdfDocument();
+                PdfDocument outputDocument = new PdfDocument();
                 foreach (string file in files)
                 {
                     // The first entry is the output path, so it is skipped and never read as a
@@ -58,10 +58,10 @@ namespace VallaRen
                     for (int idx = 0; idx < count; idx++)
                     {
                         PdfPage page = inputDocument.Pages[idx];
-                        	dddoc.AddPage(page);
+                        	outputDocument.AddPage(page);
                     }
                 }
-                return dddoc;
+                return outputDocument;
             }
         }
         class Program
