@@ -941,13 +941,13 @@ namespace BradeRio.Calculations.Calculators
 
             // Conduction resistance of the tube wall for one tube. Dividing by the tube count
             // gives the whole coil.
-            double temp1P = 0; temp1P = (Math.Log((d0 / di))) / (2 * Math.PI * kco * L1);
+            double tube_wall_resistance = 0; tube_wall_resistance = (Math.Log((d0 / di))) / (2 * Math.PI * kco * L1);
 
             for (int i = 0; i < N.Length; i++) //eiles
             {
-                A1[i] = Nt[i] * Math.PI * di * L1; Rw[i] = temp1P / Nt[i];
+                A1[i] = Nt[i] * Math.PI * di * L1; Rw[i] = tube_wall_resistance / Nt[i];
 
-                A1L[i] = NtL[i] * Math.PI * di * L1; RwL[i] = temp1P / NtL[i]; // 2
+                A1L[i] = NtL[i] * Math.PI * di * L1; RwL[i] = tube_wall_resistance / NtL[i]; // 2
             }
 
             for (int i = 0; i < eilrat.Count; i++) //eiles
@@ -1403,9 +1403,9 @@ namespace BradeRio.Calculations.Calculators
             this.CalculatingOutter = true;
 
             // The outer height loses 3 mm of frame before being trimmed to whole tube pitches.
-            double temp11 = (isorinisAukstis - 3) / 1000.0, ff = temp11 / Pt;
+            double finned_height = (isorinisAukstis - 3) / 1000.0, ff = finned_height / Pt;
             double ND = Math.Floor(ff);
-            L3 = temp11 - ((ff - ND) * Pt);
+            L3 = finned_height - ((ff - ND) * Pt);
             double trup = TARPELIS;
 
             automatinisRasta = false;
@@ -1623,9 +1623,9 @@ namespace BradeRio.Calculations.Calculators
                         // closer in water temperature after rounding to 0.1 K is enough.
                         if(backupWaterDeviation < skirtv)
                         {
-                            bool temp = Math.Abs(T1out[i, j] - data.requested_water_temperature) < skirtv;
+                            bool candidate_in_water_tolerance = Math.Abs(T1out[i, j] - data.requested_water_temperature) < skirtv;
 
-                            if (backupAirDeviation > airDeviation && (temp))
+                            if (backupAirDeviation > airDeviation && (candidate_in_water_tolerance))
                             {
                                 return true;
                             }
@@ -1645,9 +1645,9 @@ namespace BradeRio.Calculations.Calculators
 
                         if(backupWaterDeviation < skirtv)
                         {
-                            bool temp = Math.Abs(T1outL[i, j] - data.requested_water_temperature) < skirtv;
+                            bool candidate_in_water_tolerance = Math.Abs(T1outL[i, j] - data.requested_water_temperature) < skirtv;
 
-                            if (backupAirDeviation > airDeviation && (temp))
+                            if (backupAirDeviation > airDeviation && (candidate_in_water_tolerance))
                             {
                                 return true;
                             }
@@ -1666,18 +1666,18 @@ namespace BradeRio.Calculations.Calculators
             RHopt = RHoL[i, j];
             T1opt = T1outL[i, j]; deltaP2opt = deltaP2L[i, j]; Re1opt = Re1[m];
             Re2opt = Re2L[j]; h1opt = h1[i]; h2opt = h2L[j]; UA1opt = UA1L[i, j]; plotas = Utils.RoundToDecimal(AfL[k], 2);
-            bool temp1Pk = Math.Abs(T1opt - T1o) < skirtv;
+            bool water_outlet_in_tolerance = Math.Abs(T1opt - T1o) < skirtv;
 
 
             if ((data.requested_water_temperature) == 0)
             {
-                temp1Pk = true;
+                water_outlet_in_tolerance = true;
             }
 
             // Accepted only when the water outlet is within skirtv of the target (any outlet when
             // no water temperature is requested), and rows do not exceed delEiliu. delEiliu starts
             // at 100, so the first result is not limited by rows.
-            if ((temp1Pk) && Nopt <= delEiliu)
+            if ((water_outlet_in_tolerance) && Nopt <= delEiliu)
             {
                 automatinisRasta = true;
                 if (atimtasIlgis > 0)
@@ -2039,14 +2039,14 @@ namespace BradeRio.Calculations.Calculators
             T1opt = T1out[i, j]; deltaP2opt = deltaP2[i, j]; Re1opt = Re1[m];
             Re2opt = Re2[j]; h1opt = h1[i]; h2opt = h2[j]; UA1opt = UA1[i, j]; plotas = Af[k];
             plotasMasei = Af1[k];
-            bool temp1Pk = Math.Abs(T1opt - T1o) < skirtv;
+            bool water_outlet_in_tolerance = Math.Abs(T1opt - T1o) < skirtv;
 
             if ((data.requested_water_temperature) == 0)
             {
-                temp1Pk = true;
+                water_outlet_in_tolerance = true;
             }
 
-            if ((temp1Pk) && Nopt <= delEiliu)
+            if ((water_outlet_in_tolerance) && Nopt <= delEiliu)
             {
                 automatinisRasta = true;
                 if (atimtasIlgis > 0)
