@@ -1406,7 +1406,7 @@ namespace BradeRio.Calculations.Calculators
             double finned_height = (isorinisAukstis - 3) / 1000.0, ff = finned_height / Pt;
             double ND = Math.Floor(ff);
             L3 = finned_height - ((ff - ND) * Pt);
-            double trup = TARPELIS;
+            double start_fin_pitch = TARPELIS;
 
             automatinisRasta = false;
 
@@ -1421,7 +1421,7 @@ namespace BradeRio.Calculations.Calculators
             for (int count = duom.Count, i = 0; i < count; i++)
             {
                 automatinisRasta = false;
-                TARPELIS = trup;
+                TARPELIS = start_fin_pitch;
 
                 if (RATAI > 0)
                 {
@@ -1510,10 +1510,10 @@ namespace BradeRio.Calculations.Calculators
 
             // Fin-pitch sweep in 0.1 mm steps. The pitch is lowered by 0.1 before the loop so the
             // first pass uses the start value. With TARPELIS = 0 and the minimum at 1.8 the sweep
-            // runs 1.8 through about 6.0. With a given pitch of 1.8 or more, temptrup = pitch −
+            // runs 1.8 through about 6.0. With a given pitch of 1.8 or more, fin_pitch_sweep_limit = pitch −
             // 0.1, so only that single pitch is calculated. Floating-point accumulation can shift
             // the last step.
-            double temptrup = 5.9;
+            double fin_pitch_sweep_limit = 5.9;
 
             // A minimum pitch above 1.8 only becomes the start pitch when no pitch was given. A
             // given pitch is clamped into 1.8–6.0.
@@ -1525,7 +1525,7 @@ namespace BradeRio.Calculations.Calculators
             {
                 if (TARPELIS >= 1.8)
                 {
-                    temptrup = TARPELIS - 0.1;
+                    fin_pitch_sweep_limit = TARPELIS - 0.1;
                 }
                 if (TARPELIS <= 1.7)
                 {
@@ -1543,7 +1543,7 @@ namespace BradeRio.Calculations.Calculators
 
             if (qopt == -1)
             {
-                while (TARPELIS <= temptrup)
+                while (TARPELIS <= fin_pitch_sweep_limit)
                 {
                     TARPELIS += 0.1;
 
