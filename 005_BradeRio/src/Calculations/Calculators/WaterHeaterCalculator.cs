@@ -2366,9 +2366,9 @@ namespace BradeRio.Calculations.Calculators
         {
 
             double sleginis = data.max_pressure_drop_water / 1000.0;
-            int cachedMIN = 0;
+            int best_index = 0;
             int minPress = 0;
-            double cachedrows = 0;
+            double fewest_rows = 0;
 
 
             if (Rezultatai == null)
@@ -2384,7 +2384,7 @@ namespace BradeRio.Calculations.Calculators
             if (Rezultatai.Count > 0)
             {
                 // 12 rows is the largest candidate, so every result passes the first row check.
-                cachedrows = 12;
+                fewest_rows = 12;
             }
 
 
@@ -2392,27 +2392,27 @@ namespace BradeRio.Calculations.Calculators
             {
                 BaseResult result = Rezultatai[i];
 
-                if (cachedrows >= result.Geometry.rows)
+                if (fewest_rows >= result.Geometry.rows)
                 {
                     if (result.Water.pressure_drop < sleginis)
                     {
 
-                        cachedrows = result.Geometry.rows;
+                        fewest_rows = result.Geometry.rows;
 
-                        if (result.Geometry.fin_pitch >= Rezultatai[cachedMIN].Geometry.fin_pitch)
+                        if (result.Geometry.fin_pitch >= Rezultatai[best_index].Geometry.fin_pitch)
                         {
 
-                            if (result.Geometry.fin_pitch == Rezultatai[cachedMIN].Geometry.fin_pitch)
+                            if (result.Geometry.fin_pitch == Rezultatai[best_index].Geometry.fin_pitch)
                             {
-                                if (result.Water.pressure_drop < Rezultatai[cachedMIN].Water.pressure_drop)
+                                if (result.Water.pressure_drop < Rezultatai[best_index].Water.pressure_drop)
                                 {
-                                    cachedMIN = i;
+                                    best_index = i;
                                 }
                             }
                             else
                             {
 
-                                cachedMIN = i;
+                                best_index = i;
 
                             }
 
@@ -2420,9 +2420,9 @@ namespace BradeRio.Calculations.Calculators
                         else
                         {
 
-                            if ((Rezultatai[cachedMIN].Geometry.rows > cachedrows && result.Water.pressure_drop < Rezultatai[cachedMIN].Water.pressure_drop))
+                            if ((Rezultatai[best_index].Geometry.rows > fewest_rows && result.Water.pressure_drop < Rezultatai[best_index].Water.pressure_drop))
                             {
-                                cachedMIN = i;
+                                best_index = i;
                             }
 
                         }
@@ -2438,9 +2438,9 @@ namespace BradeRio.Calculations.Calculators
 
             }
 
-            if (Rezultatai[cachedMIN].Water.pressure_drop < sleginis)
+            if (Rezultatai[best_index].Water.pressure_drop < sleginis)
             {
-                return cachedMIN;
+                return best_index;
             }
 
             return minPress;
