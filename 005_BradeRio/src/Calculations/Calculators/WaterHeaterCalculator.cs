@@ -693,14 +693,14 @@ namespace BradeRio.Calculations.Calculators
             }
 
             // Tubes per row times the row-depth ratio. Example: L3 = 1.0 m gives 30 per row.
-            double kk = L0 / Pc * L3 / Pt;
+            double tubes_per_row_factor = L0 / Pc * L3 / Pt;
 
             for (int i = 0; i < N.Length; i++) //eiles
             {
                 L2[i] = L0 * N[i];
                 Nf[i] = 1.0 / (Pf1[i] + delta);
 
-                Nt1[i] = Math.Round(kk * N[i]);
+                Nt1[i] = Math.Round(tubes_per_row_factor * N[i]);
 
                 // The total tube count is rounded from tubes-per-row times rows. Rows are then
                 // subtracted, with one more removed when an odd row count meets an even total.
@@ -1202,7 +1202,7 @@ namespace BradeRio.Calculations.Calculators
             }
 
             int idxop = eiles1op, idyop = ratai1op;
-            bool eic = false;
+            bool closer_than_backup = false;
 
             // Keeps the upper circuit bound inside the 140-slot arrays, including ranges taken
             // from collector data.
@@ -1243,22 +1243,22 @@ namespace BradeRio.Calculations.Calculators
                     // closest to the requested water and air temperatures.
                     if (GALIA > 0 && Vvandens > 0)
                     {
-                        eic = SelectionCapacity(i, j);
+                        closer_than_backup = SelectionCapacity(i, j);
                     }
                     else
                     {
-                        eic = SelectionDefault(i, j);
+                        closer_than_backup = SelectionDefault(i, j);
                     }
 
                     // The fallback record is only used when no candidate passes the full limits.
                     // The base layout is stored when its tubes-per-circuit ratio is even. The
                     // two-fewer-tubes layout overwrites it only when that layout is even and the
                     // base is not.
-                    if (eic)
+                    if (closer_than_backup)
                     {
                         plotas = 0;
                         back_TARPELIS = TARPELIS;
-                        eic = false;
+                        closer_than_backup = false;
                         back_water_usage = water_percentage_divided100 * 100;
 
                         if (Lyginis[i, j] == 0)
