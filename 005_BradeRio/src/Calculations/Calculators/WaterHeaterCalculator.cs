@@ -1547,12 +1547,10 @@ namespace BradeRio.Calculations.Calculators
                 {
                     TARPELIS += 0.1;
 
-                    double temp15p = (int)Paklvm;
-
                     // Water-usage sweep in percent, from the minimum to the maximum in zingsnis
                     // steps. Each value reruns the whole calculation and may add more results.
                     // Both bounds are truncated to whole percent.
-                    for (double i3 = temp15p; i3 <= (int)Paklv; i3 += zingsnis)
+                    for (double i3 = (int)Paklvm; i3 <= (int)Paklv; i3 += zingsnis)
                     {
                         this.water_percentage_divided100 = i3 * 0.01;
                         this.Skaiciavimas();
