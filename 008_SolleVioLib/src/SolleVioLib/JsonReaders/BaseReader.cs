@@ -29,10 +29,10 @@ namespace SolleVioLib.JsonReaders
         /// </summary>
         protected virtual int ReadIntField(string fieldname, bool required = false, ERRORS err_code = ERRORS.UNKNOWN_ERROR)
         {
-            string rows = Utils.GetField(input, fieldname);
+            string text = Utils.GetField(input, fieldname);
             if (required)
             {
-                if (rows == "")
+                if (text == "")
                 {
                     error_manager.Add(err_code);
                     return -1;
@@ -40,14 +40,14 @@ namespace SolleVioLib.JsonReaders
             }
             else
             {
-                if (rows == "")
+                if (text == "")
                 {
                     return -1;
                 }
             }
             double d = -1;
             // Commas are turned into points so "1,5" and "1.5" both parse under the invariant culture.
-            if (!Double.TryParse(rows.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+            if (!Double.TryParse(text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
             {
                 return -1;
             }
@@ -55,10 +55,10 @@ namespace SolleVioLib.JsonReaders
         }
         protected virtual double ReadDoubleField(string fieldname, bool required = false, ERRORS err_code = ERRORS.UNKNOWN_ERROR)
         {
-            string rows = Utils.GetField(input, fieldname);
+            string text = Utils.GetField(input, fieldname);
             if (required)
             {
-                if (rows == "")
+                if (text == "")
                 {
                     error_manager.Add(err_code);
                     return -1;
@@ -66,13 +66,13 @@ namespace SolleVioLib.JsonReaders
             }
             else
             {
-                if (rows == "")
+                if (text == "")
                 {
                     return -1;
                 }
             }
             double d = -1;
-            if (!Double.TryParse(rows.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+            if (!Double.TryParse(text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
             {
                 return -1;
             }
