@@ -41,9 +41,9 @@ namespace SolleVioLib.JsonReaders
             data.SetHumdity(this.ReadDoubleField("inlet_air_humidity", true, ERRORS.MISSING_SUPPLY_HUMIDITY_TAG));
             data.SetSupplyWaterTemperature(this.ReadDoubleField("inlet_water_temperature", true, ERRORS.MISSING_SUPPLY_WATER_TEMPERATURE_FLAG));
 
-            string fm = Utils.GetField(input, "frame_material");
+            string frame_material_name = Utils.GetField(input, "frame_material");
             // Any frame material other than "ALUZYNC", including an empty one, is stored as 0.
-            data.SetFrameMaterial(fm == "ALUZYNC" ? 1 : 0);
+            data.SetFrameMaterial(frame_material_name == "ALUZYNC" ? 1 : 0);
 
             data.SetCalculationMode(this.ReadIntField("calculation_mode", false, ERRORS.BAD_JSON_INPUT));
             data.SetDesiredCapacity(desired_capacity);
@@ -147,8 +147,8 @@ namespace SolleVioLib.JsonReaders
                 }
             }
             data.SetRows(this.ReadIntField("rows", false, ERRORS.BAD_JSON_INPUT));
-            int fcycles = this.ReadIntField("flow_cycles", false, ERRORS.BAD_JSON_INPUT);
-            data.SetFlowCycles(fcycles);
+            int flow_cycles = this.ReadIntField("flow_cycles", false, ERRORS.BAD_JSON_INPUT);
+            data.SetFlowCycles(flow_cycles);
             data.SetFinPitch(this.ReadDoubleField("fin_pitch", false, ERRORS.BAD_JSON_INPUT));
             data.SetMinFinPitch(this.ReadDoubleField("min_fin_pitch", false, ERRORS.BAD_JSON_INPUT));
             data.SetGlycolConcentration(this.ReadIntField("glycol_concentration", false, ERRORS.BAD_JSON_INPUT));
@@ -184,7 +184,7 @@ namespace SolleVioLib.JsonReaders
             string collector_connection = Utils.GetField(input, "collector_connection");
             // With no flow cycle count given, the tenth dash-separated part of the model is used
             // as the collector connection, if the model has one.
-            if (fcycles <= 0)
+            if (flow_cycles <= 0)
             {
                 if (model != null && model != "")
                 {
@@ -196,7 +196,7 @@ namespace SolleVioLib.JsonReaders
                     }
                 }
             }
-            data.SetCollectorConnection(convert_connection(collector_connection, fcycles));
+            data.SetCollectorConnection(convert_connection(collector_connection, flow_cycles));
 
             data.SetModel(Utils.GetField(input, "model"));
             // Calculation mode is read a second time; the value is the same as before.
@@ -205,12 +205,12 @@ namespace SolleVioLib.JsonReaders
             // ...But some coil in the website don't have finned and outer heigtht. This conver heights
             ConvertInnerOutterHeights(data);
             string percentage = Utils.GetField(input, "display_percentage");
-            bool tpercentage = true;
+            bool display_percentage = true;
             // Anything other than "true" or "false" leaves the percentage display on.
-            bool result = bool.TryParse(percentage, out tpercentage);
+            bool result = bool.TryParse(percentage, out display_percentage);
             if (result)
             {
-                data.SetDisplayPercentage(tpercentage);
+                data.SetDisplayPercentage(display_percentage);
             }
             else
             {
