@@ -119,10 +119,10 @@ namespace BradeRio
         public static double ConvertOutterToInnerHeightMM(double outter_height_mm)
         {
             double pitch = 0.03333;
-            double tmp = (outter_height_mm - 3) / 1000;
-            double ans_tmp = tmp / pitch;
-            double floor_ans_tmp = Math.Floor(ans_tmp);
-            return (int)((tmp - ((ans_tmp - floor_ans_tmp) * pitch)) * 1000 + 1);
+            double height_m = (outter_height_mm - 3) / 1000;
+            double pitch_count = height_m / pitch;
+            double whole_pitches = Math.Floor(pitch_count);
+            return (int)((height_m - ((pitch_count - whole_pitches) * pitch)) * 1000 + 1);
         }
 
         public static string CreateMD5(string input)
