@@ -173,11 +173,11 @@ namespace BradeRio.Calculations
             {
                 for (int flowcycle = start_f; flowcycle < max_f; flowcycle++)
                 {
-                    int rw = (row + 1);
-                    int fcl = (flowcycle + 1);
-                    if (IsValidFirstTable(rw, fcl) || IsValidSecondTable(rw, fcl))
+                    int row_number = (row + 1);
+                    int flowcycle_number = (flowcycle + 1);
+                    if (IsValidFirstTable(row_number, flowcycle_number) || IsValidSecondTable(row_number, flowcycle_number))
                     {
-                        flowcycles_by_row[row].Add(fcl);
+                        flowcycles_by_row[row].Add(flowcycle_number);
                     }
                 }
             }
