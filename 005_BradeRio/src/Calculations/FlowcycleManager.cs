@@ -51,8 +51,8 @@ namespace BradeRio.Calculations
 			int highest_flowcycle = handler.ModelHandler.GetCollectorManager().GetHighestAllowedFlowCycle(
 				inner_length,
 				collector_connection_type,
-				3000,
-				35
+				Constants.MAX_OUTTER_LENGTH,
+				Constants.EXTRA_LENGTH
 			);
 
 			highest_flowcycle = GetHighestAllowed(

@@ -1412,7 +1412,7 @@ namespace BradeRio.Calculations.Calculators
 
             this.duom = this.Handler.ModelHandler.GetCollectorManager().GetCollectorLengthsByType(data.collector_connection);
 
-            double max_inner_length_temp = this.Handler.ModelHandler.GetCollectorManager().GetMaxCollectorLength(duom, 35);
+            double max_inner_length_temp = this.Handler.ModelHandler.GetCollectorManager().GetMaxCollectorLength(duom, Constants.EXTRA_LENGTH);
 
             double leftover_inner_length = (Constants.MAX_OUTTER_LENGTH / 1000) - max_inner_length_temp;
 

@@ -306,7 +306,7 @@ namespace BradeRio.Calculations.Validators
                 return;
             }
             // The upper bound comes from the collector manager, which is given 3000 and 35.
-            if (Data.inner_length < Constants.MIN_INNER_HEIGHT || Data.inner_length > Handler.ModelHandler.GetCollectorManager().GetHighestAllowedInnerLength(Data.collector_connection, 3000, 35))
+            if (Data.inner_length < Constants.MIN_INNER_HEIGHT || Data.inner_length > Handler.ModelHandler.GetCollectorManager().GetHighestAllowedInnerLength(Data.collector_connection, Constants.MAX_OUTTER_LENGTH, Constants.EXTRA_LENGTH))
             {
                 Errors.Add(ERRORS.INCORRECT_LENGTH);
                 return;
@@ -324,7 +324,7 @@ namespace BradeRio.Calculations.Validators
                 return;
             }
             // The lower bound comes from the collector manager, which is given 200 and 35.
-            if (Data.outter_length > Constants.MAX_OUTTER_LENGTH || Data.outter_length < Handler.ModelHandler.GetCollectorManager().GetLowestAllowedOutterLength(Data.collector_connection, 200, 35))
+            if (Data.outter_length > Constants.MAX_OUTTER_LENGTH || Data.outter_length < Handler.ModelHandler.GetCollectorManager().GetLowestAllowedOutterLength(Data.collector_connection, Constants.MIN_INNER_LENGTH, Constants.EXTRA_LENGTH))
             {
                 Errors.Add(ERRORS.INCORRECT_LENGTH);
                 return;

@@ -324,8 +324,8 @@ namespace BradeRio.Calculations.Validators
             if ((Data.inner_length < Constants.MIN_INNER_HEIGHT) ||
                 (Data.inner_length >
                 Handler.ModelHandler.GetCollectorManager().GetHighestAllowedInnerLength(Data.collector_connection,
-                                                                                        3000,
-                                                                                        35)))
+                                                                                        Constants.MAX_OUTTER_LENGTH,
+                                                                                        Constants.EXTRA_LENGTH)))
             {
                 PutError(ERRORS.INCORRECT_LENGTH);
             }
@@ -340,8 +340,8 @@ namespace BradeRio.Calculations.Validators
 
             if (Data.outter_length > Constants.MAX_OUTTER_LENGTH ||
                 Data.outter_length < Handler.ModelHandler.GetCollectorManager().GetLowestAllowedOutterLength(Data.collector_connection,
-                                                200,
-                                                35))
+                                                Constants.MIN_INNER_LENGTH,
+                                                Constants.EXTRA_LENGTH))
             {
                 PutError(ERRORS.INCORRECT_LENGTH);
             }
