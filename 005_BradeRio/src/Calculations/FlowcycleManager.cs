@@ -90,7 +90,7 @@ namespace BradeRio.Calculations
 		public int GetFlowcycleIfValid(int row, int flowcycle, int inner_height, int inner_length, string collector_connection_type, string col_type)
 		{
 			// row must be at least 1, since the list is indexed by row - 1.
-			List<int> flowcycles = Calculate(inner_height, inner_length, row, flowcycle, collector_connection_type, 0, 140, (col_type == "T4"))[row - 1];
+			List<int> flowcycles = Calculate(inner_height, inner_length, row, flowcycle, collector_connection_type, 0, Constants.MAX_FLOWCYCLES, (col_type == "T4"))[row - 1];
 			if (flowcycles.Count == 0)
 			{
 				return 0;

@@ -459,7 +459,7 @@ namespace BradeRio.Calculations.Calculators
 			IESKOMA_WET = Bisect(hs_INF, 200d, 350d, 1e-06, 0d);
 			twet_IN = IESKOMA_WET - 273.1525;
 			ResetWaterParams(false, 0d);
-			SetHeight((int)data.inner_height, (int)data.inner_length, 0, 140);
+			SetHeight((int)data.inner_height, (int)data.inner_length, 0, Constants.MAX_FLOWCYCLES);
 			SetLength((int)data.inner_length, (int)data.inner_height, 0, 0);
 			SetMD1(0d);
 		}
@@ -1377,7 +1377,7 @@ namespace BradeRio.Calculations.Calculators
 				L3 = CalcHeight((int)Utils.ConvertOutterToInnerHeightMM(data.outter_height));
 				// 777 is passed as the length argument to the flow-cycle table here and in the
 				// inner branch below. Only the height determines these tables.
-				PFlowCycles = flowcycle_manager.Calculate((int)Utils.ConvertOutterToInnerHeightMM(data.outter_height), 777, 0, 0, data.collector_connection, 0, 140, data.collector_type == "T4");
+				PFlowCycles = flowcycle_manager.Calculate((int)Utils.ConvertOutterToInnerHeightMM(data.outter_height), 777, 0, 0, data.collector_connection, 0, Constants.MAX_FLOWCYCLES, data.collector_type == "T4");
 			}
 			if (Mode == "inner")
 			{
@@ -1392,12 +1392,12 @@ namespace BradeRio.Calculations.Calculators
 				if (data.inner_height == 0d)
 				{
 					L3 = CalcHeight(data.input_inner_height);
-					PFlowCycles = flowcycle_manager.Calculate((int)data.input_inner_height, 777, 0, 0, data.collector_connection, 0, 140, data.collector_type == "T4");
+					PFlowCycles = flowcycle_manager.Calculate((int)data.input_inner_height, 777, 0, 0, data.collector_connection, 0, Constants.MAX_FLOWCYCLES, data.collector_type == "T4");
 				}
 				else
 				{
 					L3 = CalcHeight(data.inner_height);
-					PFlowCycles = flowcycle_manager.Calculate((int)data.inner_height, 777, 0, 0, data.collector_connection, 0, 140, data.collector_type == "T4");
+					PFlowCycles = flowcycle_manager.Calculate((int)data.inner_height, 777, 0, 0, data.collector_connection, 0, Constants.MAX_FLOWCYCLES, data.collector_type == "T4");
 				}
 			}
 			bool flowcyclesFixed = false;

@@ -474,7 +474,7 @@ namespace BradeRio.Calculations.Calculators
                 // eilrat is filled here only when the trimmed height exceeds 0.133 m. Skaiciavimas
                 // produces no candidates while eilrat is null; automatinisIsoriniaiMatmenys builds
                 // its own table.
-                eilrat = flowcycle_manager.Calculate((int)(L3 * 1000), (int)dat.inner_length, EILES, RATAI, dat.collector_connection, 0, 140, dat.collector_type == "T4");
+                eilrat = flowcycle_manager.Calculate((int)(L3 * 1000), (int)dat.inner_length, EILES, RATAI, dat.collector_connection, 0, Constants.MAX_FLOWCYCLES, dat.collector_type == "T4");
             }
 
             if (eilrat != null)
