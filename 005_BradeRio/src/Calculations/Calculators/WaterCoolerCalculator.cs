@@ -2122,7 +2122,7 @@ namespace BradeRio.Calculations.Calculators
 			{
 				return -1;
 			}
-			int minRows = 12;
+			int minRows = Constants.MAX_ROWS;
 			int bestIndex = 0;
 			int index;
 			for (int i = 0; i < list.Count; i++)

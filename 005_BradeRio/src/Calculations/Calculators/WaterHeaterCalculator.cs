@@ -2382,7 +2382,7 @@ namespace BradeRio.Calculations.Calculators
             if (Rezultatai.Count > 0)
             {
                 // 12 rows is the largest candidate, so every result passes the first row check.
-                fewest_rows = 12;
+                fewest_rows = Constants.MAX_ROWS;
             }
 
 
