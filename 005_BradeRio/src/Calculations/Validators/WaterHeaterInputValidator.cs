@@ -41,21 +41,21 @@ namespace BradeRio.Calculations.Validators
                 result.Add((int)WARNINGS.MAX_WATER_PRESSURE_DROP_REACHED);
 
             // In percentage mode the capacity is read back from the first space-separated token of
-            // the display string; if parsing fails temp stays 0 and gives a "less capacity"
+            // the display string; if parsing fails displayedCapacity stays 0 and gives a "less capacity"
             // warning.
             if (Data.desired_capacity > 0 && Data.display_percentage)
             {
                 string[] parts = r.display_capacity_string.Split(' ');
-                double temp = 0;
+                double displayedCapacity = 0;
 
-                Double.TryParse(parts[0], NumberStyles.Number, CultureInfo.InvariantCulture, out temp);
+                Double.TryParse(parts[0], NumberStyles.Number, CultureInfo.InvariantCulture, out displayedCapacity);
 
-                if (temp > Data.desired_capacity)
+                if (displayedCapacity > Data.desired_capacity)
                 {
                     result.Add((int)WARNINGS.MORE_CAPACITY_THAN_DESIRED);
                 }
 
-                if (temp <Data.desired_capacity)
+                if (displayedCapacity <Data.desired_capacity)
                 {
                     result.Add((int)WARNINGS.LESS_CAPACITY_THAN_DESIRED);
                 }
