@@ -33,11 +33,11 @@ namespace BradeRio.Calculations.Validators
             // drop are checked.
             if ((air.pressure_drop - Data.max_pressure_drop_air > 0.005) || (air.pressure_drop_wet - Data.max_pressure_drop_air > 0.005))
             {
-                result.Add(1000);
+                result.Add((int)WARNINGS.MAX_AIR_PRESSURE_DROP_REACHED);
             }
             if (air.velocity > (Data.max_air_flow_velocity + 0.005))
             {
-                result.Add(1001);
+                result.Add((int)WARNINGS.MAX_INLET_AIR_VELOCITY_REACHED);
             }
             if (res.Water.velocity > (Data.max_water_flow_velocity + 0.005))
             {
@@ -47,7 +47,7 @@ namespace BradeRio.Calculations.Validators
             // subtracted here, so values just under the limit already warn.
             if ((res.Water.pressure_drop) > (Data.max_pressure_drop_water / 1000 - 0.005))
             {
-                result.Add(1002);
+                result.Add((int)WARNINGS.MAX_WATER_PRESSURE_DROP_REACHED);
             }
             if (Data.requested_water_temperature != 0 || Data.desired_water_volume == 0)
             {
