@@ -135,10 +135,10 @@ namespace BradeRio
                     rez.air_heat_transmition_factor = Utils.RoundToDecimal(air_results.heat_transmition_factor, 2);
                     if (obj.display_percentage)
                     {
-                        double tmp;
-                        if (double.TryParse(result.Air.display_string, out tmp))
+                        double displayed_air_temperature;
+                        if (double.TryParse(result.Air.display_string, out displayed_air_temperature))
                         {
-                            rez.air_temperature = tmp;
+                            rez.air_temperature = displayed_air_temperature;
                         }
                         else
                         {
@@ -235,10 +235,10 @@ namespace BradeRio
                     rez.air_pressure_drop = Math.Round(air_results.pressure_drop);
                     if (obj.display_percentage)
                     {
-                        double tmp;
-                        if (double.TryParse(result.Air.display_string, out tmp))
+                        double displayed_air_temperature;
+                        if (double.TryParse(result.Air.display_string, out displayed_air_temperature))
                         {
-                            rez.air_temperature = tmp;
+                            rez.air_temperature = displayed_air_temperature;
                         }
                         else
                         {
