@@ -469,13 +469,13 @@ namespace BradeRio.Calculations.Calculators
 		/// temperature, fluid properties, the starting outlet humidity and the wet-coil
 		/// coefficients cs and Cf. It must run before SetRow and SetMD1, which read these.
 		/// </summary>
-		private void ResetWaterParams(bool byTemp = false, double temp = 0d)
+		private void ResetWaterParams(bool byTemp = false, double outletWaterTemperature = 0d)
 		{
 			if (byTemp)
 			{
-				t1o = temp;
+				t1o = outletWaterTemperature;
 			}
-			waterT_actual = temp;
+			waterT_actual = outletWaterTemperature;
 			T1o = CtoK(t1o) + 2d;
 			T11surf = t1o + RHi * EFFF1 + 273.15;
 			Tvand = (t1i + t1o) / 2d;
