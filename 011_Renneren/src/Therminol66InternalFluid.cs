@@ -52,23 +52,23 @@ sealed class Therminol66InternalFluid : MonoPhaseInternalFluid {
         // Coefficient names are offset from powers: A multiplies t^0, A0 t, A1 t^2, up to A5 t^6.
         const double A5 = -1.826858E-25, A4 = 4.941878E-22, A3 = -5.499821E-19,
                      A2 = -7.434511E-07, A1 = 0.0006938379, A0 = -0.882522, A = 1226.233000;
-        var x = t * t;
-        var x2 = x * t;
-        var x3 = x2 * t;
-        var x4 = x3 * t;
-        var x5 = x4 * t;
-        return A5 * x5 + A4 * x4 + A3 * x3 + A2 * x2 + A1 * x + A0 * t + A;
+        var t2 = t * t;
+        var t3 = t2 * t;
+        var t4 = t3 * t;
+        var t5 = t4 * t;
+        var t6 = t5 * t;
+        return A5 * t6 + A4 * t5 + A3 * t4 + A2 * t3 + A1 * t2 + A0 * t + A;
     }
 
     double GetThermalConductivityFromKelvin(double t) {
-        // Here A0 multiplies t and A4 multiplies t^5 through x4.
+        // Here A0 multiplies t and A4 multiplies t^5 through t5.
         const double A4 = -4.903373E-28, A3 = 1.156905E-24, A2 = 1.361587E-11,
                      A1 = -1.762916E-07, A0 = 6.274885E-05, B = 0.113984200;
-        var x = t * t;
-        var x2 = x * t;
-        var x3 = x2 * t;
-        var x4 = x3 * t;
-        return A4 * x4 + A3 * x3 + A2 * x2 + A1 * x + A0 * t + B;
+        var t2 = t * t;
+        var t3 = t2 * t;
+        var t4 = t3 * t;
+        var t5 = t4 * t;
+        return A4 * t5 + A3 * t4 + A2 * t3 + A1 * t2 + A0 * t + B;
     }
 
     double GetDynamicViscosityFromKelvin(double t) {
@@ -77,12 +77,12 @@ sealed class Therminol66InternalFluid : MonoPhaseInternalFluid {
         if (t < 323.15) {
             const double A5 = 1.3888334139688724E+08, A4 = -2.295108046925629E+06, A3 = 15166.584850637955,
                          A2 = -50.09596142784335, A1 = 0.08270613871353619, A0 = -5.459763622056577E-05;
-            var x = t * t;
-            var x2 = x * t;
-            var x3 = x2 * t;
-            var x4 = x3 * t;
+            var t2 = t * t;
+            var t3 = t2 * t;
+            var t4 = t3 * t;
+            var t5 = t4 * t;
             // Ascending order here: A5 is the constant term and A0 multiplies t^5.
-            return A5 + A4 * t + A3 * x + A2 * x2 + A1 * x3 + A0 * x4;
+            return A5 + A4 * t + A3 * t2 + A2 * t3 + A1 * t4 + A0 * t5;
         }
 
         const double B6 = 7.983006623352761E-13, B5 = -2.4278533686467743E-09,
@@ -103,10 +103,10 @@ sealed class Therminol66InternalFluid : MonoPhaseInternalFluid {
         // A0 is the constant, A1 multiplies t, A5 multiplies t^5.
         const double A5 = -4.230883E-11, A4 = 3.475657E-07, A3 = -0.0002438763,
                      A2 = 1.749221, A1 = 5.661026000E+02, A0 = -3.126883000E+05;
-        var x = t * t;
-        var x2 = x * t;
-        var x3 = x2 * t;
-        var x4 = x3 * t;
-        return A5 * x4 + A4 * x3 + A3 * x2 + A2 * x + A1 * t + A0;
+        var t2 = t * t;
+        var t3 = t2 * t;
+        var t4 = t3 * t;
+        var t5 = t4 * t;
+        return A5 * t5 + A4 * t4 + A3 * t3 + A2 * t2 + A1 * t + A0;
     }
 }

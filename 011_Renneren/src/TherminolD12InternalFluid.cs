@@ -52,23 +52,23 @@ sealed class TherminolD12InternalFluid : MonoPhaseInternalFluid {
         // A is the constant, A0 multiplies t, and A5 multiplies t^6.
         const double A5 = -1.004375E-25, A4 = 1.835337E-22, A3 = -1.338180E-19,
                      A2 = -1.549811E-06, A1 = 0.001053752, A0 = -0.929808500, A = 983.5111000;
-        var x = t * t;
-        var x2 = x * t;
-        var x3 = x2 * t;
-        var x4 = x3 * t;
-        var x5 = x4 * t;
-        return A5 * x5 + A4 * x4 + A3 * x3 + A2 * x2 + A1 * x + A0 * t + A;
+        var t2 = t * t;
+        var t3 = t2 * t;
+        var t4 = t3 * t;
+        var t5 = t4 * t;
+        var t6 = t5 * t;
+        return A5 * t6 + A4 * t5 + A3 * t4 + A2 * t3 + A1 * t2 + A0 * t + A;
     }
 
     double GetThermalConductivityFromKelvin(double t) {
         // A0 multiplies t and A4 multiplies t^5.
         const double A4 = 9.779703E-28, A3 = -1.533178E-24, A2 = 4.555712E-12,
                      A1 = -1.655672E-07, A0 = -5.841743E-05, B = 0.141210100;
-        var x = t * t;
-        var x2 = x * t;
-        var x3 = x2 * t;
-        var x4 = x3 * t;
-        return A4 * x4 + A3 * x3 + A2 * x2 + A1 * x + A0 * t + B;
+        var t2 = t * t;
+        var t3 = t2 * t;
+        var t4 = t3 * t;
+        var t5 = t4 * t;
+        return A4 * t5 + A3 * t4 + A2 * t3 + A1 * t2 + A0 * t + B;
     }
 
     double GetDynamicViscosityFromKelvin(double t) {
@@ -77,46 +77,46 @@ sealed class TherminolD12InternalFluid : MonoPhaseInternalFluid {
         if (t <= 223.15) {
             const double A5 = 6.292776229458778E+07, A4 = -1.5390007827292548E+06, A3 = 15046.723732679762,
                          A2 = -73.50934090171548, A1 = 0.17944192519441665, A0 = -1.7509005111724106E-04;
-            var x = t * t;
-            var x2 = x * t;
-            var x3 = x2 * t;
-            var x4 = x3 * t;
+            var t2 = t * t;
+            var t3 = t2 * t;
+            var t4 = t3 * t;
+            var t5 = t4 * t;
             // Ascending order: A5 is the constant and A0 multiplies t^5.
-            return A5 + A4 * t + A3 * x + A2 * x2 + A1 * x3 + A0 * x4;
+            return A5 + A4 * t + A3 * t2 + A2 * t3 + A1 * t4 + A0 * t5;
         }
 
         if (t <= 313.15) {
             const double A6 = -10770.252557055268, A5 = 276.2838128720148, A4 = -2.461831881178295, A3 = 0.008207975675281462,
                          A2 = 6.328348048407258E-06, A1 = -1.1722867553995847E-07, A0 = 2.9548896979602046E-10,
                          B = -2.467731049653153E-13;
-            var x = t * t;
-            var x2 = x * t;
-            var x3 = x2 * t;
-            var x4 = x3 * t;
-            var x5 = x4 * t;
-            var x6 = x5 * t;
+            var t2 = t * t;
+            var t3 = t2 * t;
+            var t4 = t3 * t;
+            var t5 = t4 * t;
+            var t6 = t5 * t;
+            var t7 = t6 * t;
             // Ascending order again: A6 is the constant and B multiplies t^7.
-            return A6 + A5 * t + A4 * x + A3 * x2 + A2 * x3 + A1 * x4 + A0 * x5 + B * x6;
+            return A6 + A5 * t + A4 * t2 + A3 * t3 + A2 * t4 + A1 * t5 + A0 * t6 + B * t7;
         }
 
         const double D6 = 77.02753477130736, D5 = -0.8221875826542445, D4 = 0.0035782687344153505, D3 = -7.861987585631903E-06,
                      D2 = 8.678233508383054E-09, D1 = -3.8394290068699585E-12;
-        var kelvin = t * t;
-        var kelvin2 = kelvin * t;
+        var kelvin2 = t * t;
         var kelvin3 = kelvin2 * t;
         var kelvin4 = kelvin3 * t;
+        var kelvin5 = kelvin4 * t;
         // D6 is the constant and D1 multiplies t^5.
-        return D6 + D5 * t + D4 * kelvin + D3 * kelvin2 + D2 * kelvin3 + D1 * kelvin4;
+        return D6 + D5 * t + D4 * kelvin2 + D3 * kelvin3 + D2 * kelvin4 + D1 * kelvin5;
     }
 
     double GetEnthalpyFromKelvin(double t) {
         // A0 is the constant, A1 multiplies t, A5 multiplies t^5.
         const double A5 = -4.241277E-10, A4 = 1.277550E-06, A3 = -0.0007644199,
                      A2 = 2.069026, A1 = 9.639696000E+02, A0 = -4.497486000E+05;
-        var x = t * t;
-        var x2 = x * t;
-        var x3 = x2 * t;
-        var x4 = x3 * t;
-        return A5 * x4 + A4 * x3 + A3 * x2 + A2 * x + A1 * t + A0;
+        var t2 = t * t;
+        var t3 = t2 * t;
+        var t4 = t3 * t;
+        var t5 = t4 * t;
+        return A5 * t5 + A4 * t4 + A3 * t3 + A2 * t2 + A1 * t + A0;
     }
 }
