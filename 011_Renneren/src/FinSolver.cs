@@ -185,9 +185,9 @@ namespace Renneren
             var D = I0_ra * K1_rb + I1_rb * K0_ra;
 
             var temps = new double[numPoints];
-            var totalHeatTransferRate = 0.0;
-            var integralTopo = 0.0;
-            var dryArea = 0.0;
+            var areaSum = 0.0;
+            var tempSum = 0.0;
+            var wetSum = 0.0;
 
             for (int i = 0; i < numPoints; i++)
             {
@@ -202,22 +202,21 @@ namespace Renneren
                 double dA = 2 * Math.PI * r * dr;
 
                 // Integral da temperatura
-                integralTopo += temps[i] * dA;
+                tempSum += temps[i] * dA;
 
                 // Integral da área total
-                totalHeatTransferRate += dA;
+                areaSum += dA;
 
-                // Despite the variable's name, this sums the area colder than the dew point. That
-                // value is returned as the ratio field.
+                // The area colder than the dew point is returned as the ratio field.
                 if (temps[i] < T_dp)
                 {
-                    dryArea += dA;
+                    wetSum += dA;
                 }
             }
 
  
-            return new FinTempState(T_b, temps[numPoints - 1], integralTopo / totalHeatTransferRate,
-                 dryArea / totalHeatTransferRate);
+            return new FinTempState(T_b, temps[numPoints - 1], tempSum / areaSum,
+                 wetSum / areaSum);
         }
 
         private static double TemperatureDistribution(double radius, double finParameter, 
