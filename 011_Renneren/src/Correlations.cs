@@ -533,10 +533,10 @@ namespace Renneren
 
             double flowQualityTerm = Math.Pow(massFlux * vaporQuality * innerDiameter / fluidState.VaporDynamicViscosity, A);
 
-            // Despite its name this is (1 - x)/x. x = 0 divides by zero, and x = 1 gives 0, which
+            // This is (1 - x)/x. x = 0 divides by zero, and x = 1 gives 0, which
             // zeroes the whole enhancement factor.
-            double oneMinusVaporQuality = 1 / vaporQuality - 1;
-            double qualityTerm = Math.Pow(oneMinusVaporQuality, B);
+            double liquidToVaporQuality = 1 / vaporQuality - 1;
+            double qualityTerm = Math.Pow(liquidToVaporQuality, B);
 
             double densityRatioTerm = Math.Pow(fluidState.LiquidDensity / fluidState.VaporDensity, C);
 
@@ -639,10 +639,10 @@ namespace Renneren
 
             double massFlux = massFlowRateCap / capillarsArea;  // kg / (s.m²)
             double gOut = massFlux * Math.Sqrt(specificVolume / capillarsPressureOutBar);
-            // Named Re, but it is the quality-weighted harmonic mean of the phase viscosities.
+            // The quality-weighted harmonic mean of the phase viscosities.
             // Example: x = 0.1, μv = 1e-5, μl = 2e-4 gives 1 / (1e4 + 4500) ≈ 6.9e-5.
-            double Re = 1.0 / (vaporQuality / vaporViscosity + (1 - vaporQuality) / liquidViscosity);
-            double fLip = 0.23 * Math.Pow(massFlux * capillarsInternalDiameter / 1000 / Re, -0.216);
+            double mixtureViscosity = 1.0 / (vaporQuality / vaporViscosity + (1 - vaporQuality) / liquidViscosity);
+            double fLip = 0.23 * Math.Pow(massFlux * capillarsInternalDiameter / 1000 / mixtureViscosity, -0.216);
 
             double capillarsPressure = (evapPress + pressDropHe) / capillarsPressureOutBar * 100000;
             double term1 = 2 * capillarsInternalDiameter / 1000 / fLip * Math.Log(capillarsPressure / (u + (1 - u) * capillarsPressure));
