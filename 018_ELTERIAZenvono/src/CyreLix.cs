@@ -94,8 +94,8 @@ namespace ELTERIA.Zenvono
             {
                 // The wave angle beta is in degrees and is converted to radians before tan and
                 // cos.
-                H = Math.Tan(3.141617 / 180 * beta);
-                double barTH = Common.HXDATA.p - Common.HXDATA.t * Math.Cos(3.141617 / 180 * beta);
+                H = Math.Tan(Common.Pi / 180 * beta);
+                double barTH = Common.HXDATA.p - Common.HXDATA.t * Math.Cos(Common.Pi / 180 * beta);
                 double barLh = 4 * Common.HXDATA.L * Common.HXDATA.Amin / Common.HXDATA.A0;
 
                 double b, c, j, k;
@@ -126,8 +126,8 @@ namespace ELTERIA.Zenvono
             double beta = 8.12;
             double H;
 
-            H = Math.Tan(3.141617 / 180 * beta);
-            double barTH = Common.HXDATA.p - Common.HXDATA.t * Math.Cos(3.141617 / 180 * beta);
+            H = Math.Tan(Common.Pi / 180 * beta);
+            double barTH = Common.HXDATA.p - Common.HXDATA.t * Math.Cos(Common.Pi / 180 * beta);
             double barLh = 4 * Common.HXDATA.L * Common.HXDATA.Amin / Common.HXDATA.A0;
             double a, c, d, e;
             if (Common.XGAS.Re < 1000)
@@ -263,7 +263,7 @@ namespace ELTERIA.Zenvono
         {
             double rhoTP = 1.0 / (Common.XFLD.q / Common.XFLD.rhoG + (1.0 - Common.XFLD.q) / Common.XFLD.rhoL);
             double Wef = Common.XFLD.G * Common.XFLD.G * Common.HXDATA.di / (Common.XFLD.sigma * rhoTP);
-            double Frl = Common.XFLD.G * Common.XFLD.G / (9.81 * Common.HXDATA.di * (rhoTP * rhoTP));
+            double Frl = Common.XFLD.G * Common.XFLD.G / (Common.g * Common.HXDATA.di * (rhoTP * rhoTP));
             double ReL = Common.XFLD.G * Common.HXDATA.di / Common.XFLD.muL;
             double ReG = Common.XFLD.G * Common.HXDATA.di / Common.XFLD.muG;
             double fL = 0.079 / Math.Pow(ReL, 0.25);
@@ -320,7 +320,7 @@ namespace ELTERIA.Zenvono
                 return 0.023 * Math.Pow(ReG, 0.8) * Math.Pow(PrG, 0.4) * Common.XFLD.lamG / Common.HXDATA.di;
             }
 
-            double cAi = 3.141617 / 4.0 * Common.HXDATA.di * Common.HXDATA.di;
+            double cAi = Common.Pi / 4.0 * Common.HXDATA.di * Common.HXDATA.di;
             double ca = Common.XFLD.hLG;
             double cDTwall = Common.XFLD.DTwall;
             double cG = Common.XFLD.G;
@@ -337,7 +337,7 @@ namespace ELTERIA.Zenvono
             double cSigma = Common.XFLD.sigma;
 
             double cepsHom = cq * crhoL / (cq * crhoL + (1.0 - cq) * crhoG);
-            double cepsRA = cq / crhoG / ((1.0 + 0.12 * (1.0 - cq)) * (cq / crhoG + (1.0 - cq) / crhoL) + 1.18 * (1.0 - cq) / cG * Math.Pow(9.81 * cSigma * (crhoL - crhoG) / (crhoL * crhoL), 0.25));
+            double cepsRA = cq / crhoG / ((1.0 + 0.12 * (1.0 - cq)) * (cq / crhoG + (1.0 - cq) / crhoL) + 1.18 * (1.0 - cq) / cG * Math.Pow(Common.g * cSigma * (crhoL - crhoG) / (crhoL * crhoL), 0.25));
 
             double ceps;
             if (cepsHom == 0.0)
@@ -352,15 +352,15 @@ namespace ELTERIA.Zenvono
             }
 
             double cAL = cAi * (1.0 - ceps);
-            double cthetaStrat = 6.283234 - 2.0 * (3.141617 * (1.0 - ceps) + Math.Pow(4.7124255, 1.0 / 3.0) * (1.0 - 2.0 * (1.0 - ceps) + Math.Pow(1.0 - ceps, 1.0 / 3.0) - Math.Pow(ceps, 1.0 / 3.0)) - 0.005 * (1.0 - ceps) * ceps * (1.0 - 2.0 * (1.0 - ceps)) * (1.0 + 4.0 * ((1.0 - ceps) * (1.0 - ceps) + ceps * ceps)));
+            double cthetaStrat = 6.283234 - 2.0 * (Common.Pi * (1.0 - ceps) + Math.Pow(4.7124255, 1.0 / 3.0) * (1.0 - 2.0 * (1.0 - ceps) + Math.Pow(1.0 - ceps, 1.0 / 3.0) - Math.Pow(ceps, 1.0 / 3.0)) - 0.005 * (1.0 - ceps) * ceps * (1.0 - 2.0 * (1.0 - ceps)) * (1.0 + 4.0 * ((1.0 - ceps) * (1.0 - ceps) + ceps * ceps)));
             double cALD = cAi * (1.0 - ceps) / (cDihyd * cDihyd);
             double cAGD = cAi * ceps / (cDihyd * cDihyd);
             // The liquid height ratio is floored at 0.0001 because cGwavy divides by chLD squared.
             double chLD = Math.Max(0.5 * (1.0 - Math.Cos((6.283234 - cthetaStrat) / 2.0)), 0.0001);
             double cF1 = 0.0;
             double cF2 = 1.023;
-            double cGwavy = Math.Pow(16.0 * (cAGD * cAGD * cAGD) * 9.81 * cDihyd * crhoL * crhoG / (cq * cq * (3.141617 * 3.141617) * Math.Pow(1.0 - (2.0 * chLD - 1.0) * (2.0 * chLD - 1.0), 0.5)) * (3.141617 * 3.141617 / (25.0 * chLD * chLD) * Math.Pow(1.0 - cq, -cF1) * Math.Pow(9.81 * cDihyd * cDihyd * crhoL / cSigma, -cF2) + 1.0), 0.5) + 50.0 - 75.0 * Math.Exp(-(Math.Pow(cq * cq - 0.97, 2.0) / (Math.Max(cq, -3.0) * (1.0 - cq))));
-            double cGstrat = Math.Pow(51211.69 * cALD * cAGD * cAGD * crhoG * (crhoL - crhoG) * cmuL * 9.81 / (cq * cq * (1.0 - cq) * 3.141617 * 3.141617 * 3.141617), 1.0 / 3.0) + 20.0 * cq;
+            double cGwavy = Math.Pow(16.0 * (cAGD * cAGD * cAGD) * Common.g * cDihyd * crhoL * crhoG / (cq * cq * (Common.Pi * Common.Pi) * Math.Pow(1.0 - (2.0 * chLD - 1.0) * (2.0 * chLD - 1.0), 0.5)) * (Common.Pi * Common.Pi / (25.0 * chLD * chLD) * Math.Pow(1.0 - cq, -cF1) * Math.Pow(Common.g * cDihyd * cDihyd * crhoL / cSigma, -cF2) + 1.0), 0.5) + 50.0 - 75.0 * Math.Exp(-(Math.Pow(cq * cq - 0.97, 2.0) / (Math.Max(cq, -3.0) * (1.0 - cq))));
+            double cGstrat = Math.Pow(51211.69 * cALD * cAGD * cAGD * crhoG * (crhoL - crhoG) * cmuL * Common.g / (cq * cq * (1.0 - cq) * Common.Pi * Common.Pi * Common.Pi), 1.0 / 3.0) + 20.0 * cq;
 
             // The dry angle is interpolated between the stratified angle at cGstrat and zero at
             // cGwavy. The checks below then override it outside that band: fully wetted when G is
@@ -393,11 +393,11 @@ namespace ELTERIA.Zenvono
             double cPrL = cCp * cmuL / clam;
             // The interfacial roughness factor is damped by G/max(G, cGstrat), so it is scaled
             // down proportionally below the stratified limit.
-            double cfi = 1.0 + Math.Pow(cq / (1.0 - cq) * (1.0 - ceps) / ceps * crhoL / crhoG, 0.5) * Math.Pow((crhoL - crhoG) * 9.81 * cdelta * cdelta / cSigma, 0.25) * (cG / Math.Max(cG, cGstrat));
+            double cfi = 1.0 + Math.Pow(cq / (1.0 - cq) * (1.0 - ceps) / ceps * crhoL / crhoG, 0.5) * Math.Pow((crhoL - crhoG) * Common.g * cdelta * cdelta / cSigma, 0.25) * (cG / Math.Max(cG, cGstrat));
             double chc = 0.003 * Math.Pow(cReL, 0.74) * Math.Pow(cPrL, 0.5) * clam / cdelta * cfi;
             // |DTwall| is floored at 0.001 so that a zero wall temperature difference does not
             // divide by zero in the falling-film coefficient.
-            double chf = 0.728 * Math.Pow(crhoL * (crhoL - crhoG) * 9.81 * ca * clam * clam * clam / (cmuL * cDihyd * Math.Max(Math.Abs(cDTwall), 0.001)), 0.25);
+            double chf = 0.728 * Math.Pow(crhoL * (crhoL - crhoG) * Common.g * ca * clam * clam * clam / (cmuL * cDihyd * Math.Max(Math.Abs(cDTwall), 0.001)), 0.25);
 
             // The result is a perimeter-weighted mean: the film coefficient applies over the dry
             // angle and the convective coefficient over the rest of the 2π circumference.
@@ -422,7 +422,7 @@ namespace ELTERIA.Zenvono
 
             // A0P_P is the inner tube wall area π·di·W divided by NW. It turns Qex into a heat
             // flux for the boiling number.
-            double A0P_P = 3.141617 * Common.HXDATA.di * Common.HXDATA.W / Common.HXDATA.NW;
+            double A0P_P = Common.Pi * Common.HXDATA.di * Common.HXDATA.W / Common.HXDATA.NW;
             double convectionNumber = Math.Pow((1.0 - Common.XFLD.q) / Common.XFLD.q, 0.8) * Math.Pow(Common.XFLD.rhoG / Common.XFLD.rhoL, 0.5);
             // The boiling number uses |Qex|, so the sign of Qex does not matter here. It is
             // floored at 0.0001 so the square roots below never see zero.

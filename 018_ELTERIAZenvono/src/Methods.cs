@@ -453,8 +453,8 @@ namespace ELTERIA.Zenvono
 				Common.HXDATA.H = (double)Common.HXDATA.NH * Common.HXDATA.XH;
 				// 3.141617 is the literal used for pi here. The fin area counts both faces of
 				// every fin, minus the collar holes.
-				Common.HXDATA.Ap = 2.0 * Common.HXDATA.Np * (Common.HXDATA.H * Common.HXDATA.L - (double)Common.HXDATA.NH * (double)Common.HXDATA.NL * 3.141617 / 4.0 * Common.HXDATA.dc * Common.HXDATA.dc);
-				Common.HXDATA.Ab = (double)Common.HXDATA.NH * (double)Common.HXDATA.NL * Common.HXDATA.W * (1.0 - Common.HXDATA.t / Common.HXDATA.p) * 3.141617 * Common.HXDATA.dc;
+				Common.HXDATA.Ap = 2.0 * Common.HXDATA.Np * (Common.HXDATA.H * Common.HXDATA.L - (double)Common.HXDATA.NH * (double)Common.HXDATA.NL * Common.Pi / 4.0 * Common.HXDATA.dc * Common.HXDATA.dc);
+				Common.HXDATA.Ab = (double)Common.HXDATA.NH * (double)Common.HXDATA.NL * Common.HXDATA.W * (1.0 - Common.HXDATA.t / Common.HXDATA.p) * Common.Pi * Common.HXDATA.dc;
 				Common.HXDATA.A0 = Common.HXDATA.Ab + Common.HXDATA.Ap;
 
 				Common.GAS.mC = Common.HXDATA.m_gas_i * Common.pGAS.CpG(Common.HXDATA.T_gas_i, Common.HXDATA.P_gas_i, Common.HXDATA.X_gas_i);

@@ -115,7 +115,7 @@ namespace ELTERIA.Zenvono
       hj1 = 1 / (1 / hj1 + Common.HXDATA.ice_t / Common.HXDATA.ice_lam);
       // Ph is the inner wetted area of one segment, pi*di*W/NW. From here on ti holds the
       // conductance h*A in W/K, not the wall temperature.
-      Ph = Common.HXDATA.W / Common.HXDATA.NW * 3.141617 * Common.HXDATA.di;
+      Ph = Common.HXDATA.W / Common.HXDATA.NW * Common.Pi * Common.HXDATA.di;
       ti = hj1 * Ph;
 
       // THERMAL RESISTANCE

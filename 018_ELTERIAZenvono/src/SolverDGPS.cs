@@ -66,7 +66,7 @@ namespace ELTERIA.Zenvono
       muj1 = Common.pFLD.muL(tj, Pj, 0) / Common.pFLD.rhoL(tj, Pj, 0);
       // Grashof number |beta * g * dT * di^3 / nu^2|. It uses the wall temperature stored by the
       // previous pass, so the first pass depends on the initial T_wall.
-      Common.XFLD.Gr = Math.Abs(Common.pFLD.betaL(tj, Pj, 0) * 9.81 * (tj - ti) * Common.HXDATA.di * Common.HXDATA.di * Common.HXDATA.di / (muj1 * muj1));
+      Common.XFLD.Gr = Math.Abs(Common.pFLD.betaL(tj, Pj, 0) * Common.g * (tj - ti) * Common.HXDATA.di * Common.HXDATA.di * Common.HXDATA.di / (muj1 * muj1));
       Common.XFLD.mu_b = Common.pFLD.muL(tj, Pj, 0);
       Common.XFLD.mu_w = Common.pFLD.muL(ti, Pj, 0);
       // The fluid delegate receives FLD.s at this node as XFLD.x.
@@ -79,7 +79,7 @@ namespace ELTERIA.Zenvono
       }
       //
       muj1 = 1 / (1 / muj1 + Common.HXDATA.ice_t / Common.HXDATA.ice_lam);
-      Fi = Common.HXDATA.W / Common.HXDATA.NW * 3.141617 * Common.HXDATA.di;
+      Fi = Common.HXDATA.W / Common.HXDATA.NW * Common.Pi * Common.HXDATA.di;
       ti = muj1 * Fi;
       //
       // THERMAL RESISTANCE

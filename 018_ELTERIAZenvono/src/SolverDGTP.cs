@@ -92,7 +92,7 @@ namespace ELTERIA.Zenvono
 
       // Adds the ice layer resistance in series. Below, ti becomes h*A in W/K.
       muj1 = 1 / (1 / muj1 + Common.HXDATA.ice_t / Common.HXDATA.ice_lam);
-      Ph = Common.HXDATA.W / Common.HXDATA.NW * 3.141617 * Common.HXDATA.di;
+      Ph = Common.HXDATA.W / Common.HXDATA.NW * Common.Pi * Common.HXDATA.di;
       ti = muj1 * Ph;
       //
       // THERMAL RESISTANCE

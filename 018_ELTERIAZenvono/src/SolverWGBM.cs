@@ -94,9 +94,9 @@ namespace ELTERIA.Zenvono
 
             // Conduction resistances of the tube wall (d0 to d0-2s) and of the fin collar (d0 to
             // dc) per tube length.
-            Com_Tot = HXDATA.NW * Log(HXDATA.d0 / (HXDATA.d0 - 2 * HXDATA.s)) / (2.0 * 3.141617 * HXDATA.lam_t * HXDATA.W) 
-                + HXDATA.NW * Log(HXDATA.dc / HXDATA.d0) / (2.0 * 3.141617 * HXDATA.lam_p * HXDATA.W);
-            A_flow = 3.141617 / 4.0 * HXDATA.di * HXDATA.di; //flow cross section area
+            Com_Tot = HXDATA.NW * Log(HXDATA.d0 / (HXDATA.d0 - 2 * HXDATA.s)) / (2.0 * Common.Pi * HXDATA.lam_t * HXDATA.W) 
+                + HXDATA.NW * Log(HXDATA.dc / HXDATA.d0) / (2.0 * Common.Pi * HXDATA.lam_p * HXDATA.W);
+            A_flow = Common.Pi / 4.0 * HXDATA.di * HXDATA.di; //flow cross section area
             Gmax = Qmx / A_flow;
 
             XFLD.rhoL = pFLD.rhoL(T__in_i, P__in_i, X__in_i);
@@ -125,7 +125,7 @@ namespace ELTERIA.Zenvono
             //---ЛЕД
             hFLD = 1.0 / (1 / hFLD + HXDATA.ice_t / HXDATA.ice_lam);
             //--
-            double Acs_i = HXDATA.W / HXDATA.NW * 3.141617 * HXDATA.di;
+            double Acs_i = HXDATA.W / HXDATA.NW * Common.Pi * HXDATA.di;
             hTUBE = hFLD * Acs_i; //коэффициент внешнего теплообмена (внутренний для труб)
             // Dry overall conductance: gas film with fin efficiency, fouling, wall and tube-side
             // film in series, then scaled by 1+A_corr.

@@ -112,13 +112,13 @@ namespace ELTERIA.Zenvono
             Common.XFLD.lam = pFLD.lamL(Tfin, Pfin, 0.0);
             nuF = pFLD.muL(Tfin, Pfin, 0.0) / pFLD.rhoL(Tfin, Pfin, 0.0);
             // Absolute value keeps Gr positive whether the fluid heats or cools the wall.
-            Common.XFLD.Gr = Math.Abs(pFLD.betaL(Tfin, Pfin, 0.0) * 9.81 * (Tfin - Tgair) * (Common.HXDATA.di * Common.HXDATA.di * Common.HXDATA.di) / (nuF * nuF));
+            Common.XFLD.Gr = Math.Abs(pFLD.betaL(Tfin, Pfin, 0.0) * Common.g * (Tfin - Tgair) * (Common.HXDATA.di * Common.HXDATA.di * Common.HXDATA.di) / (nuF * nuF));
             Common.XFLD.mu_b = pFLD.muL(Tfin, Pfin, 0.0);
             Common.XFLD.mu_w = pFLD.muL(Tgair, Pfin, 0.0);
             Common.XFLD.x = Common.FLD.s[typeNode.i, typeNode.j, typeNode.ki];
 
             hFLD = hFLDFun();
-            Ai = Common.HXDATA.W / Common.HXDATA.NW * 3.141617 * Common.HXDATA.di;
+            Ai = Common.HXDATA.W / Common.HXDATA.NW * Common.Pi * Common.HXDATA.di;
             if (typeNode.i == 1 && typeNode.j == 1 && typeNode.k == 1)
             {
                 Common.HXDATA.FLDv = GmaxF / pFLD.rhoL(Tfin, Pfin, 0.0);

@@ -120,7 +120,7 @@ namespace ELTERIA.Zenvono
 
             #region KUA calculation
 
-            Ai = Common.HXDATA.W / Common.HXDATA.NW * 3.141617 * Common.HXDATA.di;
+            Ai = Common.HXDATA.W / Common.HXDATA.NW * Common.Pi * Common.HXDATA.di;
             KAi = hFLD * Ai;
 
             KAdry = 1 / (1 / maz + Common.HXDATA.Rfo / AFRS + Rwg2 + Common.HXDATA.Rfi / Ai + 1 / KAi) * (1 + Common.HXDATA.A_corr);
