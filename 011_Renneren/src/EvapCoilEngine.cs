@@ -96,7 +96,7 @@ namespace Renneren
             var refTemperatureError = 10.0;
             var iter = 0;
             var convergent = false;
-            for (iter = 0; iter < 200; iter++)
+            for (iter = 0; iter < MAX_ITER; iter++)
             {
                 // Residuals are rebuilt from zero in every sweep, so convergence depends only on
                 // the latest pass.
@@ -222,7 +222,7 @@ namespace Renneren
                 return false;
             }
 
-            for (var relaxationPass = 0; relaxationPass < 200; relaxationPass++)
+            for (var relaxationPass = 0; relaxationPass < MAX_ITER; relaxationPass++)
             {
                 for (var backwardIndex = FiniteVolumes.Length - 1; backwardIndex >= 0; backwardIndex--)
                 {
