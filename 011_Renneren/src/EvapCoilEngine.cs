@@ -204,8 +204,7 @@ namespace Renneren
                                     $"mass flow {InternalMassFlowRate:G17} kg/s.");
             }
 
-            var results = ToThermoOutputs();
-            return results;
+            return ToThermoOutputs();
         }
 
         /// <summary>

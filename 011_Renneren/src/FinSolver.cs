@@ -138,8 +138,7 @@ namespace Renneren
                     wetSum += area;
                 }
             }
-            var tempFin = new FinTempState(finBaseTemp, TemperatureDistribution(radiusOuter, finParameter, finOuterTemp, finBaseTemp, c_1, c_2), tempSum / areaSum, wetSum / areaSum);
-            return tempFin;
+            return new FinTempState(finBaseTemp, TemperatureDistribution(radiusOuter, finParameter, finOuterTemp, finBaseTemp, c_1, c_2), tempSum / areaSum, wetSum / areaSum);
         }
         /// <summary>
         /// Computes fin temperature distribution for wet condition

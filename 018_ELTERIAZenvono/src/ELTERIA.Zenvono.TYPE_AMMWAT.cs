@@ -772,8 +772,7 @@ namespace ELTERIA.Zenvono
 
             // Partial molar Gibbs energy of the second component: g - x*dg/dx. muNH3L uses g +
             // (1-x)*dg/dx for the other.
-            double result = slG - Ce * G_prime;
-            return result;
+            return slG - Ce * G_prime;
         }
 
         private static double muH2OG(double T, double P, double CG)
