@@ -471,8 +471,7 @@ namespace AutomaticUpdates {
               sb.Append(hash[i].ToString("X2"));
             }
 
-            var hashString = sb.ToString().ToLower();
-            return hashString;
+            return sb.ToString().ToLower();
           }
         }
       }

@@ -276,9 +276,7 @@ namespace ObtaTec
 
             // The whole input object is echoed back as a JSON string under "input", licence key
             // included.
-            string OInputStr = JsonConvert.SerializeObject(OSymetiaInput);
-
-            jResultObject.Add(new JProperty("input", OInputStr));
+            jResultObject.Add(new JProperty("input", JsonConvert.SerializeObject(OSymetiaInput)));
 
             if (bdbg)
             {
@@ -382,8 +380,7 @@ namespace ObtaTec
             StreamWriter sw = System.IO.File.AppendText(Path.Combine(Directory.GetCurrentDirectory(), "MyTest.txt"));
             try
             {
-                string logLine = String.Format("{0:G}: {1}.", System.DateTime.Now, msg);
-                sw.WriteLine(logLine);
+                sw.WriteLine(String.Format("{0:G}: {1}.", System.DateTime.Now, msg));
             }
             finally
             {

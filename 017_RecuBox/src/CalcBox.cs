@@ -196,8 +196,7 @@ namespace RecuBox
 
         public object Calc_OACF_EATR(double Dia_mm, double Qr, double DP, int Rpm, int kPurge, ref double OACF, ref double EATR)
         {
-            int ret = ModInterfaccia_Rota.Torna_OACF_EATR(Dia_mm, Qr, DP, Rpm, kPurge, ref OACF, ref EATR);
-            return ret;
+            return ModInterfaccia_Rota.Torna_OACF_EATR(Dia_mm, Qr, DP, Rpm, kPurge, ref OACF, ref EATR);
         }
 
 

@@ -238,8 +238,7 @@ namespace RecuBox
         {
             double iRet = 134;
 
-            string tmp = str;
-            switch (tmp)
+            switch (str)
             {
                 case "0806":
                 case "0907":
@@ -709,8 +708,7 @@ namespace RecuBox
 
                 // The belt type comes from the last two characters: PP=1, VB=2, PB=3, anything
                 // else 0.
-                string tmp = Strings.Right(sSigla, 2);
-                switch (tmp)
+                switch (Strings.Right(sSigla, 2))
                 {
                     case "PP":
                         OpzCinghia = 1;
@@ -938,8 +936,7 @@ namespace RecuBox
         private static int TornaMateriale(string str)
         {
             int iRet;
-            string tmp = str;
-            switch (tmp)
+            switch (str)
             {
                 case "AL":
                     iRet = 1;
@@ -966,8 +963,7 @@ namespace RecuBox
         private static int TornakMatTel(string str)
         {
             int iRet;
-            string tmp = str;
-            switch (tmp)
+            switch (str)
             {
                 case "T":
                     iRet = 0;
@@ -995,8 +991,7 @@ namespace RecuBox
         private static int TornakPassoRota(string str)
         {
             int iRet;
-            string tmp = str;
-            switch (tmp)
+            switch (str)
             {
                 case "N":
                     iRet = 1;
@@ -1134,8 +1129,7 @@ namespace RecuBox
             }
             else
             {
-                string tmp = sDrive;
-                switch (tmp)
+                switch (sDrive)
                 {
                     case "K":
                         iRet = 1;
@@ -1709,8 +1703,7 @@ namespace RecuBox
 
             switch (sSerie) {
                 case "F":
-                    string tmp = sMod;
-                    switch (tmp)
+                    switch (sMod)
                     {
                         case "07":
                             iRet = MOD_PLT07;
@@ -1769,8 +1762,7 @@ namespace RecuBox
                 case "B":
                 case "A":
                 case "X":
-                    string tmp2 = sMod;
-                    switch (tmp2)
+                    switch (sMod)
                     {
                         case "03":
                             iRet = 3;
