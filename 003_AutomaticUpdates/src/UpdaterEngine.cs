@@ -159,7 +159,7 @@ namespace AutomaticUpdates {
       }
 
       foreach(string path in readyUpdates) {
-        if(!File.Exists(path.ToString())) {
+        if(!File.Exists(path)) {
           LogWarn("Missing update files, restarting");
 
           return WaitForCloseResult.MissingFile;
@@ -174,7 +174,7 @@ namespace AutomaticUpdates {
 
       foreach(string path in readyUpdates) {
         string tmpFolder = Path.Combine(settings.TempPath, "tmp");
-        string vmFolder = Directory.GetParent(settings.LocalXml).FullName.ToString();
+        string vmFolder = Directory.GetParent(settings.LocalXml).FullName;
 
         string zipper = Path.Combine(vmFolder, "7za.exe");
         string vmExe = Path.Combine(vmFolder, settings.ExecutableName + ".exe");
@@ -401,12 +401,12 @@ namespace AutomaticUpdates {
       XElement version = Xml.Root.Element("version");
 
       pathList.Add(
-        version.Attribute("path").Value.ToString()
+        version.Attribute("path").Value
       );
 
       foreach(XElement element in version.Descendants()) {
         pathList.Add(
-          element.Attribute("path").Value.ToString()
+          element.Attribute("path").Value
         );
       }
 

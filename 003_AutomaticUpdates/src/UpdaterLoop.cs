@@ -184,7 +184,7 @@ namespace AutomaticUpdates {
       {
         XDocument Xml = XDocument.Load(settings.ServiceConfigXml);
         XElement config = Xml.Root.Element("config");
-        string interval = config.Attribute("waitinginterval").Value.ToString();
+        string interval = config.Attribute("waitinginterval").Value;
 
         if(Int32.TryParse(interval, out int waiting)) {
           if (waiting >= 10000 && waiting <= 600000)
