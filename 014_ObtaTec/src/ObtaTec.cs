@@ -328,21 +328,21 @@ namespace ObtaTec
                     if (ret == 0)
                     {
                         //Crea Json di uscita
-                        string[] asX = strDataOutput.Split(';');
+                        string[] fieldPairs = strDataOutput.Split(';');
                         if (bdbg)
                         {
-                            LogMessageToFile("asX:" + asX.ToString());
+                            LogMessageToFile("asX:" + fieldPairs.ToString());
                         }
 
                         JObject jOutObject = new JObject();
 
-                        for (int oi = 0; oi < asX.Length; oi++)
+                        for (int oi = 0; oi < fieldPairs.Length; oi++)
                         {
                             // Each pair is split on every '='; a pair without '=' throws
                             // IndexOutOfRangeException, and a repeated field name makes
                             // JObject.Add throw.
-                            String[] s1X = asX[oi].Split('=');
-                            jOutObject.Add(new JProperty(s1X[0], s1X[1]));
+                            String[] fieldAndValue = fieldPairs[oi].Split('=');
+                            jOutObject.Add(new JProperty(fieldAndValue[0], fieldAndValue[1]));
                         }
 
                         jResultObjectOut.Add(jOutObject);
