@@ -86,16 +86,16 @@ namespace braretia.Eng.Renrorix
         /// </summary>
         internal bool WriteDataSetToJsonObject(string sMode, object oDataset, string[] oPropToIgnore, int iExpert)
         {
-            bool flag;
+            bool written;
             string str = "";
             try
             {
                 SFields sFields = new SFields();
                 sFields.CreateFields(sMode);
-                string[] strArrays = sFields.get_DataString(sMode).Split(new char[] { ';' });
+                string[] fieldEntries = sFields.get_DataString(sMode).Split(new char[] { ';' });
                 var writer = this.moWriter;
                 writer.WriteStartObject();
-                string[] strArrays1 = strArrays;
+                string[] strArrays1 = fieldEntries;
                 for (int i = 0; i < strArrays1.Length; i++)
                 {
                     str = strArrays1[i];
@@ -125,14 +125,14 @@ namespace braretia.Eng.Renrorix
                             {
                                 // Each OPlist element must be an object array; any other element
                                 // type throws and the whole call returns false.
-                                object[] objArray = (object[])enumerator.Current;
+                                object[] row = (object[])enumerator.Current;
                                 this.moWriter.WriteStartArray();
                                 // For an empty row the bound is -1 and the loop writes an empty
                                 // inner array.
-                                int num = checked(objArray.Count<object>() - 1);
-                                for (int j = 0; j <= num; j++)
+                                int lastIndex = checked(row.Count<object>() - 1);
+                                for (int j = 0; j <= lastIndex; j++)
                                 {
-                                    this.moWriter.WriteValue(RuntimeHelpers.GetObjectValue(objArray[j]));
+                                    this.moWriter.WriteValue(RuntimeHelpers.GetObjectValue(row[j]));
                                 }
                                 this.moWriter.WriteEndArray();
                             }
@@ -146,16 +146,16 @@ namespace braretia.Eng.Renrorix
                 }
                 writer.WriteEndObject();
                 writer = null;
-                flag = true;
+                written = true;
             }
             catch (Exception exception)
             {
                 ProjectData.SetProjectError(exception);
                 Exception exception1 = exception;
-                flag = false;
+                written = false;
                 ProjectData.ClearProjectError();
             }
-            return flag;
+            return written;
         }
 
         /// <summary>
@@ -360,8 +360,8 @@ namespace braretia.Eng.Renrorix
                     // instead of yielding an empty array or oDefault.
                     JValue jValue = (JValue)((JContainer)jArray).Children().First<JToken>();
                     // The length is the child count; the "- 1 + 1" leaves it unchanged.
-                    object[] strArrays = new object[checked(((JContainer)jArray).Children().Count<JToken>() - 1 + 1)];
-                    int num = 0;
+                    object[] values = new object[checked(((JContainer)jArray).Children().Count<JToken>() - 1 + 1)];
+                    int index = 0;
 
                     IEnumerator<JToken> enumerator = ((JContainer)jArray).Children().GetEnumerator();
                     try
@@ -370,8 +370,8 @@ namespace braretia.Eng.Renrorix
                         {
                             // A nested array or object inside the JArray fails this cast.
                             JValue jValue1 = (JValue)enumerator.Current;
-                            strArrays[num] = RuntimeHelpers.GetObjectValue(jValue1.Value);
-                            num = checked(num + 1);
+                            values[index] = RuntimeHelpers.GetObjectValue(jValue1.Value);
+                            index = checked(index + 1);
                         }
                     }
                     finally
@@ -382,7 +382,7 @@ namespace braretia.Eng.Renrorix
                         }
                     }
 
-                    objectValue = strArrays;
+                    objectValue = values;
                 }
             }
             else if (oVal == null)
