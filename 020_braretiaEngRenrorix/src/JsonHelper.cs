@@ -95,10 +95,9 @@ namespace braretia.Eng.Renrorix
                 string[] fieldEntries = sFields.get_DataString(sMode).Split(new char[] { ';' });
                 var writer = this.moWriter;
                 writer.WriteStartObject();
-                string[] strArrays1 = fieldEntries;
-                for (int i = 0; i < strArrays1.Length; i++)
+                for (int i = 0; i < fieldEntries.Length; i++)
                 {
-                    str = strArrays1[i];
+                    str = fieldEntries[i];
                     // Each field-list entry is taken to be a two-character prefix, a name, and one
                     // trailing character; the ignore test compares everything but that trailing
                     // character, upper-cased, so entries in oPropToIgnore must carry the prefix
