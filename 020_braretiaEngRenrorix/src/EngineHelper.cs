@@ -104,7 +104,7 @@ namespace braretia.Eng.Renrorix
         }
         public static string ReadBaseData(JObject oRequest)
         {
-            string obj;
+            string reply;
             try
             {
                 string sData =
@@ -113,16 +113,16 @@ namespace braretia.Eng.Renrorix
                 oJW.Writer.WritePropertyName("Table");
                 oJW.Writer.WriteValue(sData);
                 oJW.SetResultState();
-                obj = oJW.GetAndClose(true);
+                reply = oJW.GetAndClose(true);
             }
             catch (Exception exception)
             {
                 ProjectData.SetProjectError(exception);
                 var e = exception;
-                obj = JsonHelper.SetRSTate("ER9999", 1, "ReadBaseData: " + e.Message);
+                reply = JsonHelper.SetRSTate("ER9999", 1, "ReadBaseData: " + e.Message);
                 ProjectData.ClearProjectError();
             }
-            return obj;
+            return reply;
         }
         public static string ReadRebates(JObject oRequest)
         {
@@ -143,7 +143,7 @@ namespace braretia.Eng.Renrorix
         }
         public static string OpenBaseWorkSheets(string sMode)
         {
-            string obj;
+            string reply;
             string sError = "OK";
             Singleton oLic = Singleton.GetInstance();
             string sFileName = System.IO.Path.Combine(oLic.DataPath, string.Format("Base{0}.xlsx", sMode));
@@ -153,11 +153,11 @@ namespace braretia.Eng.Renrorix
                 if (sError.Contains(";"))
                 {
                     string[] arr = sError.Split(';');
-                    obj = JsonHelper.SetRSTate(arr[0], 1, sError.Substring(7));
+                    reply = JsonHelper.SetRSTate(arr[0], 1, sError.Substring(7));
                 }
                 else
                 {
-                    obj = JsonHelper.SetRSTate(sError, 1, "", new object[] { sFileName });
+                    reply = JsonHelper.SetRSTate(sError, 1, "", new object[] { sFileName });
                 }
             }
             else
@@ -220,26 +220,26 @@ namespace braretia.Eng.Renrorix
                     oLic.PPriceELH = workWorksheet;
                 }
 
-                obj = sError;
+                reply = sError;
             }
-            return obj;
+            return reply;
         }
         public static string GetFields(JObject oRequest, bool bStarted)
         {
-            string obj;
+            string reply;
             try
             {
                 string sM = Conversions.ToString(JsonHelper.GetJValue(oRequest["Mode"], ""));
                 if (!bStarted)
                 {
-                    obj = JsonHelper.SetRSTate("ER0006", 1);
+                    reply = JsonHelper.SetRSTate("ER0006", 1);
                 }
                 else
                 {
                     sM = sM.ToUpper(CultureInfo.InvariantCulture);
                     if (TestInput.ExchangerType(sM) != TestInput.EType.ELH)
                     {
-                        obj = JsonHelper.SetRSTate("ER0007", 1);
+                        reply = JsonHelper.SetRSTate("ER0007", 1);
                     }
                     else
                     {
@@ -249,7 +249,7 @@ namespace braretia.Eng.Renrorix
                         oJW.Writer.WritePropertyName("SFields");
                         oJW.Writer.WriteValue(oFl.FieldsString(""));
                         oJW.SetResultState();
-                        obj = oJW.GetAndClose(true);
+                        reply = oJW.GetAndClose(true);
                     }
                 }
             }
@@ -257,10 +257,10 @@ namespace braretia.Eng.Renrorix
             {
                 ProjectData.SetProjectError(exception);
                 var e = exception;
-                obj = JsonHelper.SetRSTate("ER9999", 1, "GetFields: " + e.Message);
+                reply = JsonHelper.SetRSTate("ER9999", 1, "GetFields: " + e.Message);
                 ProjectData.ClearProjectError();
             }
-            return obj;
+            return reply;
         }
         private string ClearCache(JObject oRequest)
         {
@@ -344,23 +344,23 @@ namespace braretia.Eng.Renrorix
         }
         public static string GetVersion(string sVersion)
         {
-            string obj;
+            string reply;
             try
             {
                 JsonHelper oJW = new JsonHelper(true);
                 oJW.Writer.WritePropertyName("Version");
                 oJW.Writer.WriteValue(sVersion);
                 oJW.SetResultState();
-                obj = oJW.GetAndClose(true);
+                reply = oJW.GetAndClose(true);
             }
             catch (Exception exception)
             {
                 ProjectData.SetProjectError(exception);
                 var e = exception;
-                obj = JsonHelper.SetRSTate("ER9999", 1, "GetVersion: " + e.Message);
+                reply = JsonHelper.SetRSTate("ER9999", 1, "GetVersion: " + e.Message);
                 ProjectData.ClearProjectError();
             }
-            return obj;
+            return reply;
         }
         public static string Startup(JObject oRequest, ref bool bStarted)
         {
