@@ -183,10 +183,10 @@ namespace braretia.Eng.Renrorix
             }
 
             // Conversion HR to RH
-            double zetaIHR = CMollier.HumidRatio(dIT1, dIP, 3, dIF1 / 100, CMollier.MOL_TEMPERATURE.molCelsius);
+            double inletHumidRatio = CMollier.HumidRatio(dIT1, dIP, 3, dIF1 / 100, CMollier.MOL_TEMPERATURE.molCelsius);
             // Heating adds no water, so the humidity ratio at the inlet is reused to get the
             // relative humidity at the outlet temperature. The result is stored as a percentage.
-            dIF2 = Math.Round(CMollier.Humidity(dIT2, dIP, 5, zetaIHR, CMollier.MOL_TEMPERATURE.molCelsius) * 100, 2);
+            dIF2 = Math.Round(CMollier.Humidity(dIT2, dIP, 5, inletHumidRatio, CMollier.MOL_TEMPERATURE.molCelsius) * 100, 2);
 
             _with1.OT1 = dIT1;
             _with1.OT2T = dIT2;
@@ -229,8 +229,8 @@ namespace braretia.Eng.Renrorix
             }
 
             // Convert HR to RH
-            double zetaIHR = CMollier.HumidRatio(dOT1, dP, 3, dOF1 / 100, CMollier.MOL_TEMPERATURE.molCelsius);
-            dOF2 = Math.Round(CMollier.Humidity(dOT2, dP, 5, zetaIHR, CMollier.MOL_TEMPERATURE.molCelsius) * 100, 2);
+            double inletHumidRatio = CMollier.HumidRatio(dOT1, dP, 3, dOF1 / 100, CMollier.MOL_TEMPERATURE.molCelsius);
+            dOF2 = Math.Round(CMollier.Humidity(dOT2, dP, 5, inletHumidRatio, CMollier.MOL_TEMPERATURE.molCelsius) * 100, 2);
 
             _with2.OT2 = dOT2;
             _with2.OF2 = dOF2;
@@ -290,9 +290,9 @@ namespace braretia.Eng.Renrorix
                 // Index 0..7 matches bar types A..H and the ElmA..ElmH columns of the selection
                 // row.
                 int[] iNBtab = { 0, 0, 0, 0, 0, 0, 0, 0 };
-                string[] iBars = { "A", "B", "C", "D", "E", "F", "G", "H" };
+                string[] barTypes = { "A", "B", "C", "D", "E", "F", "G", "H" };
                 int x = 0;
-                foreach (string sBar in iBars)
+                foreach (string sBar in barTypes)
                 {
                     iNBtab[x] = Conversions.ToInteger(FilRes[0]["Elm" + sBar]);
                     x += 1;
@@ -549,7 +549,7 @@ namespace braretia.Eng.Renrorix
                 int iTmpTotalBars = 0;
 
                 // Actualisation des Cutouts
-                foreach (string tmpBarType in iBars)
+                foreach (string tmpBarType in barTypes)
                 {
                     if (iNBtab[tabVal] == 0)
                         tabVal += 1;
