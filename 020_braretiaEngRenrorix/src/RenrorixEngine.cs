@@ -48,7 +48,7 @@ namespace braretia.Eng.Renrorix
 			{
 				case "GETVERSION":
 					{
-						sResult = EngineHelper.GetVersion("01.00.000");
+						sResult = EngineHelper.GetVersion(Helper.pVERSION);
 						break;
 					}
 

@@ -60,7 +60,7 @@ namespace braretia.Eng.Renrorix
                 oData.IBPres = Math.Round(10 * (101.325 * Math.Pow((1 - 0.0000225577 * oData.IBSea), (5.2559))), 2);
 
             // Mise à jour de la version du logiciel sur les datas en sortie
-            oData.OVersion = "01.00.000";
+            oData.OVersion = Helper.pVERSION;
             
             // The steps below run in a fixed order and stop at the first failure. Each stage reads
             // outputs written by the one before it: OCapT feeds the size selection, OCap feeds the
