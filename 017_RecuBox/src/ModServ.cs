@@ -394,13 +394,13 @@ namespace RecuBox
             double[] a = new double[9];
             double TTemp, ssig, PvsPatm = 0;
             int i;
-            double ggg;
+            double reducedInverseTemp;
 
 
-            // 273.16 K here is the triple-point reference used by the correlations. ggg is the
+            // 273.16 K here is the triple-point reference used by the correlations. reducedInverseTemp is the
             // reduced inverse temperature.
             TTemp = TS + 273.16;
-            ggg = 273.16 / TTemp;
+            reducedInverseTemp = 273.16 / TTemp;
 
             //temperatura di rugiada TV: -100 <= t < 0
             if (TS <= 0)
@@ -410,9 +410,9 @@ namespace RecuBox
                 double a3 = 0.876817;
                 double a4 = 2.2195983;
 
-                double cc1 = a1 * (ggg - 1);
-                double cc2 = cc1 - a2 * System.Math.Log(ggg) / 2.30259d;
-                double cc3 = cc2 + a3 * (1 - 1 / ggg);
+                double cc1 = a1 * (reducedInverseTemp - 1);
+                double cc2 = cc1 - a2 * System.Math.Log(reducedInverseTemp) / 2.30259d;
+                double cc3 = cc2 + a3 * (1 - 1 / reducedInverseTemp);
                 double cc4 = cc3 - a4;
 
                 PvsPatm = System.Math.Pow(10, cc4);
@@ -432,10 +432,10 @@ namespace RecuBox
 
                         double a7 = 2.2195983;
 
-                        double cc1 = a1 * (1 - ggg);
-                        double cc2 = cc1 + a2 * System.Math.Log(ggg) / 2.30259;
-                        double cc3 = cc2 + a3 * 0.0001 * (1 - System.Math.Pow(10, a4 * (1 / ggg - 1)));
-                        double cc4 = cc3 + a5 * 0.001 * (System.Math.Pow(10, a6 * (1 - ggg)) - 1);
+                        double cc1 = a1 * (1 - reducedInverseTemp);
+                        double cc2 = cc1 + a2 * System.Math.Log(reducedInverseTemp) / 2.30259;
+                        double cc3 = cc2 + a3 * 0.0001 * (1 - System.Math.Pow(10, a4 * (1 / reducedInverseTemp - 1)));
+                        double cc4 = cc3 + a5 * 0.001 * (System.Math.Pow(10, a6 * (1 - reducedInverseTemp)) - 1);
                         double cc5 = cc4 - a7;
 
                         PvsPatm = System.Math.Pow(10, cc5);
