@@ -290,17 +290,17 @@ namespace RecuBox
                 dTasso = ModServ.TornaFattoreTrasporto(Conversions.ToInteger(Math.Round(dResa)), dGruppo);
                 string sSiglaUpper = ModCalcPrice.ToglieSpazi(sSigla);
                 string sSiglaPart = Strings.StrConv(sSiglaUpper, VbStrConv.Uppercase);
-                string cCiao = Strings.Left(sSiglaPart, 1);
+                string firstChar = Strings.Left(sSiglaPart, 1);
                 int nLen = Strings.Len(sSiglaPart);
                 int type;
                 int m_iNumeroRecu = 0;
-                if (Versioned.IsNumeric(cCiao))
+                if (Versioned.IsNumeric(firstChar))
                 {
                     type = Conversions.ToInteger(ModConst.CALC_ROTA);
-                    m_iNumeroRecu = Conversions.ToInteger(Math.Round(Conversion.Val(cCiao)));
+                    m_iNumeroRecu = Conversions.ToInteger(Math.Round(Conversion.Val(firstChar)));
                     sSiglaPart = Strings.Right(sSiglaPart, nLen - 2);
                 }
-                else if (Operators.CompareString(cCiao, "R", false) == 0)
+                else if (Operators.CompareString(firstChar, "R", false) == 0)
                 {
                     type = Conversions.ToInteger(ModConst.CALC_ROTA);
                     m_iNumeroRecu = 1;

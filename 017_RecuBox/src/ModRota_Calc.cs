@@ -27,21 +27,21 @@ namespace RecuBox
 
 		public static double CambioDallEuro(int kgr)
 		{
-			int num = 0;
-			double[] array = new double[16];
+			int currencyCode = 0;
+			double[] euroRates = new double[16];
 			// Column 0 of the group's row is the currency code. A code of 8 reads entry 7 of the
 			// rate table, which is 7.4432. The checked cast throws if the code is too large for an
 			// int.
-			num = checked((int)System.Math.Round(RecuBox.ModRota_Calc.LeggeCodiceValuta(kgr)));
+			currencyCode = checked((int)System.Math.Round(RecuBox.ModRota_Calc.LeggeCodiceValuta(kgr)));
 			// Code 0 marks a group priced in euro, so no conversion factor is looked up.
-			if (num == 0)
+			if (currencyCode == 0)
 			{
 				return 1.0;
 			}
 			// The rate table is rebuilt on every call, and entry N-1 holds the rate for currency
 			// code N.
-			RecuBox.ModRota_Calc.Set_DallEuro(array);
-			return array[checked(num - 1)];
+			RecuBox.ModRota_Calc.Set_DallEuro(euroRates);
+			return euroRates[checked(currencyCode - 1)];
 		}
 
 		public static double LeggeCodiceValuta(int kgr)
@@ -50,48 +50,48 @@ namespace RecuBox
 			int Ncol = 0;
 			// Sizes must hold every group index used by Set_DatiGrup and Ncol columns. An index
 			// outside 0..30 throws here.
-			string[] array = new string[31];
-			double[,] array2 = new double[31, 11];
+			string[] groupRows = new string[31];
+			double[,] groupTable = new double[31, 11];
 			// The whole table is parsed again on each call. Index 0 and any group without a string
 			// stay at 0.0, so they read as euro.
-			RecuBox.ModRota_Calc.Set_DatiGrup(array, ref Nrighe, ref Ncol);
-			RecuBox.ModRota_Calc.SetMatrice(Nrighe, Ncol, array, array2);
+			RecuBox.ModRota_Calc.Set_DatiGrup(groupRows, ref Nrighe, ref Ncol);
+			RecuBox.ModRota_Calc.SetMatrice(Nrighe, Ncol, groupRows, groupTable);
 			// Throws IndexOutOfRangeException unless kgr is within 0..30.
-			return array2[kgr, 0];
+			return groupTable[kgr, 0];
 		}
 
 		public static void SetMatrice(int Nrighe, int Ncol, string[] MyMtx, double[,] Matrix)
 		{
 			// Rows are read from 1 to Nrighe inclusive, so row 0 is never filled.
-			int num = Nrighe;
-			int num2 = 1;
+			int lastRow = Nrighe;
+			int row = 1;
 			while (true)
 			{
-				if (num2 <= num)
+				if (row <= lastRow)
 				{
-					string text = MyMtx[num2];
+					string text = MyMtx[row];
 					string text2 = text;
 					// Unset rows are null and skipped, which leaves their matrix values at 0.0.
 					if (text2 != null)
 					{
-						// Every row must split into at least Ncol fields, or array[num4] throws.
-						string[] array = Strings.Split(text2, ";", -1, CompareMethod.Binary);
-						int num3 = checked(Ncol - 1);
-						int num4 = 0;
+						// Every row must split into at least Ncol fields, or fields[column] throws.
+						string[] fields = Strings.Split(text2, ";", -1, CompareMethod.Binary);
+						int lastColumn = checked(Ncol - 1);
+						int column = 0;
 						while (true)
 						{
-							if (num4 <= num3)
+							if (column <= lastColumn)
 							{
 								// Val skips the blanks used to align the columns, so "      2900"
 								// gives 2900. A field with no leading number gives 0.
-								Matrix[num2, num4] = Conversion.Val(array[num4]);
-								num4 = checked(num4 + 1);
+								Matrix[row, column] = Conversion.Val(fields[column]);
+								column = checked(column + 1);
 								continue;
 							}
 							break;
 						}
 					}
-					num2 = checked(num2 + 1);
+					row = checked(row + 1);
 					continue;
 				}
 				break;
