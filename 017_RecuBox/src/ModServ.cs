@@ -450,20 +450,20 @@ namespace RecuBox
                         a[6] = 0.439993;
                         a[7] = 0.252066;
                         a[8] = 0.0521868;
-                        double ccc1 = 0;
+                        double seriesSum = 0;
                         for (i = 1; i <= 8; i++)
                         {
-                            double kkk;
+                            double power;
                             int h;
 
                             h = i - 1;
-                            if (i == 1) kkk = 1; else kkk = System.Math.Pow((0.65 - 0.01 * TS), h);
-                            ccc1 = ccc1 + a[i] * kkk;
+                            if (i == 1) power = 1; else power = System.Math.Pow((0.65 - 0.01 * TS), h);
+                            seriesSum = seriesSum + a[i] * power;
                         }
                         // The 374.136 term is the critical temperature in °C, so ssig goes to zero
                         // there and the pressure tends to 217.99 atm. Beyond that the series is
                         // outside its range.
-                        ssig = 0.01 / TTemp * (374.136 - TS) * ccc1;
+                        ssig = 0.01 / TTemp * (374.136 - TS) * seriesSum;
                         PvsPatm = 217.99 * System.Math.Exp(ssig);
                     }
                 }
@@ -525,39 +525,39 @@ namespace RecuBox
         /// </summary>
         public static void ScontiDedicati(int CodClie)
         {
-            int eee = 0;
+            int discountMode = 0;
 
             if (Operators.ConditionalCompareObjectEqual(CodClie, ModConst.COD_GARVEMEX, false))
             {
-                eee = Conversions.ToInteger(ModConst.COD_GARVEMEX);
+                discountMode = Conversions.ToInteger(ModConst.COD_GARVEMEX);
             }
             else
             {
                 if (Operators.ConditionalCompareObjectEqual(CodClie, ModConst.COD_FENTARIO, false))
                 {
-                    eee = Conversions.ToInteger(ModConst.COD_FENTARIO);
+                    discountMode = Conversions.ToInteger(ModConst.COD_FENTARIO);
                 }
                 else
                 {
                     if (Operators.ConditionalCompareObjectEqual(CodClie, ModConst.COD_FAST, false))
                     {
-                        eee = Conversions.ToInteger(ModConst.COD_FAST);
+                        discountMode = Conversions.ToInteger(ModConst.COD_FAST);
                     }
                     else if (Operators.ConditionalCompareObjectEqual(CodClie, ModConst.COD_PELVORA, false))
                     {
-                        eee = Conversions.ToInteger(ModConst.COD_PELVORA);
+                        discountMode = Conversions.ToInteger(ModConst.COD_PELVORA);
                     }
                     else if (SeClieZensara(CodClie))
-                        eee = Conversions.ToInteger(ModConst.COD_ZENSARA_SPA);
+                        discountMode = Conversions.ToInteger(ModConst.COD_ZENSARA_SPA);
                     else
                     {
-                        eee = 0;
+                        discountMode = 0;
                     }
                 }
             }
 
 
-            ModInterfaccia.IPLTCalc.ScMo = (short)eee;
+            ModInterfaccia.IPLTCalc.ScMo = (short)discountMode;
         }
 
         /// <summary>

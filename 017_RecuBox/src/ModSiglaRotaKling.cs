@@ -172,8 +172,8 @@ namespace RecuBox
         {
             string TornaNumeroToChAscii = "";
             double o = k;
-            var argh = o == 48d;
-            if (argh == true)
+            var isCodeOfZero = o == 48d;
+            if (isCodeOfZero == true)
                 TornaNumeroToChAscii = "0";
             else if (o == 49d)
                 TornaNumeroToChAscii = "1";
