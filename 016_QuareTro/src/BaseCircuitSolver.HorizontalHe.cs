@@ -195,9 +195,9 @@ namespace QuareTro
                     var tdTemp = HePrimarySettings.Tubes[currentCandidates[2, 0], currentCandidates[2, 1]];
                     var tdTemp2 = HePrimarySettings.Tubes[currentCandidates[3, 0], currentCandidates[3, 1]];
 
-                    var handmade = HePrimarySettings.TubesList.Find(td => !td.IsAllocated && td != tdTemp2 && td != tdTemp && td.Y - tdTemp.Y <= Geometry.HalfTubePitch &&
+                    var nearbyFreeTube = HePrimarySettings.TubesList.Find(td => !td.IsAllocated && td != tdTemp2 && td != tdTemp && td.Y - tdTemp.Y <= Geometry.HalfTubePitch &&
                         Math.Abs(td.X - tdTemp.X) <= Geometry.RowPitch);
-                    if (handmade == null)
+                    if (nearbyFreeTube == null)
                     {
                         CurrentCheckGoingOut[0] = 2;
                         CurrentCheckGoingOut[2] = currentCandidates[2, 0];
@@ -484,11 +484,11 @@ namespace QuareTro
 
             for (var i = 0; i < diagDakarStrait.Count(); i++)
             {
-                var Magari = diagDakarStrait[i].FindAll(td => !td.IsAllocated).Count();
+                var freeInDiagonal = diagDakarStrait[i].FindAll(td => !td.IsAllocated).Count();
                 int numFree;
                 // If a diagonal's end tube is taken but some of its tubes are still free, the
                 // tubes beyond it are not counted as reachable.
-                if (diagDakarStrait[i].Count() > 1 && diagDakarStrait[i].Last().IsAllocated && Magari != 0)
+                if (diagDakarStrait[i].Count() > 1 && diagDakarStrait[i].Last().IsAllocated && freeInDiagonal != 0)
                 {
                     numFree = 0;
                 }
@@ -500,7 +500,7 @@ namespace QuareTro
                 // Returns true as soon as a diagonal, together with the free tubes below it,
                 // cannot supply the remaining count. Scanning stops at the diagonal holding the
                 // circuit's last tube.
-                if (Magari + numFree < TubesToBeAllocated)
+                if (freeInDiagonal + numFree < TubesToBeAllocated)
                     return true;
 
                 if (diagDakarStrait[i].Find(td => td == currentCircuit.TubeSingleCircuit.Last()) != null)
@@ -678,12 +678,12 @@ namespace QuareTro
 
             // Each circuit starts from the free tube in the first two rows with the lowest row and
             // then the lowest Y. This throws if no such tube is left.
-            var closesTubes = HePrimarySettings.TubesList
+            var freeStartTubes = HePrimarySettings.TubesList
                 .FindAll(tds => !tds.IsAllocated && !(tds.RowPosition > 2))
                 .OrderBy(td => td.RowPosition).ThenBy(td => td.Y).ToList();
             
-            rowPosPrec = closesTubes[0].RowPosition - 1;
-            tubePosPrec = closesTubes[0].TubePosition - 1;
+            rowPosPrec = freeStartTubes[0].RowPosition - 1;
+            tubePosPrec = freeStartTubes[0].TubePosition - 1;
 
             try
             {

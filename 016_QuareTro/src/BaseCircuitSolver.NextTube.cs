@@ -522,7 +522,7 @@ namespace QuareTro
         private void SuperWonderfulWall(SingleCircuitDAKAR sc, int currentNumberTubesCircuit, int indexCurrentCircuit, bool avoidSuperSuper, ref List<SingleTubeDAKAR> tubes, ref SingleTubeDAKAR lastTubeAdded)
         {
             List<SingleTubeDAKAR> diagTubes = new List<SingleTubeDAKAR>();
-            List<SingleTubeDAKAR> RainbowsSpigolosi = new List<SingleTubeDAKAR>();
+            List<SingleTubeDAKAR> criticalChoices = new List<SingleTubeDAKAR>();
             bool ok = false;
             bool diagFinded = false;
 
@@ -628,14 +628,14 @@ namespace QuareTro
                 }
             }
 
-            List<SingleTubeDAKAR> givingMe = new List<SingleTubeDAKAR>();
+            List<SingleTubeDAKAR> retryTubes = new List<SingleTubeDAKAR>();
             // Keeps a copy of the candidate tubes taken before drawing, because the retries below
             // need the original set plus any tubes released on failure.
-            givingMe.AddRange(tubes);
+            retryTubes.AddRange(tubes);
 
             try
             {
-                SuperWonderfulDrawing(sc, currentNumberTubesCircuit, indexCurrentCircuit, tubes, ref RainbowsSpigolosi, true, diagFinded);
+                SuperWonderfulDrawing(sc, currentNumberTubesCircuit, indexCurrentCircuit, tubes, ref criticalChoices, true, diagFinded);
             }
             catch (Exception)
             {
@@ -647,16 +647,16 @@ namespace QuareTro
                 // swallowed above so this check always runs.
                 if (sc.TubeSingleCircuit.Count < currentNumberTubesCircuit || sc.TubeSingleCircuit.Last().RowPosition < RowsNumber - 1)
                 {
-                    if (RainbowsSpigolosi.Count > 0)
+                    if (criticalChoices.Count > 0)
                     {
-                        while (RainbowsSpigolosi.Count > 0)
+                        while (criticalChoices.Count > 0)
                         {
                             try
                             {
                                 // Retries the drawing from the untouched copy of the input tubes,
                                 // one corner tube fewer each pass, until a pass completes or the
                                 // list is empty.
-                                SuperWonderfulDrawing(sc, currentNumberTubesCircuit, indexCurrentCircuit, givingMe, ref RainbowsSpigolosi, false, diagFinded);
+                                SuperWonderfulDrawing(sc, currentNumberTubesCircuit, indexCurrentCircuit, retryTubes, ref criticalChoices, false, diagFinded);
                                 break;
                             }
                             catch (Exception)
@@ -667,14 +667,14 @@ namespace QuareTro
                                 for (int i = 1; i < sc.TubeSingleCircuit.Count; i++)
                                 {
                                     sc.TubeSingleCircuit[i].IsAllocated = false;
-                                    givingMe.Add(sc.TubeSingleCircuit[i]);
+                                    retryTubes.Add(sc.TubeSingleCircuit[i]);
                                     sc.TubeSingleCircuit.RemoveAt(i);
                                     i--;
                                 }
 
                                 // Drops the last collected corner tube so that each retry runs
                                 // with a shorter list; this ensures the while loop ends.
-                                RainbowsSpigolosi.RemoveAt(RainbowsSpigolosi.Count - 1);
+                                criticalChoices.RemoveAt(criticalChoices.Count - 1);
                             }
                         }
                     }

@@ -670,9 +670,9 @@ namespace QuareTro
             else
             {
                 // al primo giro le position le estraggo dal primo tubo libero
-                var Nc11 = HePrimarySettings.TubesList.FindAll(td => !td.IsAllocated).OrderBy(td => td.Y).ThenBy(td => td.X).ToList()[0];
-                tubePos = Nc11.TubePosition - 1;
-                rowPos = Nc11.RowPosition - 1;
+                var firstFreeTube = HePrimarySettings.TubesList.FindAll(td => !td.IsAllocated).OrderBy(td => td.Y).ThenBy(td => td.X).ToList()[0];
+                tubePos = firstFreeTube.TubePosition - 1;
+                rowPos = firstFreeTube.RowPosition - 1;
             }
 
             // imposto il tubo e lo aggiungo al circuito corrente(CurrentCircuitTemp)
