@@ -431,11 +431,11 @@ namespace QuareTro
                 // joint matches and whose size is close to the tube pitch, then the geometry
                 // default for this tube.
                 var bend = TubesData.Bend ?? TubesData.Tube.SupportedBends.OrderBy(v => v.Item.Cost).FirstOrDefault(v => v.Joint == TubesData.BendTubeJoint && AlvaNix.Utils.AreSimilar(Geometry.TubePitch, v.Item.Size)).Item ?? Geometry.DefaultBends[TubesData.Tube];
-                var opposite = FrameData.HasInletSideCoverPlate || FrameData.HasOutletSideCoverPlate;
+                var hasCoverPlate = FrameData.HasInletSideCoverPlate || FrameData.HasOutletSideCoverPlate;
                 var coverBox = FrameData.CoverBoxType != CoverBoxType.NONE;
                 var highEfficiency = CircuitData.IsHighEfficiencyCircuitation;
-                var trippingPlate = FrameData.DripTrayType != DripTrayType.NONE;
-                return FrameRules.GetQuoteD(headerOd, distributorOd, HeadersHeight, bend.StdHeight, opposite, coverBox, trippingPlate, highEfficiency, CircuitsCount <= 1);
+                var hasDripTray = FrameData.DripTrayType != DripTrayType.NONE;
+                return FrameRules.GetQuoteD(headerOd, distributorOd, HeadersHeight, bend.StdHeight, hasCoverPlate, coverBox, hasDripTray, highEfficiency, CircuitsCount <= 1);
             }
         }
         public double QuoteM
