@@ -1261,9 +1261,9 @@ namespace QuareTro
                 }
                 else
                 {
-                    float placet = frameX + (frameW - headerSpanW) / 2f + Layout.SquareFrontSxCenterOffsetX;
-                    squareStartX = placet + gapX - dx;
-                    pipeX = placet - PIPE_SIDE_CENTER.Width;
+                    float headerSpanStartX = frameX + (frameW - headerSpanW) / 2f + Layout.SquareFrontSxCenterOffsetX;
+                    squareStartX = headerSpanStartX + gapX - dx;
+                    pipeX = headerSpanStartX - PIPE_SIDE_CENTER.Width;
                 }
             }
             else
