@@ -22,7 +22,7 @@ namespace QuareTro
             // Circuits of this length that already exist count toward the target, so the loop
             // bound is existing plus requested. For example, 2 existing and 3 requested give a
             // bound of 5.
-            int currentTubesCircuits = (int)Math.Max(0,
+            int currentTubesCircuits = Math.Max(0,
                 circs.FindAll(c => c.TubeSingleCircuit.Count == TubesCircuitTypeCurrent).Count);
 
             // A leftover circuit shorter than type 1 releases every tube except its first one,
@@ -42,7 +42,7 @@ namespace QuareTro
             // below only last until the next recount.
             while (created < (CircuitsTypeCurrent + currentTubesCircuits))
             {
-                created = (int)Math.Max(0,
+                created = Math.Max(0,
                     circs.FindAll(c => c.TubeSingleCircuit.Count == TubesCircuitTypeCurrent).Count);
                 if (TubesCircuitTypeCurrent == TubesCircuitsType1)
                 {
@@ -604,7 +604,7 @@ namespace QuareTro
                 }
                 else
                 {
-                    created = (int)Math.Max(0,
+                    created = Math.Max(0,
                         circs.FindAll(c => c.TubeSingleCircuit.Count == TubesCircuitTypeCurrent).Count);
                 }
             }

@@ -262,7 +262,7 @@ namespace QuareTro
 
             int progressiveNumber = 0; //contantore di tubi
             // This is the number of diagonal steps tried. For 4 rows and 10 tubes it is 2 + 5 = 7.
-            int fixedCycles = (int)Math.Ceiling((double)(RowsNumber / 2.0)) + TubesNumber / 2;
+            int fixedCycles = (int)Math.Ceiling(RowsNumber / 2.0) + TubesNumber / 2;
             if (RowsNumber % 2 == 0) //schema pari
             {
                 // The counter must be reset before each subdivision attempt because the attempts
@@ -396,7 +396,7 @@ namespace QuareTro
             int progressiveNumber = 0; //contantore di tubi
             ProgressiveTubeForSector = 0;
             // nDiaf è il numero di tubi massimo da diagonale
-            int fixedCycles = (int)Math.Ceiling((double)(RowsNumber / 2.0)) + TubesNumber / 2;
+            int fixedCycles = (int)Math.Ceiling(RowsNumber / 2.0) + TubesNumber / 2;
             if (RowsNumber % 2 == 0)
             {
                 // For even rows, the high row uses the even-step subdivision and the low row uses

@@ -307,7 +307,7 @@ namespace QuareTro
                     {
                         // Tubes longer than 4000 mm effective length halve the divisor by passing
                         // 2.
-                        opsDivisor = (int)(he.TubesData.GetTubesEffectiveLength(he.FinnedLength) > 4000 ? 2 : 1);
+                        opsDivisor = he.TubesData.GetTubesEffectiveLength(he.FinnedLength) > 4000 ? 2 : 1;
                         // Integer division, so leftover tubes below the cutter's concurrent count
                         // are not counted as an extra operation.
                         opsCount = tubesCount / manualTubeCutter.ConcurrentOperationsCount;
@@ -334,7 +334,7 @@ namespace QuareTro
                 //cut tubes
                 if (coil)
                 {
-                    opsDivisor = (int)(he.TubesData.GetTubesEffectiveLength(he.FinnedLength) > 4000 ? 2 : 1);
+                    opsDivisor = he.TubesData.GetTubesEffectiveLength(he.FinnedLength) > 4000 ? 2 : 1;
 
                     double cutterGenericTime = 6;//sec
                     //cuts spools/saves using auto tube cutter machine
@@ -345,7 +345,7 @@ namespace QuareTro
                 }
                 else
                 {
-                    opsDivisor = (int)(he.TubesData.GetTubesEffectiveLength(he.FinnedLength) > 4000 ? 2 : 1);
+                    opsDivisor = he.TubesData.GetTubesEffectiveLength(he.FinnedLength) > 4000 ? 2 : 1;
                     opsCount = tubesCount / manualTubeCutter.ConcurrentOperationsCount;
                     //cuts straight tubes using man truncating machine
                     manufacturing.Add(new ManufacturingBillOfMaterials(tube, manualTubeCutter,

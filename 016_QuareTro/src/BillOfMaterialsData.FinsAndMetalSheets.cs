@@ -186,7 +186,7 @@ namespace QuareTro {
             var workers_count = this.IsAnotherWorkerRequired(metalSheetBOM.TotalGrossWeight,
                                                                 metalSheetBOM.Length.Value,
                                                                 metalSheetBOM.Height.Value) ? 2 : 1;
-            var bend = (BaseMachinery)this.Machineries["ACME Metal sheets bending"];
+            var bend = this.Machineries["ACME Metal sheets bending"];
             // A fixed bending time of 20.0 per operation. The fold count multiplies the operation
             // count, so 2 sheets with 4 folds give 8 bends.
             double bending_time = 20.0;
@@ -348,7 +348,7 @@ namespace QuareTro {
 
         public void ComputeVerticalSupportManufBOM(HeatExchanger he) {
             if (he.FrameData.VerticalSupport != null && he.FrameData.VerticalSupportsCount > 0) {
-                var desk = (BaseMachinery)this.Machineries["ACME Cores Assembly Desk"];
+                var desk = this.Machineries["ACME Cores Assembly Desk"];
                 // A fixed 240.0 mounting time for the vertical supports on the assembly desk.
                 double mounting_time = 240.0;
                 var metalSheetBendingBOM = new ManufacturingBillOfMaterials(
@@ -389,7 +389,7 @@ namespace QuareTro {
 
         public void ComputeIntTrayManufBOM(HeatExchanger he) {
             if (he.FrameData.IntermediateTray != null && he.FrameData.IntermediateTraysCount > 0) {
-                var desk = (BaseMachinery)this.Machineries["ACME Cores Assembly Desk"];
+                var desk = this.Machineries["ACME Cores Assembly Desk"];
                 // 400.0 per started 2000 of finned length. A length of 4500 gives ceil(2.25) = 3,
                 // so the time is 1200.0.
                 double mounting_time = 400.0 * Math.Ceiling(he.FinnedLength / 2000);
@@ -433,7 +433,7 @@ namespace QuareTro {
 
         public void ComputeHorizontalSupportManufBOM(HeatExchanger he) {
             if (he.FrameData.HorizontalSupport != null && he.FrameData.HorizontalSupportsCount > 0) {
-                var desk = (BaseMachinery)this.Machineries["ACME Cores Assembly Desk"];
+                var desk = this.Machineries["ACME Cores Assembly Desk"];
                 double mounting_time = 300.0;
                 var metalSheetBendingBOM = new ManufacturingBillOfMaterials(
                     he.FrameData.HorizontalSupport,

@@ -200,7 +200,7 @@ namespace QuareTro
             this.Connection = new JointedItem<StockPipe>(dataProvider.Pipes[connectionStockCode], dataProvider.Joints[connectionJoint]);
             this.ConnectionEnd = new JointedItem<StockConnectionEnd>(tmpConnectionEnd, tmpConnectionEndJoint);
             this.CouplingConnectionEnd = new JointedItem<StockConnectionEnd>(tmpCouplingConnectionEnd, tmpCouplingConnectionEndJoint);
-            this.CounterFlange = counterFlangeStockCode == null ? null : (StockConnectionEnd)dataProvider.ConnectionEnds[counterFlangeStockCode];
+            this.CounterFlange = counterFlangeStockCode == null ? null : dataProvider.ConnectionEnds[counterFlangeStockCode];
             // The norm id is nullable because a row may have no connection end norm. It is only
             // cast to int after the null test.
             this.ConnectionEndNorm = idConnectionEndNorm == null ? null : dataProvider.ProductNorms[(int)idConnectionEndNorm];
