@@ -57,13 +57,13 @@ namespace QuareTro
       {
         // Saturation pressures come in Pa and are stored in bar (divided by 100000); for a
         // non-evaporator the evaporating side is zeroed.
-        TubesTherm.EvaporatingPressure = HeatExchanger.Type.Group == HeatExchangerGroup.Evaporator ? fluid.GetVaporSatPressure(TubesTherm.EvaporatingTemperature) / 100000 : 0;
-        TubesTherm.CondensingPressure = fluid.GetLiquidSatPressure(TubesTherm.CondensingTemperature) / 100000;
+        TubesTherm.EvaporatingPressure = HeatExchanger.Type.Group == HeatExchangerGroup.Evaporator ? fluid.GetVaporSatPressure(TubesTherm.EvaporatingTemperature) / Utils.BAR_TO_PA : 0;
+        TubesTherm.CondensingPressure = fluid.GetLiquidSatPressure(TubesTherm.CondensingTemperature) / Utils.BAR_TO_PA;
       }
       else if (TubesTherm.FirstInputType == InputType.EvapCondPress)
       {
-        TubesTherm.EvaporatingTemperature = HeatExchanger.Type.Group == HeatExchangerGroup.Evaporator ? fluid.GetVaporSatTemperature(TubesTherm.EvaporatingPressure * 100000) : 0;
-        TubesTherm.CondensingTemperature = fluid.GetLiquidSatTemperature(TubesTherm.CondensingPressure * 100000);
+        TubesTherm.EvaporatingTemperature = HeatExchanger.Type.Group == HeatExchangerGroup.Evaporator ? fluid.GetVaporSatTemperature(TubesTherm.EvaporatingPressure * Utils.BAR_TO_PA) : 0;
+        TubesTherm.CondensingTemperature = fluid.GetLiquidSatTemperature(TubesTherm.CondensingPressure * Utils.BAR_TO_PA);
       }
 
       if (HeatExchanger.Type.Group == HeatExchangerGroup.Evaporator)
@@ -71,8 +71,8 @@ namespace QuareTro
         TubesTherm.TemperatureForDensity = TubesTherm.EvaporatingTemperature;
         // The allowed drop in Pa is the pressure gap matching the fluid's maximum evaporating
         // temperature drop above the evaporating temperature.
-        MaxPressureDrop = fluid.GetVaporSatPressure(TubesTherm.EvaporatingTemperature + TubesTherm.Fluid.MaxTemperatureDropEvap) - (TubesTherm.EvaporatingPressure * 100000);
-        InletQuality = fluid.CalculateInletQuality(TubesTherm.EvaporatingPressure * 100000, TubesTherm.CondensingPressure * 100000, TubesTherm.Subcooling);
+        MaxPressureDrop = fluid.GetVaporSatPressure(TubesTherm.EvaporatingTemperature + TubesTherm.Fluid.MaxTemperatureDropEvap) - (TubesTherm.EvaporatingPressure * Utils.BAR_TO_PA);
+        InletQuality = fluid.CalculateInletQuality(TubesTherm.EvaporatingPressure * Utils.BAR_TO_PA, TubesTherm.CondensingPressure * Utils.BAR_TO_PA, TubesTherm.Subcooling);
         // Only SUIN uses the user outlet vapour quality; other evaporators aim for fully
         // vapourised outlet (quality 1).
         OutletQualityGoal = HeatExchanger.Type.Code == HeatExchangerCode.SUIN ? TubesTherm.OutletVaporQuality : 1;
@@ -200,7 +200,7 @@ namespace QuareTro
     {
       int prevCircuitsCount = HeatExchanger.CircuitsCount;
       var fluidOutletState = ((BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties))
-                                     .GetStateFromPressQuality(TubesTherm.EvaporatingPressure * 100000, (InletQuality + OutletQualityGoal) / 2);
+                                     .GetStateFromPressQuality(TubesTherm.EvaporatingPressure * Utils.BAR_TO_PA, (InletQuality + OutletQualityGoal) / 2);
 
       var thermoInputs = HeatExchanger.ToThermodynamicInputs();
       var solver = new EvapPressureDropSolver(GetAllowableCircuitsCombinations(HeatExchanger.RowsCount).ToList(), thermoInputs,

@@ -303,7 +303,7 @@ namespace QuareTro
       {
          // Pressure input is multiplied by 100000 and evaluated at TemperatureForDensity, so
          // CompleteInputs must set that temperature before this runs.
-         var fluidStateInlet = InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties).GetStateFromPressTemp(TubesTherm.PressureAtFluidInlet * 100000, TubesTherm.TemperatureForDensity);
+         var fluidStateInlet = InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties).GetStateFromPressTemp(TubesTherm.PressureAtFluidInlet * AlvaNix.Utils.BAR_TO_PA, TubesTherm.TemperatureForDensity);
          var tubesAndFactorsCalculator = new MonoPressureDropSolver(GetAllowableCircuitsCombinations(HeatExchanger.RowsCount).ToList(), HeatExchanger.ToThermodynamicInputs(), fluidStateInlet.Density, fluidStateInlet.DynamicViscosity);
          // Returns whether the pressure drop limit is met; circuitData may still be non-null when
          // it is not.

@@ -418,10 +418,10 @@ namespace QuareTro {
                     // The fluid is given the pressure times 1e5, and results are divided by 1e5 on
                     // the way back. For example, 2.5 becomes 250000. A pressure of 0 or less gives
                     // a saturation temperature of 0 without calling the fluid.
-                    saturationTemperature = tubesSide.EvaporatingPressure > 0 ? fluid.GetVaporSatTemperature(tubesSide.EvaporatingPressure * 1e5) : 0;
+                    saturationTemperature = tubesSide.EvaporatingPressure > 0 ? fluid.GetVaporSatTemperature(tubesSide.EvaporatingPressure * Utils.BAR_TO_PA) : 0;
                     saturationPressure = tubesSide.EvaporatingPressure;
                 } else {
-                    saturationTemperature = tubesSide.CondensingPressure > 0 ? fluid.GetLiquidSatTemperature(tubesSide.CondensingPressure * 1e5) : 0;
+                    saturationTemperature = tubesSide.CondensingPressure > 0 ? fluid.GetLiquidSatTemperature(tubesSide.CondensingPressure * Utils.BAR_TO_PA) : 0;
                     saturationPressure = tubesSide.CondensingPressure;
                 }
             } else if (firstInputIsEvapCondTemp) {
@@ -429,10 +429,10 @@ namespace QuareTro {
 
                 if (group == HeatExchangerGroup.EvaporatingHeater) {
                     saturationTemperature = tubesSide.EvaporatingTemperature;
-                    saturationPressure = fluid.GetVaporSatPressure(tubesSide.EvaporatingTemperature) / 1e5;
+                    saturationPressure = fluid.GetVaporSatPressure(tubesSide.EvaporatingTemperature) / Utils.BAR_TO_PA;
                 } else {
                     saturationTemperature = tubesSide.CondensingTemperature;
-                    saturationPressure = fluid.GetVaporSatPressure(tubesSide.CondensingTemperature) / 1e5;
+                    saturationPressure = fluid.GetVaporSatPressure(tubesSide.CondensingTemperature) / Utils.BAR_TO_PA;
                 }
             }
 
@@ -452,7 +452,7 @@ namespace QuareTro {
 
                 var ifTmp = (BiphaseInternalFluid)Renneren.InternalFluids.Get(InternalFluidType.R744, 0, tubesSide.UserDefinedFluidProperties);
 
-                saturationPressure = Math.Max(0, ifTmp.GetVaporSatPressure(t) / 1e5);
+                saturationPressure = Math.Max(0, ifTmp.GetVaporSatPressure(t) / Utils.BAR_TO_PA);
             }
 
             // A single-phase coil uses its explicit maximum pressure whenever one is set, meaning
@@ -477,7 +477,7 @@ namespace QuareTro {
                     // The condensing temperature is converted through the tube-side fluid.
                     var fluid = (BiphaseInternalFluid)Renneren.InternalFluids.Get(tubesSide.Fluid.Id, 0, tubesSide.UserDefinedFluidProperties);
 
-                    constSat = fluid.GetVaporSatPressure(tubesSide.CondensingTemperature) / 1e5;
+                    constSat = fluid.GetVaporSatPressure(tubesSide.CondensingTemperature) / Utils.BAR_TO_PA;
                 }
             }
 

@@ -451,8 +451,8 @@ namespace QuareTro
             // evaporating pressures in bar become pascals, so 12 bar becomes 1,200,000 Pa.
             thermoInputs.InternalMassFlowrate = this.ThermodynamicData.TubesSide.MassFlowRate / 3600;
             thermoInputs.InternalGlycolRatio = this.ThermodynamicData.TubesSide.MixtureConcentrationByMass;
-            thermoInputs.InternalCondensingPressure = this.ThermodynamicData.TubesSide.CondensingPressure * 100000;
-            thermoInputs.InternalEvaporatingPressure = this.ThermodynamicData.TubesSide.EvaporatingPressure * 100000;
+            thermoInputs.InternalCondensingPressure = this.ThermodynamicData.TubesSide.CondensingPressure * Utils.BAR_TO_PA;
+            thermoInputs.InternalEvaporatingPressure = this.ThermodynamicData.TubesSide.EvaporatingPressure * Utils.BAR_TO_PA;
             thermoInputs.InternalSubcooling = this.ThermodynamicData.TubesSide.Subcooling;
             thermoInputs.InternalSuperHeating = this.ThermodynamicData.TubesSide.Superheating;
             thermoInputs.InternalFoulingFactor = this.ThermodynamicData.TubesSide.Fouling;

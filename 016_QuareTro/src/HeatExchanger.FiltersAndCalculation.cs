@@ -430,7 +430,7 @@ namespace QuareTro
             {
                 // The saturation pressure at the tubes inlet temperature is divided by 1e5,
                 // converting Pa to bar; for example 250000 Pa gives 2.5.
-                evaporationMinTemp = ((BiphaseInternalFluid)Renneren.InternalFluids.Get(ev1.Id)).GetVaporSatPressure(tubesInletTemp) / 1e5;
+                evaporationMinTemp = ((BiphaseInternalFluid)Renneren.InternalFluids.Get(ev1.Id)).GetVaporSatPressure(tubesInletTemp) / Utils.BAR_TO_PA;
             }
 
             var ocTuple = OperatingConditionsRules.GetOperatingConditionsFromInputs(defaults.MinTemp, defaults.MaxTemp, defaults.MaxAllowedPressure,
