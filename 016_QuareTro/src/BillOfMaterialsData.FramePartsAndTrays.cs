@@ -112,7 +112,7 @@ namespace QuareTro
                         // Fixed 900 s (a quarter hour) of labour to close the joint, costed at the
                         // labour-only hourly rate.
                         double tChiusuraGiuntGuarn = 900;
-                        joints.Add(new JointBillOfMaterials(he.FrameData.Plates!, StockItemSubType.MetalSheet_HeadersPlate, jointType, he.FrameData.Shoulders!, StockItemSubType.MetalSheet_TopShoulder, jointsLength, tChiusuraGiuntGuarn, (decimal)(tChiusuraGiuntGuarn / 3600.0) * (decimal)humanWorker.LaborHourlyRate));
+                        joints.Add(new JointBillOfMaterials(he.FrameData.Plates!, StockItemSubType.MetalSheet_HeadersPlate, jointType, he.FrameData.Shoulders!, StockItemSubType.MetalSheet_TopShoulder, jointsLength, tChiusuraGiuntGuarn, (decimal)(tChiusuraGiuntGuarn / Utils.HOUR_TO_SECOND) * (decimal)humanWorker.LaborHourlyRate));
                         break;
                     }
                 default:

@@ -175,19 +175,19 @@ namespace QuareTro
             // Times are in seconds, so the machinery rate must be per second; labor uses its
             // hourly rate divided by 3600.
             var technicalOfficeHoursPrice = (decimal)technicalOfficeTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost, m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
-            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.TechnicalOfficeHours, 1, technicalOfficeTime, technicalOfficeHoursPrice, technicalOfficeTime, (decimal)(m.LaborHourlyRate * technicalOfficeTime / 3600.0)));
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.TechnicalOfficeHours, 1, technicalOfficeTime, technicalOfficeHoursPrice, technicalOfficeTime, (decimal)(m.LaborHourlyRate * technicalOfficeTime / Utils.HOUR_TO_SECOND)));
 
             m = Machineries["ACME Quality Office"];
             var qualityOfficeHoursPrice = (decimal)qualityOfficeTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost, m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
-            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.QualityOfficeHours, 1, qualityOfficeTime, qualityOfficeHoursPrice, qualityOfficeTime, (decimal)(m.LaborHourlyRate * qualityOfficeTime / 3600.0)));
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.QualityOfficeHours, 1, qualityOfficeTime, qualityOfficeHoursPrice, qualityOfficeTime, (decimal)(m.LaborHourlyRate * qualityOfficeTime / Utils.HOUR_TO_SECOND)));
 
             m = Machineries["ACME Administration Office"];
             var administrationOfficeHoursPrice = (decimal)administrationOfficeTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost, m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
-            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.AdministrationOfficeHours, 1, administrationOfficeTime, administrationOfficeHoursPrice, administrationOfficeTime, (decimal)(m.LaborHourlyRate * administrationOfficeTime / 3600.0)));
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.AdministrationOfficeHours, 1, administrationOfficeTime, administrationOfficeHoursPrice, administrationOfficeTime, (decimal)(m.LaborHourlyRate * administrationOfficeTime / Utils.HOUR_TO_SECOND)));
 
             m = Machineries["ACME Back Office"];
             var backOfficeHoursPrice = (decimal)backOfficeTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost, m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
-            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.BackOfficeHours, 1, backOfficeTime, backOfficeHoursPrice, backOfficeTime, (decimal)(m.LaborHourlyRate * backOfficeTime / 3600.0)));
+            manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined, ManufacturingPhaseType.BackOfficeHours, 1, backOfficeTime, backOfficeHoursPrice, backOfficeTime, (decimal)(m.LaborHourlyRate * backOfficeTime / Utils.HOUR_TO_SECOND)));
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace QuareTro
                                          m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
 
             manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined,
-                                                               ManufacturingPhaseType.HandlingHours, 1, proTime, handlingHoursPrice, proTime, (decimal)(m.LaborHourlyRate * proTime / 3600.0)));
+                                                               ManufacturingPhaseType.HandlingHours, 1, proTime, handlingHoursPrice, proTime, (decimal)(m.LaborHourlyRate * proTime / Utils.HOUR_TO_SECOND)));
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace QuareTro
             var packingHoursPrice = (decimal)totalPackingTime * PriceRules.MachineryAmortisation(m.Cost, m.ResidualValue, m.OperatingLife, m.Interest, m.Power, m.ElectricalCost,
                                          m.YearlyMaintenanceCost, m.YearlyWorkDays, m.DailyWorkHours);
             manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined,
-                                                               ManufacturingPhaseType.PackingHours, 1, totalPackingTime, packingHoursPrice, totalPackingTime, (decimal)(m.LaborHourlyRate * totalPackingTime / 3600.0)));
+                                                               ManufacturingPhaseType.PackingHours, 1, totalPackingTime, packingHoursPrice, totalPackingTime, (decimal)(m.LaborHourlyRate * totalPackingTime / Utils.HOUR_TO_SECOND)));
         }
 
         /// <summary>
@@ -452,7 +452,7 @@ namespace QuareTro
             // again.
             manufacturing.Add(new ManufacturingBillOfMaterials(generic, m, StockItemSubType.Undefined,
                                                                ManufacturingPhaseType.GeneralCostsHours, 1, productionTime, general_Costs_Price_PP,
-                                                               0.0, (decimal)(m.LaborHourlyRate * productionTime / 3600.0)));
+                                                               0.0, (decimal)(m.LaborHourlyRate * productionTime / Utils.HOUR_TO_SECOND)));
         }
 
         /// <summary>

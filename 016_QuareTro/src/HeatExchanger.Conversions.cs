@@ -436,7 +436,7 @@ namespace QuareTro
             thermoInputs.ExternalInletPressure = this.ThermodynamicData.FinsSide.WorkPressure * 1000;
             thermoInputs.ExternalInletTemperature = this.ThermodynamicData.FinsSide.InletTemp;
             thermoInputs.ExternalInletHumidityRatio = this.ThermodynamicData.FinsSide.XIn;
-            thermoInputs.ExternalDryMassFlowrate = this.ThermodynamicData.FinsSide.DryAirFlowRate / 3600;
+            thermoInputs.ExternalDryMassFlowrate = this.ThermodynamicData.FinsSide.DryAirFlowRate / Utils.HOUR_TO_SECOND;
             thermoInputs.ExternalFoulingFactor = this.ThermodynamicData.FinsSide.Fouling;
 
             //Internal fluid
@@ -449,7 +449,7 @@ namespace QuareTro
             thermoInputs.InternalInletTemperature = this.ThermodynamicData.TubesSide.InletTemp;
             // Mass flow per hour becomes per second, so 1800 kg/h becomes 0.5 kg/s. Condensing and
             // evaporating pressures in bar become pascals, so 12 bar becomes 1,200,000 Pa.
-            thermoInputs.InternalMassFlowrate = this.ThermodynamicData.TubesSide.MassFlowRate / 3600;
+            thermoInputs.InternalMassFlowrate = this.ThermodynamicData.TubesSide.MassFlowRate / Utils.HOUR_TO_SECOND;
             thermoInputs.InternalGlycolRatio = this.ThermodynamicData.TubesSide.MixtureConcentrationByMass;
             thermoInputs.InternalCondensingPressure = this.ThermodynamicData.TubesSide.CondensingPressure * Utils.BAR_TO_PA;
             thermoInputs.InternalEvaporatingPressure = this.ThermodynamicData.TubesSide.EvaporatingPressure * Utils.BAR_TO_PA;

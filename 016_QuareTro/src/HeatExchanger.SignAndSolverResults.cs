@@ -545,7 +545,7 @@ namespace QuareTro
                 // converting per hour to per second. The search window runs from lengthMax to
                 // lengthMax + 200.
                 Renneren.ThermoUtilities.TryOptimizeCapillars(thd.Fluid.Id, thd.EvaporatingPressure, thd.CondensingPressure,
-                    thd.PressureDrop / 100, lengthMax, lengthMax + 200, thd.MassFlowRate / 3600, CircuitsCount, thd.InletVaporQuality,
+                    thd.PressureDrop / 100, lengthMax, lengthMax + 200, thd.MassFlowRate / Utils.HOUR_TO_SECOND, CircuitsCount, thd.InletVaporQuality,
                     standardCapillars,
                     out double length, out double capOd, out double capThk, out double pdrop);
 
