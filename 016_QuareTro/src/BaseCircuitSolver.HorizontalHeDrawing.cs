@@ -89,20 +89,20 @@ namespace QuareTro
                 int currentDiagonal = 0;
                 int currentInsertedTubes = 0;
                 int currentDiagonalIndex = 1;
-                int remainigTubes = currentSize;
+                int remainingTubes = currentSize;
                 // Trims the surplus by walking diagonals backwards from the critical one, taking
                 // tubes from the end of each diagonal.
                 while (tubeTreated.Count < currentSize)
                 {
                     int y = 0;
                     currentInsertedTubes = 0;
-                    remainigTubes = currentSize - tubeTreated.Count;
+                    remainingTubes = currentSize - tubeTreated.Count;
                     currentDiagonal = Diagonals[indDiag - currentDiagonalIndex].Where(td => td.IsAllocated && sc.TubeSingleCircuit[0] != td).Count();
                     maxRowOperating = Diagonals[indDiag - currentDiagonalIndex].Count < maxRowOperating ?
                                       Diagonals[indDiag - currentDiagonalIndex].Count :
                                       maxRowOperating;
                     int runOut = 0;
-                    while (currentInsertedTubes < remainigTubes && CriticalDiag.Count - 1 - y >= 0)
+                    while (currentInsertedTubes < remainingTubes && CriticalDiag.Count - 1 - y >= 0)
                     {
                         // Leaves at least three tubes in a diagonal, counting allocated ones,
                         // unless the coil has two rows or fewer.

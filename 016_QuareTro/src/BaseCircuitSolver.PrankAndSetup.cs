@@ -364,7 +364,7 @@ namespace QuareTro
 				if (CurrentCircuit == null)
 				{
 					twoSupStr = false;
-					int maxStraigthSupToSkip = 0;
+					int maxStraightSupToSkip = 0;
 					GetHorizontalTubes(sctemp, TubesCircuitTypeCurrent, CurrentLastTube, ref listHTubes, ref tubtemp);
 					//Superheater diagonal emergency
 					List<SingleTubeDAKAR> superSuperFrontierDiagonl = new List<SingleTubeDAKAR>();
@@ -410,13 +410,13 @@ namespace QuareTro
 						{
 							break;
 						}
-						maxStraigthSupToSkip += diagCount;
+						maxStraightSupToSkip += diagCount;
 					}
 
 
 					// The straight superheater run is allowed only when AvoidSuper is set or the
 					// diagonals offer more tubes than the circuit needs beyond its start.
-					diagSuperOK = AvoidSuper || maxStraigthSupToSkip > TubesCircuitTypeCurrent - 1;
+					diagSuperOK = AvoidSuper || maxStraightSupToSkip > TubesCircuitTypeCurrent - 1;
 
 
 

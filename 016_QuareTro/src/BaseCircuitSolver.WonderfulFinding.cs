@@ -456,26 +456,26 @@ namespace QuareTro
               }
             }
 
-            int previosDiagCounter = progressiveDiagRetro.Count - 1;
+            int previousDiagCounter = progressiveDiagRetro.Count - 1;
 
             if (progressiveDiagRetro != null && progressiveDiagRetro.Count > 0)
             {
               // Filling starts from the earliest column found and moves forward toward the
               // circuit's own column.
-              while (previosDiagCounter >= 0 && tubes.Count < currentNumberTubesCircuit - 1)
+              while (previousDiagCounter >= 0 && tubes.Count < currentNumberTubesCircuit - 1)
               {
-                for (int j = progressiveDiagRetro[previosDiagCounter].Count - 1; j >= 0; j--)
+                for (int j = progressiveDiagRetro[previousDiagCounter].Count - 1; j >= 0; j--)
                 {
                   if(tubes.Count >= currentNumberTubesCircuit - 1) break;
                   
-                  if (!progressiveDiagRetro[previosDiagCounter][j].IsAllocated && progressiveDiagRetro[previosDiagCounter][j].Y <= lastTrial.Y &&
-                      tubesToBeExcluded.Find(td => td == progressiveDiagRetro[previosDiagCounter][j]) == null)
+                  if (!progressiveDiagRetro[previousDiagCounter][j].IsAllocated && progressiveDiagRetro[previousDiagCounter][j].Y <= lastTrial.Y &&
+                      tubesToBeExcluded.Find(td => td == progressiveDiagRetro[previousDiagCounter][j]) == null)
                   {
-                    tubes.Add(progressiveDiagRetro[previosDiagCounter][j]);
+                    tubes.Add(progressiveDiagRetro[previousDiagCounter][j]);
                   }
                 }
 
-                previosDiagCounter--;
+                previousDiagCounter--;
               }
             }
           }

@@ -228,10 +228,10 @@ namespace QuareTro {
                                                                     (typeof(Guid), "@IdHeatExchanger", heIdString)))
                     using (var readerJointsTable = ExecQuery("SELECT * FROM HE_BOM_JOINTS WHERE IdHeatExchanger = @IdHeatExchanger",
                                                              (typeof(Guid), "@IdHeatExchanger", heIdString)))
-                    using (var readerManufacturigTable = ExecQuery("SELECT * FROM HE_BOM_MANUFACTURING WHERE IdHeatExchanger = @IdHeatExchanger",
+                    using (var readerManufacturingTable = ExecQuery("SELECT * FROM HE_BOM_MANUFACTURING WHERE IdHeatExchanger = @IdHeatExchanger",
                                                                    (typeof(Guid), "@IdHeatExchanger", heIdString))) {
                         return new HeatExchanger(project, dataProvider, reader, readerHeadersTable, readerCircuitsTable,
-                                                 readerWorkingPointsTable, readerBillOfMaterialsTable, readerJointsTable, readerManufacturigTable,
+                                                 readerWorkingPointsTable, readerBillOfMaterialsTable, readerJointsTable, readerManufacturingTable,
                                                  false, maxVersion);
                     }
                 }

@@ -320,11 +320,11 @@ namespace QuareTro
       {
         prevCircuitData.FedCircuitsCount = circuitsPerGasCircuit + (circuitsRemainder > 0 ? 1 : 0);
         circuitsRemainder--;
-        var gasCircuitDistrubutors = prevCircuitData.FindDistributorsPair(HeatExchanger.NormsData, HeatExchanger.OperatingConditions,
+        var gasCircuitDistributors = prevCircuitData.FindDistributorsPair(HeatExchanger.NormsData, HeatExchanger.OperatingConditions,
                                                                              prevCircuitData.Capillar?.OD ?? 0, prevCircuitData.FedCircuitsCount);
 
-        prevCircuitData.Distributor1 = gasCircuitDistrubutors.Item1;
-        prevCircuitData.Distributor2 = gasCircuitDistrubutors.Item2;
+        prevCircuitData.Distributor1 = gasCircuitDistributors.Item1;
+        prevCircuitData.Distributor2 = gasCircuitDistributors.Item2;
         HeatExchanger.GasCircuitsData.Add(new GasCircuitData(prevCircuitData, HeatExchanger.TubesData));
       }
     }
@@ -344,8 +344,8 @@ namespace QuareTro
         // The manual count is used with no length limit, and the result is returned whether or not
         // the computation succeeded.
         _ = CircuitRules.TryComputeCircuitData(rowsCount, HeatExchanger.TubesPerRowCount, HeatExchanger.CircuitsCount,
-                                             maxFedLines, HeatExchanger.FinnedLength, Double.PositiveInfinity, isSameSideHeaders: !HeatExchanger.WorkingPosition.HasOppositeHeaders, true, out CircuitCombination circuitConbination);
-        return new[] { circuitConbination };
+                                             maxFedLines, HeatExchanger.FinnedLength, Double.PositiveInfinity, isSameSideHeaders: !HeatExchanger.WorkingPosition.HasOppositeHeaders, true, out CircuitCombination circuitCombination);
+        return new[] { circuitCombination };
       }
       else
       {

@@ -427,9 +427,9 @@ namespace QuareTro
 			// connections below that finned height: the needed count moves to connections and at
 			// most one header is reported. Example: a required count of 3 gives 3 connections and
 			// 1 header.
-			if (HeaderRules.MAX_SINGLE_HEADER_HEIGTH.TryGetValue(HeatExchanger.Type.Code, out var singleHeaderMaxHeigth))
+			if (HeaderRules.MAX_SINGLE_HEADER_HEIGTH.TryGetValue(HeatExchanger.Type.Code, out var singleHeaderMaxHeight))
 			{
-				if (HeatExchanger.FinnedHeight < singleHeaderMaxHeigth)
+				if (HeatExchanger.FinnedHeight < singleHeaderMaxHeight)
 				{
 					//gestisco il caso del single header in cui viene spaccato dal metodo
 					headerData.ConnectionData.Count = Math.Max(1, minFlowRateHeadersCount);

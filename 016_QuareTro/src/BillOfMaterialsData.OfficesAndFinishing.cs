@@ -299,12 +299,12 @@ namespace QuareTro
                     break;
 
                 case PicklingTypes.Inner:
-                    var totalIntenralPickling = InternalPickling.Cost * (decimal)he.InnerVolume + 120.0M / he.BatchCount;
+                    var totalInternalPickling = InternalPickling.Cost * (decimal)he.InnerVolume + 120.0M / he.BatchCount;
 
                     stockItems.Add(new ItemBillOfMaterials(generic, StockItemSubType.Undefined,
-                                                           1, totalIntenralPickling, 0.0, null, null, InternalPickling.Description));
+                                                           1, totalInternalPickling, 0.0, null, null, InternalPickling.Description));
                     // Set property
-                    PicklingCost = totalIntenralPickling;
+                    PicklingCost = totalInternalPickling;
                     break;
 
                 case PicklingTypes.OuterInner:

@@ -341,13 +341,13 @@ namespace QuareTro
             // The fed-line limit depends on the tube material group, falling back to Copper when
             // no tube is set. It also depends on whether this is a tube-sheet exchanger and
             // whether the headers are on opposite sides.
-            var maxConnnectionsPerRow = GetMaximumFedLines(this.TubesData.Tube?.MaterialGroup ?? MaterialGroupType.Copper,
+            var maxConnectionsPerRow = GetMaximumFedLines(this.TubesData.Tube?.MaterialGroup ?? MaterialGroupType.Copper,
                 this.Type.Code == HeatExchangerCode.TubeSheetExchanger, this.WorkingPosition.HasOppositeHeaders);
             var maxVelocity = double.PositiveInfinity; //We assume that the user know what he does.
             // With unlimited velocity, circuit combinations are limited only by rows, tubes per
             // row, fed lines per row and finned length. The negated opposite-headers flag is
             // passed as the same-side-headers argument.
-            thermoInputs.PossibleCircs = GetAllowableCircuitsCombinations(this.RowsCount, this.TubesPerRowCount, maxConnnectionsPerRow, this.FinnedLength,
+            thermoInputs.PossibleCircs = GetAllowableCircuitsCombinations(this.RowsCount, this.TubesPerRowCount, maxConnectionsPerRow, this.FinnedLength,
                 maxVelocity, !this.WorkingPosition.HasOppositeHeaders, this.Type.IsBiPhaseCoil).ToArray();
 
             thermoInputs.InletsCount = this.InletsCount;

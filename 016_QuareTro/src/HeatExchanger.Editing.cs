@@ -194,17 +194,17 @@ namespace QuareTro
         /// </summary>
         public void RemoveOutletAt(int outletIndex)
         {
-            int currOuletIndex = 0;
+            int currOutletIndex = 0;
             for (int i = 0; i < HeadersData.Count; i++)
             {
                 if (!HeadersData[i].IsInlet)
                 {
-                    if (currOuletIndex == outletIndex)
+                    if (currOutletIndex == outletIndex)
                     {
                         HeadersData.RemoveAt(i);
                         break;
                     }
-                    else currOuletIndex++;
+                    else currOutletIndex++;
                 }
             }
 
