@@ -133,18 +133,18 @@ namespace QuareTro
       }
       protected override ThermoOutputs AdjustFluidMassFlowAction(ThermoOutputs outputs)
       {
-         double intialMassFlowRate = ClampMassFlowRate(TubesTherm.MassFlowRate / 3600.0);
+         double initialMassFlowRate = ClampMassFlowRate(TubesTherm.MassFlowRate / 3600.0);
 
          // An outlet error within 0.01 at the current flow is accepted without a search.
-         if (TryEvaluateMassFlowCandidate(intialMassFlowRate, out ThermoOutputs initialOutputs, out double initialError)
+         if (TryEvaluateMassFlowCandidate(initialMassFlowRate, out ThermoOutputs initialOutputs, out double initialError)
             && Utils.AreSimilar(initialError, 0.0, 0.01))
          {
-            TubesTherm.MassFlowRate = intialMassFlowRate * 3600.0;
+            TubesTherm.MassFlowRate = initialMassFlowRate * 3600.0;
 
             return initialOutputs;
          }
 
-         if (!TryFindMassFlowSolverGuesses(intialMassFlowRate, out double firstGuess, out double secondGuess))
+         if (!TryFindMassFlowSolverGuesses(initialMassFlowRate, out double firstGuess, out double secondGuess))
          {
             throw new ThermoException("ConvergenceMethodFailed");
          }

@@ -411,9 +411,9 @@ public sealed class Package
         }
 
         // Check that all the items have the same StackingMode to avoid incorrect package heights
-        var noneStackingModeItesCount = this.items.Count(i => i.StackingMode == PackingStackingMode.None);
+        var noneStackingModeItemsCount = this.items.Count(i => i.StackingMode == PackingStackingMode.None);
         // Either all items are non-stackable or none are. A mix fails here.
-        if (noneStackingModeItesCount > 0 && noneStackingModeItesCount != this.items.Count)
+        if (noneStackingModeItemsCount > 0 && noneStackingModeItemsCount != this.items.Count)
         {
             localOutcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Error, "ErrorItemsWithIncompatibleStackingMode", this.PackingType.ToString(), this.items.Select((ItemToPack v) => v.Id).Select(v => (object)v).ToList().ToArray()));
         }

@@ -720,13 +720,13 @@ namespace QuareTro
             var combinationOfInterest = CircuitRules.GetAllowableCircuitsCombinations(rows, tubesCount, 4, EnumsHelper.HasOverallLength(heForEff.DimensioningType) ? heForEff.OverallLength : heForEff.FinnedLength, double.PositiveInfinity, !heForEff.WorkingPosition.HasOppositeHeaders).ToList();
 
             //The result of CircuitRules.GetAllowableCircuitsCombinations Doesn't changes over the while cicle.
-            var circiutsAvailablecombinations = combinationOfInterest.DistinctBy<CircuitCombination, int>(v => v.TotalCircuitsCount).ToList();
+            var availableCircuitsCombinations = combinationOfInterest.DistinctBy<CircuitCombination, int>(v => v.TotalCircuitsCount).ToList();
             HeatExchangerSolver heSolver = null;
             #endregion
 
-            for (int i = 0; i < circiutsAvailablecombinations.Count; i++)
+            for (int i = 0; i < availableCircuitsCombinations.Count; i++)
             {
-                CircuitCombination combination = circiutsAvailablecombinations[i];
+                CircuitCombination combination = availableCircuitsCombinations[i];
                 try
                 {
                     counterMicroLoop = 0; capacityDiff = 0;
@@ -820,7 +820,7 @@ namespace QuareTro
                         // pass or the last circuit count. Cancellation and invalid-operation
                         // errors always propagate. Any other exception is swallowed and the next
                         // count is tried.
-                        if (isLastRowIteration || i == circiutsAvailablecombinations.Count - 1)
+                        if (isLastRowIteration || i == availableCircuitsCombinations.Count - 1)
                         {
                             throw new SolutionNotFoundException(ex.Message);
                         }                            
@@ -1295,7 +1295,7 @@ namespace QuareTro
             int rows = 0; int countBack = 0, remainingRows, maxSectionRows; bool isWithinTolerance = false;
 
             double createdTempTube = other.ThermodynamicData.FinsSide.OutletTempCurrent;
-            double initalWaterTempTube = other.ThermodynamicData.TubesSide.InletTemp;
+            double initialWaterTempTube = other.ThermodynamicData.TubesSide.InletTemp;
             double suppUnitWaterOutTemp = other.ThermodynamicData.TubesSide.OutletTempCurrent;
             double exhaustUnitAirTemp = first.ThermodynamicData.FinsSide.OutletTempDesign;
 
@@ -1335,7 +1335,7 @@ namespace QuareTro
                     {
                         rows = Math.Min(maxSectionRows, remainingRows);
                         heClone.SetSolverResultData(
-                            GetResultTemperatureInTemp(heClone, rows, initalWaterTempTube, createdTempTube, suppUnitWaterOutTemp, needHighEffCirc));
+                            GetResultTemperatureInTemp(heClone, rows, initialWaterTempTube, createdTempTube, suppUnitWaterOutTemp, needHighEffCirc));
                     }
                     heClone.ComputeSign(); heClone.DimensioningType = other.DimensioningType;
                     heClone.IsManualHeadersSelection = other.IsManualHeadersSelection;

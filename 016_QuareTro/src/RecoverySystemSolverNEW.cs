@@ -787,7 +787,7 @@ namespace QuareTro
             // Row counts are tried from the efficiency-based guess up to END_ROWS − 1 (24). The
             // last pass is flagged so the circuit search knows no more rows will follow.
             int minRowsGuessCount = GuessRowsCount();
-            bool exitOtimization = false;
+            bool exitOptimization = false;
             
             // Optimization on cycle for select the row count. Then on this cycle find the optimal circuit to satisfy mass flowrate, pressure drop and version lenght contrains.
             int nr;
@@ -810,12 +810,12 @@ namespace QuareTro
                     heForEff.ThermodynamicData.TubesSide.FirstInput = heForEff.ThermodynamicData.TubesSide.OutletTempCurrent;
                 }
 
-                if ((exitOtimization = OptimizationCylceCircs(nr, heForEff, true, heCount, nr == 24))) // true -> the optimization can change the mass flowrate (need for Efficiency calculations)
+                if ((exitOptimization = OptimizationCylceCircs(nr, heForEff, true, heCount, nr == 24))) // true -> the optimization can change the mass flowrate (need for Efficiency calculations)
                     break;
             }
 
-            if (exitOtimization)
-                return exitOtimization;
+            if (exitOptimization)
+                return exitOptimization;
 
             // No row count below END_ROWS reached the target. The message depends on whether
             // either coil uses manual headers.
@@ -830,10 +830,10 @@ namespace QuareTro
         /// <returns>Returns <tt>true</tt> if the calculated rows are ok, otherwise <tt>false</tt></returns>
         private bool OptimizationValidationRows(HeatExchanger heForEffVal, int heCount)
         {
-            bool exitOtimization;
+            bool exitOptimization;
             // Cycle for validation
-            if ((exitOtimization = ValutationCycleRows(heForEffVal, heCount)))
-                return exitOtimization;
+            if ((exitOptimization = ValutationCycleRows(heForEffVal, heCount)))
+                return exitOptimization;
 
             throw new SolutionNotFoundException(Supply.IsManualHeadersSelection || Exhaust.IsManualHeadersSelection ? "NoHeaderFound" : "SolutionNotFound");
         }
@@ -1344,8 +1344,8 @@ namespace QuareTro
                     // the caller can tell which coil failed.
                     if (e.Outcomes.Count() > 0)
                     {
-                        var outcoume = e.Outcomes.First();
-                        e.Outcomes.Add(new ValidationOutcome(outcoume.Outcome, outcoume.OutcomeCode, pair.Value.Id, outcoume.Parameters));
+                        var outcome = e.Outcomes.First();
+                        e.Outcomes.Add(new ValidationOutcome(outcome.Outcome, outcome.OutcomeCode, pair.Value.Id, outcome.Parameters));
                     }
                     else
                         e.Outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Error, e.Message, pair.Value.Id));

@@ -213,9 +213,9 @@ namespace QuareTro
                 foreach (var _spec in assocCaps)
                 {
                     var stockCode = _spec.stockCode;
-                    var jointSing = _spec.jointSign;
+                    var jointSign = _spec.jointSign;
                     if (caps.TryGetValue(stockCode, out var cap))
-                        temp.Add(new JointedItem<StockCap>(cap, joints[jointSing]));
+                        temp.Add(new JointedItem<StockCap>(cap, joints[jointSign]));
                 }
                 temp.TrimExcess();
                 this.SupportedCaps = temp;
@@ -230,10 +230,10 @@ namespace QuareTro
                 foreach (var _spec in assocConns)
                 {
                     var stockCode = _spec.stockCode;
-                    var jointSing = _spec.jointSign;
+                    var jointSign = _spec.jointSign;
                     if (connEnds.TryGetValue(stockCode, out var connEnd))
                     {
-                        temp.Add(new JointedItem<StockConnectionEnd>(connEnd, joints[jointSing]));
+                        temp.Add(new JointedItem<StockConnectionEnd>(connEnd, joints[jointSign]));
                         if (connEnd.IsCoupling)
                         {
                             // A coupling brings along the ends it supports itself, so this pipe
@@ -262,9 +262,9 @@ namespace QuareTro
                 foreach (var _spec in assocLeg)
                 {
                     var stockCode = _spec.stockCode;
-                    var jointSing = _spec.jointSign;
+                    var jointSign = _spec.jointSign;
                     if (legs.TryGetValue(stockCode, out var leg))
-                        temp.Add(new JointedItem<StockLeg>(leg, joints[jointSing]));
+                        temp.Add(new JointedItem<StockLeg>(leg, joints[jointSign]));
                 }
                 temp.TrimExcess();
                 this.SupportedLegs = temp;
@@ -294,7 +294,7 @@ namespace QuareTro
                 foreach (var _spec in assocPipe)
                 {
                     var stockCodeConn = _spec.stockCode;
-                    var jointSing = _spec.jointSign;
+                    var jointSign = _spec.jointSign;
                     if (connections.TryGetValue(stockCodeConn, out var conn))
                     {
                         // A pipe no larger than this one in both OD and thickness counts as a
@@ -302,9 +302,9 @@ namespace QuareTro
                         // counts as a header. For example, a 60x3 pipe paired with 40x2 lists it
                         // as a connection, but with 40x4 as a header.
                         if (this.OD >= conn.OD && this.Thickness >= conn.Thickness)
-                            tempConn.Add(new JointedItem<StockPipe>(conn, joints[jointSing]));
+                            tempConn.Add(new JointedItem<StockPipe>(conn, joints[jointSign]));
                         else
-                            tempHeads.Add(new JointedItem<StockPipe>(conn, joints[jointSing]));
+                            tempHeads.Add(new JointedItem<StockPipe>(conn, joints[jointSign]));
                     }
                 }
                 tempConn.TrimExcess();
@@ -321,9 +321,9 @@ namespace QuareTro
                 foreach (var _spec in assocPipe)
                 {
                     var stockCode = _spec.stockCode;
-                    var jointSing = _spec.jointSign;
+                    var jointSign = _spec.jointSign;
                     if (vents.TryGetValue(stockCode, out var vent))
-                        temp.Add(new JointedItem<StockVent>(vent, joints[jointSing]));
+                        temp.Add(new JointedItem<StockVent>(vent, joints[jointSign]));
                 }
                 temp.TrimExcess();
                 this.SupportedVents = temp;
