@@ -1198,7 +1198,7 @@ namespace QuareTro
 
             // When modified, every heat exchanger reports its own dirty level. NewRevision
             // outranks MinorChange, which outranks NotDirty.
-            var dss = new HashSet<DirtyStatus>();
+            var dirtyStatuses = new HashSet<DirtyStatus>();
             if (modified)
             {
                 foreach (var he in Graph.Keys)
@@ -1206,12 +1206,12 @@ namespace QuareTro
                     // A null original makes each heat exchanger compute its dirty level as a fresh
                     // change.
                     he.CheckIfModified(null);
-                    dss.Add(he.DirtyStatus);
+                    dirtyStatuses.Add(he.DirtyStatus);
                 }
             }
 
-            DirtyStatus = dss.Contains(DirtyStatus.NewRevision) ? DirtyStatus.NewRevision
-                : dss.Contains(DirtyStatus.MinorChange) ? DirtyStatus.MinorChange
+            DirtyStatus = dirtyStatuses.Contains(DirtyStatus.NewRevision) ? DirtyStatus.NewRevision
+                : dirtyStatuses.Contains(DirtyStatus.MinorChange) ? DirtyStatus.MinorChange
                 : DirtyStatus.NotDirty;
 
             return modified;

@@ -1055,13 +1055,13 @@ namespace QuareTro
         {
             if (supplyForEff.Geometry == exhaustForEff.Geometry && supplyForEff.FinsData.FinPitch == exhaustForEff.FinsData.FinPitch)
             {
-                double h1usuf = EnumsHelper.HasOverallLength(supplyForEff.DimensioningType) ? supplyForEff.OverallLength : supplyForEff.FinnedLength;
-                double h2usuf = EnumsHelper.HasOverallHeight(supplyForEff.DimensioningType) ? supplyForEff.OverallHeight : supplyForEff.FinnedHeight;
+                double supplyLength = EnumsHelper.HasOverallLength(supplyForEff.DimensioningType) ? supplyForEff.OverallLength : supplyForEff.FinnedLength;
+                double supplyHeight = EnumsHelper.HasOverallHeight(supplyForEff.DimensioningType) ? supplyForEff.OverallHeight : supplyForEff.FinnedHeight;
 
-                double h1useef = EnumsHelper.HasOverallLength(exhaustForEff.DimensioningType) ? exhaustForEff.OverallLength : exhaustForEff.FinnedLength;
-                double h2useef = EnumsHelper.HasOverallHeight(exhaustForEff.DimensioningType) ? exhaustForEff.OverallHeight : exhaustForEff.FinnedHeight;
+                double exhaustLength = EnumsHelper.HasOverallLength(exhaustForEff.DimensioningType) ? exhaustForEff.OverallLength : exhaustForEff.FinnedLength;
+                double exhaustHeight = EnumsHelper.HasOverallHeight(exhaustForEff.DimensioningType) ? exhaustForEff.OverallHeight : exhaustForEff.FinnedHeight;
 
-                return Utils.AreSimilar((h1usuf * h2usuf), (h1useef * h2useef), 0.01, true, true);
+                return Utils.AreSimilar((supplyLength * supplyHeight), (exhaustLength * exhaustHeight), 0.01, true, true);
             }
             else return false;
         }
@@ -1192,8 +1192,8 @@ namespace QuareTro
 
             // This is a final convergence at tighter tolerance. The efficiency it reports is at
             // the point where the exhaust air leaves at about 1.5 °C.
-            this.ConvergenceOnWaterTemp(out HeatExchangerSolver hbackup, out heSolver, supply, exhaust, false, 0.005);
-            suRes = hbackup.GetThermalData(); exRes = heSolver.GetThermalData();
+            this.ConvergenceOnWaterTemp(out HeatExchangerSolver supplySolver, out heSolver, supply, exhaust, false, 0.005);
+            suRes = supplySolver.GetThermalData(); exRes = heSolver.GetThermalData();
             return this.CalculateEfficiency(suRes, exRes);
         }
 
