@@ -447,31 +447,31 @@ namespace QuareTro
 
             // Scambio totale. Correzione per evitare che il delta temperature dell'acqua diventi troppo grande o piccolo 
             // servirà meno scambio termico 
-            var aa = Math.Max(heForEff.ThermodynamicData.TubesSide.OutletTempCurrent, heForEff.ThermodynamicData.TubesSide.InletTemp);
-            var bb = Math.Min(heForEff.ThermodynamicData.TubesSide.OutletTempCurrent, heForEff.ThermodynamicData.TubesSide.InletTemp);
+            var hotterTemp = Math.Max(heForEff.ThermodynamicData.TubesSide.OutletTempCurrent, heForEff.ThermodynamicData.TubesSide.InletTemp);
+            var colderTemp = Math.Min(heForEff.ThermodynamicData.TubesSide.OutletTempCurrent, heForEff.ThermodynamicData.TubesSide.InletTemp);
             // The air-flow ratio is damped: (2 + r) / 3 moves only a third as far as r. Example: r
             // = 1.3 gives 1.1. With balanced flows (r = 1) the water temperatures are not shifted.
             var ratio = (2.0 + Supply.ThermodynamicData.FinsSide.DryAirFlowRate / Exhaust.ThermodynamicData.FinsSide.DryAirFlowRate) / 3.0;
-            var average = (aa + bb) / 2.0;
-            var delta = aa - bb;
+            var average = (hotterTemp + colderTemp) / 2.0;
+            var delta = hotterTemp - colderTemp;
             var newAverage = average / ratio;
 
             // The mean water temperature is scaled by the ratio while the water span is kept. The
             // hotter end is capped 1.5 K below the exhaust air inlet, so the water never reaches
             // the exhaust air temperature.
-            aa = Math.Min(aa + (newAverage - average), TempInExhaustForEff - 1.5);
-            bb = aa - delta;
+            hotterTemp = Math.Min(hotterTemp + (newAverage - average), TempInExhaustForEff - 1.5);
+            colderTemp = hotterTemp - delta;
             // The shifted pair is reassigned so that the original flow direction (which end is
             // hotter) is preserved.
             if (tubesOutTemp > tubesInTemp)
             {
-                tubesOutTemp = aa;
-                tubesInTemp = bb;
+                tubesOutTemp = hotterTemp;
+                tubesInTemp = colderTemp;
             }
             else
             {
-                tubesOutTemp = bb;
-                tubesInTemp = aa;
+                tubesOutTemp = colderTemp;
+                tubesInTemp = hotterTemp;
             }
 
             heForEff.ThermodynamicData.TubesSide.OutletTempCurrent = tubesOutTemp;
@@ -538,31 +538,31 @@ namespace QuareTro
 
             // Scambio totale. Correzione per evitare che il delta temperature dell'acqua diventi troppo grande o piccolo 
             // servirà meno scambio termico 
-            var aa = Math.Max(tspd.OutletTempCurrent, tspd.InletTemp);
-            var bb = Math.Min(tspd.OutletTempCurrent, tspd.InletTemp);
+            var hotterTemp = Math.Max(tspd.OutletTempCurrent, tspd.InletTemp);
+            var colderTemp = Math.Min(tspd.OutletTempCurrent, tspd.InletTemp);
 
             // Only non-ERP runs get this shift, and it uses the full air-flow ratio, unlike the
             // damped (2 + r) / 3 used in GetParametersForEff. The 1.5 K cap below the exhaust
             // inlet is the same.
             if (!IsERPEfficiency)
             {
-                var average = (aa + bb) / 2.0;
-                var delta1 = aa - bb;
+                var average = (hotterTemp + colderTemp) / 2.0;
+                var delta1 = hotterTemp - colderTemp;
                 var newAverage = average / airRatio;
 
-                aa = Math.Min(aa + (newAverage - average), TempInExhaustForEff - 1.5);
-                bb = aa - delta1;
+                hotterTemp = Math.Min(hotterTemp + (newAverage - average), TempInExhaustForEff - 1.5);
+                colderTemp = hotterTemp - delta1;
             }
 
             if (tspd.OutletTempCurrent > tspd.InletTemp)
             {
-                tspd.OutletTempCurrent = aa;
-                tspd.InletTemp = bb;
+                tspd.OutletTempCurrent = hotterTemp;
+                tspd.InletTemp = colderTemp;
             }
             else
             {
-                tspd.OutletTempCurrent = bb;
-                tspd.InletTemp = aa;
+                tspd.OutletTempCurrent = colderTemp;
+                tspd.InletTemp = hotterTemp;
             }
 
             // The first element is OutletTempCurrent and the second is InletTemp.
