@@ -175,13 +175,13 @@ namespace QuareTro
         /// </summary>
         public TransportType(IDataReader reader)
         {
-            this.Type = ((IDataRecord)reader)["IdTransportVectorType"].ConvertTo<TransportCode>();
-            this.Usage = ((IDataRecord)reader)["Usage"].ConvertTo<ApplicationTypes>();
-            this.Sign = ((IDataRecord)reader)["Sign"].ConvertTo<string>();
-            this.MaxLength = ((IDataRecord)reader)["Length"].ConvertTo<double>();
-            this.MaxHeight = ((IDataRecord)reader)["Height"].ConvertTo<double>();
-            this.MaxDepth = ((IDataRecord)reader)["Depth"].ConvertTo<double>();
-            this.EntranceHeight = ((IDataRecord)reader)["EntranceHeight"].ConvertTo<double>();
+            this.Type = reader["IdTransportVectorType"].ConvertTo<TransportCode>();
+            this.Usage = reader["Usage"].ConvertTo<ApplicationTypes>();
+            this.Sign = reader["Sign"].ConvertTo<string>();
+            this.MaxLength = reader["Length"].ConvertTo<double>();
+            this.MaxHeight = reader["Height"].ConvertTo<double>();
+            this.MaxDepth = reader["Depth"].ConvertTo<double>();
+            this.EntranceHeight = reader["EntranceHeight"].ConvertTo<double>();
         }
 
         public override string ToString()
@@ -288,7 +288,7 @@ namespace QuareTro
             try
             {
                 // If the column is missing or cannot be converted, the flag falls back to false.
-                this.IsHighEfficiencyCircuitation = ((IDataRecord)heReader)["IsHighEfficiencyCircuitation"].ConvertTo(false);
+                this.IsHighEfficiencyCircuitation = heReader["IsHighEfficiencyCircuitation"].ConvertTo(false);
             }
             catch (Exception)
             {

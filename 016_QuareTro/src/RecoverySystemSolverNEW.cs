@@ -1574,7 +1574,7 @@ namespace QuareTro
                     }
                     else
                     {
-                        rows = (int)Math.Min(rowsHE, rowsLeft);
+                        rows = Math.Min(rowsHE, rowsLeft);
                         GetResultTemperatureInTemp(tryHE, rows, firstInputTemp, dependantTemperature, tubesFirstTemp, needHighEffCirc);
                     }
                     tryHE.ComputeSign();
