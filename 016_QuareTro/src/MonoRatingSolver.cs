@@ -133,13 +133,13 @@ namespace QuareTro
       }
       protected override ThermoOutputs AdjustFluidMassFlowAction(ThermoOutputs outputs)
       {
-         double initialMassFlowRate = ClampMassFlowRate(TubesTherm.MassFlowRate / 3600.0);
+         double initialMassFlowRate = ClampMassFlowRate(TubesTherm.MassFlowRate / HOUR_TO_SECOND);
 
          // An outlet error within 0.01 at the current flow is accepted without a search.
          if (TryEvaluateMassFlowCandidate(initialMassFlowRate, out ThermoOutputs initialOutputs, out double initialError)
             && Utils.AreSimilar(initialError, 0.0, 0.01))
          {
-            TubesTherm.MassFlowRate = initialMassFlowRate * 3600.0;
+            TubesTherm.MassFlowRate = initialMassFlowRate * HOUR_TO_SECOND;
 
             return initialOutputs;
          }
@@ -167,7 +167,7 @@ namespace QuareTro
                if (res.Converged)
                {
                   // Clamped again because the secant may step below the minimum flow.
-                  TubesTherm.MassFlowRate = ClampMassFlowRate(res.FinalX) * 3600.0;
+                  TubesTherm.MassFlowRate = ClampMassFlowRate(res.FinalX) * HOUR_TO_SECOND;
 
                   return outs;
                }
@@ -329,7 +329,7 @@ namespace QuareTro
       private double OutletTempErrorOnMassflow(double massFlowRate, out ThermoOutputs outputs)
       {
          // Clamped here too, so every engine run uses at least the minimum flow.
-         TubesTherm.MassFlowRate = ClampMassFlowRate(massFlowRate) * 3600.0;
+         TubesTherm.MassFlowRate = ClampMassFlowRate(massFlowRate) * HOUR_TO_SECOND;
 
          SetHeaders(TubesTherm.MonophaseLiquidDensity, TubesTherm.MonophaseLiquidDensity);
 
