@@ -810,7 +810,7 @@ namespace QuareTro
                     heForEff.ThermodynamicData.TubesSide.FirstInput = heForEff.ThermodynamicData.TubesSide.OutletTempCurrent;
                 }
 
-                if ((exitOptimization = OptimizationCylceCircs(nr, heForEff, true, heCount, nr == 24))) // true -> the optimization can change the mass flowrate (need for Efficiency calculations)
+                if ((exitOptimization = OptimizationCylceCircs(nr, heForEff, true, heCount, nr == END_ROWS - 1))) // true -> the optimization can change the mass flowrate (need for Efficiency calculations)
                     break;
             }
 
