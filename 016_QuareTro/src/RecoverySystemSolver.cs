@@ -638,7 +638,7 @@ namespace QuareTro
                         break;
                 }
 
-                res = OptimizationCylceCircs(counterRows, heForEff, true, heCount, counterRows == END_ROWS - 1);
+                res = OptimizationCycleCircs(counterRows, heForEff, true, heCount, counterRows == END_ROWS - 1);
                 if (IsEfficiencySatisfied(res.FinsTherm.CapacityCurrent)) break;
             }
 
@@ -676,7 +676,7 @@ namespace QuareTro
             {
                 for (int counterRows = startRows; counterRows < END_ROWS; counterRows++)
                 {
-                    solution1 = this.OptimizationCylceCircs(counterRows, heForEff, false, heCount, counterRows == END_ROWS - 1);
+                    solution1 = this.OptimizationCycleCircs(counterRows, heForEff, false, heCount, counterRows == END_ROWS - 1);
                     if (IsEfficiencySatisfied(solution1.FinsTherm.CapacityCurrent)) return solution1;
                 }
             }
@@ -685,11 +685,11 @@ namespace QuareTro
                 for (int counterRows = startRows; counterRows > 0; counterRows--)
                 {
                     sr = solution1;
-                    solution1 = this.OptimizationCylceCircs(counterRows, heForEff, false, heCount, counterRows == 1);
+                    solution1 = this.OptimizationCycleCircs(counterRows, heForEff, false, heCount, counterRows == 1);
                     if (!IsEfficiencySatisfied(solution1.FinsTherm.CapacityCurrent))
                     {
                         // The stored data is restored from the last passing result before it is
-                        // rated again, because OptimizationCylceCircs changed the coil's rows and
+                        // rated again, because OptimizationCycleCircs changed the coil's rows and
                         // circuits.
                         heForEff.SetSolverResultData(sr);
                         heSolver = HESolverFactory.Create(token, heForEff, startRows, 1, heCount, 40);
@@ -701,7 +701,7 @@ namespace QuareTro
             return solution1;
         }
 
-        private SolverResults OptimizationCylceCircs(int rows, HeatExchanger heForEff, bool canChangeMassflow, int heCount, bool isLastRowIteration)
+        private SolverResults OptimizationCycleCircs(int rows, HeatExchanger heForEff, bool canChangeMassflow, int heCount, bool isLastRowIteration)
         {
             double capacityDiff = 0; int microDoneCount = 0, counterMicroLoop = 0, tubesCount = 0; SolverResults solution, solutionOut = null;
            

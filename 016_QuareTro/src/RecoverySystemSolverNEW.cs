@@ -810,7 +810,7 @@ namespace QuareTro
                     heForEff.ThermodynamicData.TubesSide.FirstInput = heForEff.ThermodynamicData.TubesSide.OutletTempCurrent;
                 }
 
-                if ((exitOptimization = OptimizationCylceCircs(nr, heForEff, true, heCount, nr == END_ROWS - 1))) // true -> the optimization can change the mass flowrate (need for Efficiency calculations)
+                if ((exitOptimization = OptimizationCycleCircs(nr, heForEff, true, heCount, nr == END_ROWS - 1))) // true -> the optimization can change the mass flowrate (need for Efficiency calculations)
                     break;
             }
 
@@ -853,7 +853,7 @@ namespace QuareTro
             {
                 for (var nr = rows; nr < END_ROWS; nr++)
                 {
-                    if (OptimizationCylceCircs(nr, heForEff, false, heCount, nr == 24))
+                    if (OptimizationCycleCircs(nr, heForEff, false, heCount, nr == 24))
                         return true;
                 }
             }
@@ -866,9 +866,9 @@ namespace QuareTro
                 for (int nr = rows; nr > 0; nr--)
                 {
                     he = heForEff.Clone();
-                    if (!OptimizationCylceCircs(nr, heForEff, false, heCount, nr == 1))
+                    if (!OptimizationCycleCircs(nr, heForEff, false, heCount, nr == 1))
                     {
-                        OptimizationCylceCircs(nr + 1, heForEff, false, heCount, false);
+                        OptimizationCycleCircs(nr + 1, heForEff, false, heCount, false);
                         return true;
                     }
                 }
@@ -881,7 +881,7 @@ namespace QuareTro
         /// Solves one row count. Returns true once the capacity target is met; when the flow may
         /// change, it raises the water flow step by step and stops when capacity stops growing.
         /// </summary>
-        private bool OptimizationCylceCircs(int rows, HeatExchanger heForEff, bool canChangeMassflow, int heCount, bool isLastRowIteration)
+        private bool OptimizationCycleCircs(int rows, HeatExchanger heForEff, bool canChangeMassflow, int heCount, bool isLastRowIteration)
         {
             double capacityRif = 0;
             int iters = 0;
