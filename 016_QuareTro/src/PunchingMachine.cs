@@ -43,10 +43,10 @@ namespace QuareTro
         /// The thickness is rounded exactly as at insertion, so lookups match keys. Returns null,
         /// rather than throwing, when no capability fits.
         /// </summary>
-        public PunchingMachineCapabilities GetCapabilities(Geometry geometry, Material metalSheetMaterial, double metalSheetthickness)
+        public PunchingMachineCapabilities GetCapabilities(Geometry geometry, Material metalSheetMaterial, double metalSheetThickness)
         {
-            metalSheetthickness                  = Math.Round(metalSheetthickness, 2);
-            return capabilitiesMap.TryGetValue((geometry, metalSheetMaterial, metalSheetthickness), out var caps) ? caps : null;
+            metalSheetThickness                  = Math.Round(metalSheetThickness, 2);
+            return capabilitiesMap.TryGetValue((geometry, metalSheetMaterial, metalSheetThickness), out var caps) ? caps : null;
         }
     }
 }

@@ -513,8 +513,8 @@ namespace QuareTro
 
                     // "nX size" gives n connections; without an "X" there is one when the side
                     // exists and zero when it does not.
-                    string finledInletsCountStr = inletDimStr.Contains("X") ? inletDimStr.Split('X')[0] : (hasInlet ? "1" : "0");
-                    string finledOutletsCountStr = outletDimStr.Contains("X") ? outletDimStr.Split('X')[0] : (hasOutlet ? "1" : "0");
+                    string finnedInletsCountStr = inletDimStr.Contains("X") ? inletDimStr.Split('X')[0] : (hasInlet ? "1" : "0");
+                    string finnedOutletsCountStr = outletDimStr.Contains("X") ? outletDimStr.Split('X')[0] : (hasOutlet ? "1" : "0");
 
 
                     string inletDN = inletDimStr.Contains("X") ? inletDimStr.Split('X')[1] : inletDimStr;
@@ -525,12 +525,12 @@ namespace QuareTro
                     inletDN = string.Join(" ", inletDN.Split(null as char[], StringSplitOptions.RemoveEmptyEntries));
                     outletDN = string.Join(" ", outletDN.Split(null as char[], StringSplitOptions.RemoveEmptyEntries));
 
-                    if (int.TryParse(finledInletsCountStr, out int inletsCount))
+                    if (int.TryParse(finnedInletsCountStr, out int inletsCount))
                         heatExchangerInputs.InletsCount = inletsCount;
                     else
                         throw new HeatExchangerException("InvalidInletsCount");
 
-                    if (int.TryParse(finledOutletsCountStr, out int outletsCount))
+                    if (int.TryParse(finnedOutletsCountStr, out int outletsCount))
                         heatExchangerInputs.OutletsCount = outletsCount;
                     else
                         throw new HeatExchangerException("InvalidOutletsCount");

@@ -191,9 +191,9 @@ namespace QuareTro
                 foreach (var _spec in assocLeg)
                 {
                     var stockCodeLeg = _spec.stockCode;
-                    var jointSing = _spec.jointSign;
+                    var jointSign = _spec.jointSign;
                     if (legs.TryGetValue(stockCodeLeg, out var leg))
-                        templegs.Add(new JointedItem<StockLeg>(leg, joints[jointSing]));
+                        templegs.Add(new JointedItem<StockLeg>(leg, joints[jointSign]));
                 }
                 templegs.TrimExcess();
                 this.SupportedLegs = templegs;
@@ -222,11 +222,11 @@ namespace QuareTro
                 foreach (var _spec in assocCapillarSocket)
                 {
                     var stockCodeCapillarSocket = _spec.stockCode;
-                    var jointSing = _spec.jointSign;
+                    var jointSign = _spec.jointSign;
                     // The type check drops entries whose item is not really a capillar socket,
                     // even when the code is found in the dictionary.
                     if (capillarSockets.TryGetValue(stockCodeCapillarSocket, out var capillarSocket) && capillarSocket.StockItemType == StockItemType.CapillarSocket)
-                        temp.Add(new JointedItem<StockCapillarSocket>(capillarSocket, joints[jointSing]));
+                        temp.Add(new JointedItem<StockCapillarSocket>(capillarSocket, joints[jointSign]));
                 }
                 temp.TrimExcess();
                 this.SupportedCapillarSockets = temp;
@@ -253,9 +253,9 @@ namespace QuareTro
                 foreach (var _spec in assocBend)
                 {
                     var stockCode = _spec.stockCode;
-                    var jointSing = _spec.jointSign;
+                    var jointSign = _spec.jointSign;
                     if (bends.TryGetValue(stockCode, out var bend))
-                        temp.Add(new JointedItem<StockBend>(bend, joints[jointSing]));
+                        temp.Add(new JointedItem<StockBend>(bend, joints[jointSign]));
                 }
                 temp.TrimExcess();
                 SupportedBends = temp;

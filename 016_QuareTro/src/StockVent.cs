@@ -61,11 +61,11 @@ namespace QuareTro
                 foreach (var _spec in assocPipe)
                 {
                     var stockCode = _spec.stockCode;
-                    var jointSing = _spec.jointSign;
+                    var jointSign = _spec.jointSign;
                     // Unknown pipe codes are skipped, but an unknown joint sign throws
                     // KeyNotFoundException.
                     if (connections.TryGetValue(stockCode, out var conn))
-                        temp.Add(new JointedItem<StockPipe>(conn, joints[jointSing]));
+                        temp.Add(new JointedItem<StockPipe>(conn, joints[jointSign]));
                 }
                 temp.TrimExcess();
                 this.SupportedConnections = temp;
