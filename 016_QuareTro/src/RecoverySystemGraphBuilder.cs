@@ -23,14 +23,14 @@ namespace QuareTro
         private static readonly Microsoft.Msagl.Drawing.Color TRANSPARENT_COLOR = Microsoft.Msagl.Drawing.Color.Transparent;
 
         // Images:
-        private static readonly string EMBEDDED_IMGAGES_PATH = "QuareTro.Resources.Images.";
+        private static readonly string EMBEDDED_IMAGES_PATH = "QuareTro.Resources.Images.";
         /// <summary>
         /// Icons are loaded once per type from embedded resources; a missing resource makes type
         /// initialization fail.
         /// </summary>
-        private static readonly Image PUMP_ICON = new Bitmap(typeof(RecoverySystemGraphBuilder).Assembly.GetManifestResourceStream(EMBEDDED_IMGAGES_PATH + "RsPumpIcon.png"));
-        private static readonly Image SUPPLY_ICON = new Bitmap(typeof(RecoverySystemGraphBuilder).Assembly.GetManifestResourceStream(EMBEDDED_IMGAGES_PATH + "SupplyIcon.png"));
-        private static readonly Image EXHAUST_ICON = new Bitmap(typeof(RecoverySystemGraphBuilder).Assembly.GetManifestResourceStream(EMBEDDED_IMGAGES_PATH + "ExhaustIcon.png"));
+        private static readonly Image PUMP_ICON = new Bitmap(typeof(RecoverySystemGraphBuilder).Assembly.GetManifestResourceStream(EMBEDDED_IMAGES_PATH + "RsPumpIcon.png"));
+        private static readonly Image SUPPLY_ICON = new Bitmap(typeof(RecoverySystemGraphBuilder).Assembly.GetManifestResourceStream(EMBEDDED_IMAGES_PATH + "SupplyIcon.png"));
+        private static readonly Image EXHAUST_ICON = new Bitmap(typeof(RecoverySystemGraphBuilder).Assembly.GetManifestResourceStream(EMBEDDED_IMAGES_PATH + "ExhaustIcon.png"));
         #endregion
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace ELTERIA
         /// If working mass flow is greater of value calculated on internal temeratures
         /// Internal temperatures are updated to match the target capacity
         /// </summary>
-        private double MassFlowateForCapacity { get; set; }
+        private double MassFlowRateForCapacity { get; set; }
 
         #endregion Properties
 
@@ -55,8 +55,8 @@ namespace ELTERIA
                 action |= SolverActions.IncMassflow;
                 // The flow is only ever raised back up to the capacity-derived floor here, never
                 // lowered.
-                if (outputs.InternalMassFlowRate < MassFlowateForCapacity)
-                    TubesTherm.MassFlowRate = MassFlowateForCapacity;
+                if (outputs.InternalMassFlowRate < MassFlowRateForCapacity)
+                    TubesTherm.MassFlowRate = MassFlowRateForCapacity;
             }
 
             // Outlet quality above 0.01, or subcooling short of the design by more than 0.1, means
@@ -121,7 +121,7 @@ namespace ELTERIA
                                                                       TheDesuperheatingCpVapFluid, 
                                                                       GetCpSubcoolingLiquid) * 3600d;
             // This is kept as the floor that AcceptSolution restores when capacity falls short.
-            MassFlowateForCapacity = TubesTherm.MassFlowRate;
+            MassFlowRateForCapacity = TubesTherm.MassFlowRate;
         }
 
         /// <inheritdoc />
