@@ -166,7 +166,7 @@ namespace QuareTro
 
             #region Efficiency calculation
 
-            double hexc, hout;
+            double hin, hout;
 
             FinsThermodynamicData svfd = Supply.ThermodynamicData.FinsSide;
             FinsThermodynamicData exfd = Exhaust.ThermodynamicData.FinsSide;
@@ -272,14 +272,14 @@ namespace QuareTro
                 svfdFounded = exfd;
             }
             //Only exhaust H, depending if is erp or not, the heat capacity is lower or higher
-            hexc = Thermodynamics.GetGasHG(exfd.Fluid.Id, TempInForEfficiency + 273.15, svfdFounded.WorkPressure - svfdFounded.PressureDrop / 1000,
+            hin = Thermodynamics.GetGasHG(exfd.Fluid.Id, TempInForEfficiency + 273.15, svfdFounded.WorkPressure - svfdFounded.PressureDrop / 1000,
                 Xintemp, svfdFounded.Fluid.MolarFractionO2, svfdFounded.Fluid.MolarFractionN2, svfdFounded.Fluid.MolarFractionCO2, svfdFounded.Fluid.MolarFractionH2O);
             hout = Thermodynamics.GetGasHG(exfd.Fluid.Id, TempOutForEfficiency + 273.15, svfdFounded.WorkPressure - svfdFounded.PressureDrop / 1000,
                 XOuttemp, svfdFounded.Fluid.MolarFractionO2, svfdFounded.Fluid.MolarFractionN2, svfdFounded.Fluid.MolarFractionCO2, svfdFounded.Fluid.MolarFractionH2O);
             // The supply dry air flow is always used, even when the exhaust side is checked. The
             // result goes from J/kg through kJ and /3600 to kW, so the flow is presumably in kg/h.
             // The sign follows the direction of the air temperature change.
-            this.CapacityForEfficiency = svfd.DryAirFlowRate * ((hout - hexc) / 1000) / 3600; //[kW] Capacity air
+            this.CapacityForEfficiency = svfd.DryAirFlowRate * ((hout - hin) / 1000) / 3600; //[kW] Capacity air
             #endregion
         }
         #endregion
