@@ -222,7 +222,7 @@ public sealed class Package
         // These four counts split the items by square connections and external treatment, and
         // together they always add up to the item count.
         var freeIndividualItemPckgCount = this.items.Count((ItemToPack v) => !v.HasSquareConnections && !v.HasExternalTreatment);
-        var fiReifiPckgCount = this.items.Count((ItemToPack v) => !v.HasSquareConnections && v.HasExternalTreatment);
+        var freeIndividualTreatedPckgCount = this.items.Count((ItemToPack v) => !v.HasSquareConnections && v.HasExternalTreatment);
         var squareIndPckgCount = this.items.Count((ItemToPack v) => v.HasSquareConnections && !v.HasExternalTreatment);
         var boltedBothPckgCount = this.items.Count((ItemToPack v) => v.HasSquareConnections && v.HasExternalTreatment);
         var payloadOnTop = this.items.Any((ItemToPack v) => v.HasUpConnections);
@@ -233,10 +233,10 @@ public sealed class Package
         var packingCode = this.PackingType.Type;
         this.InternalLength = PackingRules.GetInternalLength(maxPkgLength, this.ItemsWeight, isHx, packingCode);
         this.InternalHeight = PackingRules.GetInternalHeight(maxPkgHeight, payloadOnTop, packingCode, packageHasMoreThanOneStackedItem);
-        this.InternalWidth = PackingRules.GetInternalWidth(totalPkgWidth, freeIndividualItemPckgCount, fiReifiPckgCount, squareIndPckgCount, boltedBothPckgCount, packingCode);
+        this.InternalWidth = PackingRules.GetInternalWidth(totalPkgWidth, freeIndividualItemPckgCount, freeIndividualTreatedPckgCount, squareIndPckgCount, boltedBothPckgCount, packingCode);
         this.ExternalLength = PackingRules.GetExternalLength(maxPkgLength, this.ItemsWeight, isHx, packingCode, useEuroPallet);
         this.ExternalHeight = PackingRules.GetExternalHeight(maxPkgHeight, payloadOnTop, packageHasMoreThanOneStackedItem, useLoweredSkid, packingCode, useEuroPallet);
-        this.ExternalWidth = PackingRules.GetExternalWidth(totalPkgWidth, freeIndividualItemPckgCount, fiReifiPckgCount, squareIndPckgCount, boltedBothPckgCount, packingCode, useEuroPallet);
+        this.ExternalWidth = PackingRules.GetExternalWidth(totalPkgWidth, freeIndividualItemPckgCount, freeIndividualTreatedPckgCount, squareIndPckgCount, boltedBothPckgCount, packingCode, useEuroPallet);
         this.StackedItemsSpacing = PackingRules.GetStackedItemsSpacing(payloadOnTop, packageHasMoreThanOneStackedItem);
         
         var computationSuccess = packingCode switch
