@@ -1727,10 +1727,10 @@ namespace QuareTro
                     break;
             }
             // TempInEquivalent Calc
-            var hentalpy = GetHentalpy(first.ThermodynamicData.FinsSide, first.ThermodynamicData.FinsSide.InletTemp, first.ThermodynamicData.FinsSide.XIn);
-            var hentalpyRef = GetHentalpy(first.ThermodynamicData.FinsSide, second.ThermodynamicData.FinsSide.InletTemp, second.ThermodynamicData.FinsSide.XIn);
-            (inTemp, inRelHum) = GetMixingProperties(first.ThermodynamicData.FinsSide, first.ThermodynamicData.FinsSide.DryAirFlowRate, hentalpy, first.ThermodynamicData.FinsSide.XIn,
-                                                       second.ThermodynamicData.FinsSide.DryAirFlowRate, hentalpyRef, second.ThermodynamicData.FinsSide.XIn);
+            var enthalpy = GetEnthalpy(first.ThermodynamicData.FinsSide, first.ThermodynamicData.FinsSide.InletTemp, first.ThermodynamicData.FinsSide.XIn);
+            var enthalpyRef = GetEnthalpy(first.ThermodynamicData.FinsSide, second.ThermodynamicData.FinsSide.InletTemp, second.ThermodynamicData.FinsSide.XIn);
+            (inTemp, inRelHum) = GetMixingProperties(first.ThermodynamicData.FinsSide, first.ThermodynamicData.FinsSide.DryAirFlowRate, enthalpy, first.ThermodynamicData.FinsSide.XIn,
+                                                       second.ThermodynamicData.FinsSide.DryAirFlowRate, enthalpyRef, second.ThermodynamicData.FinsSide.XIn);
             sum.ThermodynamicData.FinsSide.InletTemp = inTemp;
             // Relative humidity is derived from the mixed temperature in Kelvin and the humidity
             // ratio, then scaled to percent.
@@ -1751,7 +1751,7 @@ namespace QuareTro
             return sum;
         }
 
-        private double GetHentalpy(FinsThermodynamicData fspd, double tempInC, double humidityRatio, double pressure = 101.325)
+        private double GetEnthalpy(FinsThermodynamicData fspd, double tempInC, double humidityRatio, double pressure = 101.325)
         {
             // The property call takes Kelvin, so the input in °C is offset by 273.15. The default
             // pressure is one standard atmosphere in kPa.
@@ -1760,11 +1760,11 @@ namespace QuareTro
                 fspd.Fluid.MolarFractionCO2, fspd.Fluid.MolarFractionH2O);
         }
 
-        private double GetMixingHentalpy(double massFlow1, double hentalpy1, double massFlow2, double hentalpy2)
+        private double GetMixingEnthalpy(double massFlow1, double enthalpy1, double massFlow2, double enthalpy2)
         {
             // Mass-weighted enthalpy. For example, 1 kg/s at 20 and 3 kg/s at 40 give (20+120)/4 =
             // 35. Zero total flow divides by zero.
-            return (massFlow1 * hentalpy1 + massFlow2 * hentalpy2) / (massFlow1 + massFlow2);
+            return (massFlow1 * enthalpy1 + massFlow2 * enthalpy2) / (massFlow1 + massFlow2);
         }
 
         private double GetMixingAbsoluteHumidity(double massFlow1, double humidity1, double massFlow2, double humidity2)
@@ -1772,17 +1772,17 @@ namespace QuareTro
             return (massFlow1 * humidity1 + massFlow2 * humidity2) / (massFlow1 + massFlow2);
         }
 
-        private (double InletTemperature, double HumidityRatio) GetMixingProperties(FinsThermodynamicData fspd, double massFlow1, double hentalpy1, double humidity1,
-                                                                double massFlow2, double hentalpy2, double humidity2)
+        private (double InletTemperature, double HumidityRatio) GetMixingProperties(FinsThermodynamicData fspd, double massFlow1, double enthalpy1, double humidity1,
+                                                                double massFlow2, double enthalpy2, double humidity2)
         {
             // Humidity ratio mixes by mass flow in the same way as enthalpy. The temperature then
             // comes from the mixed enthalpy, not from averaging temperatures.
             var sumHumidity = GetMixingAbsoluteHumidity(massFlow1, humidity1, massFlow2, humidity2);
             var gasT = Thermodynamics.GetGasTofhPX(
                fspd.Fluid.Id,
-               GetMixingHentalpy(
-                   massFlow1, hentalpy1,
-                   massFlow2, hentalpy2),
+               GetMixingEnthalpy(
+                   massFlow1, enthalpy1,
+                   massFlow2, enthalpy2),
                fspd.WorkPressure,
                sumHumidity,
                fspd.Fluid.MolarFractionO2,
