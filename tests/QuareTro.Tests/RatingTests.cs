@@ -6,6 +6,9 @@ using ELTERIA.Interop;
 using QuareTro;
 using Xunit;
 
+// The engines keep their state in static fields (ELTERIAZenvono's Common), so coils are rated one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace QuareTro.Tests
 {
     /// <summary>
