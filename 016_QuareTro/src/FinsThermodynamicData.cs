@@ -92,12 +92,12 @@ namespace QuareTro
                     case HumidityInputType.HumidityRatio:
                         // The library works in Kelvin and kg/kg and returns a fraction, so the
                         // input is converted from °C and g/kg and the result is scaled to %.
-                        return GetGasRofTPX(Fluid.Id, InletTemp + 273.15, WorkPressure, InletHumidity / 1000.0, double.NaN, double.NaN, double.NaN, double.NaN) * 100.0;
+                        return GetGasRofTPX(Fluid.Id, InletTemp + Constants.KELVIN, WorkPressure, InletHumidity / 1000.0, double.NaN, double.NaN, double.NaN, double.NaN) * 100.0;
                     case HumidityInputType.DewPointTemp:
                     case HumidityInputType.WetBulbTemp:
                         // For dew point and wet bulb input, the humidity ratio is derived first
                         // through XIn, then turned into relative humidity.
-                        return GetGasRofTPX(Fluid.Id, InletTemp + 273.15, WorkPressure, XIn, double.NaN, double.NaN, double.NaN, double.NaN) * 100.0;
+                        return GetGasRofTPX(Fluid.Id, InletTemp + Constants.KELVIN, WorkPressure, XIn, double.NaN, double.NaN, double.NaN, double.NaN) * 100.0;
                     default:
                         return double.NaN;
                 }
@@ -111,16 +111,16 @@ namespace QuareTro
                 switch (InletHumidityType)
                 {
                     case HumidityInputType.RelHumidity:
-                        return GetGasProp(ExtVectPropertyId.XBH, Fluid.Id, InletTemp + 273.15, WorkPressure, double.NaN, InletHumidity / 100.0, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN);
+                        return GetGasProp(ExtVectPropertyId.XBH, Fluid.Id, InletTemp + Constants.KELVIN, WorkPressure, double.NaN, InletHumidity / 100.0, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN);
                     case HumidityInputType.HumidityRatio:
                         return InletHumidity / 1000.0;
                     case HumidityInputType.DewPointTemp: // From Tdew [°C] to x [-].
                         // At the dew point the air is saturated, so the humidity ratio is taken at
                         // the dew temperature with a relative humidity of 1.0.
-                        return GetGasProp(ExtVectPropertyId.XBH, Fluid.Id, InletHumidity + 273.15, WorkPressure, double.NaN, 1.0, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN);
+                        return GetGasProp(ExtVectPropertyId.XBH, Fluid.Id, InletHumidity + Constants.KELVIN, WorkPressure, double.NaN, 1.0, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN);
                     case HumidityInputType.WetBulbTemp:
                         double twet = InletHumidity;
-                        double twet_K = InletHumidity + 273.15;
+                        double twet_K = InletHumidity + Constants.KELVIN;
                         double tin_degC = InletTemp;
                         double fIn = GetFluidProp(IntVectPropertyId.RhoLiq, InternalVectorCode.Water, twet_K, WorkPressure) * InletHumidity;
                         double xin_MaxAtTwet = GetGasProp(ExtVectPropertyId.XBH, Fluid.Id, twet_K, WorkPressure, double.NaN, 1.0, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN);
@@ -184,7 +184,7 @@ namespace QuareTro
         /// <summary>Fins coil inlet air enthalpy [J/kgda].</summary>
         public double HIn
         {
-            get { return GetGasHG(Fluid.Id, InletTemp + 273.15, WorkPressureInput, XIn, Fluid.MolarFractionO2, Fluid.MolarFractionN2, Fluid.MolarFractionCO2, Fluid.MolarFractionH2O); }
+            get { return GetGasHG(Fluid.Id, InletTemp + Constants.KELVIN, WorkPressureInput, XIn, Fluid.MolarFractionO2, Fluid.MolarFractionN2, Fluid.MolarFractionCO2, Fluid.MolarFractionH2O); }
         }
         /// <summary>The Fins coil air working pressure in the right UoM [kPa].</summary>
         public double WorkPressure
@@ -230,7 +230,7 @@ namespace QuareTro
                 double sat_hw_condensero = HIn + CapacityTubesDesign * 1000.0 / DryAirFlowRate * 3600.0; // From B129 [J/kg].
                 // The outlet pressure is WorkPressure [kPa] minus PressureDrop, which is stored in
                 // Pa and so divided by 1000.
-                double xb_sat_condensero = GetGasProp(ExtVectPropertyId.XBHSat, Fluid.Id, OutletTempDesign + 273.15, WorkPressure - PressureDrop / 1000.0, double.NaN, double.NaN, sat_hw_condensero, Fluid.MolarFractionO2, Fluid.MolarFractionN2, Fluid.MolarFractionCO2, Fluid.MolarFractionH2O);
+                double xb_sat_condensero = GetGasProp(ExtVectPropertyId.XBHSat, Fluid.Id, OutletTempDesign + Constants.KELVIN, WorkPressure - PressureDrop / 1000.0, double.NaN, double.NaN, sat_hw_condensero, Fluid.MolarFractionO2, Fluid.MolarFractionN2, Fluid.MolarFractionCO2, Fluid.MolarFractionH2O);
                 // The slope is in kJ/kg per g/kg: enthalpies are divided by 1000 and humidity
                 // ratios multiplied by 1000. When the inlet and outlet humidity ratios are equal
                 // (dry process), the divisor is zero and the result is infinite or NaN.
@@ -657,7 +657,7 @@ namespace QuareTro
             // An unknown humidity input type makes XIn NaN, and that is passed straight through as
             // the velocity.
             if (double.IsNaN(XIn)) return double.NaN;
-            double T = inletTemp + 273.15d;
+            double T = inletTemp + Constants.KELVIN;
             double P = WorkPressure; // [kPa]
             double x = XIn; // [kg/kg]
             double rho = GetGasRho(Fluid.Id, T, P, x, Fluid.MolarFractionO2, Fluid.MolarFractionN2, Fluid.MolarFractionCO2, Fluid.MolarFractionH2O);
@@ -789,17 +789,17 @@ namespace QuareTro
                         x = 0.0;
                         break;
                     case VolumTemperatureCondition.Normal:
-                        T = 273.15;
+                        T = Constants.KELVIN;
                         P = 101.325;
                         x = 0.0;
                         break;
                     case VolumTemperatureCondition.Effective:
-                        T = InletTemp + 273.15;
+                        T = InletTemp + Constants.KELVIN;
                         P = WorkPressure;
                         x = XIn;
                         break;
                     case VolumTemperatureCondition.Outlet:
-                        T = OutletTempCurrent + 273.15;
+                        T = OutletTempCurrent + Constants.KELVIN;
                         // PressureDrop is in Pa, so it is divided by 1000 to subtract it from the
                         // kPa working pressure.
                         P = WorkPressure - PressureDrop / 1000.0;

@@ -69,12 +69,12 @@ namespace QuareTro
             // At 87 and above, the relative humidity used for the maximum moisture content drops
             // exponentially with absolute temperature instead of staying at 1.
             if (finModel.InletTemp >= 87)
-                minHredOfMaxGasHumidity = 19055.766 * Math.Pow(0.9732, finModel.InletTemp + 273.15);
+                minHredOfMaxGasHumidity = 19055.766 * Math.Pow(0.9732, finModel.InletTemp + Constants.KELVIN);
 
             // Multiplied by 1000 so the limit matches a humidity ratio entered in per-thousand
             // units, while minGasHumidity stays unscaled for the dew point call.
-            double maxGasHumidity = Thermodynamics.GetGasXofTPr(finModel.Fluid.Id, finModel.InletTemp + 273.15, finModel.WorkPressure, minHredOfMaxGasHumidity, double.NaN, double.NaN, double.NaN, double.NaN) * 1000;
-            double minGasHumidity = Thermodynamics.GetGasXofTPr(finModel.Fluid.Id, finModel.InletTemp + 273.15, finModel.WorkPressure, 0.01, double.NaN, double.NaN, double.NaN, double.NaN);
+            double maxGasHumidity = Thermodynamics.GetGasXofTPr(finModel.Fluid.Id, finModel.InletTemp + Constants.KELVIN, finModel.WorkPressure, minHredOfMaxGasHumidity, double.NaN, double.NaN, double.NaN, double.NaN) * 1000;
+            double minGasHumidity = Thermodynamics.GetGasXofTPr(finModel.Fluid.Id, finModel.InletTemp + Constants.KELVIN, finModel.WorkPressure, 0.01, double.NaN, double.NaN, double.NaN, double.NaN);
 
             //Check coherence of humidity depending on humidity type
             switch (he.ThermodynamicData.FinsSide.InletHumidityType)
@@ -91,7 +91,7 @@ namespace QuareTro
                 case HumidityInputType.DewPointTemp:
                     // The lowest dew point is that of air at 0.01 relative humidity, converted
                     // from kelvin back to degrees Celsius.
-                    double minTemp = Thermodynamics.GetGasTdp(finModel.Fluid.Id, finModel.WorkPressure, minGasHumidity, double.NaN, double.NaN, double.NaN, double.NaN) - 273.15;
+                    double minTemp = Thermodynamics.GetGasTdp(finModel.Fluid.Id, finModel.WorkPressure, minGasHumidity, double.NaN, double.NaN, double.NaN, double.NaN) - Constants.KELVIN;
                     if (!Utils.IsBetween(finModel.InletHumidity, minTemp, finModel.InletTemp, 0.01))
                         outcomes.Add(new ValidationOutcome(ValidationOutcomeCode.Error, "ValidationDewPointOutOfRange", heIdentifier));
                     break;

@@ -346,7 +346,7 @@ namespace QuareTro
                     // Temperature goes in kelvin. Pressure is the working pressure minus the
                     // air-side drop divided by 1000.
                     FinsTherm.HOutCurrent = CyreLix.Thermodynamics.GetGasHG(FinsTherm.Fluid.Id,
-                                                                            (FinsTherm.OutletTempCurrent + 273.15),
+                                                                            (FinsTherm.OutletTempCurrent + Constants.KELVIN),
                                                                             (FinsTherm.WorkPressure - FinsTherm.PressureDrop / 1000),
                                                                             FinsTherm.XIn,
                                                                             FinsTherm.Fluid.MolarFractionO2,
@@ -357,7 +357,7 @@ namespace QuareTro
                 else
                 {
                     FinsTherm.HOutCurrent = CyreLix.Thermodynamics.GetGasHG(FinsTherm.Fluid.Id,
-                                                                            (FinsTherm.OutletTempCurrent + 273.15),
+                                                                            (FinsTherm.OutletTempCurrent + Constants.KELVIN),
                                                                             FinsTherm.WorkPressure - FinsTherm.PressureDrop / 1000,
                                                                             FinsTherm.XOutCurrent,
                                                                             FinsTherm.Fluid.MolarFractionO2,
@@ -585,7 +585,7 @@ namespace QuareTro
             {
                 previousTempInTubes = newTempInTubes;
                 // Temperature is passed in kelvin and pressure multiplied by 100.
-                cpAverage = CyreLix.Thermodynamics.GetFluidCpL(TubesTherm.Fluid.Id, newTempInTubes + 273.15, TubesTherm.PressureAtFluidInlet * 100, TubesTherm.GetMixtureFractionByMass(), TubesTherm.GetMixturePercentageByVolume());
+                cpAverage = CyreLix.Thermodynamics.GetFluidCpL(TubesTherm.Fluid.Id, newTempInTubes + Constants.KELVIN, TubesTherm.PressureAtFluidInlet * 100, TubesTherm.GetMixtureFractionByMass(), TubesTherm.GetMixturePercentageByVolume());
                 newTempInTubes = Hin / cpAverage;
             } while (Math.Abs(newTempInTubes - previousTempInTubes) > 0.0001);
 
@@ -605,8 +605,8 @@ namespace QuareTro
 
             double xInOut = FinsTherm.XIn;
 
-            double temperatureExtOutHHFromUserData = FinsTherm.OutletTempDesign + 273.15;
-            double temperatureExtInKLCT = FinsTherm.InletTemp + 273.15;
+            double temperatureExtOutHHFromUserData = FinsTherm.OutletTempDesign + Constants.KELVIN;
+            double temperatureExtInKLCT = FinsTherm.InletTemp + Constants.KELVIN;
 
             // Applies only to cooling with non-negligible inlet moisture. Otherwise the maximum
             // equals XIn.

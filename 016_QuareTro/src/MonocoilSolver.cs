@@ -287,7 +287,7 @@ namespace QuareTro
                     case HeCalculationGoal.Capacity:
                         // Subtracting 273.15 converts the returned Kelvin temperature to Celsius.
                         FinsTherm.OutletTempDesign = Thermodynamics.GetGasTofhPX(FinsTherm.Fluid.Id, ThermodynamicData.HOutDesign, 0.0, ThermodynamicData.XOutDesign,
-                            FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O) - 273.15;
+                            FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O) - Constants.KELVIN;
                         FinsTherm.CapacitySensibleDesign = -FinsTherm.DryAirFlowRate * (FinsTherm.HIn - ThermodynamicData.HOutDesign) / 3600.0 / 1000.0;
                         break;
 
@@ -322,7 +322,7 @@ namespace QuareTro
                         // 0.1 or after 5000 steps.
                         for (int i = 0; Math.Abs(HDiff - HOut) > 0.1d && i < 5000; ++i)
                         {
-                            CpL = Thermodynamics.GetFluidCpL(TubesTherm.Fluid.Id, TOut + 273.15d, TubesTherm.PressureAtFluidInlet * 100.0d - TubesTherm.MaxPressureDrop, TubesTherm.GetMixtureFractionByMass(), TubesTherm.GetMixturePercentageByVolume());
+                            CpL = Thermodynamics.GetFluidCpL(TubesTherm.Fluid.Id, TOut + Constants.KELVIN, TubesTherm.PressureAtFluidInlet * 100.0d - TubesTherm.MaxPressureDrop, TubesTherm.GetMixtureFractionByMass(), TubesTherm.GetMixturePercentageByVolume());
                             HDiff = TOut * CpL;
                             TOut = HOut / CpL;
                         }

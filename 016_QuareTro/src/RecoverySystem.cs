@@ -1734,7 +1734,7 @@ namespace QuareTro
             sum.ThermodynamicData.FinsSide.InletTemp = inTemp;
             // Relative humidity is derived from the mixed temperature in Kelvin and the humidity
             // ratio, then scaled to percent.
-            sum.ThermodynamicData.FinsSide.InletHumidity = Thermodynamics.GetGasRofTPX(sum.ThermodynamicData.FinsSide.Fluid.Id, sum.ThermodynamicData.FinsSide.InletTemp + 273.15, first.ThermodynamicData.FinsSide.WorkPressure, inRelHum) * 100;
+            sum.ThermodynamicData.FinsSide.InletHumidity = Thermodynamics.GetGasRofTPX(sum.ThermodynamicData.FinsSide.Fluid.Id, sum.ThermodynamicData.FinsSide.InletTemp + Constants.KELVIN, first.ThermodynamicData.FinsSide.WorkPressure, inRelHum) * 100;
             sum.ThermodynamicData.FinsSide.InletHumidityType = HumidityInputType.RelHumidity;
 
             if (CalcGoal == RsCalculationGoal.Rating)
@@ -1755,7 +1755,7 @@ namespace QuareTro
         {
             // The property call takes Kelvin, so the input in °C is offset by 273.15. The default
             // pressure is one standard atmosphere in kPa.
-            return Thermodynamics.GetGasHG(fspd.Fluid.Id, tempInC + 273.15, pressure, humidityRatio,
+            return Thermodynamics.GetGasHG(fspd.Fluid.Id, tempInC + Constants.KELVIN, pressure, humidityRatio,
                 fspd.Fluid.MolarFractionO2, fspd.Fluid.MolarFractionN2,
                 fspd.Fluid.MolarFractionCO2, fspd.Fluid.MolarFractionH2O);
         }
@@ -1788,7 +1788,7 @@ namespace QuareTro
                fspd.Fluid.MolarFractionO2,
                fspd.Fluid.MolarFractionN2,
                fspd.Fluid.MolarFractionCO2,
-               fspd.Fluid.MolarFractionH2O) - 273.15;
+               fspd.Fluid.MolarFractionH2O) - Constants.KELVIN;
 
             return (gasT, sumHumidity);
         }

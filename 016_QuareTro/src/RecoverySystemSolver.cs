@@ -272,9 +272,9 @@ namespace QuareTro
                 svfdFounded = exfd;
             }
             //Only exhaust H, depending if is erp or not, the heat capacity is lower or higher
-            hin = Thermodynamics.GetGasHG(exfd.Fluid.Id, TempInForEfficiency + 273.15, svfdFounded.WorkPressure - svfdFounded.PressureDrop / 1000,
+            hin = Thermodynamics.GetGasHG(exfd.Fluid.Id, TempInForEfficiency + Constants.KELVIN, svfdFounded.WorkPressure - svfdFounded.PressureDrop / 1000,
                 Xintemp, svfdFounded.Fluid.MolarFractionO2, svfdFounded.Fluid.MolarFractionN2, svfdFounded.Fluid.MolarFractionCO2, svfdFounded.Fluid.MolarFractionH2O);
-            hout = Thermodynamics.GetGasHG(exfd.Fluid.Id, TempOutForEfficiency + 273.15, svfdFounded.WorkPressure - svfdFounded.PressureDrop / 1000,
+            hout = Thermodynamics.GetGasHG(exfd.Fluid.Id, TempOutForEfficiency + Constants.KELVIN, svfdFounded.WorkPressure - svfdFounded.PressureDrop / 1000,
                 XOuttemp, svfdFounded.Fluid.MolarFractionO2, svfdFounded.Fluid.MolarFractionN2, svfdFounded.Fluid.MolarFractionCO2, svfdFounded.Fluid.MolarFractionH2O);
             // The supply dry air flow is always used, even when the exhaust side is checked. The
             // result goes from J/kg through kJ and /3600 to kW, so the flow is presumably in kg/h.
@@ -321,16 +321,16 @@ namespace QuareTro
                 // pressure drop. The factor of 100 presumably converts the inlet pressure to the
                 // unit of the drop.
                 coldValue = fcp.InletTemp * Thermodynamics.GetFluidCpL(fcp.Fluid.Id,
-                    fcp.InletTemp + 273.15, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
+                    fcp.InletTemp + Constants.KELVIN, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
                 warmValue = fcp.OutletTempDesign * Thermodynamics.GetFluidCpL(fcp.Fluid.Id,
-                    fcp.OutletTempDesign + 273.15, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
+                    fcp.OutletTempDesign + Constants.KELVIN, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
             }
             else
             {
                 warmValue = fcp.InletTemp * Thermodynamics.GetFluidCpL(fcp.Fluid.Id,
-                   fcp.InletTemp + 273.15, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
+                   fcp.InletTemp + Constants.KELVIN, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
                 coldValue = fcp.OutletTempDesign * Thermodynamics.GetFluidCpL(fcp.Fluid.Id,
-                    fcp.OutletTempDesign + 273.15, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
+                    fcp.OutletTempDesign + Constants.KELVIN, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
             }
 
             double maxdesignTemp = Math.Max(heForEff.ThermodynamicData.TubesSide.OutletTempDesign, heForEff.ThermodynamicData.TubesSide.InletTemp);
@@ -395,9 +395,9 @@ namespace QuareTro
                     warmValue = TempInSupplyForEff + QtempFromTheEff;
                     coldValue = TempInExhaustForEff - QtempFromTheEff;
                     HInDes = warmValue * Thermodynamics.GetFluidCpL(tspd.Fluid.Id,
-                        warmValue + 273.15, tspd.PressureAtFluidInlet * 100 - tspd.MaxPressureDrop, tspd.GetMixtureFractionByMass(), tspd.GetMixturePercentageByVolume());
+                        warmValue + Constants.KELVIN, tspd.PressureAtFluidInlet * 100 - tspd.MaxPressureDrop, tspd.GetMixtureFractionByMass(), tspd.GetMixturePercentageByVolume());
                     HOutDes = coldValue * Thermodynamics.GetFluidCpL(tspd.Fluid.Id,
-                        coldValue + 273.15, tspd.PressureAtFluidInlet * 100 - tspd.MaxPressureDrop, tspd.GetMixtureFractionByMass(), tspd.GetMixturePercentageByVolume());
+                        coldValue + Constants.KELVIN, tspd.PressureAtFluidInlet * 100 - tspd.MaxPressureDrop, tspd.GetMixtureFractionByMass(), tspd.GetMixturePercentageByVolume());
                 }
                 #endregion
                 #region Winter Mode
@@ -406,9 +406,9 @@ namespace QuareTro
                     warmValue = TempInExhaustForEff - QtempFromTheEff;
                     coldValue = TempInSupplyForEff + QtempFromTheEff;
                     HInDes = warmValue * Thermodynamics.GetFluidCpL(tspd.Fluid.Id,
-                        warmValue + 273.15, tspd.PressureAtFluidInlet * 100 - tspd.MaxPressureDrop, tspd.GetMixtureFractionByMass(), tspd.GetMixturePercentageByVolume());
+                        warmValue + Constants.KELVIN, tspd.PressureAtFluidInlet * 100 - tspd.MaxPressureDrop, tspd.GetMixtureFractionByMass(), tspd.GetMixturePercentageByVolume());
                     HOutDes = coldValue * Thermodynamics.GetFluidCpL(tspd.Fluid.Id,
-                        coldValue + 273.15, tspd.PressureAtFluidInlet * 100 - tspd.MaxPressureDrop, tspd.GetMixtureFractionByMass(), tspd.GetMixturePercentageByVolume());
+                        coldValue + Constants.KELVIN, tspd.PressureAtFluidInlet * 100 - tspd.MaxPressureDrop, tspd.GetMixtureFractionByMass(), tspd.GetMixturePercentageByVolume());
                 }
                 #endregion
 
@@ -854,8 +854,8 @@ namespace QuareTro
             {
                 massFlowRate = he.ThermodynamicData.TubesSide.MassFlowRate;
                 massFlowRate += deltaQ;
-                (warmerValue, colderValue) = this.SetWaterTempFromMassFlowrate(fcp, massFlowRate); warmPoint = warmerValue * Thermodynamics.GetFluidCpL(fcp.Fluid.Id, warmerValue + 273.15, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
-                coldPoint = colderValue * Thermodynamics.GetFluidCpL(fcp.Fluid.Id, colderValue + 273.15, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
+                (warmerValue, colderValue) = this.SetWaterTempFromMassFlowrate(fcp, massFlowRate); warmPoint = warmerValue * Thermodynamics.GetFluidCpL(fcp.Fluid.Id, warmerValue + Constants.KELVIN, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
+                coldPoint = colderValue * Thermodynamics.GetFluidCpL(fcp.Fluid.Id, colderValue + Constants.KELVIN, fcp.PressureAtFluidInlet * 100 - fcp.MaxPressureDrop, fcp.GetMixtureFractionByMass(), fcp.GetMixturePercentageByVolume());
                 deltaTemp = deltaQ;
                 deltaQ = incr / Math.Abs(warmPoint - coldPoint);
             }

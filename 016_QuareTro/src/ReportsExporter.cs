@@ -1514,9 +1514,9 @@ namespace QuareTro
                         // Dry density is evaluated at the design inlet state, with temperature in
                         // kelvin and relative humidity as a fraction. It is then used for the
                         // enthalpy at the anti-freeze temperature.
-                        powerAddedHighest = Thermodynamics.GetGasProp(ExtVectPropertyId.DensityDry, ftfLocal.Fluid.Id, ftfLocal.InletTemp + 273.15, ftfLocal.WorkPressure, double.NaN,
+                        powerAddedHighest = Thermodynamics.GetGasProp(ExtVectPropertyId.DensityDry, ftfLocal.Fluid.Id, ftfLocal.InletTemp + Constants.KELVIN, ftfLocal.WorkPressure, double.NaN,
                                ftfLocal.InletHumidity / 100, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN);
-                        powerAdded = Thermodynamics.GetGasHG(ftfLocal.Fluid.Id, afSelectedTemperature + 273.15, ftfLocal.WorkPressureInput, powerAddedHighest, ftfLocal.Fluid.MolarFractionO2, ftfLocal.Fluid.MolarFractionN2, ftfLocal.Fluid.MolarFractionCO2, ftfLocal.Fluid.MolarFractionH2O);
+                        powerAdded = Thermodynamics.GetGasHG(ftfLocal.Fluid.Id, afSelectedTemperature + Constants.KELVIN, ftfLocal.WorkPressureInput, powerAddedHighest, ftfLocal.Fluid.MolarFractionO2, ftfLocal.Fluid.MolarFractionN2, ftfLocal.Fluid.MolarFractionCO2, ftfLocal.Fluid.MolarFractionH2O);
                         // Power is dry-air flow times the enthalpy rise, divided by 3600 for
                         // per-second and by 1000 for kilowatts. Example: 3600 kg/h × 5000 J/kg
                         // gives 5.00 kW.

@@ -125,7 +125,7 @@ namespace QuareTro
 					// Cp is taken at the inlet temperature in kelvin and at the inlet pressure,
 					// scaled by 100, minus the maximum allowed pressure drop.
 					double currCp = CyreLix.Thermodynamics.GetFluidCpL(TubesTherm.Fluid.Id,
-						TubesTherm.InletTemp + 273.15,
+						TubesTherm.InletTemp + Constants.KELVIN,
 						TubesTherm.PressureAtFluidInlet * 100 - TubesTherm.MaxPressureDrop,
 						TubesTherm.GetMixtureFractionByMass(), TubesTherm.GetMixturePercentageByVolume());
 					// Temperature step equals the missing capacity over mass flow times Cp, i.e.
@@ -204,7 +204,7 @@ namespace QuareTro
 			// from kelvin to °C. This check always passes.
 			FinsTherm.OutletTempDesign = CyreLix.Thermodynamics.GetGasTofhPX(FinsTherm.Fluid.Id,
 				ThermodynamicData.HOutDesign, 0, ThermodynamicData.XOutDesign,
-					FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O) - 273.15;
+					FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O) - Constants.KELVIN;
 
 			isBalanceSatisfied = true;
 			return true;

@@ -209,7 +209,7 @@ namespace QuareTro
 				/* Comparing the air flow rate computed with the one used in the calculation guarantees the energy balance*/
 				var outAirHumidity = FinsTherm.XIn + (FinsTherm.XOutCurrent - FinsTherm.XIn) *
 					(FinsTherm.OutletTempDesign - FinsTherm.InletTemp) / (FinsTherm.OutletTempCurrent - FinsTherm.InletTemp);
-				double airHG = CyreLix.Thermodynamics.GetGasHG(FinsTherm.Fluid.Id, FinsTherm.OutletTempDesign + 273.15, FinsTherm.WorkPressure - FinsTherm.PressureDrop / 1000, outAirHumidity,
+				double airHG = CyreLix.Thermodynamics.GetGasHG(FinsTherm.Fluid.Id, FinsTherm.OutletTempDesign + Constants.KELVIN, FinsTherm.WorkPressure - FinsTherm.PressureDrop / 1000, outAirHumidity,
 					FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O);
 				var airDeltaHG = airHG - FinsTherm.HIn;
 				var waterDeltaH = TubesTherm.HOutDesign - TubesTherm.HIn;

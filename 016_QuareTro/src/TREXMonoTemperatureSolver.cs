@@ -32,9 +32,9 @@ namespace QuareTro
         {
             // The design air outlet temperature, in kelvin, is the point where the outlet enthalpy
             // bounds are evaluated.
-            var fInAbs = FinsTherm.OutletTempDesign + 273.15; // gas temperature, out, in K
+            var fInAbs = FinsTherm.OutletTempDesign + Constants.KELVIN; // gas temperature, out, in K
             var fIn = FinsTherm.OutletTempDesign; // gas temperature in °C
-            var tIn = FinsTherm.InletTemp + 273.15; // gas temperature, in, in K
+            var tIn = FinsTherm.InletTemp + Constants.KELVIN; // gas temperature, in, in K
             TubesTherm.FlowRateBasedOnVelocity = false;
             // When the fins heat the air, only one outlet enthalpy is possible, so each min and
             // max pair collapses to a single value.
@@ -86,11 +86,11 @@ namespace QuareTro
 
                     // Humidity of air saturated at the liquid inlet temperature, the coldest
                     // surface on the coil, caps how much moisture can be removed.
-                    var xTSat = Thermodynamics.GetGasXofTPr(FinsTherm.Fluid.Id, TubesTherm.InletTemp + 273.15, FinsTherm.WorkPressure, 1, FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O);
-                    var hUnsaturatedAtTSat = Thermodynamics.GetGasProp(ExtVectPropertyId.Enthalpy, FinsTherm.Fluid.Id, TubesTherm.InletTemp + 273.15, double.NaN, xTSat);
+                    var xTSat = Thermodynamics.GetGasXofTPr(FinsTherm.Fluid.Id, TubesTherm.InletTemp + Constants.KELVIN, FinsTherm.WorkPressure, 1, FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O);
+                    var hUnsaturatedAtTSat = Thermodynamics.GetGasProp(ExtVectPropertyId.Enthalpy, FinsTherm.Fluid.Id, TubesTherm.InletTemp + Constants.KELVIN, double.NaN, xTSat);
                     var hFgInTSat = Thermodynamics.GetGasHfg(FinsTherm.Fluid.Id, FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O);
-                    var cpATSat = Thermodynamics.GetGasCp(FinsTherm.Fluid.Id, TubesTherm.InletTemp + 273.15, FinsTherm.WorkPressure, 0, FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O);
-                    var hGInTSat = (Thermodynamics.GetGasHG(FinsTherm.Fluid.Id, FinsTherm.OutletTempDesign + 273.15,
+                    var cpATSat = Thermodynamics.GetGasCp(FinsTherm.Fluid.Id, TubesTherm.InletTemp + Constants.KELVIN, FinsTherm.WorkPressure, 0, FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O);
+                    var hGInTSat = (Thermodynamics.GetGasHG(FinsTherm.Fluid.Id, FinsTherm.OutletTempDesign + Constants.KELVIN,
                                         FinsTherm.WorkPressure - FinsTherm.PressureDrop / 1000d, 1, FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2,
                                         FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O)
                                     - cpATSat * FinsTherm.OutletTempDesign - hFgInTSat) / FinsTherm.OutletTempDesign
@@ -114,9 +114,9 @@ namespace QuareTro
                     FinsTherm.Fluid.MolarFractionH2O);
                 // Condensate enthalpy is cp times temperature in °C: at the liquid inlet for the
                 // lower bound and at the air dew point for the upper bound.
-                HLMin = Thermodynamics.GetFluidCpL(InternalVectorCode.MonophaseLiquid, TubesTherm.InletTemp + 273.15, 0, 0, double.NaN) *
+                HLMin = Thermodynamics.GetFluidCpL(InternalVectorCode.MonophaseLiquid, TubesTherm.InletTemp + Constants.KELVIN, 0, 0, double.NaN) *
                     TubesTherm.InletTemp;
-                HLMax = Thermodynamics.GetFluidCpL(InternalVectorCode.MonophaseLiquid, FinsTherm.TSatIn + 273.15, 0, 0, double.NaN) *
+                HLMax = Thermodynamics.GetFluidCpL(InternalVectorCode.MonophaseLiquid, FinsTherm.TSatIn + Constants.KELVIN, 0, 0, double.NaN) *
                     FinsTherm.TSatIn;
 
                 // Cooling capacity is the air enthalpy drop less the enthalpy carried off by
@@ -206,14 +206,14 @@ namespace QuareTro
                 {
                     // In the fixed-flow case this step is later added to the liquid inlet
                     // temperature, so it acts as a temperature correction.
-                    var hLOut = Thermodynamics.GetFluidCpL(TubesTherm.Fluid.Id, TubesTherm.InletTemp + 273.15,
+                    var hLOut = Thermodynamics.GetFluidCpL(TubesTherm.Fluid.Id, TubesTherm.InletTemp + Constants.KELVIN,
                         TubesTherm.PressureAtFluidInlet * 100d - TubesTherm.MaxPressureDrop,
                         TubesTherm.GetMixtureFractionByMass(), TubesTherm.GetMixturePercentageByVolume());
                     var hFg = Thermodynamics.GetGasHfg(FinsTherm.Fluid.Id, FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2,
                                     FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O);
-                    var cpAMoyG = Thermodynamics.GetGasCp(FinsTherm.Fluid.Id, TubesTherm.InletTemp + 273.15, FinsTherm.WorkPressure, 0,
+                    var cpAMoyG = Thermodynamics.GetGasCp(FinsTherm.Fluid.Id, TubesTherm.InletTemp + Constants.KELVIN, FinsTherm.WorkPressure, 0,
                         FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2, FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O);
-                    var hGMoy = (Thermodynamics.GetGasHG(FinsTherm.Fluid.Id, FinsTherm.OutletTempDesign + 273.15,
+                    var hGMoy = (Thermodynamics.GetGasHG(FinsTherm.Fluid.Id, FinsTherm.OutletTempDesign + Constants.KELVIN,
                                         FinsTherm.WorkPressure - FinsTherm.PressureDrop / 1000d, 1, FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2,
                                         FinsTherm.Fluid.MolarFractionCO2,
                                         FinsTherm.Fluid.MolarFractionH2O) - cpAMoyG * FinsTherm.OutletTempDesign -
@@ -304,7 +304,7 @@ namespace QuareTro
                                 FinsTherm.WorkPressure -
                                 FinsTherm.PressureDrop / 1000d, FinsTherm.XIn,
                                 FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2,
-                                FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O) - 273.15,
+                                FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O) - Constants.KELVIN,
                         2); //°C
                     // Balance holds when the air temperature matches the design to 2 decimals;
                     // otherwise a flow correction is stored for the search loop.
@@ -326,7 +326,7 @@ namespace QuareTro
                     // The outlet humidity is interpolated linearly in temperature to estimate what
                     // it would be at exactly the design air outlet.
                     var outMoy = FinsTherm.XIn + (FinsTherm.XOutCurrent - FinsTherm.XIn) * (FinsTherm.OutletTempDesign - FinsTherm.InletTemp) / (FinsTherm.OutletTempCurrent - FinsTherm.InletTemp);
-                    var hGInTSat = Thermodynamics.GetGasHG(FinsTherm.Fluid.Id, FinsTherm.OutletTempDesign + 273.15,
+                    var hGInTSat = Thermodynamics.GetGasHG(FinsTherm.Fluid.Id, FinsTherm.OutletTempDesign + Constants.KELVIN,
                         FinsTherm.WorkPressure - FinsTherm.PressureDrop / 1000d, outMoy,
                         FinsTherm.Fluid.MolarFractionO2, FinsTherm.Fluid.MolarFractionN2,
                         FinsTherm.Fluid.MolarFractionCO2, FinsTherm.Fluid.MolarFractionH2O);

@@ -88,7 +88,7 @@ namespace QuareTro
                         var tubesDeltaHout = FinsSide.HIn + (FinsSide.CapacityTubesDesign * 1000) / (FinsSide.DryAirFlowRate / 3600);
                         // Pressure drop is divided by 1000 here, unlike the ×1000 form used in
                         // RHOutDesign. Min keeps the result at or below the inlet humidity.
-                        return Math.Min(FinsSide.XIn, Math.Abs(Thermodynamics.GetGasProp(ExtVectPropertyId.X, FinsSide.Fluid.Id, FinsSide.OutletTempDesign + 273.15, FinsSide.WorkPressure - (FinsSide.PressureDrop) / 1000.0, double.NaN, double.NaN, tubesDeltaHout, FinsSide.Fluid.MolarFractionO2, FinsSide.Fluid.MolarFractionN2, FinsSide.Fluid.MolarFractionCO2, FinsSide.Fluid.MolarFractionH2O)));
+                        return Math.Min(FinsSide.XIn, Math.Abs(Thermodynamics.GetGasProp(ExtVectPropertyId.X, FinsSide.Fluid.Id, FinsSide.OutletTempDesign + Constants.KELVIN, FinsSide.WorkPressure - (FinsSide.PressureDrop) / 1000.0, double.NaN, double.NaN, tubesDeltaHout, FinsSide.Fluid.MolarFractionO2, FinsSide.Fluid.MolarFractionN2, FinsSide.Fluid.MolarFractionCO2, FinsSide.Fluid.MolarFractionH2O)));
                     case HeCalculationGoal.Capacity:
                         if (FinsSide.HasDryMassFlowRateConverged)
                         {
@@ -153,7 +153,7 @@ namespace QuareTro
                 }
 
                 // For goals other than Capacity and Rating, this depends on XOutDesign.
-                return Thermodynamics.GetGasHG(FinsSide.Fluid.Id, FinsSide.OutletTempDesign + 273.15, FinsSide.WorkPressure - (FinsSide.PressureDrop / 1000.0), XOutDesign, FinsSide.Fluid.MolarFractionO2, FinsSide.Fluid.MolarFractionN2, FinsSide.Fluid.MolarFractionCO2, FinsSide.Fluid.MolarFractionH2O);
+                return Thermodynamics.GetGasHG(FinsSide.Fluid.Id, FinsSide.OutletTempDesign + Constants.KELVIN, FinsSide.WorkPressure - (FinsSide.PressureDrop / 1000.0), XOutDesign, FinsSide.Fluid.MolarFractionO2, FinsSide.Fluid.MolarFractionN2, FinsSide.Fluid.MolarFractionCO2, FinsSide.Fluid.MolarFractionH2O);
             }
         }
 

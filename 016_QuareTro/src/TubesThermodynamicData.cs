@@ -162,7 +162,7 @@ namespace QuareTro
                 }
                 catch (NotImplementedException)
                 {
-                    return Thermodynamics.GetFluidRhoL(Fluid.Id, TemperatureForDensity + 273.15, PressureAtFluidInlet * 100, GetMixtureFractionByMass(), GetMixturePercentageByVolume());
+                    return Thermodynamics.GetFluidRhoL(Fluid.Id, TemperatureForDensity + Constants.KELVIN, PressureAtFluidInlet * 100, GetMixtureFractionByMass(), GetMixturePercentageByVolume());
                 }
             }
         }
@@ -187,11 +187,11 @@ namespace QuareTro
         /// Enthalpy here is liquid specific heat times the Celsius temperature, so 0 °C gives 0.
         /// This sets a different reference from HIn, which comes from the fluid model.
         /// </summary>
-        public double HInCurrent { get => Thermodynamics.GetFluidCpL(Fluid.Id, InletTemp + 273.15, PressureAtFluidInlet * 100, GetMixtureFractionByMass(), GetMixturePercentageByVolume()) * InletTemp; }
+        public double HInCurrent { get => Thermodynamics.GetFluidCpL(Fluid.Id, InletTemp + Constants.KELVIN, PressureAtFluidInlet * 100, GetMixtureFractionByMass(), GetMixturePercentageByVolume()) * InletTemp; }
         /// <summary>
         /// Evaluated at the inlet pressure less MaxPressureDrop, which stands for the outlet side.
         /// </summary>
-        public double HOutDesign { get => Thermodynamics.GetFluidCpL(Fluid.Id, OutletTempDesign + 273.15, PressureAtFluidInlet * 100 - MaxPressureDrop, GetMixtureFractionByMass(), GetMixturePercentageByVolume()) * OutletTempDesign; }
+        public double HOutDesign { get => Thermodynamics.GetFluidCpL(Fluid.Id, OutletTempDesign + Constants.KELVIN, PressureAtFluidInlet * 100 - MaxPressureDrop, GetMixtureFractionByMass(), GetMixturePercentageByVolume()) * OutletTempDesign; }
         public double HOutCurrent { get => InternalFluids.Get(Fluid.Id, MixtureConcentrationByMass, UserDefinedFluidProperties).GetEnthalpy(double.NaN, OutletTempCurrent, 1); }
         public GlycolPercType GlycolPercType { get => glycolPercType; set => SetField(ref glycolPercType, value); }
         public double IntVectMassFlowRateIncr { get => intVectMassFlowRateIncr; set => SetField(ref intVectMassFlowRateIncr, value); }
@@ -566,7 +566,7 @@ namespace QuareTro
         /// </summary>
         public double GetTubesActualVelocity(int circs, double diamInMm, double massFlowRate, double temperature)
         {
-            double T = 273.15 + temperature;
+            double T = Constants.KELVIN + temperature;
             double dens = 0;
             try
             {
