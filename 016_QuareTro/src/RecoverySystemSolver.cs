@@ -1068,10 +1068,10 @@ namespace QuareTro
 
         private double GetOutletTempForEfficiency(double inletTemp, double inletTempSupply, double inletTempExhaust, double efficiency)
         {
-            // The efficiency arrives in percent, and the shared 100 constant turns it into a
-            // fraction before scaling the air temperature span. Example: efficiency 70, inlet 5,
+            // The efficiency arrives in percent and is turned into a fraction before scaling the
+            // air temperature span. Example: efficiency 70, inlet 5,
             // supply 5, exhaust 25 gives 0.7 * (25 - 5) + 5 = 19 °C.
-            return (efficiency / RecoverySystemSolver.MIN_STEP_FOR_MASS_FLOWRATE) * (inletTempExhaust - inletTempSupply) + inletTemp;
+            return (efficiency / 100.0) * (inletTempExhaust - inletTempSupply) + inletTemp;
         }
 
         /// <summary>

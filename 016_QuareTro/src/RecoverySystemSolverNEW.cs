@@ -1238,7 +1238,7 @@ namespace QuareTro
         {
             // RequiredEfficiency is in percent, while CalculateEfficiency returns a fraction. That
             // is why the division by 100 is needed here.
-            return efficiency / MIN_STEP_FOR_MASS_FLOWRATE * (inletTempExhaust - inletTempSupply) + inletTemp;
+            return efficiency / 100.0 * (inletTempExhaust - inletTempSupply) + inletTemp;
         }
 
         /// <summary>
