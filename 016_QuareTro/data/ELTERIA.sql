@@ -46,7 +46,9 @@ INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) 
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S24FE0001', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S24CU3500', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S25AG0015', 1, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S26CU0407', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S26CU0607', 1, 15);
+INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S27CU1204', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S27CU1222', 1, 15);
 INSERT INTO PIVOT_ASSOCIATION_STOCK_ITEMS_NORMS_VIEW (StockCode, idNorm, Usage) VALUES ('S02AL012F', 1, 15);
 
@@ -85,6 +87,8 @@ INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondS
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S22CU5410', 'S24FE0001', 'BPS-001', 15);
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S22CU5410', 'S24CU3500', 'BPS-001', 15);
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S22CU5410', 'S22CU5410', 'BPS-001', 15);
+INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S03CU9530', 'S26CU0407', 'BPS-001', 15);
+INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S26CU0407', 'S27CU1204', 'BPS-001', 15);
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S03CU9530', 'S26CU0607', 'BPS-001', 15);
 INSERT INTO PIVOT_COMPATIBILITY_STOCK_ITEMS_JOINTS_VIEW (FirstStockCode, SecondStockCode, JointWpsBps, Usage) VALUES ('S26CU0607', 'S27CU1222', 'BPS-001', 15);
 
@@ -93,6 +97,7 @@ CREATE TABLE ASM_DISTRIBUTORS_HEIGHT (
     FedLinesCount INTEGER,
     Height REAL
 );
+INSERT INTO ASM_DISTRIBUTORS_HEIGHT (ODCapillars, FedLinesCount, Height) VALUES (4.76, 12, 80.0);
 INSERT INTO ASM_DISTRIBUTORS_HEIGHT (ODCapillars, FedLinesCount, Height) VALUES (6.35, 12, 80.0);
 
 CREATE TABLE PIVOT_COMPATIBILITY_STOCK_ITEM_TYPES_MATERIALS (
@@ -568,6 +573,7 @@ CREATE TABLE STOCK_CAPILLARS_VIEW (
     OD REAL,
     Thickness REAL
 );
+INSERT INTO STOCK_CAPILLARS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy, OD, Thickness) VALUES ('S26CU0407', 5, 'CU', 7, 'Copper capillary 4.76x0.7', -40.0, 200.0, 0.05, 1.5, 15, 0, 1, 1, NULL, NULL, 4.76, 0.7);
 INSERT INTO STOCK_CAPILLARS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy, OD, Thickness) VALUES ('S26CU0607', 5, 'CU', 7, 'Copper capillary 6.35x0.7', -40.0, 200.0, 0.05, 2.0, 15, 0, 1, 1, NULL, NULL, 6.35, 0.7);
 
 CREATE TABLE STOCK_CAPS_VIEW (
@@ -686,6 +692,7 @@ CREATE TABLE STOCK_DISTRIBUTORS_VIEW (
     Weight REAL,
     Volume REAL
 );
+INSERT INTO STOCK_DISTRIBUTORS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy, CapillarHolesCount, OD, ODcapillar, ODconn, Length, Weight, Volume) VALUES ('S27CU1204', 5, 'CU', 7, 'Copper distributor 12 x 4.76', -40.0, 200.0, 0.05, 12.0, 15, 0, 1, 1, NULL, NULL, 12, 22.0, 4.76, 22.0, 60.0, 0.15, 1.5e-05);
 INSERT INTO STOCK_DISTRIBUTORS_VIEW (StockCode, MaterialType, MOI, CompanyAvailability, Description, MinTemp, MaxTemp, Waste, Cost, Usage, IsCustom, IsOnStock, HasCertificateOfOrigin, DeprecationDate, SupersededBy, CapillarHolesCount, OD, ODcapillar, ODconn, Length, Weight, Volume) VALUES ('S27CU1222', 5, 'CU', 7, 'Copper distributor 12 x 6.35', -40.0, 200.0, 0.05, 12.0, 15, 0, 1, 1, NULL, NULL, 12, 22.0, 6.35, 22.0, 60.0, 0.15, 1.5e-05);
 
 CREATE TABLE STOCK_DROP_ELIMINATORS_VIEW (

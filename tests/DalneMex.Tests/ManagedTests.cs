@@ -39,32 +39,35 @@ namespace DalneMex.Tests
             Assert.True(rated.FinsCapacity > 0 && price > 0);
         }
 
+        /// <summary>A wizard request sized by its finned length and height for an air outlet temperature.</summary>
+        private static WizardInputs Wizard(double length, double height, double airInletTemp, double airOutletTemp) => new WizardInputs
+        {
+            OptimizationType = OptimizationType.OptimizeBySize,
+            DimensioningType = DimensioningType.FinnedLengthHeight,
+            Length = length,
+            Height = height,
+            TubesMaterialType = MaterialType.Copper,
+            FinsMaterialType = MaterialType.Aluminum,
+            FrameMaterialType = MaterialType.GalvanizedSteel,
+            FinsCalcGoal = HeCalculationGoal.Temperature,
+            FinsInletTemp = airInletTemp,
+            FinsOutletTemp = airOutletTemp,
+            FinsInletHumidityType = HumidityInputType.RelHumidity,
+            FinsInletHumidity = 50,
+            FinsDryAirFlowRateUnit = AirFlowRateUnit.CubeMeterPerHour,
+            FinsDryAirFlowRate = 3000,
+            MinimumFinsPitch = 2.0,
+        };
+
         [Fact]
         public void ComputeThermodynamicsWizardSizesForTheAskedAirTemperature()
         {
             Init();
-            var wizard = new WizardInputs
-            {
-                OptimizationType = OptimizationType.OptimizeBySize,
-                DimensioningType = DimensioningType.FinnedLengthHeight,
-                Length = 1000,
-                Height = 500,
-                TubesMaterialType = MaterialType.Copper,
-                FinsMaterialType = MaterialType.Aluminum,
-                FrameMaterialType = MaterialType.GalvanizedSteel,
-                FinsCalcGoal = HeCalculationGoal.Temperature,
-                FinsInletTemp = 5,
-                FinsOutletTemp = 25,
-                FinsInletHumidityType = HumidityInputType.RelHumidity,
-                FinsInletHumidity = 50,
-                FinsDryAirFlowRateUnit = AirFlowRateUnit.CubeMeterPerHour,
-                FinsDryAirFlowRate = 3000,
-                MinimumFinsPitch = 2.0,
-                InternalFluidCode = InternalVectorCode.Water,
-                TubesInletTemp = 70,
-                TubesOutletTemp = 50,
-                TubesMaxPressureDrop = 50,
-            };
+            var wizard = Wizard(1000, 500, 5, 25);
+            wizard.InternalFluidCode = InternalVectorCode.Water;
+            wizard.TubesInletTemp = 70;
+            wizard.TubesOutletTemp = 50;
+            wizard.TubesMaxPressureDrop = 50;
 
             var sized = Managed.ComputeThermodynamicsWizard(new[] { wizard }, out decimal price).Single();
 
@@ -73,6 +76,24 @@ namespace DalneMex.Tests
             Assert.True(sized.FinsCapacity >= 3000 / 3600.0 * 1.2 * 1.005 * 20 * 0.97, sized.FinsCapacity.ToString());
             Assert.True(sized.FinsOutletTemp >= 25 - 0.5, sized.FinsOutletTemp.ToString());
             Assert.True(sized.RowsCount > 0);
+        }
+
+        [Fact]
+        public void ComputeThermodynamicsWizardSizesADxCoolingCoil()
+        {
+            Init();
+            var wizard = Wizard(1200, 700, 27, 15);
+            wizard.InternalFluidCode = InternalVectorCode.R410A;
+            wizard.TubesInletTemp = 5;
+            wizard.TubesOutletTemp = 10;
+            wizard.TubesMaxPressureDrop = 100;
+
+            // The capillaries take at least three times the coil's drop: this coil needs a
+            // smaller bore than the 6.35 mm one.
+            var sized = Managed.ComputeThermodynamicsWizard(new[] { wizard }, out decimal price).Single();
+
+            Assert.True(price > 0);
+            Assert.InRange(sized.FinsOutletTemp, 14.5, 15.5);
         }
     }
 }
