@@ -277,9 +277,9 @@ namespace AlvaNix
                 numOfCircuits % tubes == 0
                     ? numOfCircuits / tubes
                     : numOfCircuits / tubes + 1;
-            // The division happens in integers before the conversion, so the value is truncated,
-            // not rounded; for example, 10/4 gives 2. A numOfCircuits of 0 throws.
-            int tubesPerRow = (int)Math.Round((double)(rows * tubes / numOfCircuits));
+            // Rounded to the nearest whole number, halves to even; for example, 11/4 gives 3 and
+            // 10/4 gives 2.
+            int tubesPerRow = (int)Math.Round((double)(rows * tubes) / numOfCircuits);
 
             // Crowded rows always need legs: more than 2 groups with same-side headers, or more
             // than 3 with opposite-side headers. The material is not checked in that case.

@@ -19,23 +19,23 @@ public static class DeliveryRules
     private const int THREE_WEEKS = 15;
 
     /// <summary>
-    /// Dates are built from the year when the class is first used, so a due date in another year
-    /// never matches a holiday; the last two entries are the Monday and Tuesday after Easter.
+    /// Dates are built for the given year; the last two entries are the Monday and Tuesday after
+    /// Easter.
     /// </summary>
-    private static readonly DateTime[] holidays = new DateTime[]
+    private static DateTime[] Holidays(int year) => new DateTime[]
     {
-        new DateTime(DateTime.Now.Year, 1, 1),
-        new DateTime(DateTime.Now.Year, 1, 6),
-        new DateTime(DateTime.Now.Year, 4, 25),
-        new DateTime(DateTime.Now.Year, 5, 1),
-        new DateTime(DateTime.Now.Year, 6, 2),
-        new DateTime(DateTime.Now.Year, 8, 15),
-        new DateTime(DateTime.Now.Year, 11, 1),
-        new DateTime(DateTime.Now.Year, 12, 8),
-        new DateTime(DateTime.Now.Year, 12, 25),
-        new DateTime(DateTime.Now.Year, 12, 26),
-        new DateTime(EasterSunday(DateTime.Now.Year).AddDays(1).Year, EasterSunday(DateTime.Now.Year).AddDays(1).Month, EasterSunday(DateTime.Now.Year).AddDays(1).Day),
-        new DateTime(EasterSunday(DateTime.Now.Year).AddDays(2).Year, EasterSunday(DateTime.Now.Year).AddDays(2).Month, EasterSunday(DateTime.Now.Year).AddDays(2).Day)
+        new DateTime(year, 1, 1),
+        new DateTime(year, 1, 6),
+        new DateTime(year, 4, 25),
+        new DateTime(year, 5, 1),
+        new DateTime(year, 6, 2),
+        new DateTime(year, 8, 15),
+        new DateTime(year, 11, 1),
+        new DateTime(year, 12, 8),
+        new DateTime(year, 12, 25),
+        new DateTime(year, 12, 26),
+        new DateTime(EasterSunday(year).AddDays(1).Year, EasterSunday(year).AddDays(1).Month, EasterSunday(year).AddDays(1).Day),
+        new DateTime(EasterSunday(year).AddDays(2).Year, EasterSunday(year).AddDays(2).Month, EasterSunday(year).AddDays(2).Day)
     };
 
     /// <summary>
@@ -148,7 +148,7 @@ public static class DeliveryRules
     private static bool IsHoliday(DateTime date)
     {        
         // The time of day is dropped before comparing, because the table holds midnight dates.
-        return holidays.Contains(date.Date);
+        return Holidays(date.Year).Contains(date.Date);
     }
 
 

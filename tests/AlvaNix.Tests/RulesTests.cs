@@ -133,6 +133,31 @@ namespace AlvaNix.Tests
             Assert.Equal(new DateTime(2031, 6, 17), DeliveryRules.GetExpectedDeliveryDate(friday, DeliveryRules.RuleTypes.DaysBackwards, 3, 0));
         }
 
+        [Fact]
+        public void Delivery_SkipsHolidaysOfTheDatesOwnYear()
+        {
+            // New Year's Day and Easter Tuesday 2031 are skipped whatever the current year.
+            Assert.Equal(new DateTime(2030, 12, 31), DeliveryRules.GetExpectedDeliveryDate(new DateTime(2031, 1, 2), DeliveryRules.RuleTypes.DaysBackwards, 1, 0));
+            Assert.Equal(new DateTime(2031, 4, 11), DeliveryRules.GetExpectedDeliveryDate(new DateTime(2031, 4, 16), DeliveryRules.RuleTypes.DaysBackwards, 1, 0));
+        }
+
+        [Fact]
+        public void Legs_StainlessFourRows_RoundTubesPerCircuit()
+        {
+            // 4 rows x 5 tubes over 7 circuits: 2.86 rounds to 3 tubes, so no legs.
+            Assert.False(CircuitRules.AreLegsNecessary(4, 7, false, 5, 1.0, MaterialGroupType.StainlessSteel));
+            Assert.True(CircuitRules.AreLegsNecessary(4, 10, false, 5, 1.0, MaterialGroupType.StainlessSteel));
+        }
+
+        [Fact]
+        public void Frame_OverallDepthGrowsPast24RowsAt38_97Pitch()
+        {
+            Assert.Equal(1000, FrameRules.GetOverallDepth(24, 38.97, 20, 0, 0, 0, false, 0, false, false));
+            // Rows past the table extend the last value by the rounded-up pitch.
+            Assert.Equal(1039, FrameRules.GetOverallDepth(25, 38.97, 20, 0, 0, 0, false, 0, false, false));
+            Assert.Equal(1078, FrameRules.GetOverallDepth(26, 38.97, 100, 0, 0, 0, false, 0, false, false));
+        }
+
         [Theory]
         [InlineData(3000, 1000, 800, true, 1)]
         [InlineData(12000, 1000, 800, false, 2)]
