@@ -99,8 +99,8 @@ namespace RecuBox
 		}
 
 		/// <summary>
-		/// Indices 0 to 13 are set here, and any entry not set keeps the 0.0 the array was created
-		/// with.
+		/// Indices 0 to 13 and 15 are set here, and any entry not set keeps the 0.0 the array was
+		/// created with. Code 16 is the same currency as code 6.
 		/// </summary>
 		public static void Set_DallEuro(double[] MyMtx)
 		{
@@ -118,6 +118,7 @@ namespace RecuBox
 			MyMtx[11] = 1.0;
 			MyMtx[12] = 1.0;
 			MyMtx[13] = 1.0;
+			MyMtx[15] = 1.5815;
 		}
 
 		public static void Set_DatiGrup(string[] MyMtx, ref int Nrighe, ref int Ncol)

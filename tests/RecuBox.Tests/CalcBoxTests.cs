@@ -63,4 +63,11 @@ public class CalcBoxTests
         Assert.True(oacf500 > oacf250);
         Assert.True(eatr250 > 0);
     }
+
+    [Fact]
+    public void NewSwissGroupConvertsAtTheSwissFrancRate()
+    {
+        // Group 19 is priced in currency code 16, the same currency as group 6's code 6.
+        Assert.Equal(ModRota_Calc.CambioDallEuro(6), ModRota_Calc.CambioDallEuro(19));
+    }
 }
