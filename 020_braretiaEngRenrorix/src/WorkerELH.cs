@@ -1021,9 +1021,8 @@ namespace braretia.Eng.Renrorix
                     oWks.Cells["B17"].Value = _with8.ODimDext;
                     oWks.Cells["B18"].Value = _with8.ODimCB;
 
-                    // Here the frame type label is indexed by IFrameTp, the input value, not
-                    // OFrameTp.
-                    oWks.Cells["B19"].Value = Helper.GetParam(miExpert, "KEY_FRAMETP", moParam).ToString().Split(';')[_with8.IFrameTp];
+                    // The frame type label is indexed by OFrameTp, which is 1-based, as in the product key.
+                    oWks.Cells["B19"].Value = Helper.GetParam(miExpert, "KEY_FRAMETP", moParam).ToString().Split(';')[_with8.OFrameTp - 1];
                     oWks.Cells["B20"].Value = _with8.OFrameT;
                     oWks.Cells["B21"].Value = _with8.OFrameB;
                     oWks.Cells["B22"].Value = _with8.OFrameS;

@@ -93,6 +93,32 @@ namespace SPROWrapper.Tests
         }
 
         [Fact]
+        public void Price_sheet_gets_the_frame_type_that_was_chosen()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ELHPrice" + Guid.NewGuid().ToString("N") + ".xlsx");
+            using (var package = new OfficeOpenXml.ExcelPackage())
+            {
+                package.Workbook.Worksheets.Add("Interface").Cells["F3"].Formula = "1+1";
+                package.SaveAs(new FileInfo(file));
+            }
+            var singleton = Singleton.GetInstance();
+            singleton.PPriceELH = SpreadsheetGear.Factory.GetWorkbookSet().Workbooks.Open(file).Worksheets["Interface"];
+            singleton.RebELH = new double[3];
+            singleton.ParamRENRORIX = new Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase)
+            {
+                ["KEY_PROD_ELH"] = "ELH", ["KEY_CTRL"] = "NO;NV", ["KEY_FRAMETP"] = "F1;F2", ["KEY_FRAMEMAT"] = "GA;SS", ["KEY_BARMAT"] = "AL;SS",
+                ["KEY_GLANDTP"] = "M20;M25", ["KEY_IPCLASS"] = "IP43;IP54", ["KEY_ICONSIDE"] = "L;R", ["TempOutRanges"] = "40;60",
+            };
+            var worker = new WorkerELH();
+            Assert.True(worker.Startup());
+            // Frame type 0 asks for the product's standard, which the selection set to frame type 2.
+            var ds = new IDatasetELH { OFamily = "ELH", OProduct = "ELH", IFrameTp = 0, OFrameTp = 2 };
+            Assert.True(worker.GetPriceAndWeight(ref ds));
+            Assert.Equal("F2", singleton.PPriceELH.Cells["B19"].Value);
+            Assert.Equal(2.0, ds.OPrice);
+        }
+
+        [Fact]
         public void First_fit_puts_two_cuts_and_their_gap_into_one_exact_bar()
         {
             // 45 + 10 + 45 fills a 100 bar exactly.
