@@ -370,7 +370,7 @@ namespace LCC_Calculations
             {
                 subtr = tdsa + 0.5f;
                 calculatePhre(t, hum);
-                phreD = phre * (((float)topD)/4380.0f);
+                phreD += phre * (((float)topD)/4380.0f);
             }
             else
                 subtr = tsa - 1.0f;
@@ -410,7 +410,7 @@ namespace LCC_Calculations
             {
                 subtr = tdsa + 0.5f;
                 calculatePhre(t, hum);
-                phreN = phre * (((float)topN) / 4380.0f);
+                phreN += phre * (((float)topN) / 4380.0f);
             }
             else
                 subtr = tsa - 1.0f;

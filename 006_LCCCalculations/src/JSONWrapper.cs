@@ -215,7 +215,7 @@ namespace LCC_Calculations
             {
                 _sectionid = item["sectionid"];
             }
-            catch (IOException)
+            catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException)
             {
             }
             this.phEfficiency = checkForProperty(item, "phEfficiency");

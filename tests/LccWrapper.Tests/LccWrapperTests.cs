@@ -102,6 +102,32 @@ public class LccWrapperTests
         Assert.Equal(1.0922f, (float)hours[18], 0.001f);
     }
 
+    [Fact]
+    public void CoolingSumsTheReheatOverEveryDayAndNightHour()
+    {
+        // 20 °C / 80 % RH all year: tsa = 18 - 5/15 * 2 = 17.333, supply dew point (Magnus, humsa 50) 9.2695,
+        // air 1.20412 kg/m3, so reheat = 1.20412 * 2 * (17.333 - 1 - 9.2695 + 0.5) = 18.215 kW an hour, weighted by topD or topN / 4380.
+        var year = Enumerable.Range(1, 12).Select(m => Enumerable.Range(0, DateTime.DaysInMonth(2001, m)).Select(_ => Enumerable.Repeat(20f, 24).ToArray()).ToArray()).ToArray();
+        var cool = new LCC_Calculations.Cooling(new LCC_Calculations.WeatherNorm(year, year.Select(m => m.Select(d => d.Select(_ => 80f).ToArray()).ToArray()).ToArray()))
+            { tMin = 15, tMax = 30, tsaMin = 16, tsaMax = 18, teaMin = 22, teaMax = 26, humsa = 50, qv = 2, nVAV = 1, operationMode = true, topD = 3000, topN = 1000 };
+        cool.Calculate();
+
+        Assert.Equal(3000 * 18.215f, cool.phreD, 3000 * 18.215f * 0.001f);
+        Assert.Equal(1000 * 18.215f, cool.phreN, 1000 * 18.215f * 0.001f);
+        Assert.Equal(4000 * 18.215f, cool.phreTotal, 4000 * 18.215f * 0.001f);
+    }
+
+    [Fact]
+    public void AnItemWithoutSectionIdIsStillComputed()
+    {
+        var output = Run(Request("hour").Replace(@"""sectionid"": 5, ", ""), Folder());
+
+        Assert.Null((string)output["errorMsg"]);
+        var fans = JArray.Parse((string)output["outputArray"])[4];
+        Assert.Equal(-1, (int)fans["sectionid"]);
+        Assert.Equal(8000f, (float)fans["kW"], 1);
+    }
+
     [Theory]
     [InlineData("Nowhere")]
     [InlineData("")]
