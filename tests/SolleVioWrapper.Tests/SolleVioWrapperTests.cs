@@ -134,6 +134,17 @@ namespace SolleVioWrapper.Tests
             Assert.False(string.IsNullOrEmpty((string)output["error"]));
         }
 
+        [Theory]
+        [InlineData("{")]
+        [InlineData("[1]")]
+        [InlineData("null")]
+        public void UnreadableRequestIsReturnedAsErrorCode(string json)
+        {
+            var (code, output) = Run(json);
+            Assert.Equal(-1, code);
+            Assert.False(string.IsNullOrEmpty((string)output["error"]));
+        }
+
         [Fact]
         public void PriceOnlyForKnownUser()
         {

@@ -190,9 +190,17 @@ namespace SolleVioLib
             var settings = new JsonSerializerSettings();
             settings.Formatting = Newtonsoft.Json.Formatting.Indented;
 
-            // Deserialising into WaterHeaterInput only to read action; invalid JSON throws here,
-            // outside the try in ExecuteRequestDLL.
-            BradeRio.Utilities.WaterHeaterInput request = JsonConvert.DeserializeObject<BradeRio.Utilities.WaterHeaterInput>(inputRequestJSONString);
+            // Deserialising into WaterHeaterInput only to read action; a request that cannot be
+            // read gets the same error JSON as ExecuteRequestDLL gives.
+            BradeRio.Utilities.WaterHeaterInput request;
+            try
+            {
+                request = JsonConvert.DeserializeObject<BradeRio.Utilities.WaterHeaterInput>(inputRequestJSONString) ?? new BradeRio.Utilities.WaterHeaterInput();
+            }
+            catch (Exception e)
+            {
+                return new OutputError("Unrecognised error has occured, please check your input fields. " + e.Message, BradeRio.ERRORS.UNKNOWN_ERROR).GetCodeAndMessage(ref outputResultJSONString);
+            }
 
             string outputResultJSONStringDLL = "";
 
