@@ -333,11 +333,11 @@ namespace QuareTro
 
                 // ...and the pump needs to be below them.
                 foreach (var he in exhaustNodes)
-                    ls.AddUpDownConstraint(pumpNode, he);
+                    ls.AddUpDownConstraint(he, pumpNode);
 
                 // suppply nodes need to be below pump.
                 foreach (var he in supplyNodes)
-                    ls.AddUpDownConstraint(he, pumpNode);
+                    ls.AddUpDownConstraint(pumpNode, he);
             }
             else // for |one exhaust above two supply|
             {
@@ -347,11 +347,11 @@ namespace QuareTro
 
                 // ...and the pump needs to be below them.
                 foreach (var he in exhaustNodes)
-                    ls.AddUpDownConstraint(pumpNode, he);
+                    ls.AddUpDownConstraint(he, pumpNode);
 
                 // suppply nodes need to be below pump.
                 foreach (var he in supplyNodes)
-                    ls.AddUpDownConstraint(he, pumpNode);
+                    ls.AddUpDownConstraint(pumpNode, he);
             }
         }
 

@@ -153,6 +153,24 @@ namespace Reports.Tests
             }
         }
 
+        /// <summary>
+        /// Exhaust nodes sit above the pump (and the merger) and supply nodes below the pump, with two
+        /// roots and with three.
+        /// </summary>
+        [Fact]
+        public void RecoveryGraphKeepsExhaustAbovePumpAboveSupply()
+        {
+            var rs = new RecoverySystem(NewProject(), Data.Value.provider, 0);
+            var builder = new RecoverySystemGraphBuilder(rs, "Arial", 24);
+            string Kind(Microsoft.Msagl.Drawing.Node n) => n.UserData is RsGraphId id ? (id.isSupply ? "S" : "E") : n.Id;
+            string Layers() => string.Join(" ", builder.Graph.LayerConstraints.UpDownConstraints.Select(c => Kind(c.upper) + ">" + Kind(c.lower)).Distinct().OrderBy(v => v, StringComparer.Ordinal));
+
+            Assert.Equal("E>Pump Pump>S", Layers());
+            rs.AddParallelHeatExchanger(rs.Supplies.First().Key);
+            builder.RebuildGraph();
+            Assert.Equal("E>Merger E>Pump Pump>S", Layers());
+        }
+
         /// <summary>A run-around recovery coil of the shipped recovery geometry, glycol on the tubes side.</summary>
         private static HeatExchangerInputs RecoveryCoil(double airInletTemp)
         {
