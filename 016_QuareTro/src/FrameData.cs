@@ -1247,7 +1247,7 @@ namespace QuareTro
                             GetDripTrayPartWeight(new(finnedLength + headersHeight + stdBendsHeight, 69));
                     case DripTrayType.Type3:
                         return GetDripTrayPartWeight(new(finnedLength, overallDepth + 120)) +
-                            GetDripTrayPartWeight(new(overallDepth + 20 + 90, overallDepth - 60 + 114)) +
+                            GetDripTrayPartWeight(new(overallLength + 20 + 90, overallDepth - 60 + 114)) +
                             GetDripTrayPartWeight(new(finnedLength + headersHeight + stdBendsHeight, 66));
                     case DripTrayType.Type5:
                         // One small folded plate per started 60 mm of finned length. Example: 1000
