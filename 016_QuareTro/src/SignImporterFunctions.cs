@@ -608,9 +608,8 @@ namespace QuareTro
                     {
                         // Optional fields after ';' are positional: 2 tubes, 3 fins, 4 frame
                         // thickness, 5 frame depth, 6 position, 7 and 8 cover plates, 9 notes, 11
-                        // batch size; an empty field keeps the default. These parses use the
-                        // current culture, unlike the invariant parses above.
-                        if (double.TryParse(lineParts[2], out double tubesThickness))
+                        // batch size; an empty field keeps the default.
+                        if (double.TryParse(lineParts[2], NumberStyles.Any, CultureInfo.InvariantCulture, out double tubesThickness))
                             heatExchangerInputs.TubesThickness = tubesThickness;
                         else
                             throw new HeatExchangerException("InvalidTubesThickness");
@@ -618,7 +617,7 @@ namespace QuareTro
 
                     if (lineParts.Length > 3 && lineParts[3] != "")
                     {
-                        if (double.TryParse(lineParts[3], out double finsThickness))
+                        if (double.TryParse(lineParts[3], NumberStyles.Any, CultureInfo.InvariantCulture, out double finsThickness))
                             heatExchangerInputs.FinsThickness = finsThickness;
                         else
                             throw new HeatExchangerException("InvalidFinsThickness");
@@ -626,7 +625,7 @@ namespace QuareTro
 
                     if (lineParts.Length > 4 && lineParts[4] != "")
                     {
-                        if (double.TryParse(lineParts[4], out double frameThickness))
+                        if (double.TryParse(lineParts[4], NumberStyles.Any, CultureInfo.InvariantCulture, out double frameThickness))
                             heatExchangerInputs.FrameThickness = frameThickness;
                         else
                             throw new HeatExchangerException("InvalidFrameThickess");
@@ -638,7 +637,7 @@ namespace QuareTro
 
                     if (lineParts.Length > 5 && lineParts[5] != "")
                     {
-                        if (double.TryParse(lineParts[5], out double frameDepth))
+                        if (double.TryParse(lineParts[5], NumberStyles.Any, CultureInfo.InvariantCulture, out double frameDepth))
                             heatExchangerInputs.FrameDepth = frameDepth;
                         else
                             throw new HeatExchangerException("InvalidFrameDepth");

@@ -69,6 +69,35 @@ namespace QuareTro.Tests
         }
 
         [Fact]
+        public void Type3DripTrayGrowsWithTheOverallLength()
+        {
+            var frame = Build(v => { }).FrameData;
+            frame.DripTrayType = DripTrayType.Type3;
+            frame.DripTray = frame.Plates;
+
+            // The folded blank runs along the overall length: 100 mm more adds a 100 mm strip of it.
+            Assert.Equal(frame.GetDripTrayPartWeight(new Dimension(100, 300 - 60 + 114)),
+                frame.GetDripTrayWeight(1200, 300, 1000, 600) - frame.GetDripTrayWeight(1100, 300, 1000, 600), 9);
+        }
+
+        [Fact]
+        public void SignThicknessesAndDepthAreReadWithADotUnderACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("it-IT");
+            try
+            {
+                var inputs = SignImporterFunctions.ImportHeatExchangersFromCalc98String("CU AL FEZN P27AR 4R 20T 1000L 2,5PA 8C 35MM;AHU;0.35;0.12;1.5;120.5").Single();
+
+                Assert.Equal(new[] { 0.35, 0.12, 1.5, 120.5 }, new[] { inputs.TubesThickness, inputs.FinsThickness, inputs.FrameThickness, inputs.FrameDepth });
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void EmptyPackageIsNotComputed()
         {
             var package = new Package(Provider.Value.PackingTypes.Values.First());
