@@ -122,7 +122,7 @@ namespace QuareTro
                         double twet = InletHumidity;
                         double twet_K = InletHumidity + Constants.KELVIN;
                         double tin_degC = InletTemp;
-                        double fIn = GetFluidProp(IntVectPropertyId.RhoLiq, InternalVectorCode.Water, twet_K, WorkPressure) * InletHumidity;
+                        double fIn = GetFluidProp(IntVectPropertyId.CpL, InternalVectorCode.Water, twet_K, WorkPressure) * InletHumidity;
                         double xin_MaxAtTwet = GetGasProp(ExtVectPropertyId.XBH, Fluid.Id, twet_K, WorkPressure, double.NaN, 1.0, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN);
                         double cp = 1006;
                         double cplv = 1850;

@@ -574,7 +574,7 @@ namespace QuareTro
             }
             catch
             {
-                dens = Thermodynamics.GetFluidRhoL(Fluid.Id, T, PressureAtFluidInlet / 100, GetMixtureFractionByMass(), GetMixturePercentageByVolume());
+                dens = Thermodynamics.GetFluidRhoL(Fluid.Id, T, PressureAtFluidInlet * 100, GetMixtureFractionByMass(), GetMixturePercentageByVolume());
             }
             double areaTotCircInlet = PI * (diamInMm / 1000D / 2d) * (diamInMm / 1000D / 2d);
             return massFlowRate / 3600D / dens / circs / areaTotCircInlet;

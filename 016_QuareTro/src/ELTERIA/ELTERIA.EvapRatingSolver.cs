@@ -39,7 +39,7 @@ namespace ELTERIA
         /// <inheritdoc />
         protected override void SetInternalMassFlowRate()
         {
-            var state = (BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass);
+            var state = (BiphaseInternalFluid)InternalFluids.Get(TubesTherm.Fluid.Id, TubesTherm.MixtureConcentrationByMass, TubesTherm.UserDefinedFluidProperties);
             // Density is taken for saturated liquid (quality 0), unlike the condenser's vapour
             // density.
             var fluidDensity = state.GetDensity(TubesTherm.EvaporatingPressure * 100000, TubesTherm.EvaporatingTemperature, 0.0);
