@@ -15,6 +15,7 @@ namespace QuareTro
     {
       List<SingleCircuitDAKAR> list = new List<SingleCircuitDAKAR>();
       BaseCircuitSolver solver = new BaseCircuitSolver(Geometry, HeType, WpType, FrameMetalSheet, Signature, HeadersNumber, RowsNumber, TubesNumber, CircuitsNumber, Counterflow, FrameHeight, FrameWidth, FrameShift, FinnedLength);
+      bool solverGenerates = false;
       PrankCircuitGenerated = false;
       MirrorFail = false;
       try
@@ -27,6 +28,7 @@ namespace QuareTro
         {
           if (GenHeatExchangerSupport(solver))
           {
+            solverGenerates = true;
             solver.CircuitsData = solver.CircuitsAutoGenOrizzontalHe();
             foreach (SingleCircuitDAKAR item3 in solver.CircuitsData)
             {
@@ -54,6 +56,7 @@ namespace QuareTro
         }
         else if (GenHeatExchangerSupport(solver))
         {
+          solverGenerates = true;
           solver.CircuitsData = solver.CircuitsAutoGenRectangDx();
           foreach (SingleCircuitDAKAR item5 in solver.CircuitsData)
           {
@@ -77,9 +80,9 @@ namespace QuareTro
           PrankCircuitGenerated = true;
           return list;
         }
-        // For a non-symmetric inlet, the constraint flags come from the support solver, because
-        // that solver ran the failed generation.
-        if (WpType.XInlet != WpType.YInlet)
+        // For a non-symmetric inlet whose failed generation the support solver ran, the
+        // constraint flags come from that solver.
+        if (WpType.XInlet != WpType.YInlet && solverGenerates)
         {
           SuperSuperActivated = solver.SuperSuperActivated;
           AvoidSuperSuper = solver.AvoidSuperSuper;

@@ -894,8 +894,9 @@ namespace QuareTro
                         try
                         {
                             // The main generator runs on its own thread, and the caller waits at
-                            // most 100 ms. If it runs longer, result keeps whatever the thread
-                            // assigned by then, which may be the initial empty list.
+                            // most 100 ms. If it runs longer, the thread is aborted and waited for,
+                            // and result keeps whatever it assigned by then, which may be the
+                            // initial empty list.
                             ManualResetEvent wait = new ManualResetEvent(false);
                             Thread t = new Thread(() =>
                             {
@@ -913,7 +914,7 @@ namespace QuareTro
                             t.Start();
                             if (!wait.WaitOne(100))
                             {
-                                try { t.Abort(); } catch (Exception) { }
+                                try { t.Abort(); t.Join(); } catch (Exception) { }
                             }
                         }
                         catch (Exception)
