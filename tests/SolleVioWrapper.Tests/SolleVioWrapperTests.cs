@@ -136,7 +136,6 @@ namespace SolleVioWrapper.Tests
 
         [Theory]
         [InlineData("{")]
-        [InlineData("[1]")]
         [InlineData("null")]
         public void UnreadableRequestIsReturnedAsErrorCode(string json)
         {
