@@ -283,7 +283,7 @@ namespace QuareTro
         private void SetNextThirdRow(SingleCircuitDAKAR sc, int rowIncrPrinc, ref int rowIncLoc, int tubeInc, int rowPPrec, int tubePPrec, ref int rowP, ref int tubeP, int currentCircuitIndex, int currentNumberTubesCircuit, bool skipWanderfulWall, bool isInSectorDown, bool isInSectorUp, bool last)
         {
             // For a linear geometry, rowP and tubeP are returned unchanged, so the caller
-            // reallocates the previous tube.
+            // reports the circuit as not closed.
             if (!Geometry.IsLinear)
                 FiveCandidatesThirdRow(sc, ref rowIncLoc, tubeInc, rowPPrec, tubePPrec, ref rowP, ref tubeP, currentNumberTubesCircuit, currentCircuitIndex);
 
@@ -689,6 +689,9 @@ namespace QuareTro
                 // calcolo il tubo successivo e lo aggiungo al circuito corrente(currentCircuit)
                 CurrentCircuitTemp.Algorithm = "THIRD_ROW";
                 SetNextThirdRow(CurrentCircuitTemp, rowIncr, ref rowIncTemp, tubeIncr, rowPosPrec, tubePosPrec, ref rowPos, ref tubePos, circs.Count, TubesCircuitTypeCurrent, true, CurrentCircuitTemp.IsInSectorDown, CurrentCircuitTemp.IsInSectorUp, false);
+                // An unchanged position means no next tube was found, as in SetCircuit.
+                if (rowPosPrec == rowPos && tubePosPrec == tubePos)
+                    throw new CircuitNotClosedException();
                 CurrentCircuitTemp.AlgorithmEnum = CircuitGenType.THIRD_ROW;
                 HePrimarySettings.Tubes[tubePos, rowPos].IsAllocated = true;
                 CurrentCircuitTemp.TubeSingleCircuit.Add(HePrimarySettings.Tubes[tubePos, rowPos]);

@@ -365,6 +365,7 @@ namespace QuareTro {
             FinPoints[2] = new DakarPoint(FinPoint2.X, FinPoint2.Y);
             FinPoints[3] = new DakarPoint(FinPoint3.X, FinPoint3.Y);
 
+            TubesList = Tubes.Cast<SingleTubeDAKAR>().ToList();
             TubesListClosed = TubesList.FindAll(T => T.Closed);
             return true;
         }

@@ -69,6 +69,17 @@ namespace QuareTro.Tests
         }
 
         [Fact]
+        public void RegeneratedTubeGridIsTheListTheCircuitGeneratorsRead()
+        {
+            var he = Build(v => { });
+            var settings = CircuitSolversFactory.Create(he).HePrimarySettings;
+
+            // Rebuilt with every tube closed: the list the generators search must hold the new tubes.
+            Assert.True(settings.GenerateGeometry(he.Geometry, true, true));
+            Assert.All(settings.TubesList, tube => Assert.True(tube.Closed));
+        }
+
+        [Fact]
         public void Type3DripTrayGrowsWithTheOverallLength()
         {
             var frame = Build(v => { }).FrameData;
